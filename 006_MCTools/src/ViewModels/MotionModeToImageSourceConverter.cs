@@ -1,0 +1,62 @@
+using MCManager.Models.Enums;
+using MCManager.ViewModels.ViewHelpers;
+using System;
+using System.Windows.Data;
+
+namespace MCTools.ViewModels
+{
+    public class MotionModeToImageSourceConverter : BaseConverter, IValueConverter
+    {
+        /// <summary>
+        /// Returns an icon key string, not an ImageSource; value must be a boxed MotionModes,
+        /// otherwise the cast throws.
+        /// </summary>
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            ConfigKeyToImageSourceConverter c = new ConfigKeyToImageSourceConverter();
+            MotionModes mode = (MotionModes)value;
+            string source;
+            switch (mode)
+            {
+                case MotionModes.position:           
+                    source = "map-marker";
+                    break;
+                case MotionModes.speed:
+                    source = "tachometer";
+                    break;
+                // step and pulseStep share one icon.
+                case MotionModes.step:
+                    source = "external-link-square";
+                    break;
+                case MotionModes.pulseStep:
+                    source = "external-link-square";
+                    break;
+                case MotionModes.teaching:
+                    source = "list-ol";
+                    break;
+                case MotionModes.offset:
+                    source = "rotate-left";
+                    break;
+                case MotionModes.velocity:
+                    source = "unlink";
+                    break;
+                case MotionModes.sensor:
+                    source = "home";
+                    break;
+                // Any mode not listed gets the same icon as sensor.
+                default:
+                    source = "home";
+                    break;
+            }
+            return source;
+        }
+
+        /// <summary>
+        /// One-way only; a two-way binding that tries to write back will throw here.
+        /// </summary>
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new Exception("Cant convert back");
+        }
+    }
+}

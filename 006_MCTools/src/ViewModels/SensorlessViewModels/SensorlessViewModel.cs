@@ -1,0 +1,277 @@
+using MCLIB_NET;
+using MCManager;
+using MCManager.Models;
+using MCManager.Models.Enums;
+using System;
+using System.Windows;
+using Telerik.Windows.Controls;
+
+namespace MCTools.ViewModels.SensorlessViewModels
+{
+    /// <summary>
+    /// Decides which sensorless tuning views are visible and saves, then restores, the signal,
+    /// command source and motion settings that tuning changes.
+    /// </summary>
+    class SensorlessViewModel : ViewModelBase
+    {
+        private MotionController _motionController;
+
+        private Visibility _velocityVisibility = Visibility.Collapsed;
+        private Visibility _torqueVisibility = Visibility.Collapsed;
+
+        private double _bSignalAmplitude;
+        private double _bSignalFrequency;
+        private InternalGeneratorFunctionType _bSignalFunctionType;
+
+        private OperationMode _bOperationMode;
+        private Byte _bInterpolationPeriod;
+        private decimal _bInterpolationPeriodIndex;
+
+        private CommandSources _bCommandSource;
+        public SensorlessViewModel()
+        {
+        }
+
+        public MotionController MotionController
+        {
+            get { return _motionController; }
+            set { _motionController = value; }
+        }
+
+        /// <summary>
+        /// Must run after MotionController is set, or every access throws and the empty catch
+        /// swallows it, so nothing is saved.
+        /// </summary>
+        public void Load()
+        {
+            try
+            {
+
+                // The drive is disabled before settings are read so that nothing moves while the
+                // tuning views come up.
+                _motionController.setStateMachine(EStateMachineStatusManaged.SWITCH_ON_DISABLED, true);
+
+                UpdateSupportedModes();
+
+                // These saved values are what Unload writes back. If Load never ran, Unload writes
+                // the field defaults instead.
+                _bSignalAmplitude = _motionController.ConfigHelper.SourcesSettings.ISignalAmplitude;
+                _bSignalFrequency = _motionController.ConfigHelper.SourcesSettings.ISignalFrequencyReal;
+                _bSignalFunctionType = _motionController.ConfigHelper.SourcesSettings.ISignalFunctionType;
+
+                _bOperationMode = _motionController.ConfigHelper.MotionSettings.OperationMode;
+                _bInterpolationPeriod = _motionController.ConfigHelper.MotionSettings.InterpolationPeriod;
+                _bInterpolationPeriodIndex = _motionController.ConfigHelper.MotionSettings.InterpolationPeriodIndex;
+
+                _bCommandSource = _motionController.ConfigHelper.SourcesSettings.CommandSource;
+            }
+            catch (Exception)
+            {
+
+            }
+        }
+
+        /// <summary>
+        /// Runs the same disable step as Load and then writes back the saved values. Any failure
+        /// stops the remaining writes without notice.
+        /// </summary>
+        public void Unload()
+        {
+            try
+            {
+
+                // The drive is disabled first so the restored settings are not applied to a
+                // running motor.
+                _motionController.setStateMachine(EStateMachineStatusManaged.SWITCH_ON_DISABLED, true);
+
+                // The source values are all set before the CMD_SOURCES write, which sends the
+                // whole category in one go.
+                _motionController.ConfigHelper.SourcesSettings.ISignalAmplitude = _bSignalAmplitude;
+                _motionController.ConfigHelper.SourcesSettings.ISignalFrequencyReal = _bSignalFrequency;
+                _motionController.ConfigHelper.SourcesSettings.ISignalFunctionType = _bSignalFunctionType;
+                _motionController.ConfigHelper.SourcesSettings.CommandSource = _bCommandSource;
+                CategoryHelper.WriteParametersOfCategory(Category.CMD_SOURCES, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CMD_SOURCES, _motionController));
+
+                // The motion values are sent with the LOGIC_IO category, so they must be set
+                // before that write.
+                _motionController.ConfigHelper.MotionSettings.OperationMode = _bOperationMode;
+                _motionController.ConfigHelper.MotionSettings.InterpolationPeriod = _bInterpolationPeriod;
+                _motionController.ConfigHelper.MotionSettings.InterpolationPeriodIndex = _bInterpolationPeriodIndex;
+                CategoryHelper.WriteParametersOfCategory(Category.LOGIC_IO, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.LOGIC_IO, _motionController));
+
+                //Reset Modes Of Operation
+                _motionController.writeMCObjectToNetworkConfirmed("0x2C55", "0x01", "0x1");
+            }
+            catch (Exception)
+            {
+
+            }
+        }
+
+        /// <summary>
+        /// Visibility only ever changes from Collapsed to Visible here, so calling Load again never
+        /// hides a view that was shown.
+        /// </summary>
+        private void UpdateSupportedModes()
+        {
+            Boolean _bTorqueVisibility = false;
+            Boolean _bVelocityVisibility = false;
+
+            MotorTypes _MotorType;
+            VelocityFeedbacks _VelocityType;
+
+            Boolean _bInterpolation;
+            Boolean _bGeneric;
+            Boolean _bPositionGeneric;
+
+            // Stepper types and any unlisted type both count as not generic. Only GENERIC turns on
+            // the generic motor path.
+            _MotorType = _motionController.ConfigHelperSync.MotorSettings.MotorType;
+            switch (_MotorType)
+            {
+                // These Values are Stepper Types
+                case MotorTypes.GEMOT_NEMA17:
+                case MotorTypes.PHYTRON_TANGO:
+                case MotorTypes.GEMOT_NEMA23:
+                case MotorTypes.PHYTRON_PHYMOT:
+                    _bGeneric = false;
+                    break;
+
+                case MotorTypes.GENERIC:
+                    _bGeneric = true;
+                    break;
+
+                default:
+                    _bGeneric = false;
+                    break;
+            }
+
+            _VelocityType = _motionController.ConfigHelperSync.FeedbacksSettings.VelocitySensor;
+            // This is a plain string comparison, so any value other than exactly "Yes" counts as
+            // no interpolation.
+            _bInterpolation = _motionController.ConfigHelperSync.LoopsConfigSettings.VelocityModeUsePositionLoopValue == "Yes";
+            _bPositionGeneric = _motionController.ConfigHelperSync.FeedbacksSettings.PositionSensor == PositionFeedbacks.GENERIC;
+
+            // Each mode counts only when the node lists it as supported. Modes with an empty case
+            // have no effect on visibility.
+            foreach (EDriveModesManaged Modes in Enum.GetValues(typeof(EDriveModesManaged)))
+            {
+
+                if (_motionController.Node.DriveCapabilities.SupportedDriveModes.Contains(Modes) == true)
+                {
+
+                    switch (Modes)
+                    {
+                        // Illegal Mode, does not exist or is not supported
+                        case EDriveModesManaged.ERROR_MODE:
+                            break;
+
+                        // No command is Transmitter to the Drive
+                        case EDriveModesManaged.NO_COMMAND:
+                            break;
+
+                        // Clears all Settings
+                        case EDriveModesManaged.VENDOR_SPECIFIC_RESET:
+                            break;
+
+                        // Linear Ramp Mode
+                        case EDriveModesManaged.RAMP_MODE:
+                            break;
+
+                        // Continues Sinus Mode
+                        case EDriveModesManaged.CONTINUES_SINUS:
+                            break;
+
+                        // Repeting Sequence for Identification
+                        case EDriveModesManaged.IDENTIFICATION:
+                            break;
+
+                        // Repeating Set/Reset of Integrals for Autotuning
+                        case EDriveModesManaged.AUTO_TUNE:
+                            break;
+
+                        // Internal Refernce Generator Mode
+                        case EDriveModesManaged.REFERENCE_GENERATOR_MODE:
+                            break;
+
+                        // Student Mode
+                        case EDriveModesManaged.STUDENT_MODE:
+                            break;
+
+                        // Runs the Current Loop only as Open Loop
+                        case EDriveModesManaged.CURRENT_MODE:
+
+                            // Torque tuning is offered for any motor type except GENERIC.
+                            if (_bGeneric == false)
+                            {
+
+                                _bTorqueVisibility = true;
+                            }
+
+                            break;
+
+                        // Runs Profile Velocity
+                        case EDriveModesManaged.PROFILED_VELOCITY_MODE:
+
+                            // Runs in Opern Loop Genereic Mode no Velocity Sensor is Allowed
+                            if ((_bGeneric == false) && (_VelocityType != VelocityFeedbacks.GENERIC))
+                            {
+
+                                // Velocity tuning is hidden when the position sensor is generic
+                                // and either interpolation is on, or interpolation is off with a
+                                // Hall velocity sensor.
+                                if (!((_bInterpolation == false) && (_VelocityType == VelocityFeedbacks.HALL) && (_bPositionGeneric == true))
+                                    && !((_bInterpolation == true) && (_bPositionGeneric == true)))
+                                {
+
+                                    _bVelocityVisibility = true;
+                                }
+                            }
+
+                            break;
+
+                        // Runs Profile Position
+                        case EDriveModesManaged.PROFILED_POSITION_MODE:
+                            break;
+
+                        default:
+
+                            break;
+                    }
+                }
+            }
+
+            if (_bTorqueVisibility == true)
+            {
+
+                TorqueVisibility = Visibility.Visible;
+            }
+
+            if (_bVelocityVisibility == true)
+            {
+
+                VelocityVisibility = Visibility.Visible;
+            }
+        }
+
+        public Visibility VelocityVisibility
+        {
+            get { return _velocityVisibility; }
+            set
+            {
+                _velocityVisibility = value;
+                OnPropertyChanged(nameof(VelocityVisibility));
+            }
+        }
+
+        public Visibility TorqueVisibility
+        {
+            get { return _torqueVisibility; }
+            set
+            {
+                _torqueVisibility = value;
+                OnPropertyChanged(nameof(TorqueVisibility));
+            }
+        }
+    }
+}

@@ -1,0 +1,95 @@
+using MCManager;
+using MCManager.AxisResources;
+using MCManager.Models;
+using MCSettings.ViewModels;
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using Telerik.Windows.Controls;
+
+namespace MCSettings.Views
+{
+    /// <summary>
+    /// Interaction logic for BrakeSettingsView.xaml
+    /// </summary>
+    public partial class BrakeSettingsView : UserControl
+    {
+        /// <summary>
+        /// The view keeps its own reference to the view model it creates, so Configure_MouseUp can
+        /// run its IO navigation command.
+        /// </summary>
+        private BrakeSettingsViewModel _vm ;
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public BrakeSettingsView()
+        {
+            // Create and assign view model to view 
+            InitializeComponent();
+            // The view model is built after InitializeComponent, so XAML bindings resolve once
+            // DataContext is set.
+            _vm = new BrakeSettingsViewModel();
+            DataContext = _vm;
+        }
+
+        /// <summary>
+		/// Event Handler which fires when a key is pressed in the numeric up down
+		/// </summary>
+		/// <param name="sender">The numeric up down</param>
+		/// <param name="e">Event args about the key pressed</param>
+		private void Numeric_KeyDown(object sender, KeyEventArgs e)
+        {
+            // Exceptions are swallowed, so a failed conversion or a missing inner TextBox leaves
+            // the value unchanged and Enter is not marked handled.
+            try
+            {
+                // What to do when a generic key is pressed
+                if (e.Key == Key.Return)
+                {
+                    // If the text block is empty or null, set the value of the nud to null
+                    if (string.IsNullOrEmpty(((RadNumericUpDown)sender).ContentText))
+                        ((RadNumericUpDown)sender).Value = null;
+                    // Otherwise, convert the user input to a double, formatted properly for mcmanager and assign that as the value
+                    else
+                        ((RadNumericUpDown)sender).Value = DataConverter.getNumericValueDouble(((RadNumericUpDown)sender).ContentText);
+
+                    // Highlight all
+                    ((RadNumericUpDown)sender).ChildrenOfType<TextBox>().FirstOrDefault().SelectAll();
+
+                    // Suppress the propogation so parent events don't fire
+                    e.Handled = true;
+                }
+            }
+            catch (Exception)
+            {
+
+            }
+        }
+
+        /// <summary>
+        /// Event handler which fires when the user releases the mouse pointer after clicking on the help text block
+        /// inside the view.
+        /// </summary>
+        /// <param name="sender">The text block inside the view which is clicked</param>
+        /// <param name="e">Event args about the mouse used</param>
+        /// ///<remarks>Event type: MouseUp</remarks>
+        private void HelpTextBlock_MouseUp(object sender, MouseButtonEventArgs e)
+        {
+            // This opens the brake help target through the shell.
+            Process.Start(DocumentationLinks.sCBrake);
+        }
+
+        /// <summary>
+        /// Navigate to the IO settings
+        /// </summary>
+        private void Configure_MouseUp(object sender, MouseButtonEventArgs e)
+        {
+            // IO navigation runs without a capability check.
+            _vm.IONavigationCommand.Execute(null);
+        }
+    }
+}
