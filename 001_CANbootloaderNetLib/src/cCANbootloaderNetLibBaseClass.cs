@@ -32,6 +32,91 @@ public class cCANbootloaderNetLibBaseClass
                 }
         }
  
+ public void cblNetInitCANBootloader(ref sBootloaderParameters sParameters)
+ {
+         int iResult = Module1.cblInitCANBootloader(sParameters.uiBootID, sParameters.uiEraseID, sParameters.uiReadID,
+                 sParameters.uiWriteID, sParameters.uiNodeID, sParameters.uiCheckSumID, sParameters.uiRunID,
+                 sParameters.bUseID, sParameters.ulBootloaderStartAddress, sParameters.ulBootloaderEndAddress);
+
+         if (iResult != 0)
+        {
+                throw new Exception("CANbootloaderNetLib. Error in cblNetInitCANBootloader: " + iResult);
+        }
+ }
+
+ public void cblNetOpenCANInterface(ECANFormat eCANFormat, ECANInterface eCANInterface, int iCANChannel, int iCANNet, ECANBaudrate eBaudRate, ref int iCANInterfaceHandle)
+ {
+	unsafe
+	{
+		int iHandle = 0;
+		int iResult = Module1.cblOpenCANInterface(GetCanFormat(eCANFormat), GetCanInterface(eCANInterface), iCANChannel, iCANNet, GetCanBaudRate(eBaudRate), &iHandle);
+
+		if (iResult != 0)
+		{
+			throw new Exception("CANbootloaderNetLib. Error in cblNetOpenCANInterface: " + iResult);
+		}
+		iCANInterfaceHandle = iHandle;
+	}
+ }
+
+ public void cblNetSendSWReset(int iCANInterfaceHandle, uint uiNodeID)
+ {
+         int iResult = Module1.cblSendSWReset(iCANInterfaceHandle, uiNodeID);
+
+         if (iResult != 0)
+        {
+                throw new Exception("CANbootloaderNetLib. Error in cblNetSendSWReset: " + iResult);
+        }
+ }
+
+ public void cblNetMCUConnect(int iCANInterfaceHandle, uint uiConnectionTimeout, cMCUMemoryZone oMemoryZone, cMCUMemoryZone oReservedMemoryZone, cMCUMemoryZone oEEPROMMemoryZone)
+ {
+	unsafe
+	{
+		TMCUMemoryZone tMemoryZone = new TMCUMemoryZone();
+		TMCUMemoryZone tReservedMemoryZone = new TMCUMemoryZone();
+		TMCUMemoryZone tEEPROMMemoryZone = new TMCUMemoryZone();
+
+		int iResult = Module1.cblMCUConnect(iCANInterfaceHandle, uiConnectionTimeout, getAPIValues(&tMemoryZone, oMemoryZone),
+			getAPIValues(&tReservedMemoryZone, oReservedMemoryZone), getAPIValues(&tEEPROMMemoryZone, oEEPROMMemoryZone));
+
+		if (iResult != 0)
+		{
+			throw new Exception("CANbootloaderNetLib. Error in cblNetMCUConnect: " + iResult);
+		}
+	}
+ }
+
+ public void cblNetComputeHostChecksum(int iCANInterfaceHandle, ref ulong ulChecksum)
+ {
+	unsafe
+	{
+		ulong ulValue = 0;
+		int iResult = Module1.cblComputeHostChecksum(iCANInterfaceHandle, &ulValue);
+
+		if (iResult != 0)
+		{
+			throw new Exception("CANbootloaderNetLib. Error in cblNetComputeHostChecksum: " + iResult);
+		}
+		ulChecksum = ulValue;
+	}
+ }
+
+ public void cblNetComputeMCUChecksum(int iCANInterfaceHandle, ref ulong ulChecksum)
+ {
+	unsafe
+	{
+		ulong ulValue = 0;
+		int iResult = Module1.cblComputeMCUChecksum(iCANInterfaceHandle, &ulValue);
+
+		if (iResult != 0)
+		{
+			throw new Exception("CANbootloaderNetLib. Error in cblNetComputeMCUChecksum: " + iResult);
+		}
+		ulChecksum = ulValue;
+	}
+ }
+
  public void cblNetCloseCANInterface(int iCANInterfaceHandle)
  {
          int iResult = Module1.cblCloseCANInterface(iCANInterfaceHandle);       

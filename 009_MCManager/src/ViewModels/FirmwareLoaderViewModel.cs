@@ -1120,15 +1120,15 @@ namespace MCManager.ViewModels
             if (deviceName.ToLowerInvariant().Contains("kvaser") &&
                 !deviceName.ToLowerInvariant().Contains("virtual"))
             {
-                eInterface = ECANInterface.enumCANNETKVASER;
+                eInterface = ECANInterface.KVaser;
             }
             else if (deviceName.ToLowerInvariant().Contains("pcan"))
             {
-                eInterface = ECANInterface.enumCANNETPCAN;
+                eInterface = ECANInterface.PCan;
             }
             else if (deviceName.ToLowerInvariant().Contains("usb-to-can"))
             {
-                eInterface = ECANInterface.enumCANNETIXXAT;
+                eInterface = ECANInterface.Ixxat;
             }
             else
             {
@@ -1144,22 +1144,22 @@ namespace MCManager.ViewModels
             switch (eBaudRate)
             {
                 case BaudRate.BaudRate_1M:
-                    eCANBaudrate = ECANBaudrate.enumCANBaudrate1MHz;
+                    eCANBaudrate = ECANBaudrate.BRate_1M;
                     break;
                 case BaudRate.BaudRate_500k:
-                    eCANBaudrate = ECANBaudrate.enumCANBaudrate500kHz;
+                    eCANBaudrate = ECANBaudrate.BRate_500K;
                     break;
                 case BaudRate.BaudRate_250k:
-                    eCANBaudrate = ECANBaudrate.enumCANBaudrate250kHz;
+                    eCANBaudrate = ECANBaudrate.BRate_250K;
                     break;
                 case BaudRate.BaudRate_125k:
-                    eCANBaudrate = ECANBaudrate.enumCANBaudrate125kHz;
+                    eCANBaudrate = ECANBaudrate.BRate_125K;
                     break;
                 case BaudRate.BaudRate_100k:
-                    eCANBaudrate = ECANBaudrate.enumCANBaudrate100kHz;
+                    eCANBaudrate = ECANBaudrate.BRate_100K;
                     break;
                 case BaudRate.BaudRate_50k:
-                    eCANBaudrate = ECANBaudrate.enumCANBaudrate50kHz;
+                    eCANBaudrate = ECANBaudrate.BRate_50K;
                     break;
                 default:
                     throw new Exception("BaudRate value not available");

@@ -391,10 +391,10 @@ namespace GardeVex.ViewModels
         {
             switch (sBaudRate)
             {
-                case sCBaudRate1M: return ECANBaudrate.eCANBR_1M;
-                case sCBaudRate500K: return ECANBaudrate.eCANBR_500K;
-                case sCBaudRate250K: return ECANBaudrate.eCANBR_250K;
-                case sCBaudRate125K: return ECANBaudrate.eCANBR_125K;
+                case sCBaudRate1M: return ECANBaudrate.BRate_1M;
+                case sCBaudRate500K: return ECANBaudrate.BRate_500K;
+                case sCBaudRate250K: return ECANBaudrate.BRate_250K;
+                case sCBaudRate125K: return ECANBaudrate.BRate_125K;
             }
 
             // Reached for any text not in the four constants, including a null BaudRate.
@@ -405,9 +405,9 @@ namespace GardeVex.ViewModels
         {
             switch (u32Driver)
             {
-                case u32CKVaserDriver: return ECANInterface.eCANIF_KVASER_DIRECT;
-                case u32CPeakDriver: return ECANInterface.eCANIF_PEAK_DIRECT;
-                case u32CIXXATDriver: return ECANInterface.eCANIF_IXXAT_DIRECT;
+                case u32CKVaserDriver: return ECANInterface.KVaser;
+                case u32CPeakDriver: return ECANInterface.PCan;
+                case u32CIXXATDriver: return ECANInterface.Ixxat;
                 default: throw new Exception("Interface driver not valid: " + u32Driver);
             }
         }
@@ -526,7 +526,7 @@ namespace GardeVex.ViewModels
                     }));
                 }
 
-                cblNetLib.cblNetOpenCANInterface(ECANFormat.eCANFormat_2_0, eCanInterface, 0, 0, eECANBaudrae, ref iCANProtocolID);   
+                cblNetLib.cblNetOpenCANInterface(ECANFormat.Can20A, eCanInterface, 0, 0, eECANBaudrae, ref iCANProtocolID);   
                 bIsOpenCANInterface = true;
 
                 // Reset failures are ignored; cblNetMCUConnect below then decides whether the node
