@@ -48,7 +48,7 @@ namespace Telerik.Windows.Controls
         {
             base.OnAutoGeneratingColumn(e);
             if (e.Column is DataGridTextColumn text)
-                e.Column = new GridViewColumn { Header = text.Header, Binding = text.Binding, IsReadOnly = text.IsReadOnly, UniqueName = e.PropertyName };
+                e.Column = new GridViewColumn { Header = text.Header, Binding = text.Binding, SortMemberPath = text.SortMemberPath, IsReadOnly = text.IsReadOnly, UniqueName = e.PropertyName };
         }
 
         // An edit is committed only when CellValidating leaves IsValid set; otherwise the cell stays
