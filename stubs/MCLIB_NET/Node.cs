@@ -55,7 +55,7 @@ namespace MCLIB_NET
         uint _timeout;
         internal Channel Channel;
 
-        /// <summary>The object that holds the node ID (sub-index 1) and the baud rate code (sub-index 2).</summary>
+        /// <summary>The object whose sub-index 1 holds the node ID: 0x2001 on CAN, 0x2000 on a serial port.</summary>
         readonly uint _communicationIndex;
 
         protected Node(byte nodeId, uint communicationIndex)
@@ -77,10 +77,12 @@ namespace MCLIB_NET
         static ulong Key(uint index, byte subIndex) => ((ulong)index << 8) | subIndex;
 
         /// <summary>Sets an object without going through the bus: no open channel needed, no event.</summary>
-        internal void Set(uint index, byte subIndex, object value) => _objects[Key(index, subIndex)] = value is string ? value : Bits(value);
+        internal void Set(uint index, byte subIndex, object value) { lock (_objects) _objects[Key(index, subIndex)] = value is string ? value : Bits(value); }
 
         /// <summary>The stored value as its 64-bit pattern (0 for an unwritten or text object).</summary>
-        internal long Raw(uint index, byte subIndex) => _objects.TryGetValue(Key(index, subIndex), out object v) && v is ulong u ? unchecked((long)u) : 0;
+        internal long Raw(uint index, byte subIndex) => Get(index, subIndex) is ulong u ? unchecked((long)u) : 0;
+
+        object Get(uint index, byte subIndex) { lock (_objects) return _objects.TryGetValue(Key(index, subIndex), out object v) ? v : null; }
 
         static ulong Bits(object value) => value is ulong u ? u : unchecked((ulong)Convert.ToInt64(value));
 
@@ -110,8 +112,7 @@ namespace MCLIB_NET
         public string ReadString(uint index, byte subIndex, uint timeout = 0)
         {
             CheckOpen();
-            _objects.TryGetValue(Key(index, subIndex), out object v);
-            string text = v as string ?? Raw(index, subIndex).ToString();
+            string text = Get(index, subIndex) as string ?? Raw(index, subIndex).ToString();
             Raise(index, subIndex, (uint)text.Length, 0, true);
             return text;
         }
@@ -126,17 +127,18 @@ namespace MCLIB_NET
         /// <summary>Handlers run on the caller's thread; what they throw stays on the library's side.</summary>
         void Raise(uint index, byte subIndex, uint size, long data, bool isRead)
         {
-            var handlers = _handlers.Concat(_objectHandlers.Where(h => h.Key == Key(index, subIndex)).Select(h => h.Value)).ToList();
+            List<INode.NodeEventHandlerDelegate> handlers;
+            lock (_handlers) handlers = _handlers.Concat(_objectHandlers.Where(h => h.Key == Key(index, subIndex)).Select(h => h.Value)).ToList();
             foreach (var handler in handlers)
                 try { handler(u8NodeID, index, subIndex, size, data, isRead); } catch { }
         }
 
-        public void AttachNodeEventHandler(INode.NodeEventHandlerDelegate handler) => _handlers.Add(handler);
-        public void DetachNodeEventHandler(INode.NodeEventHandlerDelegate handler) => _handlers.Remove(handler);
+        public void AttachNodeEventHandler(INode.NodeEventHandlerDelegate handler) { lock (_handlers) _handlers.Add(handler); }
+        public void DetachNodeEventHandler(INode.NodeEventHandlerDelegate handler) { lock (_handlers) _handlers.Remove(handler); }
         public void AttachSpecificObjectEventHandler(uint index, byte subIndex, INode.NodeEventHandlerDelegate handler)
-            => _objectHandlers.Add(new KeyValuePair<ulong, INode.NodeEventHandlerDelegate>(Key(index, subIndex), handler));
+        { lock (_handlers) _objectHandlers.Add(new KeyValuePair<ulong, INode.NodeEventHandlerDelegate>(Key(index, subIndex), handler)); }
         public void DetachSpecificObjectEventHandler(uint index, byte subIndex, INode.NodeEventHandlerDelegate handler)
-            => _objectHandlers.Remove(new KeyValuePair<ulong, INode.NodeEventHandlerDelegate>(Key(index, subIndex), handler));
+        { lock (_handlers) _objectHandlers.Remove(new KeyValuePair<ulong, INode.NodeEventHandlerDelegate>(Key(index, subIndex), handler)); }
 
         public void ChangeNodeID(byte nodeId)
         {
@@ -149,7 +151,7 @@ namespace MCLIB_NET
         public void ChangeCANopenBaudRate(Enum baudRate) => Write(0x2001, 2, Convert.ToByte(baudRate));
         public void ChangeUARTBaudRate(Enum baudRate) => Write(0x2000, 2, Convert.ToByte(baudRate));
 
-        public void SaveAllParametersToNonVolatileMemory() { CheckOpen(); _nonVolatile = new Dictionary<ulong, object>(_objects); }
+        public void SaveAllParametersToNonVolatileMemory() { CheckOpen(); lock (_objects) _nonVolatile = new Dictionary<ulong, object>(_objects); }
         public void SetCommunicationTimeout(uint timeout) => _timeout = timeout;
 
         T Test<T>() where T : ObjectsTest, new()
