@@ -4,7 +4,7 @@ using MCManager.Models;
 using MCManager.Views;
 using MCTools.Views;
 using MCTools.Views.SensorlessViews;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -204,7 +204,7 @@ namespace NavigationManager.Models
                         }
                         catch (Exception e)
                         {
-                            MCManagerClass.ShowError("Unable to open Custom App window 1: " + e.Message);
+                            MCManagerClass.ShowError("Unable to open Guided Tuning window: " + e.Message);
                         }
                         break;
                     case "COMPOSER":
@@ -280,7 +280,7 @@ namespace NavigationManager.Models
                         }
                         catch (Exception e)
                         {
-                            MCManagerClass.ShowError("Unable to open Custom App window 1: " + e.Message);
+                            MCManagerClass.ShowError("Unable to open Sensorless window: " + e.Message);
                         }
                         break;
                     case "OPTIONS":

@@ -1,6 +1,6 @@
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
+using CommonServiceLocator;
+using Unity;
 using MCManager.Models;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
@@ -121,7 +121,7 @@ namespace NavigationManager.ViewModels
 					{
 						// The IO configuration category is written twice in a row, every other
 						// category once.
-						if ( treeItem.AssociatedCategory == Category.IOConfiguration )
+						if ( treeItem.AssociatedCategory == Category.IO )
 						{
 							MCManager.Models.CategoryHelper.WriteParametersOfCategory( (Category)treeItem.AssociatedCategory, targetMC, false, true, true, CategoryHelper.GetFriendlyCategoryInfo( (Category)treeItem.AssociatedCategory, targetMC, true ) );
 						}
