@@ -1,4 +1,3 @@
-using MCManager.Resources;
 
 namespace MCManager
 {

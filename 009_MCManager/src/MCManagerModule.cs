@@ -1,7 +1,7 @@
 using Microsoft.Practices.Prism.Modularity;
 using System;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Windows.Controls;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.Navigation;
@@ -35,6 +35,11 @@ namespace MCManager
             // these views by name.
             _container.RegisterType<Object, OnlineStartView>("OnlineStartView");
             _container.RegisterType<Object, OnlineMCView>("OnlineMCView");
+            _container.RegisterType<Object, StartView>("StartView");
+            _container.RegisterType<Object, OfflineStartView>("OfflineStartView");
+            _container.RegisterType<Object, OfflineMCView>("OfflineMCView");
+            _container.RegisterType<Object, SelectXddView>("SelectXddView");
+            _container.RegisterType<Object, MapToOnlineView>("MapToOnlineView");
 
             // View discovery: the factory runs when MainRegion is created, so the start view is
             // resolved then, not during Initialize.

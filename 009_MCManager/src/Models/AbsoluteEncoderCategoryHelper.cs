@@ -1,12 +1,8 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using MCCommunicationInterface;
 using MCLocalization;
 using MCManager.ViewModels.ViewHelpers;
-using MCSystemDefinitions;
-using MCSystemDriver;
-using MCSystemManager;
 
 namespace MCManager.Models
 {

@@ -19,11 +19,11 @@ namespace MCManager.Models
         private const string POSITION_SENSOR_FRIENDLY_TEXT = "Position sensor";
         private const string VELOCITY_SENSOR_FRIENDLY_TEXT = "Velocity sensor";
 
-        private MCControllerClasses.MCObject _motorTypeObject;
-        private MCControllerClasses.MCObject _brakeAvailableObject;
-        private MCControllerClasses.MCObject _shuntAvailableObject;
-        private MCControllerClasses.MCObject _positionSensorObject;
-        private MCControllerClasses.MCObject _velocitySensorObject;
+        private MCObject _motorTypeObject;
+        private MCObject _brakeAvailableObject;
+        private MCObject _shuntAvailableObject;
+        private MCObject _positionSensorObject;
+        private MCObject _velocitySensorObject;
 
         public ActuatorCategoryHelper(MotionController motionController) : base(motionController)
         {
@@ -36,7 +36,7 @@ namespace MCManager.Models
         /// motor type and then possibly overridden by velocity sensor, so when both are passed the
         /// velocity sensor decides.
         /// </summary>
-        private static void UpdateModelFromMCObjects(MotionController motionController, bool onlyUpdateDriveModel, MCControllerClasses.MCObject motorTypeObject = null, MCControllerClasses.MCObject brakeAvailableObject = null, MCControllerClasses.MCObject positionSensorObject = null, MCControllerClasses.MCObject velocitySensorObject = null, MCControllerClasses.MCObject shuntAvailableObject = null)
+        private static void UpdateModelFromMCObjects(MotionController motionController, bool onlyUpdateDriveModel, MCObject motorTypeObject = null, MCObject brakeAvailableObject = null, MCObject positionSensorObject = null, MCObject velocitySensorObject = null, MCObject shuntAvailableObject = null)
         {
             if (motorTypeObject != null)
             {
@@ -158,41 +158,41 @@ namespace MCManager.Models
         /// splits successes from errors. An exception stops the remaining reads and is handled by
         /// the caller.
         /// </summary>
-        protected override ObservableCollection<MCControllerClasses.MCObjectIOResult> ReadParametersFromDrive()
+        protected override ObservableCollection<MCObjectIOResult> ReadParametersFromDrive()
         {
-            ObservableCollection<MCControllerClasses.MCObjectIOResult> ioObjectsErrors = new ObservableCollection<MCControllerClasses.MCObjectIOResult>();
+            ObservableCollection<MCObjectIOResult> ioObjectsErrors = new ObservableCollection<MCObjectIOResult>();
 
             if (_motorTypeObject != null)
             {
-                MCControllerClasses.MCObjectIOResult ioResult = _motionController.readMCObjectFromNetworkConfirmed(_motorTypeObject);
+                MCObjectIOResult ioResult = _motionController.readMCObjectFromNetworkConfirmed(_motorTypeObject);
                 UpdateModelFromMCObjects(_motionController, false, ioResult.Object);
                 ioObjectsErrors.Add(ioResult);
             }
 
             if (_brakeAvailableObject != null)
             {
-                MCControllerClasses.MCObjectIOResult ioResult = _motionController.readMCObjectFromNetworkConfirmed(_brakeAvailableObject);
+                MCObjectIOResult ioResult = _motionController.readMCObjectFromNetworkConfirmed(_brakeAvailableObject);
                 UpdateModelFromMCObjects(_motionController, false, brakeAvailableObject: ioResult.Object);
                 ioObjectsErrors.Add(ioResult);
             }
 
             if (_shuntAvailableObject != null)
             {
-                MCControllerClasses.MCObjectIOResult ioResult = _motionController.readMCObjectFromNetworkConfirmed(_shuntAvailableObject);
+                MCObjectIOResult ioResult = _motionController.readMCObjectFromNetworkConfirmed(_shuntAvailableObject);
                 UpdateModelFromMCObjects(_motionController, false, shuntAvailableObject: ioResult.Object);
                 ioObjectsErrors.Add(ioResult);
             }
 
             if (_positionSensorObject != null)
             {
-                MCControllerClasses.MCObjectIOResult ioResult = _motionController.readMCObjectFromNetworkConfirmed(_positionSensorObject);
+                MCObjectIOResult ioResult = _motionController.readMCObjectFromNetworkConfirmed(_positionSensorObject);
                 UpdateModelFromMCObjects(_motionController, false, positionSensorObject: ioResult.Object);
                 ioObjectsErrors.Add(ioResult);
             }
 
             if (_velocitySensorObject != null)
             {
-                MCControllerClasses.MCObjectIOResult ioResult = _motionController.readMCObjectFromNetworkConfirmed(_velocitySensorObject);
+                MCObjectIOResult ioResult = _motionController.readMCObjectFromNetworkConfirmed(_velocitySensorObject);
                 UpdateModelFromMCObjects(_motionController, false, velocitySensorObject: ioResult.Object);
                 ioObjectsErrors.Add(ioResult);
             }
@@ -201,9 +201,9 @@ namespace MCManager.Models
         }
 
         // The exceptions are not catched to be caught by the calling method
-        protected override ObservableCollection<MCControllerClasses.MCObjectIOResult> WriteParametersToDrive(ObservableCollection<ReviewParameterInfo> reviewValues)
+        protected override ObservableCollection<MCObjectIOResult> WriteParametersToDrive(ObservableCollection<ReviewParameterInfo> reviewValues)
         {
-            ObservableCollection<MCControllerClasses.MCObjectIOResult> ioObjectsErrors = new ObservableCollection<MCControllerClasses.MCObjectIOResult>();
+            ObservableCollection<MCObjectIOResult> ioObjectsErrors = new ObservableCollection<MCObjectIOResult>();
 
             // Motor type
             ReviewParameterInfo motorTypeValue = reviewValues.FirstOrDefault(value => value.Name == MOTOR_TYPE_FRIENDLY_TEXT);
@@ -212,7 +212,7 @@ namespace MCManager.Models
                 // The dictionary object is written as it currently stands. Its value must already
                 // hold the user's setting, for example through
                 // UpdateDictionaryFromApplicationModel before writing.
-                MCControllerClasses.MCObjectIOResult ioResult = _motionController.writeMCObjectToNetworkConfirmed(_motorTypeObject);
+                MCObjectIOResult ioResult = _motionController.writeMCObjectToNetworkConfirmed(_motorTypeObject);
                 // true: only the sync model takes the written result, so the user's value is not
                 // replaced by what comes back from the drive.
                 UpdateModelFromMCObjects(_motionController, true, ioResult.Object);
@@ -224,7 +224,7 @@ namespace MCManager.Models
             ReviewParameterInfo brakeAvailableValue = reviewValues.FirstOrDefault(value => value.Name == BRAKE_AVAILABLE_FRIENDLY_TEXT);
             if (brakeAvailableValue != null && brakeAvailableValue.IsActive == true)
             {
-                MCControllerClasses.MCObjectIOResult ioResult = _motionController.writeMCObjectToNetworkConfirmed(_brakeAvailableObject);
+                MCObjectIOResult ioResult = _motionController.writeMCObjectToNetworkConfirmed(_brakeAvailableObject);
                 UpdateModelFromMCObjects(_motionController, true, brakeAvailableObject: ioResult.Object);
                 ioObjectsErrors.Add(ioResult);
             }
@@ -233,7 +233,7 @@ namespace MCManager.Models
             ReviewParameterInfo shuntAvailableValue = reviewValues.FirstOrDefault(value => value.Name == SHUNT_AVAILABLE_FRIENDLY_TEXT);
             if (shuntAvailableValue != null && shuntAvailableValue.IsActive == true)
             {
-                MCControllerClasses.MCObjectIOResult ioResult = _motionController.writeMCObjectToNetworkConfirmed(_shuntAvailableObject);
+                MCObjectIOResult ioResult = _motionController.writeMCObjectToNetworkConfirmed(_shuntAvailableObject);
                 UpdateModelFromMCObjects(_motionController, true, shuntAvailableObject: ioResult.Object);
                 ioObjectsErrors.Add(ioResult);
             }
@@ -242,7 +242,7 @@ namespace MCManager.Models
             ReviewParameterInfo positionSensorValue = reviewValues.FirstOrDefault(value => value.Name == POSITION_SENSOR_FRIENDLY_TEXT);
             if (positionSensorValue != null && positionSensorValue.IsActive == true)
             {
-                MCControllerClasses.MCObjectIOResult ioResult = _motionController.writeMCObjectToNetworkConfirmed(_positionSensorObject);
+                MCObjectIOResult ioResult = _motionController.writeMCObjectToNetworkConfirmed(_positionSensorObject);
                 UpdateModelFromMCObjects(_motionController, true, positionSensorObject: ioResult.Object);
                 ioObjectsErrors.Add(ioResult);
             }
@@ -251,7 +251,7 @@ namespace MCManager.Models
             ReviewParameterInfo velocitySensorvalue = reviewValues.FirstOrDefault(value => value.Name == VELOCITY_SENSOR_FRIENDLY_TEXT);
             if (velocitySensorvalue != null && velocitySensorvalue.IsActive == true)
             {
-                MCControllerClasses.MCObjectIOResult ioResult = _motionController.writeMCObjectToNetworkConfirmed(_velocitySensorObject);
+                MCObjectIOResult ioResult = _motionController.writeMCObjectToNetworkConfirmed(_velocitySensorObject);
                 UpdateModelFromMCObjects(_motionController, true, velocitySensorObject: ioResult.Object);
                 ioObjectsErrors.Add(ioResult);
             }

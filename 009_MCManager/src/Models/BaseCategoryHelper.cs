@@ -21,10 +21,10 @@ namespace MCManager.Models
         protected abstract bool AreNotSynchedValues();
 
         // UPDATE from the drive
-        protected abstract ObservableCollection<MCControllerClasses.MCObjectIOResult> ReadParametersFromDrive();
+        protected abstract ObservableCollection<MCObjectIOResult> ReadParametersFromDrive();
 
         // WRITE to the drive
-        protected abstract ObservableCollection<MCControllerClasses.MCObjectIOResult> WriteParametersToDrive(ObservableCollection<ReviewParameterInfo> reviewValues);
+        protected abstract ObservableCollection<MCObjectIOResult> WriteParametersToDrive(ObservableCollection<ReviewParameterInfo> reviewValues);
 
         // UPDATE from/to the application
         protected abstract void UpdateDictionaryFromApplicationModel();
@@ -75,7 +75,7 @@ namespace MCManager.Models
         }
 
         // UPDATE from the drive
-        public ObservableCollection<MCControllerClasses.MCObjectErrorInfo> ReadParametersFromDrive(MotionController motionController, bool printErrors)
+        public ObservableCollection<MCObjectErrorInfo> ReadParametersFromDrive(MotionController motionController, bool printErrors)
         {
             // Model setters fire while values are read and call
             // UpdateDictionaryFromApplicationModel. This flag makes those calls no-ops so that
@@ -83,7 +83,7 @@ namespace MCManager.Models
             _isReadingParameters = true;
             UpdateMotionController(motionController);
 
-            ObservableCollection<MCControllerClasses.MCObjectIOResult> ioObjectsErrors = null;
+            ObservableCollection<MCObjectIOResult> ioObjectsErrors = null;
 
             try
             {
@@ -94,11 +94,11 @@ namespace MCManager.Models
                 MCManagerClass.ShowError(motionController, exc.Message);
                 // After a failure, the steps below run with an empty list, so nothing is stored
                 // and no errors are returned.
-                ioObjectsErrors = new ObservableCollection<MCControllerClasses.MCObjectIOResult>();
+                ioObjectsErrors = new ObservableCollection<MCObjectIOResult>();
             }
 
-            ObservableCollection<MCControllerClasses.MCObject> successObjects = _motionController.getObjectsfromIOResult(ioObjectsErrors);
-            ObservableCollection<MCControllerClasses.MCObjectErrorInfo> errorsObjects = _motionController.getErrorsfromIOResult(ioObjectsErrors);
+            ObservableCollection<MCObject> successObjects = _motionController.getObjectsfromIOResult(ioObjectsErrors);
+            ObservableCollection<MCObjectErrorInfo> errorsObjects = _motionController.getErrorsfromIOResult(ioObjectsErrors);
 
             if (printErrors && errorsObjects.Count > 0)
             {
@@ -114,7 +114,7 @@ namespace MCManager.Models
         }
 
         // WRITE to the drive
-        public ObservableCollection<MCControllerClasses.MCObjectErrorInfo> WriteParametersToDrive(
+        public ObservableCollection<MCObjectErrorInfo> WriteParametersToDrive(
             MotionController motionController, 
             bool commitParameters, 
             bool printErrors, 
@@ -140,7 +140,7 @@ namespace MCManager.Models
                 reviewValues = reviewValuesFiltered;
             }
 
-            ObservableCollection<MCControllerClasses.MCObjectIOResult> ioObjectsErrors = null;
+            ObservableCollection<MCObjectIOResult> ioObjectsErrors = null;
 
             try
             {
@@ -156,11 +156,11 @@ namespace MCManager.Models
             catch (Exception exc)
             {
                 MCManagerClass.ShowError(motionController, exc.Message);
-                ioObjectsErrors = new ObservableCollection<MCControllerClasses.MCObjectIOResult>();
+                ioObjectsErrors = new ObservableCollection<MCObjectIOResult>();
             }
 
-            ObservableCollection<MCControllerClasses.MCObject> successObjects = _motionController.getObjectsfromIOResult(ioObjectsErrors);
-            ObservableCollection<MCControllerClasses.MCObjectErrorInfo> errorsObjects = _motionController.getErrorsfromIOResult(ioObjectsErrors);
+            ObservableCollection<MCObject> successObjects = _motionController.getObjectsfromIOResult(ioObjectsErrors);
+            ObservableCollection<MCObjectErrorInfo> errorsObjects = _motionController.getErrorsfromIOResult(ioObjectsErrors);
 
             if (printErrors && errorsObjects.Count > 0)
             {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using MCManager.Models.Enums;
-using MCManager.MotionControllerSDK;
 using MCManager.ViewModels.ViewHelpers;
 
 namespace MCManager.Models

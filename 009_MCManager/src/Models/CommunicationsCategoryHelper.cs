@@ -1,5 +1,4 @@
 using MCLocalization.Resources;
-using MCManager.Annotations;
 using MCManager.ViewModels.ViewHelpers;
 using System;
 using System.Collections.ObjectModel;

@@ -1,24 +1,13 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using CANopenLib;
-using MCLIB;
 using MCManager.Models;
-using MCManager.Models.Commands;
-using MCManager.Models.Communication;
 using MCManager.Models.Enums;
 using MCManager.ViewModels;
-using MCManager.ViewModels.GeneralWindow;
-using MCManager.ViewModels.Notification;
 using MCManager.ViewModels.ViewHelpers;
 using MCManager.Views;
-using MCManager.Views.GeneralWindow;
 using Telerik.Windows.Controls;
-using MCManager.ViewModels.MotorsCondition;
-using MCManager.Views.MotorsEvaluation;
 using System.Windows;
-using MCManager.Views.Wizard.DCWindow;
-using MCManager.ViewModels.Wizard.DCWizardVM;
 
 namespace MCManager.Models
 {

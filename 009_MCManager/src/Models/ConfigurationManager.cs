@@ -67,6 +67,7 @@ namespace MCManager.Models
         public const string sCVelocityTuningEnabled = "VelocityTuningEnabled";
         public const string sCElectricalCompatibilityTestEnabled = "ElectricalCompatibilityTestEnabled";
         public const string sCVersionUpdaterEnabled = "VersionUpdaterEnabled";
+        public const string sCLanguage = "Language";
         #endregion Attributes
 
 
@@ -197,6 +198,7 @@ namespace MCManager.Models
                 _configValues[sCPositionTuningEnabled] = true;
                 _configValues[sCElectricalCompatibilityTestEnabled] = false;
                 _configValues[sCVersionUpdaterEnabled] = true;
+                _configValues[sCLanguage] = "en-US";
             }
             catch (Exception)
             {

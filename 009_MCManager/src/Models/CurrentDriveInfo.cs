@@ -1,8 +1,6 @@
 using MCLIB_NET;
 using MCLocalization.Resources;
-using MCLocalization.Resources.Constants;
 using MCManager.Models.Enums;
-using MCManager.Utilities;
 using MCManager.ViewModels;
 using MCManager.Views;
 using System;

@@ -6,7 +6,6 @@ using MCLocalization.Resources;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Practices.Unity;
-using MCLocalization.Resources.Constants;
 
 namespace MCManager.Models
 {

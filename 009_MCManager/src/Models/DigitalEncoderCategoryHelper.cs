@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using MCManager.Models.Serialization;
 using MCManager.ViewModels.ViewHelpers;
 
 namespace MCManager.Models

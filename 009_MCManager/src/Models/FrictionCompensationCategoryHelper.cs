@@ -1,5 +1,3 @@
-using MCManager.Models.Constant;
-using MCManager.Services;
 using MCManager.ViewModels.ViewHelpers;
 using System;
 using System.Collections.ObjectModel;

@@ -28,7 +28,7 @@ namespace MCManager.Models
         /// </summary>
         public void InitializeOrUpdateRegisters(MotionController mc)
         {
-            MCControllerClasses.MCObject tmp;
+            MCObject tmp;
 
             // max voltage
             tmp = mc.getObjectByIndex("0x2FF0", "0x08");

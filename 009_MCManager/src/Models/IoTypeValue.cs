@@ -1,4 +1,3 @@
-using MCManager.Resources;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

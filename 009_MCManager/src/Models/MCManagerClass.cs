@@ -169,11 +169,11 @@ namespace MCManager.Models
             {
                 if (value == true)
                 {
-                    OnlineViewShow(null, null);
+                    OnlineViewShow?.Invoke(null, null);
                 }
                 else
                 {
-                    OnlineViewHidden(null, null);
+                    OnlineViewHidden?.Invoke(null, null);
                 }
             }
         }
@@ -813,7 +813,7 @@ namespace MCManager.Models
                             try
                             {
                                 MotionController mc_temp = createOfflineMCFromXDD("temp", GetCurrentDirectory() + "\\xdd\\" + info.XddFilename);
-                                ObjectListContainer objCont = mc_temp.getObjectByIndex("0x2FF6", "0x2");
+                                MCObject objCont = mc_temp.getObjectByIndex("0x2FF6", "0x2");
 
                                 if (objCont != null)
                                 {
@@ -848,14 +848,14 @@ namespace MCManager.Models
                                     // Not supported or error
                                     info.CANopenBaudRate = Enums.BaudRate.BaudRate_1M; // Assumed 1M
                                 }
-
-                                // Baud rate used to find the Controller
-                                info.CurrentCANopenBaudRate = eCANopenBaudRate;
                             }
                             else
                             {
                                 info.CANopenBaudRate = Enums.BaudRate.BaudRate_1M; // Not supported - assumed 1M
                             }
+
+                            // Baud rate used to find the Controller (the channel is opened at it on connect)
+                            info.CurrentCANopenBaudRate = eCANopenBaudRate;
        
                             // Check prerequisites to update node baudrate
                             if (nodes[j].DriveCapabilities.SupportedCommunicationInterfaces.Contains(ECommunicationInterfacesManaged.UART))
@@ -1048,6 +1048,17 @@ namespace MCManager.Models
         public void addOfflineMC(MotionController mc)
         {
             this.OfflineMControllers.Add(mc);
+        }
+
+        /// <summary>
+        /// A drive found by the scan, with its dictionary from the xdd, connected; null when the
+        /// connection cannot be opened.
+        /// </summary>
+        public MotionController createOnlineMC(String name, MCOnlineInfo info, String xdd_filename)
+        {
+            MotionController mc = new MotionController(name, MotionControllerType.Online, info);
+            mc.loadValuesFromXDD(xdd_filename);
+            return mc.connect() ? mc : null;
         }
 
         public MotionController createOfflineMCFromXDD(String name, String xdd_filename)

@@ -3,7 +3,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel.DataAnnotations;
 using Telerik.Windows.Controls;
-using MCManager.Properties;
 
 namespace MCManager.Models
 {

@@ -24,6 +24,11 @@ namespace MCManager.Models
             this._errorFound = false;
         }
 
+        /// <summary>
+        /// A successful result for the object.
+        /// </summary>
+        public MCObjectIOResult(MCObject mc_object) : this(mc_object, null) { }
+
         public MCObjectIOResult(MCObject mc_object, MCObjectErrorInfo error_info)
         {
             this._object = mc_object;

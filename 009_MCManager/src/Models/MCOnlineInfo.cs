@@ -145,7 +145,7 @@ namespace MCManager.Models
             set
             {
                 _driveInformation = value;
-                OnPropertyChanged("DriveInformation");
+                OnPropertyChanged("DriveInfo");
             }
         }
 

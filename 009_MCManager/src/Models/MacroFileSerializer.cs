@@ -78,7 +78,7 @@ namespace MCManager.Models
                             // Append comments
                             if (commentSplit.Length > 2)
                             {
-                                sMacroComment = commentSplit[2];
+                                sMacroComment = commentSplit[2].Trim();
                             }
 
                             // End of macro ?
@@ -114,8 +114,8 @@ namespace MCManager.Models
                     }
                 }
 
-                // Conclude last macro
-                if (newMacro != null && sMacroIndex != "" && sMacroSubindex != "")
+                // Conclude last macro (the "//" line closing it has already cleared the index)
+                if (newMacro != null && newMacro.Instructions.Count > 0)
                 {
                     result.Add(newMacro);
                 }

@@ -1,6 +1,5 @@
 using MCLIB_NET;
 using MCLocalization;
-using MCManager.Configuration;
 using MCManager.Models.Enums;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.ServiceLocation;
@@ -206,7 +205,7 @@ namespace MCManager.Models
         public uint U32LastEmergencyError { get; set; }
 
         // Constructor
-        public MotionController(string name, MotionControllerType type, MCOnlineInfo online_info)
+        public MotionController(string name, MotionControllerType type, MCOnlineInfo online_info = null)
         {
             // Save unique id. This id is used to discriminate object when there are two or more
             // objects of the same drive, for example Digit1 and Digit11.
@@ -498,7 +497,7 @@ namespace MCManager.Models
             set
             {
                 this._bDecimalValues = value;
-                this.OnPropertyChanged("IsDecimal");
+                this.OnPropertyChanged("DecimalValues");
             }
         }
 

@@ -237,7 +237,7 @@ namespace MCManager.Models
             private set
             {
                 _homing = value;
-                OnPropertyChanged("HommingSettings");
+                OnPropertyChanged("HomingSettings");
             }
         }
 

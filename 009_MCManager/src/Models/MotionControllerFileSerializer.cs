@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Text;
-using MCLib.Resources;
 using MCManager.Models.Enums;
 using System.IO;
 using System.Xml;

@@ -14,7 +14,6 @@ using System.Windows.Threading;
 using Telerik.Windows.Controls;
 using MCLIB_NET;
 using MCManager.Models.Enums;
-using MCManager.GUI;
 using System.Xml.Linq;
 
 namespace MCManager.Models

@@ -1,9 +1,6 @@
 using static System.Windows.Visibility;
 using MCManager.Models.Enums;
-using MCManager.Data;
-using MCManager.Constants;
 using System.Windows;
-using MCManager.UserControls;
 using System;
 
 namespace MCManager.Models

@@ -1,5 +1,4 @@
 using MCLIB_NET;
-using MCManager.Globalization;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
-using MCManager.MCL;
 using MCManager.ViewModels.ViewHelpers;
 using MCLocalization;
 

@@ -4,7 +4,6 @@
  * Description: Contains Model for brake settings							*
  ****************************************************************************/
 
-using MCManager.Services;
 using System;
 using System.Collections.ObjectModel;
 using Telerik.Windows.Controls;

@@ -2,7 +2,6 @@ using System.Windows;
 using CANbootloaderNetLib;
 using Telerik.Windows.Data;
 using Telerik.Windows.Controls;
-using MCLocalization_NET_Library;
 using System.Windows.Controls.Primitives;
 using System.ComponentModel.DataAnnotations;
 using System.Xml.Serialization;
@@ -14,7 +13,6 @@ using System.Runtime.CompilerServices;
 using Telerik.Windows.Chart;
 using Telerik.Windows.Controls.ChartView;
 using Newtonsoft.Json;
-using MCManager.Commands;
 namespace MCManager.Models
 {
     /// <summary>

@@ -3,10 +3,7 @@ using System.Collections.ObjectModel;
 using Telerik.Windows.Controls;
 using System.Linq;
 using System.Collections.Generic;
-using MCManager.Models.Profiler;
 using MCManager.Models;
-using MCManager.Properties;
-using MCManager.SDKFunctionsHelpers;
 
 namespace MCManager.Models
 {

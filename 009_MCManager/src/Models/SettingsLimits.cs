@@ -1,8 +1,6 @@
 using Telerik.Windows.Controls;
 using System.Windows;
-using COMMNETAPINET;
 
-using CONTLIBNETAPINET;
 
 namespace MCManager.Models
 {

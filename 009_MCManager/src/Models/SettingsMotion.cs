@@ -8,7 +8,6 @@ using System.IO.IsolatedStorage;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 using Telerik.Windows.Controls;
-using MCManager.Models.Resources.Languages.Alerts;
 
 namespace MCManager.Models
 {

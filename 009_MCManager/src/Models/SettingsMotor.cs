@@ -7,7 +7,6 @@ namespace MCManager.Models
     using System.ComponentModel;
     using System.Linq;
     using MCManager.Models.Enums;
-    using MCManager.Resources;
     using Telerik.Windows.Controls;
     using MCManager.ViewModels.ViewHelpers;
 

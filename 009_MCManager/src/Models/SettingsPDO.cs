@@ -5,7 +5,6 @@
  ****************************************************************************/
 
 using System.Collections.Generic;
-using MCManager.Services;
 using Telerik.Windows.Controls;
 
 namespace MCManager.Models

@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using System.Xml.Schema;
 using System.ComponentModel;
 using Telerik.Windows.Controls;
-using MCManager.Models.Resources.Languages.Alerts;
 
 namespace MCManager.Models
 {

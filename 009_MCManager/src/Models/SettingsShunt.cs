@@ -1,5 +1,3 @@
-using MCManager.Constants;
-using MCManager.Data;
 using MCManager.Models.Enums;
 using System;
 using System.Collections.ObjectModel;

@@ -1,4 +1,3 @@
-using MCLib;
 using MCManager.ViewModels.ViewHelpers;
 using System;
 using System.Collections.ObjectModel;

@@ -8,7 +8,6 @@ using System.Collections.ObjectModel;
 using MCLocalization.Resources;
 using System.Windows;
 using System.Windows.Media;
-using MCCustomElementsLib;
 using MCLIB_NET.DataTransmission;
 using System.Threading;
 using System.Windows.Threading;

@@ -1,5 +1,3 @@
-using MCLibrary;
-using MCManager.I18n;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -400,7 +400,7 @@ namespace MCManager.Models
 
                     // "-" marks that no XDD file was loaded for this drive; otherwise the last
                     // loaded name is offered as the default.
-                    if (selectedMC.OnlineInfo.LastLoadedXDDFileName != "-")
+                    if (selectedMC != null && selectedMC.OnlineInfo.LastLoadedXDDFileName != "-")
                     {
                         filenameToShow = selectedMC.OnlineInfo.LastLoadedXDDFileName;
                     }

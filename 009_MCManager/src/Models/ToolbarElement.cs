@@ -7,10 +7,6 @@ using Telerik.Windows.Controls;
 namespace MCManager.Models
 {
     /// <summary>
-    /// Receives the newly selected item of a ToolbarCombobox.
-    /// </summary>
-    public delegate void SelectedFunctionTypeDelegate(object obj);
-    /// <summary>
     /// Toolbar button bound to a command. It starts enabled and visible.
     /// </summary>
     public class ToolbarButton : ViewModelBase, IToolbarElement

@@ -1,6 +1,5 @@
 using MCManager;
 using MCManager.Models.Enums;
-using MCManager.Views.Dashboard;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
