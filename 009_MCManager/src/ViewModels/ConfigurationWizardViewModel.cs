@@ -250,7 +250,9 @@ namespace MCManager.ViewModels
             // steps after leaving the selection step.
             _stepsList.Add(configurationWizardWelcomeView);
 
-            Convert.ToBoolean(ConfigurationManager.Instance.GetValue("EnableMotorDatabaseConfigurationWizard"));
+            // With the motor database enabled, the motor source step follows the welcome step.
+            if (Convert.ToBoolean(ConfigurationManager.Instance.GetValue("EnableMotorDatabaseConfigurationWizard")))
+                _stepsList.Add(new ConfigurationWizardMotorSourceView(_motionController, _bDriveSetupDone));
 
             _stepsList.Add(configurationWizardActuatorView);
             _stepsList.Add(configurationWizardMotorView);
@@ -976,7 +978,7 @@ namespace MCManager.ViewModels
                 decimal dEncoderResolution = _cVDE.RotaryResolution;
 
                 // check if it is linear
-                if (!_cVSE.IsRotary)
+                if (!_cVDE.IsRotary)
                 {
                     dEncoderResolution = SettingsSensors.GetEncoderResolutionFromLinearResolution(_motionController, _cVDE.LinearResolution);
                 }

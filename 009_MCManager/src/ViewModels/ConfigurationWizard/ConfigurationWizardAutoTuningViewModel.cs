@@ -461,7 +461,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
             // Sensorless needs Velocity or Torque mode, a "Rotary Brushless" motor, drive support
             // for eFB_OFFLINE_STARTUP, and object 0x2360 above 7. The value is parsed as
             // hexadecimal, so "0A" gives 10 and passes while "07" fails.
-            if (this._node.DriveCapabilities.SupportedFeedbacks.Contains(EFeedbacksManaged.eFB_OFFLINE_STARTUP) && EstimatedOK)
+            if (this._node.DriveCapabilities.SupportedFeedbacks.Contains(EFeedbacksManaged.OfflineStartup) && EstimatedOK)
             {
               this.isSensorless = true;
             }
@@ -1493,23 +1493,23 @@ namespace MCManager.ViewModels.ConfigurationWizard
             // leaves the feedback as it was set before.
             if (it.TestName.Equals(ConfigurationWizardAutoTuningViewModel.DigitalEncoderTestName))
             {
-              (it.Test as FeedbackPolarityTest).SetFeedback(EFeedbacksManaged.eFB_QEI_INC);
+              (it.Test as FeedbackPolarityTest).SetFeedback(EFeedbacksManaged.DigitalEncoder);
             }
             else if (it.TestName.Equals(ConfigurationWizardAutoTuningViewModel.AnalogHallsTestName))
             {
-              (it.Test as FeedbackPolarityTest).SetFeedback(EFeedbacksManaged.eFB_HAL_ANALOG);
+              (it.Test as FeedbackPolarityTest).SetFeedback(EFeedbacksManaged.AnalogHalls);
             }
             else if (it.TestName.Equals(ConfigurationWizardAutoTuningViewModel.SinCosTestName))
             {
-              (it.Test as FeedbackPolarityTest).SetFeedback(EFeedbacksManaged.eFB_SINCOS_INC);
+              (it.Test as FeedbackPolarityTest).SetFeedback(EFeedbacksManaged.SinCos);
             }
             else if (it.TestName.Equals(ConfigurationWizardAutoTuningViewModel.DigitalHallsTestName))
             {
-              (it.Test as FeedbackPolarityTest).SetFeedback(EFeedbacksManaged.eFB_HALLS_DIG);
+              (it.Test as FeedbackPolarityTest).SetFeedback(EFeedbacksManaged.DigitalHalls);
             }
             else if (it.TestName.Equals(ConfigurationWizardAutoTuningViewModel.SSITestName))
             {
-              (it.Test as FeedbackPolarityTest).SetFeedback(EFeedbacksManaged.eFB_SSI);
+              (it.Test as FeedbackPolarityTest).SetFeedback(EFeedbacksManaged.SSIAbsoluteEncoder);
             }
 
             (it.Test as FeedbackPolarityTest).TargetTorque = 500;
@@ -1576,8 +1576,8 @@ namespace MCManager.ViewModels.ConfigurationWizard
 
             if (this._cwVM._cVM.IsRotaryBrushless)
             {
-              if (feedSelected == EFeedbacksManaged.eFB_QEI_INC || feedSelected == EFeedbacksManaged.eFB_SINCOS_INC
-                  || feedSelected == EFeedbacksManaged.eFB_SSI)
+              if (feedSelected == EFeedbacksManaged.DigitalEncoder || feedSelected == EFeedbacksManaged.SinCos
+                  || feedSelected == EFeedbacksManaged.SSIAbsoluteEncoder)
               {
               Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, (Action)(() =>
               {
@@ -1717,7 +1717,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
               errorId = emergencyOccured ? this._lastTestExecuted.Test.EmergencyError != 0 ? (uint)this._lastTestExecuted.Test.EmergencyError : this._motionController.U32LastEmergencyError : uint.Parse(this._lastExceptionThrwon.Message);
             }
 
-            ErrorMessagesDatabase.ErrorMessageEntry dbEntry = ErrorMessagesDatabase.Instance.FindByTypeAndValue(emergencyOccured ? ErrorMessagesDatabase.ErrorMessageType.Emergency : ErrorMessagesDatabase.ErrorMessageType.Error, errorId.ToString());
+            ErrorMessagesDatabase.ErrorMessageEntry dbEntry = ErrorMessagesDatabase.Instance.FindByTypeAndValue(emergencyOccured ? ErrorMessagesDatabase.ErrorMessageType.Fault : ErrorMessagesDatabase.ErrorMessageType.Exception, errorId.ToString());
 
             try
             {

@@ -1662,7 +1662,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
 
         {
 
-            get { return MCManager.ViewModels.ViewHelpers.HelpConverter.Instance.getHelpInformationById("MotorType"); }
+            get { return MCManager.Models.Utils.HelpConverter.Instance.getHelpInformationById("MotorType"); }
 
         }
 
@@ -1670,7 +1670,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
 
         {
 
-            get { return MCManager.ViewModels.ViewHelpers.HelpConverter.Instance.getHelpInformationById("ContCurrent"); }
+            get { return MCManager.Models.Utils.HelpConverter.Instance.getHelpInformationById("ContCurrent"); }
 
         }
 
@@ -1678,7 +1678,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
 
         {
 
-            get { return MCManager.ViewModels.ViewHelpers.HelpConverter.Instance.getHelpInformationById("PeakCurrent"); }
+            get { return MCManager.Models.Utils.HelpConverter.Instance.getHelpInformationById("PeakCurrent"); }
 
         }
 
@@ -1686,7 +1686,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
 
         {
 
-            get { return MCManager.ViewModels.ViewHelpers.HelpConverter.Instance.getHelpInformationById("PeakTime"); }
+            get { return MCManager.Models.Utils.HelpConverter.Instance.getHelpInformationById("PeakTime"); }
 
         }
 
@@ -1694,7 +1694,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
 
         {
 
-            get { return MCManager.ViewModels.ViewHelpers.HelpConverter.Instance.getHelpInformationById("TorqueConstant"); }
+            get { return MCManager.Models.Utils.HelpConverter.Instance.getHelpInformationById("TorqueConstant"); }
 
         }
 
@@ -1702,7 +1702,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
 
         {
 
-            get { return MCManager.ViewModels.ViewHelpers.HelpConverter.Instance.getHelpInformationById("MaxSpeed"); }
+            get { return MCManager.Models.Utils.HelpConverter.Instance.getHelpInformationById("MaxSpeed"); }
 
         }
 

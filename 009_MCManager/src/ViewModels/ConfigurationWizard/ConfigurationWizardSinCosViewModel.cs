@@ -84,10 +84,10 @@ namespace MCManager.ViewModels.ConfigurationWizard
             {
                 if (IsRotary)
                 {
-                    // SensorResolution must be nonzero here, or decimal division throws. Example:
+                    // A SensorResolution of 0 (not entered yet) gives 0. Example:
                     // 360 / (1024 * 4) = 0.087890625 has one zero after the point, so it rounds to
                     // 3 decimals, giving 0.088.
-                    var temp = 360 / (SensorResolution * CurrentMultiplierFactor);
+                    var temp = SensorResolution == 0 ? 0 : 360 / (SensorResolution * CurrentMultiplierFactor);
                     _systemResolution = decimal.Round(temp, roundNumber(temp), MidpointRounding.AwayFromZero);
                 }
                 else

@@ -51,7 +51,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
                 // applies the reverse of this formula.
                 _digitalEncoderResolution = (decimal)_motionController.ConfigHelper.SensorsSettings.DigitalEncoderTotalResolution / ( 0.4m * (decimal)_motionController.ConfigHelper.SensorsSettings.MotorRevolution);
             }
-            else if (feedback == EFeedbacksManaged.SinCosEncoder)
+            else if (feedback == EFeedbacksManaged.SinCos)
             {
                 // This list is created only for SinCos feedback, so it stays null for every other
                 // feedback type.
@@ -116,14 +116,14 @@ namespace MCManager.ViewModels.ConfigurationWizard
         {
             get
             {
-                return _feedback == EFeedbacksManaged.SinCosEncoder;
+                return _feedback == EFeedbacksManaged.SinCos;
             }
         }
         public bool IsSSIEncoder
         {
             get
             {
-                return _feedback == EFeedbacksManaged.SSIEncoder;
+                return _feedback == EFeedbacksManaged.SSIAbsoluteEncoder;
             }
         }
 
