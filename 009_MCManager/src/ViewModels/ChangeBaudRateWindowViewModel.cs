@@ -9,7 +9,7 @@ using Microsoft.Practices.Prism.Commands;
 using Telerik.Windows.Controls;
 using MCManager.Models;
 using MCManager.Models.Enums;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Practices.Prism.Regions;
 
 namespace MCManager.ViewModels

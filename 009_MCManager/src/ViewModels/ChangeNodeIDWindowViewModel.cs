@@ -3,7 +3,7 @@ using MCManager.Models;
 using MCManager.Models.Enums;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.ComponentModel;
 using System.Threading;

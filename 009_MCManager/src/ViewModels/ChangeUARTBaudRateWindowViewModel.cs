@@ -9,7 +9,7 @@ using System.Threading;
 using System.Windows.Input;
 using System.Windows.Media;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MCManager.ViewModels
 {
@@ -205,7 +205,7 @@ namespace MCManager.ViewModels
             set
             {
                 _eUARTBaudRate = value;
-                OnPropertyChanged("CANopenBaudRate");
+                OnPropertyChanged("UARTBaudRate");
                 OnPropertyChanged("CANopenBaudRateColor");
             }
         }

@@ -1,6 +1,6 @@
 namespace MCManager.ViewModels
 {
-    using MCManager.Models.ErrorMessagesDatabase;
+    using static MCManager.Models.ErrorMessagesDatabase;
     using Telerik.Windows.Controls;
     using Microsoft.Practices.Prism.Commands;
     using System.Windows.Input;

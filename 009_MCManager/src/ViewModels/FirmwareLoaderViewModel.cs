@@ -106,6 +106,8 @@ namespace MCManager.ViewModels
             IsFwUpdateAllowed = false;
             _bIsUsbSelected = true;         //Activamos por defecto el usb
             _bIsCanSelected = false;
+            OnPropertyChanged("AdvanceModeVisibility");
+            OnPropertyChanged("SelectPortVisibility");
             _bWorkerUpdateCOMPorts.RunWorkerAsync();
         }
         #endregion
@@ -519,8 +521,7 @@ namespace MCManager.ViewModels
                                 File.Delete(destinationPath);
                             }
 
-                            int lastIndex = entry.Name.LastIndexOf(".");
-                            string extension = entry.Name.Substring(lastIndex);
+                            string extension = Path.GetExtension(entry.Name);
 
                             if (extension.Equals(".xdd") || extension.Equals(".hexenc"))
                             {
@@ -684,11 +685,11 @@ namespace MCManager.ViewModels
 			// Parse the firmware file.
 			try
 			{
-				Device device = null;
+				MCLIB_NET.Device device = null;
 
                 if (!_isAdvancedMode)
                 { 
-                    List<Device> deviceList = MCLIB_NET.MCLIB_NET.Instance.DevicesGet();
+                    List<MCLIB_NET.Device> deviceList = MCLIB_NET.MCLIB_NET.Instance.DevicesGet();
                     for (int i = 0; i < deviceList.Count; i++)
                     {
                         if (deviceList[i].DeviceInfoGet().strFriendlyName == _mcOnlineInfo.Device.Name)

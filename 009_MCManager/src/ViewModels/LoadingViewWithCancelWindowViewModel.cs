@@ -6,7 +6,7 @@ namespace MCManager.ViewModels
     using System;
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.Regions;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using System.Windows;
     using Telerik.Windows.Controls;
 

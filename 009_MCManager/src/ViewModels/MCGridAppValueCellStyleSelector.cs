@@ -27,7 +27,7 @@ namespace MCManager.ViewModels
 
                 // Entries with sub objects, no access, read-only access or a blacklisted index
                 // always get the readable style.
-                if (cellItem.AccessType == AccessTypeValue.NoAccess ||
+                if (cellItem.AccessType == AccessTypeValue.Const ||
                     cellItem.AccessType == AccessTypeValue.ReadOnly ||
                     cellItem.SubNumber > 0 ||
                     MCManagerClass.Instance.IsInBlackList(u32CellIndex))

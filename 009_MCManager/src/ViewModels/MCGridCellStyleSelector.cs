@@ -29,7 +29,7 @@ namespace MCManager.ViewModels
                     return ReadableCellStyle;
                 }
 
-                if (cellItem.AccessType == AccessTypeValue.NoAccess ||
+                if (cellItem.AccessType == AccessTypeValue.Const ||
                     cellItem.AccessType == AccessTypeValue.ReadOnly)
                 {
                     // No sub object, the master object is not writeable

@@ -8,7 +8,7 @@ namespace MCManager.ViewModels
     using MCManager.Models;
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.Regions;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using Telerik.Windows.Controls;
 
     /// <summary>

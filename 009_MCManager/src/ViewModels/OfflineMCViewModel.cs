@@ -1,6 +1,6 @@
 using System;
 using Microsoft.Win32;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MCManager.Views;
 using System.Windows;
 using Microsoft.Practices.Prism.Regions;
@@ -311,9 +311,8 @@ namespace MCManager.ViewModels
 
         /// <summary>
         /// MapToOnlineView hands back the chosen online controller through the MainRegion Context,
-        /// with "" meaning none. "as string" yields null when Context holds a MotionController, and
-        /// null differs from "", so that case copies this controller's register list onto the
-        /// chosen one.
+        /// with "" meaning none. Only a MotionController in the Context has this controller's
+        /// register list copied onto it.
         /// </summary>
         public void OnMapToOnline(object arg)
         {
@@ -333,9 +332,7 @@ namespace MCManager.ViewModels
 
             window.ShowDialog();
 
-            var context = _regionManager.Regions["MainRegion"].Context as string;
-
-            if (context != "")
+            if (_regionManager.Regions["MainRegion"].Context is MotionController)
             {
                 MotionController selected_online = (MotionController)_regionManager.Regions["MainRegion"].Context;
                 // Reset to "" so the next dialog starts with no selection.

@@ -1,11 +1,12 @@
 using System;
 using System.Linq;
 using System.Text;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.ViewModel;
 using MCManager.Models;
+using MCManager.Models.Enums;
 using MCManager.Views;
 using MCManager.Views.ConfigurationWizard;
 using System.ComponentModel;
@@ -94,7 +95,7 @@ namespace MCManager.ViewModels
             get
             {
                 if (SettingsMotion.IsPositionOperationMode(_myMC.ConfigHelper.MotionSettings.OperationMode) ||
-                    (SettingsMotion.IsVelocityOperationMode(_myMC.ConfigHelper.MotionSettings.OperationMode) && _myMC.ConfigHelper.FeedbacksSettings.VelocitySensor == ViewHelpers.VelocitySensor.Internal))
+                    (SettingsMotion.IsVelocityOperationMode(_myMC.ConfigHelper.MotionSettings.OperationMode) && _myMC.ConfigHelper.FeedbacksSettings.VelocitySensor == VelocityFeedbacks.EstimateFromPosition))
                     return Visibility.Visible;
                 else
                     return Visibility.Collapsed;

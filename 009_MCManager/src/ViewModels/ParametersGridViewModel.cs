@@ -2,7 +2,7 @@ using MCManager.Models;
 using MCManager.Views;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
@@ -88,6 +88,8 @@ namespace MCManager.ViewModels
             set
             {
                 _myMC = value;
+                OnPropertyChanged("IsDecimal");
+                OnPropertyChanged("MCObjects");
             }
         }
 

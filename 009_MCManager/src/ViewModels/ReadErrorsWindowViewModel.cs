@@ -8,7 +8,7 @@ using MCManager.Models;
 using MCManager.Models.Region.Common;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Newtonsoft.Json.Converters;
 using MCManager.Views;
 using MCManager.Utils;

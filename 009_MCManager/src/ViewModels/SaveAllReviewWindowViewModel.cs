@@ -1,8 +1,8 @@
 using System;
-using Microsoft.Practices.Unity;
+using Unity;
 using Telerik.Windows.Controls;
 using MCManager.Views;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.Prism.Commands;
 using MCManager.Models;

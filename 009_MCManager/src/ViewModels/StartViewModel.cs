@@ -1,12 +1,11 @@
 using System;
 using System.Windows.Input;
-using MCManager.Infrastructure;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
 using MCManager.Models;
 using Microsoft.Win32;
 using Telerik.Windows.Controls;
-using ResourceNames = MCManager.Infrastructure.ResourceNames;
+using ResourceNames = MCManager.ResourceNames;
 using MCManager.Views;
 using System.Windows;
 using MCManager.Properties;

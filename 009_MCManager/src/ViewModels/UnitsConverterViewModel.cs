@@ -6,7 +6,7 @@ using System.Windows.Input;
 using System.Text;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MCManager.Models;
 using MCManager.ViewModels.ViewHelpers;
 using Telerik.Windows.Controls;
@@ -107,13 +107,13 @@ namespace MCManager.ViewModels
             TorqueUnitsFrom = "‰ rated torque";
             // Same rule as position: the target falls back to a fixed unit only when the drive's
             // unit equals the native source string.
-            TorqueUnitsTo = _myMC.UnitsConverter.RotaryTorqueUnit == TorqueUnitsFrom ? "mN" : _myMC.UnitsConverter.RotaryTorqueUnit;
+            TorqueUnitsTo = _myMC.UnitsConverter.RotaryTorqueUnit == TorqueUnitsFrom ? "mNm" : _myMC.UnitsConverter.RotaryTorqueUnit;
 
             // force
             ForceInitial = 1;
             ForceCalculated = 0;
             ForceUnitsFrom = "‰ cont force";
-            ForceUnitsTo = _myMC.UnitsConverter.LinearForceUnit == ForceUnitsFrom ? "mNm" : _myMC.UnitsConverter.LinearForceUnit;
+            ForceUnitsTo = _myMC.UnitsConverter.LinearForceUnit == ForceUnitsFrom ? "mN" : _myMC.UnitsConverter.LinearForceUnit;
 
             // Cleared again in onWindowClosed. The flag stays true for as long as this window is
             // considered open.

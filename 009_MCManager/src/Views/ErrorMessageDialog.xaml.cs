@@ -1,4 +1,4 @@
-using MCManager.Models.ErrorMessagesDatabase;
+using static MCManager.Models.ErrorMessagesDatabase;
 using MCManager.ViewModels;
 using System.Windows;
 using Telerik.Windows.Controls;

@@ -15,7 +15,7 @@ namespace MCManager.Views
         /// Unity sets this after construction. The setter makes the injected view model the
         /// DataContext that the handlers below read.
         /// </summary>
-        [Microsoft.Practices.Unity.Dependency]
+        [Unity.Dependency]
         public OnlineMCViewModel MCManagerOnlineMCViewModel
         {
             get

@@ -42,6 +42,7 @@ namespace MCManager.Views
 
         private void radListBox_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
+            _vm.CreateMCFromXDDCommand.Execute(radListBox.SelectedItems);
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using MCLocalization.Resources;
 using MCManager.Models;
 using MCManager.ViewModels;
