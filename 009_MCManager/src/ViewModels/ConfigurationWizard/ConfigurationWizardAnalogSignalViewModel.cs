@@ -1,5 +1,4 @@
 using MCManager.Models;
-using MCManager.Models.Commands;
 using System;
 using System.Collections.ObjectModel;
 using Telerik.Windows.Controls;

@@ -1,6 +1,5 @@
 using MCManager.Models;
 using MCSettings.Models;
-using ConfigMC.Controls;
 using MCLIB_NET;
 using Microsoft.Practices.Prism.Commands;
 using System;
@@ -8,12 +7,10 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
-using ConfigMC.Views.Operation;
 using Telerik.Windows.Controls;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Threading;
-using ConfigMC.Properties;
 using System.Windows.Media;
 
 

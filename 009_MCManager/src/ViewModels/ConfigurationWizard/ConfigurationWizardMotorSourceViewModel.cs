@@ -1,5 +1,5 @@
 using MCManager.Models;
-using MCManager.Models.MotorDatabase;
+using static MCManager.Models.MotorDatabase;
 using MCManager.ViewModels.ViewHelpers;
 using System;
 using System.Collections.Generic;
@@ -89,7 +89,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
         {
             get
             {
-                return MotorDatabase.Instance.Motors;
+                return Models.MotorDatabase.Instance.Motors;
             }
         }
 

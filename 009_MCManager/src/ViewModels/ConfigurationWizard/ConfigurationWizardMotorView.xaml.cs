@@ -440,7 +440,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
 
         {
 
-            get { return MotorDatabase.Instance.Motors; }
+            get { return Models.MotorDatabase.Instance.Motors; }
 
         }
 
@@ -450,7 +450,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
 
         {
 
-            get { return MotorDatabase.Instance.RotaryMotors; }
+            get { return Models.MotorDatabase.Instance.RotaryMotors; }
 
         }
 
@@ -460,7 +460,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
 
         {
 
-            get { return MotorDatabase.Instance.LinearMotors; }
+            get { return Models.MotorDatabase.Instance.LinearMotors; }
 
         }
 

@@ -257,12 +257,12 @@ namespace MCManager.ViewModels.ConfigurationWizard
                 // one revolution
                 this.OneRevolution = 200;
                 // One revolution in counts: 200 by default, the digital encoder's total resolution
-                // for SENSOR_DIG1, or pole pairs times 6 for SENSOR_MOTOR. A non-numeric PairPoles
+                // for a digital encoder, or pole pairs times 6 for digital halls. A non-numeric PairPoles
                 // makes long.Parse throw, which lands in the catch below.
-                if ((MotorFeedbackFirstPositionSensorLoop)this._motionController.ConfigHelper.FeedbacksSettings.PositionSensor == MotorFeedbackFirstPositionSensorLoop.SENSOR_DIG1)
+                if (this._motionController.ConfigHelper.FeedbacksSettings.PositionSensor == MCManager.Models.Enums.PositionFeedbacks.DigitalEncoder)
                     this.OneRevolution = this._motionController.ConfigHelper.SensorsSettings.DigitalEncoderTotalResolution;
 
-                else if ((MotorFeedbackFirstPositionSensorLoop)this._motionController.ConfigHelper.FeedbacksSettings.PositionSensor == MotorFeedbackFirstPositionSensorLoop.SENSOR_MOTOR)
+                else if (this._motionController.ConfigHelper.FeedbacksSettings.PositionSensor == MCManager.Models.Enums.PositionFeedbacks.DigitalHalls)
                     this.OneRevolution = long.Parse(this._motionController.ConfigHelper.MotorSettings.PairPoles) * 6;
 
                 // theoretical (max) time to reach target position, given profile acceleration in ms

@@ -6,7 +6,6 @@ using Telerik.Windows.Controls;
 using Telerik.Windows.Data;
 using System.Collections.ObjectModel;
 using MCManager.Models;
-using MCManager.Convertors;
 using System.Windows;
 using System.ComponentModel;
 

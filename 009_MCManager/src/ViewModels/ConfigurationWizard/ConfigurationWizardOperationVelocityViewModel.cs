@@ -6,7 +6,6 @@ using Telerik.Windows.Data;
 using System.Collections.ObjectModel;
 using MCManager.Models;
 using MCManager.Models.Enums;
-using MCManager.Convertors;
 using System.Collections.Generic;
 using System.Windows;
 using System.ComponentModel;

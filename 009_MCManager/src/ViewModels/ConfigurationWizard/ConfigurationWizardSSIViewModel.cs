@@ -1,18 +1,13 @@
 using MCManager.Models;
-using Microsoft.Practices.Prism.PubSubEvents;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
 using System.Windows.Media;
 using Telerik.Windows.Controls;
-using static MCLIB_NET.MCLIB;
-using Telerik.Windows.Controls.Data.PropertyGrid;
 using Telerik.Windows.Controls.Docking;
-using MCManager.Utilities.Commands;
 using System.Windows;
 using MCManager.Views;
-using System.Windows.Forms;
 
 namespace MCManager.ViewModels.ConfigurationWizard
 {

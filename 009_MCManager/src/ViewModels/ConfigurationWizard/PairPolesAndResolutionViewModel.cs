@@ -1,7 +1,6 @@
 using MCLIB_NET;
 using MCManager.Models;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Prism.Mvvm;
 using System;
 using System.Collections.ObjectModel;
 using System.Globalization;

@@ -1,12 +1,10 @@
 using System;
 using Microsoft.Practices.Prism;
-using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.Commands;
 using MCLIB_NET;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Interop;
-using Telerik.Windows.Controls.TabControl;
 using Newtonsoft.Json.Linq;
 using System.Windows.Controls;
 using System.Windows.Threading;
@@ -15,7 +13,6 @@ using MCManager.Models;
 using Telerik.Windows.Controls;
 using System.Threading;
 using Microsoft.Practices.Prism.Regions;
-using Telerik.Windows.DragDrop;
 
 namespace MCManager.ViewModels.ConfigurationWizard
 {

@@ -1,5 +1,5 @@
 using MCManager.Models;
-using MCManager.Models.MotorDatabase;
+using static MCManager.Models.MotorDatabase;
 using MCManager.ViewModels.ConfigurationWizard;
 using System;
 using System.IO;

@@ -1,6 +1,5 @@
 namespace MCManager.Views.ConfigurationWizard
 {
-    using MCManager.Interfaces;
     using MCManager.Models;
     using MCManager.ViewModels;
     using MCManager.ViewModels.ConfigurationWizard;
@@ -9,7 +8,6 @@ namespace MCManager.Views.ConfigurationWizard
     using System.Windows.Controls;
     using Telerik.Windows.Controls;
     using Telerik.Windows.Controls.ChartView;
-    using MCManager.Classes;
 
     /// <summary>
     /// Interaction logic for ConfigurationWizardOperationVelocityView.xaml
@@ -33,7 +31,6 @@ namespace MCManager.Views.ConfigurationWizard
 
 namespace MCManager.Views.ConfigurationWizard
 {
-    using MCManager.Interfaces;
     using MCManager.Models;
     using MCManager.ViewModels;
     using System;
@@ -59,7 +56,6 @@ namespace MCManager.Views.ConfigurationWizard
 
 namespace MCManager.Views.ConfigurationWizard
 {
-    using MCManager.Interfaces;
     using MCManager.Models;
     using MCManager.ViewModels;
     using MCManager.ViewModels.ConfigurationWizard;
@@ -108,7 +104,6 @@ namespace MCManager.Views.ConfigurationWizard
 
 namespace MCManager.Views.ConfigurationWizard
 {
-    using MCManager.Interfaces;
     using MCManager.Models;
     using MCManager.ViewModels;
     using MCManager.ViewModels.ConfigurationWizard;
@@ -139,7 +134,6 @@ namespace MCManager.Views.ConfigurationWizard
 
 namespace MCManager.Views.ConfigurationWizard
 {
-    using MCManager.Interfaces;
     using MCManager.Models;
     using MCManager.ViewModels;
     using MCManager.ViewModels.ConfigurationWizard;

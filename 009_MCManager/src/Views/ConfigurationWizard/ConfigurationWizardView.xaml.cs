@@ -1,7 +1,6 @@
 namespace MCManager.Views.ConfigurationWizard
 {
     using MCLIB_NET;
-    using MCManager.Interfaces;
     using MCManager.Models;
     using MCManager.ViewModels;
     using Microsoft.Win32;
@@ -92,16 +91,12 @@ namespace MCManager.Views.ConfigurationWizard
 
 namespace MCManager.Views.ConfigurationWizard
 {
-    using MCManager.Interfaces;
     using MCManager.Models;
     using MCManager.ViewModels;
     using Microsoft.Win32;
     using System.Windows;
     using System.Windows.Controls;
     using MCLIB_NET;
-    using MCManager.Classes;
-    using MCManager.Managers;
-    using MCManager.Classes.Updates;
     using Telerik.Windows.Controls;
 
     /// <summary>
@@ -119,7 +114,6 @@ namespace MCManager.Views.ConfigurationWizard
 namespace MCManager.Views.ConfigurationWizard
 {
     using MCLIB_NET;
-    using MCManager.Interfaces;
     using MCManager.Models;
     using MCManager.ViewModels;
     using MCManager.ViewModels.ConfigurationWizard;
@@ -146,7 +140,6 @@ namespace MCManager.Views.ConfigurationWizard
 
 namespace MCManager.Views.ConfigurationWizard
 {
-    using MCManager.Interfaces;
     using MCManager.Models;
     using MCManager.ViewModels.ConfigurationWizard;
     using System.Windows;
@@ -162,7 +155,7 @@ namespace MCManager.Views.ConfigurationWizard
     {
         SystemPolarityViewModel _vm;
 
-        public SystemPolarityWindow(ConfigurationWizardAutoTuningViewModel cwAutoTuningViewModel, MotionController mc, MCLIB_NET.IObjectsTest test)
+        public SystemPolarityWindow(ConfigurationWizardAutoTuningViewModel cwAutoTuningViewModel, MotionController mc, IObjectsTest test)
         {
             InitializeComponent();
             _vm = new SystemPolarityViewModel(cwAutoTuningViewModel, this, mc, test);
