@@ -108,6 +108,7 @@ namespace Telerik.Windows.Controls.MaskedInput.Tokens
     {
         char Token { get; }
         TokenTypes Type { get; }
+        bool IsValid(char ch);
     }
 
     public static class TokenLocator

@@ -1,5 +1,4 @@
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Prism.Regions;
 using CommonServiceLocator;
 using MCLIB_NET;
 using MCManager.Models;
@@ -162,7 +161,7 @@ namespace MCManager.ViewModels
                 DriverVersion += "\n";
                 try
                 {
-                    DriverVersion = "SerialDrive v" + MCLIB_NET.MCLIB_NET.Instance.LibVersionGet(EDriverTypeManaged.DRIVER_TYPE_SERIAL);
+                    DriverVersion = "SerialDrive v" + MCLIB_NET.MCLIB_NET.Instance.LibVersionGet(EDriverTypeManaged.SERIAL_PORT);
                 }
                 catch (Exception)
                 {
@@ -175,7 +174,7 @@ namespace MCManager.ViewModels
                 DriverVersion += "\n";
                 try
                 {
-                    DriverVersion += "Kvaser v" + MCLIB_NET.MCLIB_NET.Instance.LibVersionGet(EDriverTypeManaged.DRIVER_TYPE_KVASER);
+                    DriverVersion += "Kvaser v" + MCLIB_NET.MCLIB_NET.Instance.LibVersionGet(EDriverTypeManaged.CAN_OPEN_KVASER);
                 }
                 catch (Exception)
                 {
@@ -188,7 +187,7 @@ namespace MCManager.ViewModels
                 DriverVersion += "\n";
                 try
                 {
-                    DriverVersion += "Peak v" + MCLIB_NET.MCLIB_NET.Instance.LibVersionGet(EDriverTypeManaged.DRIVER_TYPE_PEAK);
+                    DriverVersion += "Peak v" + MCLIB_NET.MCLIB_NET.Instance.LibVersionGet(EDriverTypeManaged.CAN_OPEN_PEAK);
                 }
                 catch (Exception)
                 {
@@ -201,7 +200,7 @@ namespace MCManager.ViewModels
                 DriverVersion += "\n";
                 try
                 {
-                    DriverVersion += "IXXAT v" + MCLIB_NET.MCLIB_NET.Instance.LibVersionGet(EDriverTypeManaged.DRIVER_TYPE_IXXAT);
+                    DriverVersion += "IXXAT v" + MCLIB_NET.MCLIB_NET.Instance.LibVersionGet(EDriverTypeManaged.CAN_OPEN_IXXAT);
                 }
                 catch (Exception)
                 {
@@ -214,7 +213,7 @@ namespace MCManager.ViewModels
                 DriverVersion += "\n";
                 try
                 {
-                    DriverVersion += "Vector v" + MCLIB_NET.MCLIB_NET.Instance.LibVersionGet(EDriverTypeManaged.DRIVER_TYPE_VECTOR_EXTENDED);
+                    DriverVersion += "Vector v" + MCLIB_NET.MCLIB_NET.Instance.LibVersionGet(EDriverTypeManaged.CAN_OPEN_VECTOR);
                 }
                 catch (Exception)
                 {
@@ -227,7 +226,7 @@ namespace MCManager.ViewModels
                 DriverVersion += "\n";
                 try
                 {
-                    DriverVersion += "Lawicel v" + MCLIB_NET.MCLIB_NET.Instance.LibVersionGet(EDriverTypeManaged.DRIVER_TYPE_LAWICEL_LACCUSB);
+                    DriverVersion += "Lawicel v" + MCLIB_NET.MCLIB_NET.Instance.LibVersionGet(EDriverTypeManaged.CAN_OPEN_LAWICEL);
                 }
                 catch (Exception)
                 {

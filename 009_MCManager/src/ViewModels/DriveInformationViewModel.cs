@@ -1,6 +1,4 @@
 using MCManager.Models;
-using MCManager.Tools;
-using MCManager.Tools.DialogManager;
 using MCManager.Views;
 using System;
 using System.Collections.Generic;
@@ -10,20 +8,13 @@ using System.Linq;
 namespace MCManager.ViewModels
 {
     using System.Windows;
-    using MCManager.Dialogs;
     using System.Windows.Controls;
     using System.Windows.Threading;
     using MCLocalization;
     using Telerik.Windows.Controls;
     using Telerik.Windows.Data;
     using Telerik.Windows.Controls.GridView;
-    using Models.LiveConfiguratorModel;
     using Microsoft.Win32;
-    using MCManager.Controls;
-    using Microsoft.Practices.Prism.Commands;
-    using Models.Update;
-    using MCManager.models;
-    using MCManager.Views.UpdateDeviceView;
     public class DriveInformationViewModel : ViewModelBase
     {
         private MotionController _motionController;
@@ -228,19 +219,19 @@ namespace MCManager.ViewModels
                     List<MCLIB_NET.ECommunicationInterfacesManaged> communicationInterfaces = _motionController.OnlineInfo.Device.Instance.ChannelsGet()[0].GetNodeByID(_motionController.OnlineInfo.NodeID).DriveCapabilities.SupportedCommunicationInterfaces;
                     if (communicationInterfaces != null && communicationInterfaces.Count > 0)
                     {
-                        if (communicationInterfaces.Contains(MCLIB_NET.ECommunicationInterfacesManaged.ECI_Serial))
+                        if (communicationInterfaces.Contains(MCLIB_NET.ECommunicationInterfacesManaged.UART))
                         {
                             output += "Serial | ";
                         }
-                        if (communicationInterfaces.Contains(MCLIB_NET.ECommunicationInterfacesManaged.ECI_USB))
+                        if (communicationInterfaces.Contains(MCLIB_NET.ECommunicationInterfacesManaged.USB))
                         {
                             output += "USB | ";
                         }
-                        if (communicationInterfaces.Contains(MCLIB_NET.ECommunicationInterfacesManaged.ECI_CAN))
+                        if (communicationInterfaces.Contains(MCLIB_NET.ECommunicationInterfacesManaged.CAN))
                         {
                             output += "CAN | ";
                         }
-                        if (communicationInterfaces.Contains(MCLIB_NET.ECommunicationInterfacesManaged.ECI_EtherCAT))
+                        if (communicationInterfaces.Contains(MCLIB_NET.ECommunicationInterfacesManaged.ETHERCAT))
                         {
                             output += "EtherCAT | ";
                         }

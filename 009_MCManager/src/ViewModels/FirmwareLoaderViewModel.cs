@@ -22,7 +22,6 @@ using MCManager;
 using MCManager.Models.Enums;
 using System.Collections.ObjectModel;
 using System.Windows.Threading;
-using MCManager.Models.Properties;
 using System.IO.Compression;
 using Newtonsoft.Json;
 

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Input;
 
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Prism.Regions;
 using CommonServiceLocator;
 using Telerik.Windows.Controls;
 

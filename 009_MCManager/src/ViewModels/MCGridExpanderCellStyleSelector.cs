@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Controls.TreeView;
 using Telerik.Windows.Controls.GridView;
 using Telerik.Windows.Data;
 using MCManager.Models;

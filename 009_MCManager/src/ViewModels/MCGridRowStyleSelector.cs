@@ -3,11 +3,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Controls.TreeView;
 using Telerik.Windows.Controls.GridView;
 using Telerik.Windows.Data;
 using MCManager.Models;
-using CONTLIBNETAPINET;
 namespace MCManager.ViewModels
 {
     /// <summary>

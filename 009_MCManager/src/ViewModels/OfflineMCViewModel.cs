@@ -8,7 +8,6 @@ using Microsoft.Practices.Prism.Commands;
 using System.Windows.Input;
 
 using MCManager.Models;
-using MCManager.Classes;
 
 using Telerik.Windows.Controls;
 

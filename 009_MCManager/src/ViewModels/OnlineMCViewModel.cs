@@ -4,7 +4,6 @@ using System.Text;
 using CommonServiceLocator;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Prism.ViewModel;
 using MCManager.Models;
 using MCManager.Models.Enums;
 using MCManager.Views;
@@ -14,7 +13,6 @@ using Telerik.Windows.Controls;
 using MCManager.ViewModels.ViewHelpers;
 using System.Windows.Input;
 using System.Windows.Media;
-using MCManager.OnlineWizardViews;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Threading;
@@ -577,7 +575,7 @@ namespace MCManager.ViewModels
                 {
                     if (_myMC.OnlineInfo.CanConfigureCANopenBaudRate &&
                         _myMC.OnlineInfo.Device.Instance != null &&
-                        _myMC.OnlineInfo.Device.Instance.ChannelsGet()[0].GetNodeByID((UInt16)_myMC.OnlineInfo.NodeID).DriveCapabilities.SupportedCommunicationInterfaces.Contains(MCLIB_NET.ECommunicationInterfacesManaged.COMM_INTERFACE_CAN) &&
+                        _myMC.OnlineInfo.Device.Instance.ChannelsGet()[0].GetNodeByID((UInt16)_myMC.OnlineInfo.NodeID).DriveCapabilities.SupportedCommunicationInterfaces.Contains(MCLIB_NET.ECommunicationInterfacesManaged.CAN) &&
                         _myMC.getObjectByIndex("0x2001", "0x02") != null)
                         visibility = Visibility.Visible;
                 }

@@ -10,7 +10,6 @@ using System.Windows.Input;
 using System.Windows.Navigation;
 using System.Windows.Threading;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Regions;
 using CommonServiceLocator;
 using Telerik.Windows.Controls;
@@ -817,7 +816,7 @@ namespace MCManager.ViewModels
                 // The branches are checked in order, so the CAN path wins. For example, a CAN node
                 // with value 0x0006 has both the legacy CAN bit and the new serial bit set, and it
                 // opens the CAN loader.
-                if ((onlineInfo.NewBootloaderValue.Value & FLAG_SUPPORT_LEGACY_CAN_BOOT) != 0 && onlineInfo.NodeType == ENodeTypeManaged._CAN)
+                if ((onlineInfo.NewBootloaderValue.Value & FLAG_SUPPORT_LEGACY_CAN_BOOT) != 0 && onlineInfo.NodeType == ENodeTypeManaged.LIVE)
                 {
                     OpenFWLoaderCAN(onlineInfo);
                 }
@@ -831,7 +830,7 @@ namespace MCManager.ViewModels
                 {
                     OpenFWLoaderSerial(onlineInfo);
                 }
-                else if ((onlineInfo.NewBootloaderValue.Value & FLAG_SUPPORT_SERIAL_BOOTLOADER) != 0 && onlineInfo.NodeType == ENodeTypeManaged._NONE)
+                else if ((onlineInfo.NewBootloaderValue.Value & FLAG_SUPPORT_SERIAL_BOOTLOADER) != 0 && onlineInfo.NodeType == ENodeTypeManaged.NONE)
                 {
                     OpenFWLoaderSerial(onlineInfo);
                 }

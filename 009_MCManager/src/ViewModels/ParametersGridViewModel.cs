@@ -9,7 +9,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Input;
 using Telerik.Windows.Controls;
-using MCManager.Classes;
 
 
 namespace MCManager.ViewModels

@@ -8,7 +8,6 @@ using Telerik.Windows.Controls;
 using ResourceNames = MCManager.ResourceNames;
 using MCManager.Views;
 using System.Windows;
-using MCManager.Properties;
 
 namespace MCManager.ViewModels
 {

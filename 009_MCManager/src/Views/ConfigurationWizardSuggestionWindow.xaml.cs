@@ -1,5 +1,4 @@
 using MCManager.Models;
-using MCManager.LocalizationManagement;
 using System.Windows;
 using Telerik.Windows.Controls;
 

@@ -3,7 +3,7 @@ using Telerik.Windows.Controls.MaskedInput.Tokens;
 namespace MCManager.Views
 {
     /// <summary>
-    /// Mask token '$' of the drive name input: one optional character of the name, any printable
+    /// Mask token '$' of the drive name input: one character of the name, any printable
     /// ASCII character, since the name is stored on the drive as an 8-character visible string.
     /// </summary>
     public class DriveNameToken : ITokenValidationRule
@@ -11,8 +11,6 @@ namespace MCManager.Views
         public char Token { get { return '$'; } }
 
         public TokenTypes Type { get { return TokenTypes.Static; } }
-
-        public bool IsRequired { get { return false; } }
 
         public bool IsValid(char ch)
         {

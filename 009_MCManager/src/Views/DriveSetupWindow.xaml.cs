@@ -1,7 +1,6 @@
 using MCManager.Models;
 using MCManager.Models.Enums;
 using MCManager.ViewModels;
-using MCManager.LocalizationManagement;
 using System.Resources;
 using System.Windows;
 using System.Windows.Markup;

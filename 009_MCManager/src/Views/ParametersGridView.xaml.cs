@@ -38,7 +38,7 @@ namespace MCManager.Views
             {
                 RadGridView detailsGridView = sender as RadGridView;
                 //       VvV  Fix the width to the same as the parent column   VvV
-                detailsGridView.Columns[i].SetBinding(GridViewColumn.WidthProperty, new Binding("ActualWidth") { Source = MCObjectsGrid.Columns[i] });
+                detailsGridView.Columns[i].SetBinding(Telerik.Windows.Controls.GridViewColumn.WidthProperty, new Binding("ActualWidth") { Source = MCObjectsGrid.Columns[i] });
             }
         }
 
