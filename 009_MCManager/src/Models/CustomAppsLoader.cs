@@ -5,7 +5,7 @@ using MCManager.ViewModels;
 using MCLocalization.Resources;
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace MCManager.Models
 {

@@ -1,5 +1,5 @@
 using MCLIB_NET;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Windows;
 
 namespace MCManager.Models

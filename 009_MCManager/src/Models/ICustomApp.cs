@@ -1,7 +1,7 @@
 namespace MCManager.Models
 {
     using System.IO;
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     /// <summary>
     /// ICustomApp interface

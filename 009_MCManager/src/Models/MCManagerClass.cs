@@ -531,7 +531,7 @@ namespace MCManager.Models
                 try
                 {
                     // Skip UART devices that are not on the requested port
-                    if (port != null && devices[i].DeviceTypeGet() == EDeviceTypeManaged.UART && devices[i].DevicePortGet() != port)
+                    if (port != null && devices[i].DeviceTypeGet() == EDeviceTypeManaged.SERIAL_PORT && devices[i].DevicePortGet() != port)
                     {
                         continue;
                     }
@@ -835,7 +835,7 @@ namespace MCManager.Models
                             }
                             
                             // Check prerequisites to update node baudrate
-                            if(info.CanConfigureCANopenBaudRate &&  nodes[j].DriveCapabilities.SupportedCommunicationInterfaces.Contains(ECommunicationInterfacesManaged.CANOPEN))
+                            if(info.CanConfigureCANopenBaudRate &&  nodes[j].DriveCapabilities.SupportedCommunicationInterfaces.Contains(ECommunicationInterfacesManaged.CAN))
                             {
                                 // Return in the buffer the BaudRate (first value) the MC Node is connected to
                                 try
@@ -879,7 +879,7 @@ namespace MCManager.Models
 
                             bool addNode = true;		                         
 
-                            if (nodes[j].DriveCapabilities.SupportedCommunicationInterfaces.Contains(ECommunicationInterfacesManaged.CANOPEN))
+                            if (nodes[j].DriveCapabilities.SupportedCommunicationInterfaces.Contains(ECommunicationInterfacesManaged.CAN))
                             {
                                 info.SupportedCommunicationInterface = "CANopen";
                             }

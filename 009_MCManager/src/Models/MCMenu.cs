@@ -4,7 +4,7 @@ using System.Windows.Input;
 using System.Collections.Generic;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Telerik.Windows.Controls;
 using MCManager.Views;
 
@@ -86,7 +86,7 @@ namespace MCManager.Models
 					{
 						MotionController mc;
 						mc = MCManagerClass.Instance.getOnlineMCByName(MCManagerClass.Instance.CurrentDriveInfo.Name);
-						bIsOnlineRegionVisible = (mc.OnlineInfo.Device.Instance.ChannelsGet()[0].GetNodeByID(mc.OnlineInfo.NodeID).cDriveCapabilities.HasNonVolatileMemory);
+						bIsOnlineRegionVisible = (mc.OnlineInfo.Device.Instance.ChannelsGet()[0].GetNodeByID(mc.OnlineInfo.NodeID).DriveCapabilities.HasNonVolatileMemory);
 
 					} catch {
 						bIsOnlineRegionVisible = false;

@@ -47,7 +47,7 @@ namespace MCManager.Models
         /// and no setter updates the others. So the node type starts as EtherCAT while IsECATNode
         /// starts false.
         /// </summary>
-        private ENodeTypeManaged _nodeType = ENodeTypeManaged.NODE_TYPE_ETHERCAT;
+        private ENodeTypeManaged _nodeType = ENodeTypeManaged.STANDALONE;
         private bool _isCANNode;
         private bool _isECATNode;
         private bool _isVirtualNode;

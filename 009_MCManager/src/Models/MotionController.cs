@@ -2,7 +2,7 @@ using MCLIB_NET;
 using MCLocalization;
 using MCManager.Models.Enums;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MCManager.ViewModels;
 using MCManager.ViewModels.ViewHelpers;
 using MCManager.Views;

@@ -125,7 +125,7 @@ namespace MCManager.Models
                         // The library's device list is matched by friendly name to bind the
                         // library instance. If no name matches, Instance keeps whatever it held
                         // before.
-                        List<Device> devices = _commApi.DevicesGet();
+                        List<MCLIB_NET.Device> devices = _commApi.DevicesGet();
                         for (int i = 0; i < devices.Count; i++)
                         {
                             if (devices[i].DeviceInfoGet().strFriendlyName == mc_device.Name)

@@ -1,4 +1,3 @@
-using Microsoft.Practices.Prism.ViewModel;
 using MCManager.ViewModels.ViewHelpers;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -532,51 +532,51 @@ namespace MCManager.Models
                     {
                         // An encoder can serve only as the commutation sensor, never as the
                         // reference sensor.
-                        case MCLIB_NET.EFeedbacksManaged.ENCODER:
+                        case MCLIB_NET.EFeedbacksManaged.DigitalEncoder:
                             _commutationSensorValues.Add(PositionFeedbacks.DigitalEncoder);
                             break;
 
-                        case MCLIB_NET.EFeedbacksManaged.HALLS_DIGITAL:
+                        case MCLIB_NET.EFeedbacksManaged.DigitalHalls:
                             _commutationSensorValues.Add(PositionFeedbacks.DigitalHalls);
                             _referenceSensorValues.Add(PositionFeedbacks.DigitalHalls);
                             break;
 
-                        case MCLIB_NET.EFeedbacksManaged.HALLS_ANALOG:
+                        case MCLIB_NET.EFeedbacksManaged.AnalogHalls:
                             _commutationSensorValues.Add(PositionFeedbacks.AnalogHalls);
                             _referenceSensorValues.Add(PositionFeedbacks.AnalogHalls);
                             break;
 
-                        case MCLIB_NET.EFeedbacksManaged.ANALOG_SIGNAL:
+                        case MCLIB_NET.EFeedbacksManaged.AnalogSignal:
                             _commutationSensorValues.Add(PositionFeedbacks.AnalogSignal);
                             _referenceSensorValues.Add(PositionFeedbacks.AnalogSignal);
                             break;
 
-                        case MCLIB_NET.EFeedbacksManaged.SINCOS:
+                        case MCLIB_NET.EFeedbacksManaged.SinCos:
                             _commutationSensorValues.Add(PositionFeedbacks.SinCos);
                             _referenceSensorValues.Add(PositionFeedbacks.SinCos);
                             break;
 
-                        case MCLIB_NET.EFeedbacksManaged.PWM_SIGNAL:
+                        case MCLIB_NET.EFeedbacksManaged.PWMSignal:
                             _commutationSensorValues.Add(PositionFeedbacks.PWMSignal);
                             _referenceSensorValues.Add(PositionFeedbacks.PWMSignal);
                             break;
 
-                        case MCLIB_NET.EFeedbacksManaged.RESOLVER:
+                        case MCLIB_NET.EFeedbacksManaged.Resolver:
                             _commutationSensorValues.Add(PositionFeedbacks.Resolver);
                             _referenceSensorValues.Add(PositionFeedbacks.Resolver);
                             break;
 
-                        case MCLIB_NET.EFeedbacksManaged.SSI_ABS_ENCODER:
+                        case MCLIB_NET.EFeedbacksManaged.SSIAbsoluteEncoder:
                             _commutationSensorValues.Add(PositionFeedbacks.SSIAbsoluteEncoder);
                             _referenceSensorValues.Add(PositionFeedbacks.SSIAbsoluteEncoder);
                             break;
 
-                        case MCLIB_NET.EFeedbacksManaged.PANASONIC:
+                        case MCLIB_NET.EFeedbacksManaged.Panasonic:
                             _commutationSensorValues.Add(PositionFeedbacks.Panasonic);
                             _referenceSensorValues.Add(PositionFeedbacks.Panasonic);
                             break;
 
-                        case MCLIB_NET.EFeedbacksManaged.EXTERNAL_SENSORLESS:
+                        case MCLIB_NET.EFeedbacksManaged.SensorlessNCBF:
                             // Object 0x2360 sub 0x00 is parsed as hexadecimal; Convert.ToInt32
                             // with base 16 accepts the "0x" prefix. Sensorless is offered only for
                             // the commutation sensor, and only when that value exceeds 0x07.

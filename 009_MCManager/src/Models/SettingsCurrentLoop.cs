@@ -10,7 +10,6 @@ using System;
 using MCLIB_NET;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using Telerik.Windows.Chart;
 using Telerik.Windows.Controls.ChartView;
 using Newtonsoft.Json;
 namespace MCManager.Models

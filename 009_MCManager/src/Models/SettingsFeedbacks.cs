@@ -336,34 +336,34 @@ namespace MCManager.Models
                 {
                     switch (e)
                     {
-                        case EFeedbacksManaged.EFM_DIGITAL_ENCODER:
+                        case EFeedbacksManaged.DigitalEncoder:
                             _positionSensorValues.Add(PositionFeedbacks.DigitalEncoder);
                             break;
-                        case EFeedbacksManaged.EFM_DIGITAL_HALLS:
+                        case EFeedbacksManaged.DigitalHalls:
                             _positionSensorValues.Add(PositionFeedbacks.DigitalHalls);
                             break;
-                        case EFeedbacksManaged.EFM_ANALOG_HALLS:
+                        case EFeedbacksManaged.AnalogHalls:
                             _positionSensorValues.Add(PositionFeedbacks.AnalogHalls);
                             break;
-                        case EFeedbacksManaged.EFM_ANALOG_SIGNAL:
+                        case EFeedbacksManaged.AnalogSignal:
                             _positionSensorValues.Add(PositionFeedbacks.AnalogSignal);
                             break;
-                        case EFeedbacksManaged.EFM_SINCOS:
+                        case EFeedbacksManaged.SinCos:
                             _positionSensorValues.Add(PositionFeedbacks.SinCos);
                             break;
-                        case EFeedbacksManaged.EFM_SSI_ABSOLUTE_ENCODER:
+                        case EFeedbacksManaged.SSIAbsoluteEncoder:
                             _positionSensorValues.Add(PositionFeedbacks.SSIAbsoluteEncoder);
                             break;
-                        case EFeedbacksManaged.EFM_PWMSIGNAL:
+                        case EFeedbacksManaged.PWMSignal:
                             _positionSensorValues.Add(PositionFeedbacks.PWMSignal);
                             break;
-                        case EFeedbacksManaged.EFM_RESOLVER:
+                        case EFeedbacksManaged.Resolver:
                             _positionSensorValues.Add(PositionFeedbacks.Resolver);
                             break;
-                        case EFeedbacksManaged.EFM_FEEDBACK_SIMULATED:
+                        case EFeedbacksManaged.Simulated:
                             _positionSensorValues.Add(PositionFeedbacks.Simulated);
                             break;
-                        case EFeedbacksManaged.EFM_PANASONIC_ENCODER:
+                        case EFeedbacksManaged.Panasonic:
                             _positionSensorValues.Add(PositionFeedbacks.Panasonic);
                             break;
                         default:
@@ -379,12 +379,12 @@ namespace MCManager.Models
             // Estimate from position and digital halls are offered on every drive. Tachometer and
             // Sensorless depend on the capability list, or on the full enum when the query failed.
             _velocitySensorValues.Add(VelocityFeedbacks.EstimateFromPosition);
-            if (temp.Contains(EFeedbacksManaged.EFM_VELOCITY_ONLY_TACHYMETER_ANALOG))
+            if (temp.Contains(EFeedbacksManaged.Tachometer))
                 _velocitySensorValues.Add(VelocityFeedbacks.Tachometer);
             _velocitySensorValues.Add(VelocityFeedbacks.DigitalHalls);
             // The object value is parsed as hex, so "0x8" gives 8 and passes while "0x7" does not.
             // It is read only when the sensorless capability is present.
-            if (temp.Contains(EFeedbacksManaged.EFM_WS_SENSORLESS_MANAGED) && Convert.ToInt32(_ownerMotionController.getObjectByIndex("0x2360", "0x00").Value, 16) > 7)
+            if (temp.Contains(EFeedbacksManaged.SensorlessNCBF) && Convert.ToInt32(_ownerMotionController.getObjectByIndex("0x2360", "0x00").Value, 16) > 7)
                 _velocitySensorValues.Add(VelocityFeedbacks.Sensorless);
             _velocitySensorValues.Add(VelocityFeedbacks.None);
         }

@@ -95,28 +95,28 @@ namespace MCManager.Models
                 {
                     switch (value)
                     {
-                        case MCLIB_NET.EFeedbacksManaged.FE_DIGITAL_ENCODER_1:
+                        case MCLIB_NET.EFeedbacksManaged.DigitalEncoder:
                             _startupHomingSensorValues.Add(Enums.PositionFeedbacks.DigitalEncoder);
                             break;
-                        case MCLIB_NET.EFeedbacksManaged.FE_ANALOG_ENCODER_1:
+                        case MCLIB_NET.EFeedbacksManaged.DigitalHalls:
                             _startupHomingSensorValues.Add(Enums.PositionFeedbacks.DigitalHalls);
                             break;
-                        case MCLIB_NET.EFeedbacksManaged.FE_HALL_SENSORS:
+                        case MCLIB_NET.EFeedbacksManaged.AnalogHalls:
                             _startupHomingSensorValues.Add(Enums.PositionFeedbacks.AnalogHalls);
                             break;
-                        case MCLIB_NET.EFeedbacksManaged.FE_ANALOG_INTERFACE_1:
+                        case MCLIB_NET.EFeedbacksManaged.AnalogSignal:
                             _startupHomingSensorValues.Add(Enums.PositionFeedbacks.AnalogSignal);
                             break;
-                        case MCLIB_NET.EFeedbacksManaged.FE_ABS_ENCODER:
+                        case MCLIB_NET.EFeedbacksManaged.SSIAbsoluteEncoder:
                             _startupHomingSensorValues.Add(Enums.PositionFeedbacks.SSIAbsoluteEncoder);
                             break;
-                        case MCLIB_NET.EFeedbacksManaged.FE_RESOLVER:
+                        case MCLIB_NET.EFeedbacksManaged.SinCos:
                             _startupHomingSensorValues.Add(Enums.PositionFeedbacks.SinCos);
                             break;
-                        case MCLIB_NET.EFeedbacksManaged.FE_PWM_SIGNAL:
+                        case MCLIB_NET.EFeedbacksManaged.PWMSignal:
                             _startupHomingSensorValues.Add(Enums.PositionFeedbacks.PWMSignal);
                             break;
-                        case MCLIB_NET.EFeedbacksManaged.FE_RESOLVER2:
+                        case MCLIB_NET.EFeedbacksManaged.Resolver:
                             _startupHomingSensorValues.Add(Enums.PositionFeedbacks.Resolver);
                             break;
                     }

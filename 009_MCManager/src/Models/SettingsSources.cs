@@ -509,22 +509,22 @@ namespace MCManager.Models
                     switch (value)
                     {
                         case MCLIB_NET.ECommandSourcesManaged.Analog:
-                            _commandSourceValues.Add(CommandSources.Analog);
+                            _commandSourceValues.Add(CommandSources.AnalogInput);
                             break;
                         case MCLIB_NET.ECommandSourcesManaged.InternalSignalGenerator:
-                            _commandSourceValues.Add(CommandSources.InternalSignalGenerator);
+                            _commandSourceValues.Add(CommandSources.InternalGenerator);
                             break;
                         case MCLIB_NET.ECommandSourcesManaged.PWM:
                             _commandSourceValues.Add(CommandSources.PWM);
                             break;
                         case MCLIB_NET.ECommandSourcesManaged.Serial:
-                            _commandSourceValues.Add(CommandSources.Serial);
+                            _commandSourceValues.Add(CommandSources.Network);
                             break;
                         case MCLIB_NET.ECommandSourcesManaged.SPI:
                             _commandSourceValues.Add(CommandSources.SPI);
                             break;
                         case MCLIB_NET.ECommandSourcesManaged.Input_Encoder:
-                            _commandSourceValues.Add(CommandSources.Input_Encoder);
+                            _commandSourceValues.Add(CommandSources.ElectronicGearing);
                             break;
                     }
                 }
@@ -537,7 +537,7 @@ namespace MCManager.Models
             _pwmModeValues.Add(sCPWMDualInput);
 
             _iSignalFunctionTypeValues = new ObservableCollection<InternalGeneratorFunctionType>();
-            _iSignalFunctionTypeValues.Add(InternalGeneratorFunctionType.SquareWave);
+            _iSignalFunctionTypeValues.Add(InternalGeneratorFunctionType.Square);
             //Only if FW version is 0x19 with build date 0x0115 or greater, sinusoidal signal is in use
             try
             {

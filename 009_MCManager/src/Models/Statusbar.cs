@@ -8,7 +8,6 @@ using System.Collections.ObjectModel;
 using MCLocalization.Resources;
 using System.Windows;
 using System.Windows.Media;
-using MCLIB_NET.DataTransmission;
 using System.Threading;
 using System.Windows.Threading;
 using System.Linq;
@@ -166,7 +165,7 @@ namespace MCManager.Models
                         _bWorkerDriveInformation.CancelAsync();
                     }
                     resetStateMachineStatus();
-                    UpdateDriveOperationButtons(null, EStateMachineStatusManaged.Unknown);
+                    UpdateDriveOperationButtons(null, EStateMachineStatusManaged.ValueUNKNOWN);
                 }
             }
         }
@@ -528,7 +527,7 @@ namespace MCManager.Models
                         try
                         {
                             MotionController motionController = MCManagerClass.Instance.getOnlineMCByName(this.DriveName);
-                            var stateMachineStatus = EStateMachineStatusManaged.Unknown;
+                            var stateMachineStatus = EStateMachineStatusManaged.ValueUNKNOWN;
                             if (motionController != null)
                             {
                                 stateMachineStatus = motionController.getCurrentState();
@@ -551,27 +550,27 @@ namespace MCManager.Models
             {
                 switch (currentStateMachineStatus)
                 {
-                    case EStateMachineStatusManaged.MCNotReadyToSwitchOn:
-                    case EStateMachineStatusManaged.MCSwitchOnDisabled:
-                    case EStateMachineStatusManaged.MCReadyToSwitchOn:
-                    case EStateMachineStatusManaged.MCSwitchedOn:
+                    case EStateMachineStatusManaged.ValueNotReadyToSwitchOn:
+                    case EStateMachineStatusManaged.ValueSwitchOnDisabled:
+                    case EStateMachineStatusManaged.ValueReadyToSwitchOn:
+                    case EStateMachineStatusManaged.ValueSwitchedOn:
                         IsFaultResetEnabled = false;
                         EnableDisableMotorText = ResourceTexts.EnableMotorText;
                         break;
 
-                    case EStateMachineStatusManaged.MCOperationEnabled:
-                    case EStateMachineStatusManaged.MCQuickStopActive:
+                    case EStateMachineStatusManaged.ValueEnabled:
+                    case EStateMachineStatusManaged.ValueQuickStopActive:
                         IsFaultResetEnabled = false;
                         EnableDisableMotorText = ResourceTexts.DisableMotorText;
                         break;
 
-                    case EStateMachineStatusManaged.MCFaultReactionActive:
-                    case EStateMachineStatusManaged.MCFault:
+                    case EStateMachineStatusManaged.ValueFaultReactionActive:
+                    case EStateMachineStatusManaged.ValueFault:
                         IsFaultResetEnabled = true;
                         EnableDisableMotorText = ResourceTexts.EnableMotorText;
                         break;
 
-                    case EStateMachineStatusManaged.Unknown:
+                    case EStateMachineStatusManaged.ValueUNKNOWN:
                     default:
                         IsFaultResetEnabled = false;
                         EnableDisableMotorText = ResourceTexts.EnableMotorText;
@@ -600,36 +599,36 @@ namespace MCManager.Models
         {
             // Any value without a matching case, including Unknown, maps to the Unknown managed
             // status.
-            EStateMachineStatusManaged esmStatus = EStateMachineStatusManaged.Unknown;
+            EStateMachineStatusManaged esmStatus = EStateMachineStatusManaged.ValueUNKNOWN;
             switch(stateMachine)
             {
                 case StateMachine.NotReadyToSwitchOn:
-                    esmStatus = EStateMachineStatusManaged.MCNotReadyToSwitchOn;
+                    esmStatus = EStateMachineStatusManaged.ValueNotReadyToSwitchOn;
                     break;
                 case StateMachine.SwitchOnDisabled:
-                    esmStatus = EStateMachineStatusManaged.MCSwitchOnDisabled;
+                    esmStatus = EStateMachineStatusManaged.ValueSwitchOnDisabled;
                     break;
                 case StateMachine.ReadyToSwitchOn:
-                    esmStatus = EStateMachineStatusManaged.MCReadyToSwitchOn;
+                    esmStatus = EStateMachineStatusManaged.ValueReadyToSwitchOn;
                     break;
                 case StateMachine.SwitchedOn:
-                    esmStatus = EStateMachineStatusManaged.MCSwitchedOn;
+                    esmStatus = EStateMachineStatusManaged.ValueSwitchedOn;
                     break;
                 case StateMachine.OperationEnabled:
-                    esmStatus = EStateMachineStatusManaged.MCOperationEnabled;
+                    esmStatus = EStateMachineStatusManaged.ValueEnabled;
                     break;
                 case StateMachine.QuickStopActive:
-                    esmStatus = EStateMachineStatusManaged.MCQuickStopActive;
+                    esmStatus = EStateMachineStatusManaged.ValueQuickStopActive;
                     break;
                 case StateMachine.FaultReactionActive:
-                    esmStatus = EStateMachineStatusManaged.MCFaultReactionActive;
+                    esmStatus = EStateMachineStatusManaged.ValueFaultReactionActive;
                     break;
                 case StateMachine.Fault:
-                    esmStatus = EStateMachineStatusManaged.MCFault;
+                    esmStatus = EStateMachineStatusManaged.ValueFault;
                     break;
                 case StateMachine.Unknown:
                 default:
-                    esmStatus = EStateMachineStatusManaged.Unknown;
+                    esmStatus = EStateMachineStatusManaged.ValueUNKNOWN;
                     break;
             }
             return esmStatus;
@@ -763,12 +762,12 @@ namespace MCManager.Models
                     // resource string, nothing is sent.
                     if (EnableDisableMotorText == ResourceTexts.EnableMotorText)
                     {
-                        mc.setStateMachine(EStateMachineStatusManaged.MCOperationEnabled, true);
+                        mc.setStateMachine(EStateMachineStatusManaged.ValueEnabled, true);
                         EnableDisableMotorText = ResourceTexts.DisableMotorText;
                     }
                     else if (EnableDisableMotorText == ResourceTexts.DisableMotorText)
                     {
-                        mc.setStateMachine(EStateMachineStatusManaged.MCSwitchedOn, true);
+                        mc.setStateMachine(EStateMachineStatusManaged.ValueSwitchedOn, true);
                         EnableDisableMotorText = ResourceTexts.EnableMotorText;
                     }
                 }
@@ -795,7 +794,7 @@ namespace MCManager.Models
             {
                 // A fault reset is requested by moving the drive to switch-on-disabled. The
                 // buttons are then re-enabled without waiting for the next status word.
-                mc.setStateMachine(EStateMachineStatusManaged.MCSwitchOnDisabled, true);
+                mc.setStateMachine(EStateMachineStatusManaged.ValueSwitchOnDisabled, true);
                 IsFaultResetEnabled = false;
                 IsEnableDisableMotorEnabled = true;
                 OnPropertyChanged("IsFaultResetEnabled");

@@ -4,7 +4,7 @@ using MCManager.Views;
 using MCManager.Views.ConfigurationWizard;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -70,6 +70,7 @@ namespace MCManager.Models
          
         // Visibility of the property _lowerItems (Visible / Hidden / Collapsed)
         private Visibility _lowerItemsVisibility = Visibility.Visible;
+        private bool _bIsUpperVisible = true;
 
         // Callback used to simulate a click on a toolbar item
         private Action<ToolbarButton> _simulateClickCallback;
@@ -148,6 +149,19 @@ namespace MCManager.Models
             {
                 _lowerItemsVisibility = value;
                 OnPropertyChanged("LowerItemsVisibility");
+            }
+        }
+
+        /// <summary>
+        /// Flag that tells if the upper toolbar is visible (the View menu's toolbar entry).
+        /// </summary>
+        public bool IsUpperVisible
+        {
+            get { return _bIsUpperVisible; }
+            set
+            {
+                _bIsUpperVisible = value;
+                OnPropertyChanged("IsUpperVisible");
             }
         }
 
@@ -610,7 +624,7 @@ namespace MCManager.Models
                 // processed in turn with its own error messages.
                 if (allConnectedDrivesChecked)
                 {
-                    foreach (var motionController in MCManagerClass.Instance.OnlineMControllers)
+                    foreach (MotionController motionController in MCManagerClass.Instance.OnlineMControllers)
                     {
                         motionControllers.Add(motionController);
                     }

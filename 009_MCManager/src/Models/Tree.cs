@@ -5,7 +5,7 @@ using System.Windows;
 using MCManager.ViewModels.ViewHelpers;
 using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Telerik.Windows.Controls;
 
 namespace MCManager.Models

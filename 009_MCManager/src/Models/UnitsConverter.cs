@@ -487,7 +487,7 @@ namespace MCManager.Models
                 {
                     // A position sensor not listed in this chain leaves _resPos at its value from
                     // the previous call.
-                    if (_ePositionSensor == MCManager.Models.Enums.PositionFeedbacks.DigitalIncremental)
+                    if (_ePositionSensor == MCManager.Models.Enums.PositionFeedbacks.DigitalEncoder)
                     {
                         // Encoder counts per motor revolution, e.g. 4000 / 1 = 4000. A
                         // MotorRevolution of 0 makes the double division give Infinity, or NaN
@@ -548,7 +548,7 @@ namespace MCManager.Models
                     }
                 }
                 // Else calculate velocity resolution:
-                if (_eVelocitySensor == MCManager.Models.Enums.VelocityFeedbacks.FromPositionFeedback)
+                if (_eVelocitySensor == MCManager.Models.Enums.VelocityFeedbacks.EstimateFromPosition)
                 {
                     // These checks run after the if/else, so they also apply to the simulated
                     // stepper and override the _resVel set there.

@@ -1,4 +1,3 @@
-using Microsoft.Practices.Prism.Commands;
 using System;
 using System.Collections.Generic;
 using System.IO.Compression;

@@ -19,6 +19,10 @@ namespace MCManager.Models.Enums
         [LocalizableDescriptionAttribute("OperationModeOpenLoopScalar", typeof(ResourceTexts))]
         OpenLoopScalar = -1,
         /// <summary>
+        /// No operation mode (CiA 402 mode 0)
+        /// </summary>
+        NoOperationMode = 0,
+        /// <summary>
         /// Position operation mode
         /// </summary>
         [LocalizableDescriptionAttribute("OperationModeProfilePosition", typeof(ResourceTexts))]
