@@ -1,0 +1,61 @@
+using System.Collections.ObjectModel;
+using System.IO;
+using MCLocalization;
+using MCLocalization.Resources;
+using MCManager.Models;
+using Xunit;
+
+namespace MotionLab.Tests
+{
+    // 009 MCManager models. MotionController (its ITreeItem members return WPF types),
+    // MCManagerClass (brush fields) and UnitsConverter (Visibility fields) cannot load under Mono,
+    // so the drive jobs through them (connect, read/write, .xdc, units, CategoryHelper) are not
+    // run here.
+    public class MCManagerModelsTests
+    {
+        [Fact]
+        public void TwoMacrosSavedToMlmLoadBackWithTheirInstructionsAndComments()
+        {
+            EmclMacro first = new EmclMacro(), second = new EmclMacro();
+            first.Instructions.Add(new MacroInstruction("0x2c05", "0x01", "0x1"));
+            first.Instructions.Add(new MacroInstruction("0x607A", "0x00", "1000", "target"));
+            second.Instructions.Add(new MacroInstruction("0x2c05", "0x01", "0x2"));
+            second.Instructions.Add(new MacroInstruction("0x6081", "0x00", "50"));
+            string folder = Path.GetTempPath(), file = Path.GetRandomFileName() + ".mlm";
+
+            MacroFileSerializer serializer = new MacroFileSerializer();
+            serializer.SaveMacrosToMlmFile(folder, file, new ObservableCollection<EmclMacro> { first, second });
+            var macros = serializer.LoadMacrosFromMlmFile(folder, file);
+
+            Assert.Equal(2, macros.Count);
+            Assert.Equal(new[] { "0x2C05", "0x607A" }, macros[0].Instructions.ConvertAll(i => i.Index));
+            Assert.Equal("1000", macros[0].Instructions[1].Value);
+            Assert.Equal("target", macros[0].Instructions[1].Comment);
+            Assert.Equal("0x2", macros[1].Instructions[0].Value);
+            Assert.Equal("50", macros[1].Instructions[1].Value);
+        }
+
+        [Fact]
+        public void DriveErrorTextComesFromTheResourcesForTheLowWordOfTheCode()
+        {
+            Assert.Equal("EMCYERRC_CURRENT_PHASE_A_OVER", DriveErrorManager.GetFormattedErrorMessage(0x00052291));
+            Assert.Equal(ResourceTexts.EMCYERRC_INPUT_STAGES_TOOLTIP, DriveErrorManager.GetFormattedErrorTooltip(0x5430));
+            Assert.Equal(string.Empty, DriveErrorManager.GetFormattedErrorMessage(0x1234));
+        }
+
+        [Fact]
+        public void NewLanguageIsReportedAndAsksForARestartUntilSetBack()
+        {
+            ConfigParametersManager.Instance.LoadConfigurationParameters();
+            string current = LanguageManager.GetCurrentLanguage();
+
+            LanguageManager.SetNewLanguage(LanguageManager.GetNonFriendlyLanguageName(LanguageManager.GetFriendlyLanguageName("de-DE")));
+            Assert.Equal("de-DE", LanguageManager.GetNewLanguage());
+            Assert.Equal(current, LanguageManager.GetCurrentLanguage());
+            Assert.True(LanguageManager.MustRestartApplication());
+
+            LanguageManager.SetNewLanguage(current);
+            Assert.False(LanguageManager.MustRestartApplication());
+        }
+    }
+}
