@@ -1613,7 +1613,7 @@ namespace MCManager.Models
             }
             catch
             {
-                throw new Exception("Error changing CANopen baud rate");
+                throw new Exception("Error changing UART baud rate");
             }
         }
 

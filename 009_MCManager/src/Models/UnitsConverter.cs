@@ -1192,17 +1192,17 @@ namespace MCManager.Models
             switch (nativeUnitsFrom)
             {
                 case "c":
-                    result = GetPositionDriveValue(nativeValue);
+                    result = GetPositionUserValue(nativeValue);
                     break;
                 case "c/s":
-                    result = GetVelocityDriveValue(nativeValue);
+                    result = GetVelocityUserValue(nativeValue);
                     break;
                 case "c/s2":
-                    result = GetAccelerationDriveValue(nativeValue);
+                    result = GetAccelerationUserValue(nativeValue);
                     break;
                 case "‰ cont force":
                 case "‰ rated torque":
-                    result = GetTorqueDriveValue(nativeValue);
+                    result = GetTorqueUserValue(nativeValue);
                     break;
                 default:
                     result = nativeValue;
