@@ -14,7 +14,6 @@ using System.Windows.Threading;
 using Telerik.Windows.Controls;
 using MCLIB_NET;
 using MCManager.Models.Enums;
-using MCManager.GUI;
 using System.Xml.Linq;
 
 namespace MCManager.Models
@@ -126,7 +125,7 @@ namespace MCManager.Models
                         // The library's device list is matched by friendly name to bind the
                         // library instance. If no name matches, Instance keeps whatever it held
                         // before.
-                        List<Device> devices = _commApi.DevicesGet();
+                        List<MCLIB_NET.Device> devices = _commApi.DevicesGet();
                         for (int i = 0; i < devices.Count; i++)
                         {
                             if (devices[i].DeviceInfoGet().strFriendlyName == mc_device.Name)
@@ -1614,7 +1613,7 @@ namespace MCManager.Models
             }
             catch
             {
-                throw new Exception("Error changing CANopen baud rate");
+                throw new Exception("Error changing UART baud rate");
             }
         }
 

@@ -4,9 +4,7 @@ using MCManager.Models;
 namespace MCManager.ViewModels
 {
     using System;
-    using Microsoft.Practices.Prism.Commands;
-    using Microsoft.Practices.Prism.Regions;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using System.Windows;
     using Telerik.Windows.Controls;
 
