@@ -30,6 +30,16 @@ namespace Telerik.Windows.Controls
         public event EventHandler<GridViewCellValidatingEventArgs> CellValidating;
         public new event EventHandler<GridViewSelectedCellsChangedEventArgs> SelectedCellsChanged;
 
+        // The live selection, as an ObservableCollection (the composer casts it so).
+        public new ObservableCollection<object> SelectedItems { get; } = new ObservableCollection<object>();
+
+        protected override void OnSelectionChanged(SelectionChangedEventArgs e)
+        {
+            base.OnSelectionChanged(e);
+            foreach (object item in e.RemovedItems) SelectedItems.Remove(item);
+            foreach (object item in e.AddedItems) SelectedItems.Add(item);
+        }
+
         protected override DependencyObject GetContainerForItemOverride() => new GridViewRow();
 
         protected override void OnLoadingRow(DataGridRowEventArgs e)

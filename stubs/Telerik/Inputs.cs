@@ -1,4 +1,4 @@
-// Stand-in for Telerik UI for WPF: the masked text input, date picker, data filter and the grid's
+// Stand-in for Telerik UI for WPF: the slider, the masked text input, date picker, data filter and the grid's
 // data column, each on its plain WPF equivalent.
 using System;
 using System.Globalization;
@@ -13,6 +13,19 @@ namespace Telerik.Windows.Controls
 {
     // One character per mask position; a position whose mask character has a token rule takes only
     // the characters the rule accepts. Value is the text typed.
+    // Raises SelectionChanged whenever the value changes.
+    public class RadSlider : Slider
+    {
+        public static readonly RoutedEvent SelectionChangedEvent = EventManager.RegisterRoutedEvent("SelectionChanged", RoutingStrategy.Bubble, typeof(RadRoutedEventHandler), typeof(RadSlider));
+        public event RadRoutedEventHandler SelectionChanged { add => AddHandler(SelectionChangedEvent, value); remove => RemoveHandler(SelectionChangedEvent, value); }
+
+        protected override void OnValueChanged(double oldValue, double newValue)
+        {
+            base.OnValueChanged(oldValue, newValue);
+            RaiseEvent(new RadRoutedEventArgs(SelectionChangedEvent, this));
+        }
+    }
+
     public class RadMaskedTextInput : TextBox
     {
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register(nameof(Value), typeof(string), typeof(RadMaskedTextInput),

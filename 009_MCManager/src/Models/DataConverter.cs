@@ -19,7 +19,9 @@ namespace MCManager.Models
         Dat,
         Hex32Reversed,
         String,
-        Hex16ByteByByteInverted
+        Hex16ByteByByteInverted,
+        Boolean,
+        None
     }
     /// <summary>
     /// Turns register text into numbers and clamps values to a data type's range. Every failure,

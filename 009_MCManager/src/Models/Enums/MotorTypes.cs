@@ -58,5 +58,9 @@ namespace MCManager.Models.Enums
         /// </summary>
         [LocalizableDescriptionAttribute("MotorTypesLinearDCBrushed", typeof(ResourceTexts))]
         LinearBrushedDC = 0x8004,
+        /// <summary>
+        /// Generic motor (no drive code known; the sensorless tools check for it)
+        /// </summary>
+        Generic = 0xFFFF,
     }
 }
