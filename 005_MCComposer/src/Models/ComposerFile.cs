@@ -1,4 +1,3 @@
-using MCManager.Configurations;
 using MCManager.Models;
 using System;
 using System.Collections.ObjectModel;

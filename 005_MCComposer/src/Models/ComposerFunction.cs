@@ -36,9 +36,9 @@ namespace MCComposer.Models
                 {
                     _eError = value;
 
-                    // Any state other than ErrorOk colours the row and its selected background
+                    // Any state other than NoError colours the row and its selected background
                     // red. Clearing the error restores both.
-                    if (_eError != InstructionFormatError.ErrorOk)
+                    if (_eError != InstructionFormatError.NoError)
                     {
                         SolidColorBrush backgroundBrush = (SolidColorBrush)new BrushConverter().ConvertFrom("#c9334a");
                         SolidColorBrush backgroundBrushSelected = (SolidColorBrush)new BrushConverter().ConvertFrom("#781e2c");

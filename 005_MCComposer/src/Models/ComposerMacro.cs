@@ -4,7 +4,6 @@ using Telerik.Windows.Controls;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Linq;
-using MCManager.Configurations;
 
 
 namespace MCComposer.Models
@@ -174,12 +173,11 @@ namespace MCComposer.Models
         }
 
         /// <summary>
-        /// Raises MacroFunctionsChanged with no sender or args, and throws if no handler is
-        /// attached.
+        /// Raises MacroFunctionsChanged with no sender or args.
         /// </summary>
         public void FunctionFieldsChanged(object sender, EventArgs e)
         {
-            MacroFunctionsChanged(null, null);
+            MacroFunctionsChanged?.Invoke(null, null);
         }
 
         /// <summary>
@@ -246,7 +244,7 @@ namespace MCComposer.Models
             {
                 MacroFunction macroFunction = (MacroFunction)function;
 
-                if (macroFunction.Action == EMacroFunctionAction.Macro ||
+                if (macroFunction.Action == EMacroFunctionAction.Call ||
                     macroFunction.Action == EMacroFunctionAction.Jump)
                 {
                     // Macro numbers 0 to 59 match the 60 macros each file creates.
@@ -367,8 +365,8 @@ namespace MCComposer.Models
                         }
                     }
                 }
-                else if (ifFunction.ActionElse == EIfFunctionAction.Macro ||
-                    ifFunction.ActionElse == EIfFunctionAction.MacroJump)
+                else if ((ifFunction.ActionElse == EIfFunctionAction.Macro ||
+                    ifFunction.ActionElse == EIfFunctionAction.MacroJump) && ifFunction.Error == InstructionFormatError.NoError)
                 {
                     if (Int32.Parse(ifFunction.MacroNumberElse) >= 0 && Int32.Parse(ifFunction.MacroNumberElse) <= 59)
                     {
@@ -383,8 +381,8 @@ namespace MCComposer.Models
         }
 
         /// <summary>
-        /// Copies a function through the copy constructor of its concrete type; a type not listed,
-        /// Jump included, throws.
+        /// Copies a function through the copy constructor of its concrete type; a type not listed
+        /// throws.
         /// </summary>
         internal IComposerFunction createDuplicateFunction(IComposerFunction origin_func)
         {
@@ -420,6 +418,10 @@ namespace MCComposer.Models
                     return new ProfileVelocityFunction(origin_func);
                 case EFunctionType.ProfileForce:
                     return new ProfileForceFuncion(origin_func);
+                case EFunctionType.Stop:
+                    return new StopFunction(origin_func);
+                case EFunctionType.Jump:
+                    return new JumpFunction(origin_func);
                 default:
                     throw new Exception("Undefined function type");
             }
@@ -507,14 +509,15 @@ namespace MCComposer.Models
                             if (type == EJumpFunctionType.Label)
                             {
                                 string strLabel = (((JumpFunction)currFunction).LabelName);
-                                // Offset of the label is the sum of Size of all functions before
-                                // it, inactive ones included; for sizes 4, 6, 8 a label on the
-                                // third function gives 10. With no match the offset is the total
-                                // size.
+                                // Offset of the label is the sum of Size of the active functions
+                                // before it, as only those are emitted; for sizes 4, 6, 8 a label
+                                // on the third function gives 10. With no match the offset is the
+                                // total size.
                                 uint counter = 0;
                                 bool bFound = false;
                                 foreach(IComposerFunction function in Functions)
                                 {
+                                    if (!function.Active) continue;
                                     if(function.Label == strLabel)
                                     {
                                         bFound = true;
@@ -530,11 +533,11 @@ namespace MCComposer.Models
                                 uint instructionNumber = ((JumpFunction)currFunction).InstructionNumber;
                                          
                                 uint byteCounter = 0;
-                                // Instruction numbers come from UpdateMemoryUsage, and inactive
-                                // functions all hold 0, so a target of 0 can match an inactive
-                                // function first.
+                                // Instruction numbers come from UpdateMemoryUsage and count the
+                                // active functions only; inactive ones all hold 0 and are skipped.
                                 foreach (IComposerFunction function in Functions)
                                 {
+                                    if (!function.Active) continue;
                                     if(function.Instruction == instructionNumber)
                                     {
                                         break;
@@ -565,6 +568,7 @@ namespace MCComposer.Models
                                     bool bFound = false;
                                     foreach (IComposerFunction function in Functions)
                                     {
+                                        if (!function.Active) continue;
                                         if (function.Label == strLabel)
                                         {
                                             bFound = true;
@@ -582,6 +586,7 @@ namespace MCComposer.Models
                                     uint byteCounter = 0;
                                     foreach (IComposerFunction function in Functions)
                                     {
+                                        if (!function.Active) continue;
                                         if (function.Instruction == instructionNumber)
                                         {
                                             break;
@@ -607,6 +612,7 @@ namespace MCComposer.Models
                                     bool bFound = false;
                                     foreach (IComposerFunction function in Functions)
                                     {
+                                        if (!function.Active) continue;
                                         if (function.Label == strLabel)
                                         {
                                             bFound = true;
@@ -624,6 +630,7 @@ namespace MCComposer.Models
                                     uint byteCounter = 0;
                                     foreach (IComposerFunction function in Functions)
                                     {
+                                        if (!function.Active) continue;
                                         if (function.Instruction == instructionNumber)
                                         {
                                             break;

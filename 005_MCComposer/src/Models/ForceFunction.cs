@@ -80,8 +80,7 @@ namespace MCComposer.Models
             {
                 _myMC = ((ForceFunction)origin_func).SelectedController;
                 Active = ((ForceFunction)origin_func).Active;
-                // Delegate is copied before TargetForceMethod. The method setter ends by calling
-                // the delegate, so it must already be set.
+                // Delegate calls stay off until the end, as in the other constructor.
                 Delegate = ((ForceFunction)origin_func).Delegate;
                 Size = ((ForceFunction)origin_func).Size;
                 Comment = ((ForceFunction)origin_func).Comment;
@@ -94,6 +93,7 @@ namespace MCComposer.Models
                 RegisterForceIndex = ((ForceFunction)origin_func).RegisterForceIndex;
                 RegisterForceSubIndex = ((ForceFunction)origin_func).RegisterForceSubIndex;
                 WaitMode = ((ForceFunction)origin_func).WaitMode;
+                _bDelegateActive = true;
             }
             catch (Exception)
             {
@@ -402,15 +402,16 @@ namespace MCComposer.Models
                     break;
             }
 
-            // Delegate calls are suppressed for the first two updates and re-enabled before the
+            // Delegate calls are suppressed for the first two updates and restored before the
             // last. The listener is then notified once, after all three attributes hold their new
-            // state.
+            // state, and not at all while the constructors run.
+            bool bDelegateActive = _bDelegateActive;
             _bDelegateActive = false;
 
             SetFieldVisible("TargetForceConstant", bConstantVisibility);
             SetFieldVisible("RegisterForceIndex", bVariableVisibility);
 
-            _bDelegateActive = true;
+            _bDelegateActive = bDelegateActive;
             SetFieldVisible("RegisterForceSubIndex", bVariableVisibility);
         }
     }

@@ -1,4 +1,3 @@
-using MCManager.Frames;
 using MCManager.Models;
 using System;
 using System.ComponentModel;
@@ -86,8 +85,7 @@ namespace MCComposer.Models
         }
 
         /// <summary>
-        /// Copy constructor; throws if origin_func is not a JumpFunction. JumpType is not copied
-        /// and keeps its default value.
+        /// Copy constructor; throws if origin_func is not a JumpFunction.
         /// </summary>
         public JumpFunction(IComposerFunction origin_func)
         {
@@ -99,6 +97,7 @@ namespace MCComposer.Models
                 Comment         = ((JumpFunction)origin_func).Comment;
                 Label           = ((JumpFunction)origin_func).Label;
                 Size            = ((JumpFunction)origin_func).Size;
+                _jumpType       = ((JumpFunction)origin_func).JumpType;
 
                 args            = new JumpFunctionEventArgs(ChangedFields.NoChanges);
                 // Setting LabelName and InstructionNumber raises FunctionFieldsChanged; the flag

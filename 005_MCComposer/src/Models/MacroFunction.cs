@@ -1,6 +1,4 @@
-using MCManager.Frames;
 using MCManager.Models;
-using Microsoft.Practices.Prism.ViewModel;
 using System;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
@@ -68,6 +66,7 @@ namespace MCComposer.Models
             NumRepetitions = 0;
 
             getMacroCode();
+            _bDelegateActive = true;
         }
 
         /// <summary>
@@ -91,6 +90,7 @@ namespace MCComposer.Models
                 
                 MacroNumber     = ((MacroFunction)origin_func).MacroNumber;
                 NumRepetitions  = ((MacroFunction)origin_func).NumRepetitions;
+                _bDelegateActive = true;
             }
             catch (Exception e)
             {
@@ -234,10 +234,12 @@ namespace MCComposer.Models
                 OnPropertyChanged("Action");
 
                 // MacroNumber is shown only for Call and Jump and NumRepetitions only for Repeat;
-                // turning the delegate on before the second change refreshes the editor once.
+                // restoring the delegate flag before the second change refreshes the editor once,
+                // and not while the constructors run.
+                bool bDelegateActive = _bDelegateActive;
                 _bDelegateActive = false;
                 SetFieldVisible("MacroNumber", value == EMacroFunctionAction.Call || value == EMacroFunctionAction.Jump);
-                _bDelegateActive = true;
+                _bDelegateActive = bDelegateActive;
                 SetFieldVisible("NumRepetitions", value == EMacroFunctionAction.Repeat);
 
                 OnPropertyChanged("Description");

@@ -1,4 +1,3 @@
-using MCManager.Frames;
 using MCManager.Models;
 using System;
 using System.ComponentModel;

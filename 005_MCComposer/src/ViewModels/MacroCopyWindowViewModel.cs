@@ -3,7 +3,7 @@ using System.Windows.Input;
 using MCComposer.Models;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Telerik.Windows.Controls;
 
 namespace MCComposer.ViewModels

@@ -9,7 +9,7 @@ using System.Windows.Input;
 using MCComposer.Models;
 using MCComposer.Views;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Win32;
 using MCManager.Models;
 using MCManager.ViewModels;
@@ -45,7 +45,7 @@ namespace MCComposer.ViewModels
         {
             // The region manager's MainRegion context carries the result back from the copy/move
             // dialog.
-            _regionManager = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IRegionManager>();
+            _regionManager = CommonServiceLocator.ServiceLocator.Current.GetInstance<IRegionManager>();
             _window = composerWindow;
             _myMC = mc;
             _macro = macro;
@@ -427,7 +427,7 @@ namespace MCComposer.ViewModels
             MacroErrors.Clear();
             for (int Idx = 0; Idx < _macro.Functions.Count; Idx++)
             {
-                if (((ComposerFunction)_macro.Functions[Idx]).Error != EMacroErrors.MacroErrorNoError)
+                if (((ComposerFunction)_macro.Functions[Idx]).Error != InstructionFormatError.NoError)
                 {
                     MacroError macroError = new MacroError(((ComposerFunction)_macro.Functions[Idx]).Error,
                         _macro.Functions[Idx]);
@@ -618,7 +618,7 @@ namespace MCComposer.ViewModels
                 string sText = "This operation will write current macro to the drive.\n" +
                                "Motor will be switched off during the process.\n" +
                                "Do you want to continue?";
-                UserInteractionWindow window = new UserInteractionWindow(UserWindowType.ActionAndCancelWindow, sCaption,
+                UserInteractionWindow window = new UserInteractionWindow(UserWindowType.Confirm, sCaption,
                     sText, "", "");
                 window.Owner = Window;
                 window.WindowStartupLocation = WindowStartupLocation.CenterOwner;
@@ -1024,9 +1024,22 @@ namespace MCComposer.ViewModels
             ToolbarSeparator separator1 = new ToolbarSeparator("Separator1");
             _toolbarItems.Add(separator1);
 
+            ToolbarButton deleteButton = new ToolbarButton("DeleteButton", "Remove", "../Resources/remove.png",
+                "Delete Function from Macro", DeleteFunctionCommand);
+            _toolbarItems.Add(deleteButton);
+
             ToolbarButton deleteAllButton = new ToolbarButton("DeleteAllButton", "Remove All",
                 "../Resources/removeAll.png", "Delete All Functions from Macro", DeleteAllFunctionsCommand);
             _toolbarItems.Add(deleteAllButton);
+
+            ToolbarSeparator separator2 = new ToolbarSeparator("Separator2");
+            _toolbarItems.Add(separator2);
+
+            ToolbarButton undoButton = new ToolbarButton("UndoButton", "Undo", "../Resources/undo.png", "Undo", UndoCommand);
+            _toolbarItems.Add(undoButton);
+
+            ToolbarButton redoButton = new ToolbarButton("RedoButton", "Redo", "../Resources/redo.png", "Redo", RedoCommand);
+            _toolbarItems.Add(redoButton);
 
             ToolbarSeparator separator3 = new ToolbarSeparator("Separator3");
             _toolbarItems.Add(separator3);
@@ -1036,7 +1049,7 @@ namespace MCComposer.ViewModels
             _toolbarItems.Add(saveFileMacroButton);
 
             //show Download button only for CAN controllers
-            if (_myMC.Type == MotionControllerType.CAN)
+            if (_myMC.Type == MotionControllerType.Online)
             {
                 ToolbarButton downloadMacroButton = new ToolbarButton("DownloadMacroButton", "Write",
                     "../Resources/download_macro.png", "Write Current Macro", DownloadMacroCommand);
@@ -1059,8 +1072,7 @@ namespace MCComposer.ViewModels
         //---------------------------------------------------------------------------
         private void DeleteEnabled(bool bDeleteEnabled)
         {
-            // Searches by name; the toolbar created here has no "DeleteButton", "RedoButton" or
-            // "UndoButton", so for these names the loops end without changing anything.
+            // Searches the toolbar by name.
             foreach (IToolbarElement item in _toolbarItems)
             {
                 if (item.Name == "DeleteButton")

@@ -1,0 +1,161 @@
+using System;
+using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
+using MCManager.Models;
+
+namespace MCComposer.Models
+{
+    /// <summary>
+    /// Block that sets the target velocity and runs the BIOS velocity function, waiting for the
+    /// target or not.
+    /// </summary>
+    public class VelocityFunction : ComposerFunction, IComposerFunction
+    {
+        private OnChangedValuesDelegate _changedValuesDelegate;
+        private bool _bIsActive;
+        private UInt16 _u16Size;
+        private string _sComment;
+        private UInt16 _u16Instruction;
+        private string _sLabel;
+        private string _sTargetVelocity;
+        private EForceFunctionWaitMode _waitMode;
+
+        private MotionController _myMC;
+
+        /// <summary>
+        /// Subscribing always throws NotSupportedException; field changes go through the
+        /// OnChangedValuesDelegate.
+        /// </summary>
+        public event EventHandler FunctionFieldsChanged
+        {
+            add { throw new NotSupportedException(); }
+            remove { }
+        }
+
+        public VelocityFunction(OnChangedValuesDelegate valuesDelegate, MotionController mc)
+        {
+            _changedValuesDelegate = valuesDelegate;
+            _myMC = mc;
+            Active = true;
+            Label = "";
+            TargetVelocity = "0";
+            WaitMode = EForceFunctionWaitMode.TargetReached;
+            // Called for its side effect: it sets Size.
+            getMacroCode();
+        }
+
+        /// <summary>
+        /// Copy constructor. A null or other origin fails on the cast and is rethrown as a generic
+        /// "Unable to create function by copy" exception.
+        /// </summary>
+        public VelocityFunction(IComposerFunction origin_func)
+        {
+            try
+            {
+                VelocityFunction origin = (VelocityFunction)origin_func;
+                _myMC = origin.SelectedController;
+                Active = origin.Active;
+                Delegate = origin.Delegate;
+                Size = origin.Size;
+                Comment = origin.Comment;
+                Label = origin.Label;
+                TargetVelocity = origin.TargetVelocity;
+                WaitMode = origin.WaitMode;
+            }
+            catch (Exception)
+            {
+                throw new Exception("Unable to create function by copy");
+            }
+        }
+
+        [Display(AutoGenerateField = false)]
+        public MotionController SelectedController { get { return _myMC; } }
+
+        [Display(AutoGenerateField = false)]
+        public bool Active { get { return _bIsActive; } set { _bIsActive = value; OnPropertyChanged("Active"); } }
+
+        [Display(AutoGenerateField = false)]
+        public OnChangedValuesDelegate Delegate { get { return _changedValuesDelegate; } set { _changedValuesDelegate = value; OnPropertyChanged("Delegate"); } }
+
+        [Display(AutoGenerateField = false)]
+        public string Name { get { return "Velocity Function"; } }
+
+        [Display(AutoGenerateField = false)]
+        public string Description { get { return "Target Velocity: " + TargetVelocity + "; " + WaitMode.ToString(); } }
+
+        [Display(AutoGenerateField = false)]
+        public EFunctionType Type { get { return EFunctionType.Velocity; } }
+
+        [Display(AutoGenerateField = false)]
+        public string TypeString
+        {
+            get
+            {
+                var attributes = (DescriptionAttribute[])Type.GetType().GetField(Type.ToString()).GetCustomAttributes(typeof(DescriptionAttribute), false);
+                return attributes.Length > 0 ? attributes[0].Description : Type.ToString();
+            }
+        }
+
+        [Display(AutoGenerateField = false)]
+        public UInt16 Instruction { get { return _u16Instruction; } set { _u16Instruction = value; OnPropertyChanged("Instruction"); } }
+
+        [Display(AutoGenerateField = false)]
+        public string Label { get { return _sLabel; } set { _sLabel = value; OnPropertyChanged("Label"); } }
+
+        [Display(AutoGenerateField = false)]
+        public UInt16 Size { get { return _u16Size; } set { _u16Size = value; OnPropertyChanged("Size"); } }
+
+        [Display(AutoGenerateField = false)]
+        public string Comment { get { return _sComment; } set { _sComment = value; OnPropertyChanged("Comment"); } }
+
+        [Display(Name = "Target Velocity (c/s)", Order = 1)]
+        public string TargetVelocity
+        {
+            get { return _sTargetVelocity; }
+            set
+            {
+                _sTargetVelocity = value;
+                OnPropertyChanged("TargetVelocity");
+                OnPropertyChanged("Description");
+            }
+        }
+
+        [Display(Name = "Wait Mode", Order = 2)]
+        public EForceFunctionWaitMode WaitMode
+        {
+            get { return _waitMode; }
+            set
+            {
+                _waitMode = value;
+                OnPropertyChanged("WaitMode");
+                OnPropertyChanged("Description");
+            }
+        }
+
+        /// <summary>
+        /// Built as Force's constant mode: the target (0x60FF, 32-bit write), the function selector
+        /// 0x2C00:60, its wait parameter 0x2C00:62 and the BIOS call, so Size is 4. The selector 4
+        /// is inferred from the known ones (1 axis, 2 torque, 5 homing); no file of the project
+        /// defines it.
+        /// </summary>
+        public EmclMacro getMacroCode()
+        {
+            EmclMacro auxMacro = new EmclMacro();
+            // The first entry has empty address fields and only carries the block's comment text.
+            auxMacro.Instructions.Add(new MacroInstruction("", "", "", Comment));
+            auxMacro.Instructions.Add(new MacroInstruction("0x2c05", "0x03", (0x0060FF4000000000UL | (UInt32)DataConverter.getNumericValue32(_sTargetVelocity)).ToString(), "Set Target Velocity"));
+            auxMacro.Instructions.Add(new MacroInstruction("0x2c05", "0x03", "0x602C004000000004", "Call to Velocity Function"));
+            auxMacro.Instructions.Add(new MacroInstruction("0x2c05", "0x03", "0x622C00400000000" + (_waitMode == EForceFunctionWaitMode.TargetReached ? "0" : "1"), _waitMode == EForceFunctionWaitMode.TargetReached ? "Parameter = Mode Wait Reached" : "Parameter = Mode None Wait"));
+            auxMacro.Instructions.Add(new MacroInstruction("0x2c05", "0x03", "0x12C04400000003D", "Call to BIOS"));
+            Size = 4;
+            return auxMacro;
+        }
+
+        /// <summary>
+        /// This block has no conditional fields, so there is nothing to refresh.
+        /// </summary>
+        public void RefreshFieldsVisibility()
+        {
+        }
+    }
+}
