@@ -38,8 +38,8 @@ namespace MCComposer.Models
             _myMC = mc;
             Active = true;
             Label = "";
-            Index = "0x2C00";
-            SubIndex = "0x01";
+            Index = "0x607A";
+            SubIndex = "0x00";
             Value = "0";
             // Called for its side effect: it sets Size.
             getMacroCode();
