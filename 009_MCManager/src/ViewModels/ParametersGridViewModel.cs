@@ -2,14 +2,13 @@ using MCManager.Models;
 using MCManager.Views;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Input;
 using Telerik.Windows.Controls;
-using MCManager.Classes;
 
 
 namespace MCManager.ViewModels
@@ -88,6 +87,8 @@ namespace MCManager.ViewModels
             set
             {
                 _myMC = value;
+                OnPropertyChanged("IsDecimal");
+                OnPropertyChanged("MCObjects");
             }
         }
 
