@@ -2,7 +2,7 @@ using MCManager.Models;
 using MCTools.Models;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -270,7 +270,7 @@ namespace MCTools.ViewModels
             // unsorted collection no longer tracks this one.
             this._availableChannels = new ObservableCollection<AvailableChannel>(tmpList);
 
-            OnPropertyChanged("AvailableObjects");
+            OnPropertyChanged("AvailableChannels");
         }
 
         /// <summary>

@@ -1,9 +1,9 @@
 using System;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Telerik.Windows.Controls;
 using System.Windows;
 using System.Windows.Input;

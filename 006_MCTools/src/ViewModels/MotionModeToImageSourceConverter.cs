@@ -18,10 +18,10 @@ namespace MCTools.ViewModels
             string source;
             switch (mode)
             {
-                case MotionModes.position:           
+                case MotionModes.Position:           
                     source = "map-marker";
                     break;
-                case MotionModes.speed:
+                case MotionModes.Velocity:
                     source = "tachometer";
                     break;
                 // step and pulseStep share one icon.
@@ -31,16 +31,16 @@ namespace MCTools.ViewModels
                 case MotionModes.pulseStep:
                     source = "external-link-square";
                     break;
-                case MotionModes.teaching:
+                case MotionModes.MultiPoint:
                     source = "list-ol";
                     break;
                 case MotionModes.offset:
                     source = "rotate-left";
                     break;
-                case MotionModes.velocity:
+                case MotionModes.OpenLoop:
                     source = "unlink";
                     break;
-                case MotionModes.sensor:
+                case MotionModes.Homing:
                     source = "home";
                     break;
                 // Any mode not listed gets the same icon as sensor.

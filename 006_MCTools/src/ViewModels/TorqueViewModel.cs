@@ -202,7 +202,7 @@ namespace MCTools.ViewModels
                 }
 
                 _selectedIndex = value;
-                OnPropertyChanged("SelectedIndex");
+                OnPropertyChanged("TabSelectedIndex");
             }
         }
 
@@ -1333,16 +1333,12 @@ namespace MCTools.ViewModels
         #endregion
 
         #region [DELEGATES]
-        public delegate void BeforeMotionStartDelegate();
         public event BeforeMotionStartDelegate BeforeMotionStart;
 
-        public delegate void AfterMotionStartDelegate();
         public event AfterMotionStartDelegate AfterMotionStart;
 
-        public delegate void AfterMotionStopDelegate();
         public event AfterMotionStopDelegate AfterMotionStop;
 
-        public delegate Window GetOwnerWindowDelegate();
         public event GetOwnerWindowDelegate GetOwnerWindow;
         #endregion
 

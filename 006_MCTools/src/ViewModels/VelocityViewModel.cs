@@ -248,7 +248,7 @@ namespace MCTools.ViewModels
 
                     //Setup the new selected index
                     _selectedIndex = value;
-                    OnPropertyChanged("SelectedIndex");
+                    OnPropertyChanged("TabSelectedIndex");
                 }
             }
         }
@@ -1498,7 +1498,7 @@ namespace MCTools.ViewModels
             // refreshes the button states and the scope.
             if (!_bWorkerProfileVelocity.IsBusy)
             {
-                _motionController.ConfigHelper.MotionSettings.OperationMode = Enums.OperationMode.PROFILE_VELOCITY;
+                _motionController.ConfigHelper.MotionSettings.OperationMode = MCManager.Models.Enums.OperationMode.PROFILE_VELOCITY;
                 CategoryHelper.WriteParametersOfCategory(Category.OPERATION_MODE_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.OPERATION_MODE_SETTINGS, _motionController));
                 _bWorkerProfileVelocity.RunWorkerAsync();
             }
@@ -1654,7 +1654,7 @@ namespace MCTools.ViewModels
                 }
 
                 //If the mc is in operation_enabled state, we can iniihibit it, but if it is in fault state, we can not, and we need to let it be, so we know what is the error condition
-                if (Statusbar.Instance.DriveStatus != Enums.StateMachine.FAULT && Statusbar.Instance.DriveStatus != Enums.StateMachine.FAULT_REACTION_ACTIVE)
+                if (Statusbar.Instance.DriveStatus != MCManager.Models.Enums.StateMachine.FAULT && Statusbar.Instance.DriveStatus != MCManager.Models.Enums.StateMachine.FAULT_REACTION_ACTIVE)
                 {
                     // Leaving operation enabled is done only outside the fault states. A drive in
                     // FAULT or FAULT_REACTION_ACTIVE is left as it is, so the fault stays visible.

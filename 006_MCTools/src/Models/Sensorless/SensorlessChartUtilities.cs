@@ -1,4 +1,4 @@
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +8,6 @@ using System.Windows.Data;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.ChartView;
 using MCTools.ViewModels;
-using static MCTools.ViewModels.SensorlessParametersViewModel;
 using Telerik.Charting;
 using System.Windows.Media;
 using System.Windows.Shapes;

@@ -11,7 +11,6 @@ using Telerik.Windows.Data;
 using System.Timers;
 using MCTools.Models.Scope;
 using MCTools.Models.Scope.Enums;
-using MCTools.Models.Scope.Events;
 
 namespace MCTools.Models.Sensorless
 {
@@ -53,7 +52,7 @@ namespace MCTools.Models.Sensorless
         private RegisterType registerType;
 
         private bool _motorDisabled = false;
-        public Timer ProgressBarTimer;
+        public System.Timers.Timer ProgressBarTimer;
         private double _progressBarValue;
         private double _progressBarDuration;
 
@@ -103,7 +102,7 @@ namespace MCTools.Models.Sensorless
             MinX = 0;
             _progressBarValue = 0;
             _progressBarDuration = 0;
-            ProgressBarTimer = new Timer();
+            ProgressBarTimer = new System.Timers.Timer();
             ProgressBarTimer.Elapsed += new ElapsedEventHandler(ProgressBarTimer_Tick);
             _motorDisabled = false;
         }

@@ -440,11 +440,8 @@ namespace MCTools.Models.Sensorless
                             foreach (ScopeChartPoint item in MotionActualChannel.ChartPoints)
                             {
                                 // Points are appended in time order, so the scan stops at the
-                                // first point inside the window. Because MaxX is never below chart
-                                // time, the threshold chartTime - MaxX is at most 0. Points are
-                                // therefore removed only if their time is negative, and the list
-                                // is not trimmed to MinX.
-                                if (item.Time >= _dChartTime - MaxX)
+                                // first point inside the window.
+                                if (item.Time >= MinX)
                                     break;
 
                                 itemsToBeRemoved.Add(item);
@@ -457,7 +454,7 @@ namespace MCTools.Models.Sensorless
 
                             foreach (ScopeChartPoint item in MotionDemandChannel.ChartPoints)
                             {
-                                if (item.Time >= _dChartTime - MaxX)
+                                if (item.Time >= MinX)
                                     break;
 
                                 itemsToBeRemoved.Add(item);

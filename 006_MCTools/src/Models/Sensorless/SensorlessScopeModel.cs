@@ -484,7 +484,7 @@ namespace MCTools.Models.Sensorless
                                 List<ScopeChartPoint> itemsToBeRemoved = new List<ScopeChartPoint>();
                                 foreach (ScopeChartPoint item in MotionActualChannel.ChartPoints)
                                 {
-                                    if (item.Time >= (_dChartTime - MaxX))
+                                    if (item.Time >= MinX)
                                         break;
                                     itemsToBeRemoved.Add(item);
                                 }
@@ -500,7 +500,7 @@ namespace MCTools.Models.Sensorless
 
                                 foreach (ScopeChartPoint item in MotionDemandChannel.ChartPoints)
                                 {
-                                    if (item.Time >= (_dChartTime - MaxX))
+                                    if (item.Time >= MinX)
                                         break;
                                     itemsToBeRemoved.Add(item);
                                 }

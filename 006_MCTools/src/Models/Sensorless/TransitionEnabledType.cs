@@ -1,0 +1,11 @@
+namespace MCTools.Models.Sensorless
+{
+	/// <summary>
+	/// Value written to the sensors' open/close loop transition setting.
+	/// </summary>
+	public enum TransitionEnabledType : byte
+	{
+		Disabled = 0,
+		EnablesTransitionToCloseLoop = 1,
+	}
+}
