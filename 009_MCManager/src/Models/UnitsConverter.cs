@@ -1,6 +1,5 @@
 using MCManager;
 using MCManager.Models.Enums;
-using MCManager.Views.Dashboard;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -488,7 +487,7 @@ namespace MCManager.Models
                 {
                     // A position sensor not listed in this chain leaves _resPos at its value from
                     // the previous call.
-                    if (_ePositionSensor == MCManager.Models.Enums.PositionFeedbacks.DigitalIncremental)
+                    if (_ePositionSensor == MCManager.Models.Enums.PositionFeedbacks.DigitalEncoder)
                     {
                         // Encoder counts per motor revolution, e.g. 4000 / 1 = 4000. A
                         // MotorRevolution of 0 makes the double division give Infinity, or NaN
@@ -549,7 +548,7 @@ namespace MCManager.Models
                     }
                 }
                 // Else calculate velocity resolution:
-                if (_eVelocitySensor == MCManager.Models.Enums.VelocityFeedbacks.FromPositionFeedback)
+                if (_eVelocitySensor == MCManager.Models.Enums.VelocityFeedbacks.EstimateFromPosition)
                 {
                     // These checks run after the if/else, so they also apply to the simulated
                     // stepper and override the _resVel set there.
@@ -1193,17 +1192,17 @@ namespace MCManager.Models
             switch (nativeUnitsFrom)
             {
                 case "c":
-                    result = GetPositionDriveValue(nativeValue);
+                    result = GetPositionUserValue(nativeValue);
                     break;
                 case "c/s":
-                    result = GetVelocityDriveValue(nativeValue);
+                    result = GetVelocityUserValue(nativeValue);
                     break;
                 case "c/s2":
-                    result = GetAccelerationDriveValue(nativeValue);
+                    result = GetAccelerationUserValue(nativeValue);
                     break;
                 case "‰ cont force":
                 case "‰ rated torque":
-                    result = GetTorqueDriveValue(nativeValue);
+                    result = GetTorqueUserValue(nativeValue);
                     break;
                 default:
                     result = nativeValue;
