@@ -253,7 +253,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.ProfilerSettings.ProfileVelocity = _motionController.UnitsConverter.GetVelocityDriveValue(value);
-                CategoryHelper.WriteParametersOfCategory(Category.Profile, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Profile, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.Profiler, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Profiler, _motionController));
             }
         }
 
@@ -290,7 +290,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.ProfilerSettings.ProfileAcceleration = _motionController.UnitsConverter.GetAccelerationDriveValue(value);
-                CategoryHelper.WriteParametersOfCategory(Category.Profile, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Profile, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.Profiler, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Profiler, _motionController));
             }
         }
 
@@ -335,7 +335,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.ProfilerSettings.ProfileDeceleration = _motionController.UnitsConverter.GetAccelerationDriveValue(value);
-                CategoryHelper.WriteParametersOfCategory(Category.Profile, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Profile, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.Profiler, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Profiler, _motionController));
             }
         }
 
@@ -348,7 +348,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.MotionLimitsSettings.MinimumPosition = _motionController.UnitsConverter.GetPositionDriveValue(value);
-                CategoryHelper.WriteParametersOfCategory(Category.SoftwarePositionLimit, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.SoftwarePositionLimit, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.MotionLimits, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MotionLimits, _motionController));
             }
         }
 
@@ -361,7 +361,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.MotionLimitsSettings.MaximumPosition = _motionController.UnitsConverter.GetPositionDriveValue(value);
-                CategoryHelper.WriteParametersOfCategory(Category.SoftwarePositionLimit, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.SoftwarePositionLimit, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.MotionLimits, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MotionLimits, _motionController));
             }
         }
 
@@ -403,7 +403,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.ThresholdsSettings.PositionWindow = _motionController.UnitsConverter.GetPositionDriveValue(value);
-                CategoryHelper.WriteParametersOfCategory(Category.Thresholds, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Thresholds, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.MotionThresholds, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MotionThresholds, _motionController));
             }
         }
 
@@ -416,7 +416,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.ThresholdsSettings.PositionWindowTime = value;
-                CategoryHelper.WriteParametersOfCategory(Category.Thresholds, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Thresholds, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.MotionThresholds, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MotionThresholds, _motionController));
             }
         }
 
@@ -429,7 +429,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.ThresholdsSettings.ErrorWindow = _motionController.UnitsConverter.GetPositionDriveValue(value);
-                CategoryHelper.WriteParametersOfCategory(Category.Thresholds, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Thresholds, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.MotionThresholds, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MotionThresholds, _motionController));
             }
         }
 
@@ -442,7 +442,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.ThresholdsSettings.ErrorTimeout = value;
-                CategoryHelper.WriteParametersOfCategory(Category.Thresholds, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Thresholds, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.MotionThresholds, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MotionThresholds, _motionController));
             }
         }
 
@@ -1126,7 +1126,7 @@ namespace MCTools.ViewModels
                 // switched back on right after; the catch block also switches it back on in case
                 // the transition throws.
                 Statusbar.Instance.CanPoolDriveInformation = false;
-                _motionController.setStateMachine(EStateMachineStatusManaged.OperationEnabled, false);
+                _motionController.setStateMachine(EStateMachineStatusManaged.ValueEnabled, false);
                 Statusbar.Instance.CanPoolDriveInformation = true;
 
                 // Invoke blocks this worker until the UI thread has run AfterMotionStart, so
@@ -1201,9 +1201,9 @@ namespace MCTools.ViewModels
                 
                 // The drive is dropped back to ReadyToSwitchOn only when the status bar shows
                 // neither Enabled nor FFStop.
-                if (Statusbar.Instance.DriveStatus != StateMachine.Enabled && Statusbar.Instance.DriveStatus != StateMachine.FFStop)
+                if (Statusbar.Instance.DriveStatus != StateMachine.OperationEnabled && Statusbar.Instance.DriveStatus != StateMachine.QuickStopActive)
                 {
-                    _motionController.setStateMachine(EStateMachineStatusManaged.ReadyToSwitchOn, false);
+                    _motionController.setStateMachine(EStateMachineStatusManaged.ValueReadyToSwitchOn, false);
                 }
 
                 e.Cancel = true;

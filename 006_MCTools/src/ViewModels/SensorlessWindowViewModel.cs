@@ -105,14 +105,14 @@ namespace MCTools.ViewModels
             try
             {
                 _myMC.ConfigHelper.SourcesSettings.CommandSource = _initCommandSources;
-                CategoryHelper.WriteParametersOfCategory(Category.MotionCommand, _myMC, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MotionCommand, _myMC));
+                CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _myMC, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _myMC));
                 
                 _myMC.ConfigHelper.MotionSettings.OperationMode = _initOperationMode;
                 CategoryHelper.WriteParametersOfCategory(Category.Motion, _myMC, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _myMC));
 
                 // Set to 1 unconditionally rather than to a value saved on open.
                 _myMC.ConfigHelper.SensorsSettings.OpenCloseTransitionEnabled = 1;
-                CategoryHelper.WriteParametersOfCategory(Category.Sensors, _myMC, false, false, true, CategoryHelper.GetFriendlyCategoryInfo(Category.Sensors, _myMC, false));
+                CategoryHelper.WriteParametersOfCategory(Category.Sensorless, _myMC, false, false, true, CategoryHelper.GetFriendlyCategoryInfo(Category.Sensorless, _myMC, false));
             }
             catch (Exception e) { MCManagerClass.ShowError(e.Message); }
             //End of @MGZ-313: Restore

@@ -387,8 +387,8 @@ namespace MCTools.ViewModels
                 _motionController.ConfigHelper.ProfilerSettings.TorqueSlope
                     = _motionController.UnitsConverter.GetTorqueDriveValue(value);
 
-                CategoryHelper.WriteParametersOfCategory(Category.Motion_Profiler, _motionController, false, false, true,
-                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion_Profiler, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.Profiler, _motionController, false, false, true,
+                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Profiler, _motionController));
             }
         }
         #endregion
@@ -402,8 +402,8 @@ namespace MCTools.ViewModels
                 _motionController.ConfigHelper.MotionLimitsSettings.MinimumTorque
                     = _motionController.UnitsConverter.GetTorqueDriveValue(value);
 
-                CategoryHelper.WriteParametersOfCategory(Category.Parameter_Limits, _motionController, false, false, true,
-                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Parameter_Limits, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.MotionLimits, _motionController, false, false, true,
+                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MotionLimits, _motionController));
 
                 // Lowering the negative limit above the current target pulls the target up to the
                 // new limit.
@@ -419,8 +419,8 @@ namespace MCTools.ViewModels
                 _motionController.ConfigHelper.MotionLimitsSettings.MaximumTorque
                     = _motionController.UnitsConverter.GetTorqueDriveValue(value);
 
-                CategoryHelper.WriteParametersOfCategory(Category.Parameter_Limits, _motionController, false, false, true,
-                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Parameter_Limits, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.MotionLimits, _motionController, false, false, true,
+                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MotionLimits, _motionController));
 
                 // Lowering the positive limit below the current target pulls the target down to
                 // the new limit.
@@ -443,7 +443,7 @@ namespace MCTools.ViewModels
             get
             {
                 // Stepper motors get 0 as the negative peak, which removes negative targets.
-                if (_motionController.ConfigHelper.MotorSettings.MotorType == MCManager.Models.Enums.MotorTypes.Stepper_Motor)
+                if (_motionController.ConfigHelper.MotorSettings.MotorType == MCManager.Models.Enums.MotorTypes.Stepper)
                     return 0;
                 return -MaximumMotorTorque;
             }
@@ -467,7 +467,7 @@ namespace MCTools.ViewModels
             }
         }
 
-        public string PositiveTorqueWarningImage { get { return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.Warning_Torque_Is_Positive); } }
+        public string PositiveTorqueWarningImage { get { return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.MaxTorqueLimitIsAboveMaxMotorTorque); } }
         public Visibility PositiveTorqueWarningVisibility
         {
             get
@@ -475,41 +475,41 @@ namespace MCTools.ViewModels
                 Visibility val = Visibility.Collapsed;
                 // The warning is shown when at least one matching warning is present in
                 // ConfigHelper.Warnings.
-                if (_motionController.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.Warning_Torque_Is_Positive).Count() > 0)
+                if (_motionController.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MaxTorqueLimitIsAboveMaxMotorTorque).Count() > 0)
                     val = Visibility.Visible;
 
                 return val;
             }
         }
-        public string PositiveTorqueWarningMessage { get { return EnumExtender.GetLocalizedDescription(MessageContent.Warning_Torque_Is_Positive); } }
+        public string PositiveTorqueWarningMessage { get { return EnumExtender.GetLocalizedDescription(MessageContent.MaxTorqueLimitIsAboveMaxMotorTorque); } }
 
-        public string NegativeTorqueWarningImage { get { return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.Warning_Torque_Is_Negative); } }
+        public string NegativeTorqueWarningImage { get { return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.MinTorqueLimitIsBelowMaxMotorTorque); } }
         public Visibility NegativeTorqueWarningVisibility
         {
             get
             {
                 Visibility val = Visibility.Collapsed;
-                if (_motionController.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.Warning_Torque_Is_Negative).Count() > 0)
+                if (_motionController.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MinTorqueLimitIsBelowMaxMotorTorque).Count() > 0)
                     val = Visibility.Visible;
 
                 return val;
             }
         }
-        public string NegativeTorqueWarningMessage { get { return EnumExtender.GetLocalizedDescription(MessageContent.Warning_Torque_Is_Negative); } }
+        public string NegativeTorqueWarningMessage { get { return EnumExtender.GetLocalizedDescription(MessageContent.MinTorqueLimitIsBelowMaxMotorTorque); } }
 
-        public string NegativeTorqueSteppersWarningImage { get { return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.Warning_Torque_Is_Negative_Steppers); } }
+        public string NegativeTorqueSteppersWarningImage { get { return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.TorqueMustBePositiveForSteppers); } }
         public Visibility NegativeTorqueSteppersWarningVisibility
         {
             get
             {
                 Visibility val = Visibility.Collapsed;
-                if (_motionController.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.Warning_Torque_Is_Negative_Steppers).Count() > 0)
+                if (_motionController.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.TorqueMustBePositiveForSteppers).Count() > 0)
                     val = Visibility.Visible;
 
                 return val;
             }
         }
-        public string NegativeTorqueSteppersWarningMessage { get { return EnumExtender.GetLocalizedDescription(MessageContent.Warning_Torque_Is_Negative_Steppers); } }
+        public string NegativeTorqueSteppersWarningMessage { get { return EnumExtender.GetLocalizedDescription(MessageContent.TorqueMustBePositiveForSteppers); } }
         #endregion
 
         #region Thresholds
@@ -522,8 +522,8 @@ namespace MCTools.ViewModels
                 _motionController.ConfigHelper.ThresholdsSettings.TorqueWindow
                     = _motionController.UnitsConverter.GetTorqueDriveValue(value);
 
-                CategoryHelper.WriteParametersOfCategory(Category.Parameter_Thresholds, _motionController, false, false, true,
-                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Parameter_Thresholds, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.MotionThresholds, _motionController, false, false, true,
+                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MotionThresholds, _motionController));
             }
         }
 
@@ -541,8 +541,8 @@ namespace MCTools.ViewModels
                 _motionController.ConfigHelper.ThresholdsSettings.TorqueWindowTime
                     = (ushort)Math.Min(Math.Max(Math.Round(value * DEFAULT_TORQUE_INCREMENT, 0), 0), UInt16.MaxValue);
 
-                CategoryHelper.WriteParametersOfCategory(Category.Parameter_Thresholds, _motionController, false, false, true,
-                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Parameter_Thresholds, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.MotionThresholds, _motionController, false, false, true,
+                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MotionThresholds, _motionController));
             }
         }
         #endregion
@@ -556,8 +556,8 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.CurrentLoopSettings.ProportionalGain = value;
-                CategoryHelper.WriteParametersOfCategory(Category.Parameter_Torque_Loop, _motionController, false, false, true,
-                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Parameter_Torque_Loop, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.CurrentLoop, _motionController, false, false, true,
+                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CurrentLoop, _motionController));
             }
         }
 
@@ -573,8 +573,8 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.CurrentLoopSettings.IntegralGain = value;
-                CategoryHelper.WriteParametersOfCategory(Category.Parameter_Torque_Loop, _motionController, false, false, true,
-                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Parameter_Torque_Loop, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.CurrentLoop, _motionController, false, false, true,
+                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CurrentLoop, _motionController));
             }
         }
 
@@ -591,8 +591,8 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.CurrentLoopSettings.ConstantScaling = value;
-                CategoryHelper.WriteParametersOfCategory(Category.Parameter_Torque_Loop, _motionController, false, false, true,
-                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Parameter_Torque_Loop, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.CurrentLoop, _motionController, false, false, true,
+                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CurrentLoop, _motionController));
             }
         }
 
@@ -608,8 +608,8 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.CurrentLoopSettings.TorqueDemandLowPassFilterCutoffFrequency = value;
-                CategoryHelper.WriteParametersOfCategory(Category.Parameter_Torque_Loop, _motionController, false, false, true,
-                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Parameter_Torque_Loop, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.CurrentLoop, _motionController, false, false, true,
+                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CurrentLoop, _motionController));
             }
         }
 
@@ -625,8 +625,8 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.CurrentLoopSettings.TorqueDemandLowPassFilterEnabled = (byte)(value == true ? 1 : 0);
-                CategoryHelper.WriteParametersOfCategory(Category.Parameter_Torque_Loop, _motionController, false, false, true,
-                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Parameter_Torque_Loop, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.CurrentLoop, _motionController, false, false, true,
+                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CurrentLoop, _motionController));
             }
         }
 
@@ -698,8 +698,8 @@ namespace MCTools.ViewModels
                     _motionController.ConfigHelper.CurrentLoopSettings.IntegralGain = (UInt16)kiValue;
                     _motionController.ConfigHelper.CurrentLoopSettings.ConstantScaling = (byte)i;
 
-                    CategoryHelper.WriteParametersOfCategory(Category.Parameter_Torque_Loop, _motionController, false, false, true,
-                                                                    CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Parameter_Torque_Loop, _motionController));
+                    CategoryHelper.WriteParametersOfCategory(Category.CurrentLoop, _motionController, false, false, true,
+                                                                    CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CurrentLoop, _motionController));
 
                     OnPropertyChanged("KpValue");
                     OnPropertyChanged("KiValue");
@@ -1011,9 +1011,9 @@ namespace MCTools.ViewModels
             // worker unchanged.
             if (!_bWorkerProfileTorque.IsBusy)
             {
-                _motionController.ConfigHelper.MotionSettings.OperationMode = MCManager.Models.Enums.OperationMode.TYPE_CM;
-                CategoryHelper.WriteParametersOfCategory(Category.Parameter_Motor_Settings, _motionController, false, false, true,
-                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Parameter_Motor_Settings, _motionController));
+                _motionController.ConfigHelper.MotionSettings.OperationMode = MCManager.Models.Enums.OperationMode.ProfileTorque;
+                CategoryHelper.WriteParametersOfCategory(Category.Motion, _motionController, false, false, true,
+                                                                CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
 
                 _bWorkerProfileTorque.RunWorkerAsync();
             }
@@ -1123,7 +1123,7 @@ namespace MCTools.ViewModels
                 // right after. The outer catch also re-enables it, so an exception here cannot
                 // leave polling off.
                 Statusbar.Instance.CanPoolDriveInformation = false;
-                _motionController.setStateMachine(MCLIB_NET.EStateMachineStatusManaged.SWITCH_ON_AND_ENABLE, false);
+                _motionController.setStateMachine(MCLIB_NET.EStateMachineStatusManaged.ValueEnabled, false);
                 Statusbar.Instance.CanPoolDriveInformation = true;
 
                 // Invoke blocks until AfterMotionStart has run on the UI thread. This means
@@ -1167,9 +1167,9 @@ namespace MCTools.ViewModels
                 // On cancellation the drive is dropped back to SWITCH_ON. This step is skipped
                 // when the status bar already reports Inhibit_Power or Disabled, since the drive
                 // is already off in those states.
-                if (Statusbar.Instance.DriveStatus != MCManager.Models.Enums.StateMachine.Inhibit_Power && Statusbar.Instance.DriveStatus != MCManager.Models.Enums.StateMachine.Disabled)
+                if (Statusbar.Instance.DriveStatus != MCManager.Models.Enums.StateMachine.ReadyToSwitchOn && Statusbar.Instance.DriveStatus != MCManager.Models.Enums.StateMachine.SwitchOnDisabled)
                 {
-                    _motionController.setStateMachine(MCLIB_NET.EStateMachineStatusManaged.SWITCH_ON, false);
+                    _motionController.setStateMachine(MCLIB_NET.EStateMachineStatusManaged.ValueSwitchedOn, false);
                 }
 
                 // Marks the run as cancelled. WorkerProfileTorqueWorkCompleted resets the UI the

@@ -526,7 +526,7 @@ namespace MCTools.ViewModels
                 // to the drive. The getter reads ConfigHelperSync, so the displayed value follows
                 // what the drive holds.
                 _motionController.ConfigHelper.ProfilerSettings.ProfileAcceleration = _motionController.UnitsConverter.GetAccelerationDriveValue(value);
-                CategoryHelper.WriteParametersOfCategory(Category.MOTION_MC402_PROFILE_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MOTION_MC402_PROFILE_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.Profiler, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Profiler, _motionController));
             }
         }
 
@@ -568,7 +568,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.ProfilerSettings.ProfileDeceleration = _motionController.UnitsConverter.GetAccelerationDriveValue(value);
-                CategoryHelper.WriteParametersOfCategory(Category.MOTION_MC402_PROFILE_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MOTION_MC402_PROFILE_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.Profiler, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Profiler, _motionController));
             }
         }
 
@@ -581,7 +581,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.MotionLimitsSettings.MaximumProfilerVelocity = _motionController.UnitsConverter.GetVelocityDriveValue(value);
-                CategoryHelper.WriteParametersOfCategory(Category.MOTION_LIMITS_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MOTION_LIMITS_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.MotionLimits, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MotionLimits, _motionController));
 
                 // Lowering the limit clamps the current target down to it. This only caps the
                 // positive side.
@@ -631,7 +631,7 @@ namespace MCTools.ViewModels
         {
             get
             {
-                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.MAX_VELOCITY_WARNING);
+                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.MaxPermissibleSpeedIsAboveMaxMotorSpeed);
             }
         }
 
@@ -643,7 +643,7 @@ namespace MCTools.ViewModels
 
                 // Visible while at least one MAX_VELOCITY_WARNING message is present among the
                 // configuration warnings.
-                if (_motionController.ConfigHelper.Warnings.Where((message) => message.MessageContent == MessageContent.MAX_VELOCITY_WARNING).Count() > 0)
+                if (_motionController.ConfigHelper.Warnings.Where((message) => message.MessageContent == MessageContent.MaxPermissibleSpeedIsAboveMaxMotorSpeed).Count() > 0)
                 {
                     returnVisibility = Visibility.Visible;
                 }
@@ -660,7 +660,7 @@ namespace MCTools.ViewModels
         {
             get
             {
-                return EnumExtender.GetLocalizedDescription(MessageContent.MAX_VELOCITY_WARNING);
+                return EnumExtender.GetLocalizedDescription(MessageContent.MaxPermissibleSpeedIsAboveMaxMotorSpeed);
             }
         }
 
@@ -673,7 +673,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.ThresholdsSettings.VelocityWindow = _motionController.UnitsConverter.GetVelocityDriveValue(value);
-                CategoryHelper.WriteParametersOfCategory(Category.MOTION_THRESHOLDS_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MOTION_THRESHOLDS_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.MotionThresholds, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MotionThresholds, _motionController));
             }
         }
 
@@ -686,7 +686,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.ThresholdsSettings.VelocityWindowTime = value;
-                CategoryHelper.WriteParametersOfCategory(Category.MOTION_THRESHOLDS_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MOTION_THRESHOLDS_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.MotionThresholds, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MotionThresholds, _motionController));
             }
         }
 
@@ -699,7 +699,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.ThresholdsSettings.VelocityThreshold = _motionController.UnitsConverter.GetVelocityDriveValue(value);
-                CategoryHelper.WriteParametersOfCategory(Category.MOTION_THRESHOLDS_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MOTION_THRESHOLDS_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.MotionThresholds, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MotionThresholds, _motionController));
             }
         }
 
@@ -712,7 +712,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.ThresholdsSettings.VelocityThresholdTime = value;
-                CategoryHelper.WriteParametersOfCategory(Category.MOTION_THRESHOLDS_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MOTION_THRESHOLDS_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.MotionThresholds, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MotionThresholds, _motionController));
             }
         }
 
@@ -730,7 +730,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.ProportionalGain = value;
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
             }
         }
 
@@ -748,7 +748,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.IntegralGain = value;
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
             }
         }
 
@@ -766,7 +766,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.DerivativeGain = value;
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
             }
         }
 
@@ -784,7 +784,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.IntegralAWGain = value;
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
             }
         }
 
@@ -802,7 +802,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.VelocityFFGain = value;
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
             }
         }
 
@@ -820,7 +820,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.AccelerationFFGain = value;
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
             }
         }
 
@@ -838,7 +838,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.IntegralLimit = value;
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
             }
         }
 
@@ -861,7 +861,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.ProportionalGain = (uint) Math.Round(65536.0 * value);
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("PositionRealKpValue");
             }
         }
@@ -881,7 +881,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.IntegralGain = (uint)Math.Round(value * 65.536);
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("PositionRealKiValue");
             }
         }
@@ -901,7 +901,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.DerivativeGain = (uint)Math.Round(value * 1000.0 * 65536.0);
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("PositionRealKdValue");
             }
         }
@@ -922,7 +922,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.IntegralLimit = (uint)Math.Round(value * DEFAULT_VELOCITY_INCREMENT / 32768.0);
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("PositionRealIntegralLimit");
             }
         }
@@ -943,7 +943,7 @@ namespace MCTools.ViewModels
                 // The anti-windup gain is shown unscaled. The double is truncated to uint on
                 // write.
                 _motionController.ConfigHelper.PositionLoopSettings.IntegralAWGain = (uint)value;
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("PositionRealIntegralAntiWindup");
             }
         }
@@ -962,7 +962,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.AccelerationFFGain = (uint)Math.Round(value * 65536.0);
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("PositionRealAccFeedForward");
             }
         }
@@ -981,7 +981,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.VelocityFFGain = (uint)Math.Round(value * 65536.0);
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("PositionRealVelFeedForward");
             }
         }
@@ -995,7 +995,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.VelocityLoopSettings.ProportionalGain = value;
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
             }
         }
 
@@ -1008,7 +1008,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.VelocityLoopSettings.IntegralGain = value;
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
             }
         }
 
@@ -1021,7 +1021,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.VelocityLoopSettings.DerivativeGain = value;
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
             }
         }
 
@@ -1034,7 +1034,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.VelocityLoopSettings.IntegralAWGain = value;
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
             }
         }
 
@@ -1047,7 +1047,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.VelocityLoopSettings.AccelerationFFGain = value;
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
             }
         }
 
@@ -1060,7 +1060,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.VelocityLoopSettings.IntegralLimit = value;
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
             }
         }
 
@@ -1078,7 +1078,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.VelocityLoopSettings.ProportionalGain = (uint) Math.Round(65536.0 * value);
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
                 OnPropertyChanged("VelocityRealKpValue");
             }
         }
@@ -1097,7 +1097,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.VelocityLoopSettings.IntegralGain = (uint)Math.Round(65.536 * value);
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
                 OnPropertyChanged("VelocityRealKiValue");
             }
         }
@@ -1117,7 +1117,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.VelocityLoopSettings.DerivativeGain = (uint)Math.Round(65536.0 * value * 1000.0);
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
                 OnPropertyChanged("VelocityRealKdValue");
             }
         }
@@ -1136,7 +1136,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.VelocityLoopSettings.IntegralLimit = (uint)Math.Round(value * DEFAULT_VELOCITY_INCREMENT / 32768.0);
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
                 OnPropertyChanged("VelocityRealIntegralLimit");
             }
         }
@@ -1155,7 +1155,7 @@ namespace MCTools.ViewModels
             set
             {
                 _motionController.ConfigHelper.VelocityLoopSettings.IntegralAWGain = value;
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
                 OnPropertyChanged("VelocityRealIntegralAntiWindup");
             }
         }
@@ -1175,7 +1175,7 @@ namespace MCTools.ViewModels
                 if (value >= 0 && Math.Round(value * 65536) < uint.MaxValue)
                 {
                     _motionController.ConfigHelper.VelocityLoopSettings.AccelerationFFGain = (uint)Math.Round(value * 65536);
-                    CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                    CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
                     OnPropertyChanged("VelocityRealAccFeedForward");
                 }
             }
@@ -1498,8 +1498,8 @@ namespace MCTools.ViewModels
             // refreshes the button states and the scope.
             if (!_bWorkerProfileVelocity.IsBusy)
             {
-                _motionController.ConfigHelper.MotionSettings.OperationMode = MCManager.Models.Enums.OperationMode.PROFILE_VELOCITY;
-                CategoryHelper.WriteParametersOfCategory(Category.OPERATION_MODE_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.OPERATION_MODE_SETTINGS, _motionController));
+                _motionController.ConfigHelper.MotionSettings.OperationMode = MCManager.Models.Enums.OperationMode.ProfileVelocity;
+                CategoryHelper.WriteParametersOfCategory(Category.Motion, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
                 _bWorkerProfileVelocity.RunWorkerAsync();
             }
 
@@ -1612,7 +1612,7 @@ namespace MCTools.ViewModels
                 // transition runs. It is turned back on right after, and also in the catch, so a
                 // failed transition cannot leave it off.
                 Statusbar.Instance.CanPoolDriveInformation = false;
-                _motionController.setStateMachine(MCLIB_NET.EStateMachineStatusManaged.MC_STATE_MACHINE_OPERATION_ENABLED, false);
+                _motionController.setStateMachine(MCLIB_NET.EStateMachineStatusManaged.ValueEnabled, false);
                 Statusbar.Instance.CanPoolDriveInformation = true;
                 // Invoke, not BeginInvoke, so AfterMotionStart handlers on the UI thread finish
                 // before the first target velocity is written.
@@ -1654,11 +1654,11 @@ namespace MCTools.ViewModels
                 }
 
                 //If the mc is in operation_enabled state, we can iniihibit it, but if it is in fault state, we can not, and we need to let it be, so we know what is the error condition
-                if (Statusbar.Instance.DriveStatus != MCManager.Models.Enums.StateMachine.FAULT && Statusbar.Instance.DriveStatus != MCManager.Models.Enums.StateMachine.FAULT_REACTION_ACTIVE)
+                if (Statusbar.Instance.DriveStatus != MCManager.Models.Enums.StateMachine.Fault && Statusbar.Instance.DriveStatus != MCManager.Models.Enums.StateMachine.FaultReactionActive)
                 {
                     // Leaving operation enabled is done only outside the fault states. A drive in
                     // FAULT or FAULT_REACTION_ACTIVE is left as it is, so the fault stays visible.
-                    _motionController.setStateMachine(MCLIB_NET.EStateMachineStatusManaged.MC_STATE_MACHINE_SWITCH_ON_DISABLED, false);
+                    _motionController.setStateMachine(MCLIB_NET.EStateMachineStatusManaged.ValueSwitchOnDisabled, false);
                 }
 
                 e.Cancel = true;

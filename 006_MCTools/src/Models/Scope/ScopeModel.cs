@@ -184,22 +184,22 @@ namespace MCTools.Models.Scope
 			double val;
 			switch (obj.DataType)
 			{
-				case DataTypeValue.UNSIGNED8:
-				case DataTypeValue.UNSIGNED16:
-				case DataTypeValue.UNSIGNED32:
-				case DataTypeValue.UNSIGNED64:
+				case DataTypeValue.UInt8:
+				case DataTypeValue.UInt16:
+				case DataTypeValue.UInt32:
+				case DataTypeValue.UInt64:
 					val = Convert.ToUInt64(obj.SyncValue, fromBase);
 					break;
-				case DataTypeValue.INTEGER8:
+				case DataTypeValue.Int8:
 					val = Convert.ToSByte(obj.SyncValue, fromBase);
 					break;
-				case DataTypeValue.INTEGER16:
+				case DataTypeValue.Int16:
 					val = Convert.ToInt16(obj.SyncValue, fromBase);
 					break;
-				case DataTypeValue.INTEGER32:
+				case DataTypeValue.Int32:
 					val = Convert.ToInt32(obj.SyncValue, fromBase);
 					break;
-				case DataTypeValue.INTEGER64:
+				case DataTypeValue.Int64:
 					val = Convert.ToInt64(obj.SyncValue, fromBase);
 					break;
 				default:

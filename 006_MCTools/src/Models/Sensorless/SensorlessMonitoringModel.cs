@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Threading;
-using static MCManager.NotificationsFrame;
-using static MCManager.Models.MCMonitoring;
 using System.Linq.Expressions;
 using Telerik.Windows.Data;
 using System.Timers;
@@ -148,17 +146,17 @@ namespace MCTools.Models.Sensorless
             {
                 case DataTypeValue.Boolean:
                     return MCLIB_NET.EDataSizeManaged.Bool;
-                case DataTypeValue.Integer8:
+                case DataTypeValue.Int8:
                     return MCLIB_NET.EDataSizeManaged.Int8;
-                case DataTypeValue.Integer16:
+                case DataTypeValue.Int16:
                     return MCLIB_NET.EDataSizeManaged.Int16;
-                case DataTypeValue.Integer32:
+                case DataTypeValue.Int32:
                     return MCLIB_NET.EDataSizeManaged.Int32;
-                case DataTypeValue.Unsigned8:
+                case DataTypeValue.UInt8:
                     return MCLIB_NET.EDataSizeManaged.Uint8;
-                case DataTypeValue.Unsigned16:
+                case DataTypeValue.UInt16:
                     return MCLIB_NET.EDataSizeManaged.Uint16;
-                case DataTypeValue.Real32:
+                case DataTypeValue.Float:
                     return MCLIB_NET.EDataSizeManaged.Float;
                 default:
                     return MCLIB_NET.EDataSizeManaged.Uint32;

@@ -522,10 +522,10 @@ namespace MCTools.Models.Sensorless
 
             switch (tmpObj.DataType)
             {
-                case DataTypeValue.uint64:
-                case DataTypeValue.uint32:
-                case DataTypeValue.uint16:
-                case DataTypeValue.uint8:
+                case DataTypeValue.UInt64:
+                case DataTypeValue.UInt32:
+                case DataTypeValue.UInt16:
+                case DataTypeValue.UInt8:
                     UInt64 u64;
 
                     // The hex check looks at Value, but the parse is done on SyncValue, so both
@@ -593,7 +593,7 @@ namespace MCTools.Models.Sensorless
 
                     return Convert.ToDecimal(dValue_uint);
 
-                case DataTypeValue.int8:
+                case DataTypeValue.Int8:
 
                     SByte i8;
 
@@ -651,7 +651,7 @@ namespace MCTools.Models.Sensorless
                     }
                     return Convert.ToDecimal(dValue_int8);
 
-                case DataTypeValue.int16:
+                case DataTypeValue.Int16:
                     Int16 i16;
 
                     if (tmpObj.Value.StartsWith("0x"))
@@ -708,7 +708,7 @@ namespace MCTools.Models.Sensorless
                     }
                     return Convert.ToDecimal(dValue_int16);
 
-                case DataTypeValue.int32:
+                case DataTypeValue.Int32:
                     Int32 i32;
 
                     if (tmpObj.Value.StartsWith("0x"))
@@ -765,7 +765,7 @@ namespace MCTools.Models.Sensorless
                     }
                     return Convert.ToDecimal(dValue_int32);
 
-                case DataTypeValue.int64:
+                case DataTypeValue.Int64:
                     Int64 i64;
 
                     if (tmpObj.Value.StartsWith("0x"))

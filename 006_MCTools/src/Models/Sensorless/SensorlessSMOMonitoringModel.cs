@@ -188,14 +188,14 @@ namespace MCTools.Models.Sensorless
         {
             switch (dataTypeValue)
             {
-                case MCManager.Models.DataTypeValue.BOOLEAN: return MCLIB_NET.EDataSizeManaged.BOOLEAN;
-                case MCManager.Models.DataTypeValue.INTEGER_8: return MCLIB_NET.EDataSizeManaged.INTEGER_8;
-                case MCManager.Models.DataTypeValue.INTEGER_16: return MCLIB_NET.EDataSizeManaged.INTEGER_16;
-                case MCManager.Models.DataTypeValue.INTEGER_32: return MCLIB_NET.EDataSizeManaged.INTEGER_32;
-                case MCManager.Models.DataTypeValue.UNSIGNED_8: return MCLIB_NET.EDataSizeManaged.UNSIGNED_8;
-                case MCManager.Models.DataTypeValue.UNSIGNED_16: return MCLIB_NET.EDataSizeManaged.UNSIGNED_16;
-                case MCManager.Models.DataTypeValue.UNSIGNED_32: return MCLIB_NET.EDataSizeManaged.UNSIGNED_32;
-                default: return MCLIB_NET.EDataSizeManaged.EIGHT_BYTES;
+                case MCManager.Models.DataTypeValue.BOOLEAN: return MCLIB_NET.EDataSizeManaged.Bool;
+                case MCManager.Models.DataTypeValue.Int8: return MCLIB_NET.EDataSizeManaged.Int8;
+                case MCManager.Models.DataTypeValue.Int16: return MCLIB_NET.EDataSizeManaged.Int16;
+                case MCManager.Models.DataTypeValue.Int32: return MCLIB_NET.EDataSizeManaged.Int32;
+                case MCManager.Models.DataTypeValue.UInt8: return MCLIB_NET.EDataSizeManaged.Uint8;
+                case MCManager.Models.DataTypeValue.UInt16: return MCLIB_NET.EDataSizeManaged.Uint16;
+                case MCManager.Models.DataTypeValue.UInt32: return MCLIB_NET.EDataSizeManaged.Uint32;
+                default: return MCLIB_NET.EDataSizeManaged.EightBytes;
             }
         }
 
@@ -547,7 +547,7 @@ namespace MCTools.Models.Sensorless
                     // Wait for previous monitoring to finish
                     try
                     {
-                        while (_monitoring.State != MCLIB_NET.EMonitoringStateManaged.IDLE) { };
+                        while (_monitoring.State != MCLIB_NET.EMonitoringStateManaged.Idle) { };
                         //Needs a duration to not crash the drive
                         _monitoring.Duration = MaxX;
                         _monitoring.RunAsync();
@@ -615,7 +615,7 @@ namespace MCTools.Models.Sensorless
                             // Polls on the worker thread and reports only state changes, so each
                             // status text is raised once per transition. Cancellation ends the
                             // wait without waiting for IDLE.
-                            while (monitoringStateManagedValue != MCLIB_NET.EMonitoringStateManaged.IDLE && !worker.CancellationPending)
+                            while (monitoringStateManagedValue != MCLIB_NET.EMonitoringStateManaged.Idle && !worker.CancellationPending)
                             {
                                 MCLIB_NET.EMonitoringStateManaged stateFromMonitoring = _monitoring.State;
 
@@ -623,19 +623,19 @@ namespace MCTools.Models.Sensorless
                                 {
                                     switch (stateFromMonitoring)
                                     {
-                                        case MCLIB_NET.EMonitoringStateManaged.PREPARING:
+                                        case MCLIB_NET.EMonitoringStateManaged.Preparing:
                                             ScopeStateChanged(MCTools.Models.Scope.Enums.ScopeState.Preparing);
                                             break;
-                                        case MCLIB_NET.EMonitoringStateManaged.WAITING_FOR_TRIGGER:
+                                        case MCLIB_NET.EMonitoringStateManaged.WaitingForTrigger:
                                             ScopeStateChanged(MCTools.Models.Scope.Enums.ScopeState.WaitingForTrigger);
                                             break;
-                                        case MCLIB_NET.EMonitoringStateManaged.FILLING_ENTRIES:
+                                        case MCLIB_NET.EMonitoringStateManaged.FillingEntries:
                                             ScopeStateChanged(MCTools.Models.Scope.Enums.ScopeState.FillingEntries);
                                             break;
-                                        case MCLIB_NET.EMonitoringStateManaged.COLLECTING_DATA:
+                                        case MCLIB_NET.EMonitoringStateManaged.CollectingData:
                                             ScopeStateChanged(MCTools.Models.Scope.Enums.ScopeState.CollectingData);
                                             break;
-                                        case MCLIB_NET.EMonitoringStateManaged.IDLE:
+                                        case MCLIB_NET.EMonitoringStateManaged.Idle:
                                         default:
                                             ScopeStateChanged(MCTools.Models.Scope.Enums.ScopeState.IDLE);
                                             break;
@@ -824,7 +824,7 @@ namespace MCTools.Models.Sensorless
                 _progressBarValue++;
                 try
                 {
-                    if (_monitoring.State != MCLIB_NET.EMonitoringStateManaged.IDLE)
+                    if (_monitoring.State != MCLIB_NET.EMonitoringStateManaged.Idle)
                     {
                         RefreshProgressBar(_progressBarValue);
                     }

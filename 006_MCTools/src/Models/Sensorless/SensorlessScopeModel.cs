@@ -1,6 +1,4 @@
-using MCLocalization.Messages;
 using MCManager.Models;
-using Microsoft.Practices.Prism.Events;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -574,10 +572,10 @@ namespace MCTools.Models.Sensorless
 
             switch (tmpObj.DataType)
             {
-                case DataTypeValue.UNSIGNED8:
-                case DataTypeValue.UNSIGNED16:
-                case DataTypeValue.UNSIGNED32:
-                case DataTypeValue.UNSIGNED64:
+                case DataTypeValue.UInt8:
+                case DataTypeValue.UInt16:
+                case DataTypeValue.UInt32:
+                case DataTypeValue.UInt64:
                     {
                         ulong val;
                         // The hex check looks at Value, but the text parsed is SyncValue. Both
@@ -640,7 +638,7 @@ namespace MCTools.Models.Sensorless
                     }
                 // This case and the ones below repeat the unsigned branch with a signed parse of
                 // matching width, so negative raw values keep their sign.
-                case DataTypeValue.INTEGER8:
+                case DataTypeValue.Int8:
                     {
                         sbyte val;
                         if (tmpObj.Value.StartsWith("0x"))
@@ -689,7 +687,7 @@ namespace MCTools.Models.Sensorless
                         res = Convert.ToDecimal(conv_val);
                         break;
                     }
-                case DataTypeValue.INTEGER16:
+                case DataTypeValue.Int16:
                     {
                         short val;
                         if (tmpObj.Value.StartsWith("0x"))
@@ -738,7 +736,7 @@ namespace MCTools.Models.Sensorless
                         res = Convert.ToDecimal(conv_val);
                         break;
                     }
-                case DataTypeValue.INTEGER32:
+                case DataTypeValue.Int32:
                     {
                         int val;
                         if (tmpObj.Value.StartsWith("0x"))
@@ -787,7 +785,7 @@ namespace MCTools.Models.Sensorless
                         res = Convert.ToDecimal(conv_val);
                         break;
                     }
-                case DataTypeValue.INTEGER64:
+                case DataTypeValue.Int64:
                     {
                         long val;
                         if (tmpObj.Value.StartsWith("0x"))

@@ -49,7 +49,7 @@ namespace MCTools.ViewModels.SensorlessViewModels
 
                 // The drive is disabled before settings are read so that nothing moves while the
                 // tuning views come up.
-                _motionController.setStateMachine(EStateMachineStatusManaged.SWITCH_ON_DISABLED, true);
+                _motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchOnDisabled, true);
 
                 UpdateSupportedModes();
 
@@ -82,7 +82,7 @@ namespace MCTools.ViewModels.SensorlessViewModels
 
                 // The drive is disabled first so the restored settings are not applied to a
                 // running motor.
-                _motionController.setStateMachine(EStateMachineStatusManaged.SWITCH_ON_DISABLED, true);
+                _motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchOnDisabled, true);
 
                 // The source values are all set before the CMD_SOURCES write, which sends the
                 // whole category in one go.
@@ -90,14 +90,14 @@ namespace MCTools.ViewModels.SensorlessViewModels
                 _motionController.ConfigHelper.SourcesSettings.ISignalFrequencyReal = _bSignalFrequency;
                 _motionController.ConfigHelper.SourcesSettings.ISignalFunctionType = _bSignalFunctionType;
                 _motionController.ConfigHelper.SourcesSettings.CommandSource = _bCommandSource;
-                CategoryHelper.WriteParametersOfCategory(Category.CMD_SOURCES, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CMD_SOURCES, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
 
                 // The motion values are sent with the LOGIC_IO category, so they must be set
                 // before that write.
                 _motionController.ConfigHelper.MotionSettings.OperationMode = _bOperationMode;
                 _motionController.ConfigHelper.MotionSettings.InterpolationPeriod = _bInterpolationPeriod;
                 _motionController.ConfigHelper.MotionSettings.InterpolationPeriodIndex = _bInterpolationPeriodIndex;
-                CategoryHelper.WriteParametersOfCategory(Category.LOGIC_IO, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.LOGIC_IO, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.Motion, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
 
                 //Reset Modes Of Operation
                 _motionController.writeMCObjectToNetworkConfirmed("0x2C55", "0x01", "0x1");
@@ -130,10 +130,7 @@ namespace MCTools.ViewModels.SensorlessViewModels
             switch (_MotorType)
             {
                 // These Values are Stepper Types
-                case MotorTypes.GEMOT_NEMA17:
-                case MotorTypes.PHYTRON_TANGO:
-                case MotorTypes.GEMOT_NEMA23:
-                case MotorTypes.PHYTRON_PHYMOT:
+                case MotorTypes.Stepper:
                     _bGeneric = false;
                     break;
 
@@ -150,7 +147,7 @@ namespace MCTools.ViewModels.SensorlessViewModels
             // This is a plain string comparison, so any value other than exactly "Yes" counts as
             // no interpolation.
             _bInterpolation = _motionController.ConfigHelperSync.LoopsConfigSettings.VelocityModeUsePositionLoopValue == "Yes";
-            _bPositionGeneric = _motionController.ConfigHelperSync.FeedbacksSettings.PositionSensor == PositionFeedbacks.GENERIC;
+            _bPositionGeneric = _motionController.ConfigHelperSync.FeedbacksSettings.PositionSensor == PositionFeedbacks.None;
 
             // Each mode counts only when the node lists it as supported. Modes with an empty case
             // have no effect on visibility.
@@ -211,16 +208,16 @@ namespace MCTools.ViewModels.SensorlessViewModels
                             break;
 
                         // Runs Profile Velocity
-                        case EDriveModesManaged.PROFILED_VELOCITY_MODE:
+                        case EDriveModesManaged.PROFILE_VELOCITY:
 
                             // Runs in Opern Loop Genereic Mode no Velocity Sensor is Allowed
-                            if ((_bGeneric == false) && (_VelocityType != VelocityFeedbacks.GENERIC))
+                            if ((_bGeneric == false) && (_VelocityType != VelocityFeedbacks.None))
                             {
 
                                 // Velocity tuning is hidden when the position sensor is generic
                                 // and either interpolation is on, or interpolation is off with a
                                 // Hall velocity sensor.
-                                if (!((_bInterpolation == false) && (_VelocityType == VelocityFeedbacks.HALL) && (_bPositionGeneric == true))
+                                if (!((_bInterpolation == false) && (_VelocityType == VelocityFeedbacks.DigitalHalls) && (_bPositionGeneric == true))
                                     && !((_bInterpolation == true) && (_bPositionGeneric == true)))
                                 {
 
@@ -231,7 +228,7 @@ namespace MCTools.ViewModels.SensorlessViewModels
                             break;
 
                         // Runs Profile Position
-                        case EDriveModesManaged.PROFILED_POSITION_MODE:
+                        case EDriveModesManaged.PROFILE_POSITION:
                             break;
 
                         default:

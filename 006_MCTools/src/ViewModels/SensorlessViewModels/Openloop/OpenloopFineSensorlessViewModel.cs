@@ -137,7 +137,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Openloop
                 _motionController.ConfigHelper.SensorsSettings.LockTime = _lockTimeValue;
                 // Every setter writes the whole sensors category to the drive, so each edit costs
                 // a network write.
-                CategoryHelper.WriteParametersOfCategory(Category.SENSORS, _motionController, false, false, true, CategoryHelper.GetFriendlyCategoryInfo(Category.SENSORS, _motionController, false));
+                CategoryHelper.WriteParametersOfCategory(Category.Sensorless, _motionController, false, false, true, CategoryHelper.GetFriendlyCategoryInfo(Category.Sensorless, _motionController, false));
                 OnPropertyChanged("LockTimeValue");
             }
         }
@@ -151,7 +151,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Openloop
             {
                 _lockCurrentValue = value;
                 _motionController.ConfigHelper.SensorsSettings.LockCurrent = _lockCurrentValue;
-                CategoryHelper.WriteParametersOfCategory(Category.SENSORS, _motionController, false, false, true, CategoryHelper.GetFriendlyCategoryInfo(Category.SENSORS, _motionController, false));
+                CategoryHelper.WriteParametersOfCategory(Category.Sensorless, _motionController, false, false, true, CategoryHelper.GetFriendlyCategoryInfo(Category.Sensorless, _motionController, false));
                 OnPropertyChanged("LockCurrentValue");
             }
         }
@@ -171,7 +171,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Openloop
                 // The stored setting is in drive units, while the field holds the user-unit value.
                 // The cast to UInt16 drops any fractional part and wraps values above 65535.
                 _motionController.ConfigHelper.SensorsSettings.OpenLoopFinalSpeed = (UInt16)(_motionController.UnitsConverter.VelocityUnit == "rpm" ? value : _motionController.UnitsConverter.GetVelocityDriveValue(value));
-                CategoryHelper.WriteParametersOfCategory(Category.SENSORS, _motionController, false, false, true, CategoryHelper.GetFriendlyCategoryInfo(Category.SENSORS, _motionController, false));
+                CategoryHelper.WriteParametersOfCategory(Category.Sensorless, _motionController, false, false, true, CategoryHelper.GetFriendlyCategoryInfo(Category.Sensorless, _motionController, false));
                 OnPropertyChanged("OpenLoopFinalSpeedValue");
             }
         }
@@ -185,7 +185,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Openloop
             {
                 _openLoopCurrentValue = value;
                 _motionController.ConfigHelper.SensorsSettings.OpenLoopCurrent = _openLoopCurrentValue;
-                CategoryHelper.WriteParametersOfCategory(Category.SENSORS, _motionController, false, false, true, CategoryHelper.GetFriendlyCategoryInfo(Category.SENSORS, _motionController, false));
+                CategoryHelper.WriteParametersOfCategory(Category.Sensorless, _motionController, false, false, true, CategoryHelper.GetFriendlyCategoryInfo(Category.Sensorless, _motionController, false));
                 OnPropertyChanged("OpenLoopCurrentValue");
             }
         }
@@ -199,7 +199,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Openloop
             {
                 _openLoopTimeValue = value;
                 _motionController.ConfigHelper.SensorsSettings.OpenLoopTime = _openLoopTimeValue;
-                CategoryHelper.WriteParametersOfCategory(Category.SENSORS, _motionController, false, false, true, CategoryHelper.GetFriendlyCategoryInfo(Category.SENSORS, _motionController, false));
+                CategoryHelper.WriteParametersOfCategory(Category.Sensorless, _motionController, false, false, true, CategoryHelper.GetFriendlyCategoryInfo(Category.Sensorless, _motionController, false));
                 OnPropertyChanged("OpenLoopTimeValue");
             }
         }
@@ -213,7 +213,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Openloop
             {
                 _openCloseTransitionEnabledValue = value;
                 _motionController.ConfigHelper.SensorsSettings.OpenCloseTransitionEnabled = _openCloseTransitionEnabledValue;
-                CategoryHelper.WriteParametersOfCategory(Category.SENSORS, _motionController, false, false, true, CategoryHelper.GetFriendlyCategoryInfo(Category.SENSORS, _motionController, false));
+                CategoryHelper.WriteParametersOfCategory(Category.Sensorless, _motionController, false, false, true, CategoryHelper.GetFriendlyCategoryInfo(Category.Sensorless, _motionController, false));
                 OnPropertyChanged("OpenCloseTransitionEnabledValue");
             }
         }
@@ -260,7 +260,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Openloop
             {
                 _oscillationAmplitude = value;
                 _motionController.ConfigHelper.SourcesSettings.ISignalAmplitude = _motionController.UnitsConverter.GetVelocityDriveValue(value);
-                CategoryHelper.WriteParametersOfCategory(Category.COMMAND_SOURCES, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.COMMAND_SOURCES, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
                 OnPropertyChanged("OscillationAmplitude");
             }
         }
@@ -278,7 +278,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Openloop
             {
                 _oscillationFrequency = value;
                 _motionController.ConfigHelper.SourcesSettings.ISignalFrequencyReal = value;
-                CategoryHelper.WriteParametersOfCategory(Category.COMMAND_SOURCES, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.COMMAND_SOURCES, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
                 OnPropertyChanged("OscillationFrequency");
             }
         }
@@ -355,22 +355,22 @@ namespace MCTools.ViewModels.SensorlessViewModels.Openloop
                         // the new values in this order: sensors, velocity mode, generator wiring,
                         // command source, interpolation.
                         _motionController.ConfigHelper.SensorsSettings.OpenCloseTransitionEnabled = 0x02;
-                        CategoryHelper.WriteParametersOfCategory(Category.SENSORS, _motionController, false, false, true, CategoryHelper.GetFriendlyCategoryInfo(Category.SENSORS, _motionController, false));
+                        CategoryHelper.WriteParametersOfCategory(Category.Sensorless, _motionController, false, false, true, CategoryHelper.GetFriendlyCategoryInfo(Category.Sensorless, _motionController, false));
 
-                        _motionController.ConfigHelper.MotionSettings.OperationMode = OperationMode.VELOCITY;
-                        CategoryHelper.WriteParametersOfCategory(Category.MOTION_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MOTION_SETTINGS, _motionController));
+                        _motionController.ConfigHelper.MotionSettings.OperationMode = OperationMode.ProfileVelocity;
+                        CategoryHelper.WriteParametersOfCategory(Category.Motion, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
 
                         //See PulseGenerator.pdf document and PDO object dictionary
                         _motionController.writeMCObjectToNetworkConfirmed("0x2C55", "0x01", "0x01"); // Bit0 = Enable Pulse Gen
                         _motionController.writeMCObjectToNetworkConfirmed("0x2C55", "0x02", "0x606B"); // Connect to Velocity Demand (606Bh)
                         _motionController.writeMCObjectToNetworkConfirmed("0x2C55", "0x03", "0x0"); //Sub-source of Mux register
 
-                        _motionController.ConfigHelper.SourcesSettings.CommandSource = CommandSources.PULSE_GENERATOR;
-                        CategoryHelper.WriteParametersOfCategory(Category.COMMAND_SOURCES, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.COMMAND_SOURCES, _motionController));
+                        _motionController.ConfigHelper.SourcesSettings.CommandSource = CommandSources.InternalGenerator;
+                        CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
 
                         _motionController.ConfigHelper.MotionSettings.InterpolationPeriod = 0x1;
                         _motionController.ConfigHelper.MotionSettings.InterpolationPeriodIndex = 0.0001m; // Default value
-                        CategoryHelper.WriteParametersOfCategory(Category.MOTION_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MOTION_SETTINGS, _motionController));
+                        CategoryHelper.WriteParametersOfCategory(Category.Motion, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
 
                         SensorlessOpenloopScopeModel.Duration = ((1 / _oscillationFrequency) * 2);
                         SensorlessOpenloopScopeModel.IsAnnotationsEnabled = false;
@@ -383,7 +383,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Openloop
                 }));
                 try
                 {
-                    _motionController.setStateMachine(EStateMachineStatusManaged.FAULT_RESET, false);
+                    _motionController.setStateMachine(EStateMachineStatusManaged.ValueEnabled, false);
                 }
                 catch (System.Exception) { }
                 double firtcount = 0;
@@ -396,7 +396,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Openloop
                     string velocityRegValue = _targetVelocityObject.Value;
                     double Forecasting_TimeBeTweenBeginMove_Timestop = _motionController.ConfigHelper.SensorsSettings.LockTime + _motionController.ConfigHelper.SensorsSettings.OpenLoopTime + timeExtended;
                     {
-                        _motionController.setStateMachine(EStateMachineStatusManaged.FAULT_RESET, false);
+                        _motionController.setStateMachine(EStateMachineStatusManaged.ValueEnabled, false);
                         _targetVelocityObject.Value = "0";
                         // The target is first written as zero, then restored after 10 ms. This
                         // makes each cycle start the generated signal from zero velocity instead
@@ -415,15 +415,15 @@ namespace MCTools.ViewModels.SensorlessViewModels.Openloop
                             System.Threading.Thread.Sleep(PROFILE_VELOCITY_POLLING_ms);
                         }
                         firtcount = 0;
-                        _motionController.setStateMachine(EStateMachineStatusManaged.SWITCH_ON, false);
+                        _motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchedOn, false);
                     }
                 }
                 // After the loop, the drive is dropped to switch-on unless it is in a fault state.
-                if (Statusbar.Instance.DriveStatus != StateMachine.FAULT && Statusbar.Instance.DriveStatus != StateMachine.FAULT_REACTION) //SW Statis
+                if (Statusbar.Instance.DriveStatus != StateMachine.Fault && Statusbar.Instance.DriveStatus != StateMachine.FaultReactionActive) //SW Statis
                 {
                     try
                     {
-                        _motionController.setStateMachine(EStateMachineStatusManaged.SWITCH_ON, false);
+                        _motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchedOn, false);
                     }
                     catch (Exception)
                     { }
@@ -500,7 +500,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Openloop
             IsEnableMotorEnabled = true;
             // The drive is told to go to switch-on right away, without waiting for the worker to
             // stop.
-            _motionController.setStateMachine(EStateMachineStatusManaged.SWITCH_ON, true);
+            _motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchedOn, true);
         }
         #endregion
         #region Generic methods

@@ -274,7 +274,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.SMO
 
             // Going through the property writes the sine waveform to the drive as well as to the
             // settings.
-            this.OscillationMode = InternalGeneratorFunctionType.SineWave;
+            this.OscillationMode = InternalGeneratorFunctionType.Sinusoidal;
 
             // The initial copies are read back from the drive settings before any slider can
             // change them.
@@ -356,9 +356,9 @@ namespace MCTools.ViewModels.SensorlessViewModels.SMO
                 // ignored, so the setting and the drive can differ.
                 try
                 {
-                    CategoryHelper.WriteParametersOfCategory(Category.Sensors, this._motionController,
-                        writeDictionary: false, writeControlModel: false, writeRegister: true,
-                        categoryFriendlyInfo: CategoryHelper.GetFriendlyCategoryInfo(Category.Sensors, _motionController, inputParameters: false));
+                    CategoryHelper.WriteParametersOfCategory(Category.Sensorless, this._motionController,
+                        commitParameters: false, writeOnlyModified: false, updateDictionaryFromAppModelBeforeWriting: true,
+                        reviewValues: CategoryHelper.GetFriendlyCategoryInfo(Category.Sensorless, _motionController, onlyModifiedObjects: false));
                 }
                 catch (Exception)
                 {
@@ -441,7 +441,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.SMO
                 // This positional call writes the control model and the registers with the
                 // input-parameter category info, then refreshes the dictionary from the model.
                 CategoryHelper.WriteParametersOfCategory(Category.CurrentLoop, this._motionController, false, true, true,
-                    CategoryHelper.GetFriendlyCategoryInfo(Category.CurrentLoop, _motionController, inputParameters: true));
+                    CategoryHelper.GetFriendlyCategoryInfo(Category.CurrentLoop, _motionController, onlyModifiedObjects: true));
                 CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.CurrentLoop, this._motionController);
             }
         }
@@ -473,9 +473,9 @@ namespace MCTools.ViewModels.SensorlessViewModels.SMO
             {
                 this._motionController.ConfigHelper.SourcesSettings.ISignalFunctionType = value;
 
-                CategoryHelper.WriteParametersOfCategory(Category.Source, this._motionController,
-                    writeDictionary: false, writeControlModel: false, writeRegister: true,
-                    categoryFriendlyInfo: CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Source, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.CommandSource, this._motionController,
+                    commitParameters: false, writeOnlyModified: false, updateDictionaryFromAppModelBeforeWriting: true,
+                    reviewValues: CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
 
                 this.OnPropertyChanged("OscillationMode");
             }
@@ -500,9 +500,9 @@ namespace MCTools.ViewModels.SensorlessViewModels.SMO
                 // at once.
                 this._motionController.ConfigHelper.SourcesSettings.ISignalAmplitude = value;
 
-                CategoryHelper.WriteParametersOfCategory(Category.Source, this._motionController,
-                    writeDictionary: false, writeControlModel: false, writeRegister: true,
-                    categoryFriendlyInfo: CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Source, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.CommandSource, this._motionController,
+                    commitParameters: false, writeOnlyModified: false, updateDictionaryFromAppModelBeforeWriting: true,
+                    reviewValues: CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
 
                 this.OnPropertyChanged("OscillationAmplitude");
             }
@@ -525,9 +525,9 @@ namespace MCTools.ViewModels.SensorlessViewModels.SMO
                 this._oscillationFrequency = value;
                 this._motionController.ConfigHelper.SourcesSettings.ISignalFrequencyReal = value;
 
-                CategoryHelper.WriteParametersOfCategory(Category.Source, this._motionController,
-                    writeDictionary: false, writeControlModel: false, writeRegister: true,
-                    categoryFriendlyInfo: CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Source, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.CommandSource, this._motionController,
+                    commitParameters: false, writeOnlyModified: false, updateDictionaryFromAppModelBeforeWriting: true,
+                    reviewValues: CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
 
                 this.OnPropertyChanged("OscillationFrequency");
             }
@@ -721,9 +721,9 @@ namespace MCTools.ViewModels.SensorlessViewModels.SMO
                 this._inductanceScalingValue = value;
                 this._motionController.ConfigHelper.SensorsSettings.InductanceScaling = this._inductanceScalingValue;
 
-                CategoryHelper.WriteParametersOfCategory(Category.Sensors, this._motionController,
-                    writeDictionary: false, writeControlModel: false, writeRegister: true,
-                    categoryFriendlyInfo: CategoryHelper.GetFriendlyCategoryInfo(Category.Sensors, _motionController, inputParameters: false));
+                CategoryHelper.WriteParametersOfCategory(Category.Sensorless, this._motionController,
+                    commitParameters: false, writeOnlyModified: false, updateDictionaryFromAppModelBeforeWriting: true,
+                    reviewValues: CategoryHelper.GetFriendlyCategoryInfo(Category.Sensorless, _motionController, onlyModifiedObjects: false));
 
                 this.OnPropertyChanged("InductanceScalingValue");
             }
@@ -743,9 +743,9 @@ namespace MCTools.ViewModels.SensorlessViewModels.SMO
                 this._smoGainValue = value;
                 this._motionController.ConfigHelper.SensorsSettings.SMOGain = this._smoGainValue;
 
-                CategoryHelper.WriteParametersOfCategory(Category.Sensors, this._motionController,
-                    writeDictionary: false, writeControlModel: false, writeRegister: true,
-                    categoryFriendlyInfo: CategoryHelper.GetFriendlyCategoryInfo(Category.Sensors, _motionController, inputParameters: false));
+                CategoryHelper.WriteParametersOfCategory(Category.Sensorless, this._motionController,
+                    commitParameters: false, writeOnlyModified: false, updateDictionaryFromAppModelBeforeWriting: true,
+                    reviewValues: CategoryHelper.GetFriendlyCategoryInfo(Category.Sensorless, _motionController, onlyModifiedObjects: false));
 
                 this.OnPropertyChanged("SMOGainValue");
             }
@@ -765,9 +765,9 @@ namespace MCTools.ViewModels.SensorlessViewModels.SMO
                 this._smoLinearZoneValue = value;
                 this._motionController.ConfigHelper.SensorsSettings.SMOLinearZone = this._smoLinearZoneValue;
 
-                CategoryHelper.WriteParametersOfCategory(Category.Sensors, this._motionController,
-                    writeDictionary: false, writeControlModel: false, writeRegister: true,
-                    categoryFriendlyInfo: CategoryHelper.GetFriendlyCategoryInfo(Category.Sensors, _motionController, inputParameters: false));
+                CategoryHelper.WriteParametersOfCategory(Category.Sensorless, this._motionController,
+                    commitParameters: false, writeOnlyModified: false, updateDictionaryFromAppModelBeforeWriting: true,
+                    reviewValues: CategoryHelper.GetFriendlyCategoryInfo(Category.Sensorless, _motionController, onlyModifiedObjects: false));
 
                 this.OnPropertyChanged("SMOLinearZoneValue");
             }
@@ -872,17 +872,17 @@ namespace MCTools.ViewModels.SensorlessViewModels.SMO
                     // again.
                     this.SMOOpenLoopMode = this.SMOOpenLoopMode;
 
-                    OscillationMode = InternalGeneratorFunctionType.SineWave;
-                    _motionController.ConfigHelper.MotionSettings.OperationMode = OperationMode.Velocity;
+                    OscillationMode = InternalGeneratorFunctionType.Sinusoidal;
+                    _motionController.ConfigHelper.MotionSettings.OperationMode = OperationMode.ProfileVelocity;
 
                     CategoryHelper.WriteParametersOfCategory(Category.Motion, _motionController,
-                        writeDictionary: false, writeControlModel: false, writeRegister: true,
-                        categoryFriendlyInfo: CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
+                        commitParameters: false, writeOnlyModified: false, updateDictionaryFromAppModelBeforeWriting: true,
+                        reviewValues: CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
                     _motionController.ConfigHelper.SourcesSettings.CommandSource = CommandSources.Network;
 
-                    CategoryHelper.WriteParametersOfCategory(Category.Source, _motionController,
-                        writeDictionary: false, writeControlModel: false, writeRegister: true,
-                        categoryFriendlyInfo: CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Source, _motionController));
+                    CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _motionController,
+                        commitParameters: false, writeOnlyModified: false, updateDictionaryFromAppModelBeforeWriting: true,
+                        reviewValues: CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
 
                     // The interpolation period is set to 1 with index 0.0001, then written with
                     // the Motion category.
@@ -890,8 +890,8 @@ namespace MCTools.ViewModels.SensorlessViewModels.SMO
                     _motionController.ConfigHelper.MotionSettings.InterpolationPeriodIndex = 0.0001M;
 
                     CategoryHelper.WriteParametersOfCategory(Category.Motion, _motionController,
-                        writeDictionary: false, writeControlModel: false, writeRegister: true, 
-                        categoryFriendlyInfo: CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
+                        commitParameters: false, writeOnlyModified: false, updateDictionaryFromAppModelBeforeWriting: true, 
+                        reviewValues: CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
 
                     // Status bar polling stays stopped during the run and is turned back on by the
                     // completion handler.
@@ -922,7 +922,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.SMO
                 {
                     // A failed enable is ignored; the loop below then stops at once, because the
                     // statusword does not report operation enabled.
-                    this._motionController.setStateMachine(EStateMachineStatusManaged.OperationEnable, false);
+                    this._motionController.setStateMachine(EStateMachineStatusManaged.ValueEnabled, false);
                 }
                 catch (Exception)
                 {
@@ -947,11 +947,11 @@ namespace MCTools.ViewModels.SensorlessViewModels.SMO
 
                 // Switching on after a quick stop or fault reaction could interfere with the
                 // drive's own reaction, so the drive is left alone then.
-                if (Statusbar.Instance.DriveStatus != StateMachine.Quickstop && Statusbar.Instance.DriveStatus != StateMachine.FaultReactionActive)
+                if (Statusbar.Instance.DriveStatus != StateMachine.QuickStopActive && Statusbar.Instance.DriveStatus != StateMachine.FaultReactionActive)
                 {
                     try
                     {
-                        this._motionController.setStateMachine(EStateMachineStatusManaged.SwitchOn, false);
+                        this._motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchedOn, false);
                     }
                     catch (Exception)
                     {

@@ -469,7 +469,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Torque
             {
                 _motionController.ConfigHelper.SourcesSettings.ISignalFunctionType = value;
 
-                CategoryHelper.WriteParametersOfCategory(Category.Sources, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Sources, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
                 OnPropertyChanged("OscillationMode");
             }
         }
@@ -489,7 +489,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Torque
                 _oscillationAmplitude = value;
                 _motionController.ConfigHelper.SourcesSettings.ISignalAmplitude = value;
 
-                CategoryHelper.WriteParametersOfCategory(Category.Sources, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Sources, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
                 OnPropertyChanged("OscillationAmplitude");
             }
         }
@@ -509,7 +509,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Torque
                 _oscillationFrequency = value;
                 _motionController.ConfigHelper.SourcesSettings.ISignalFrequencyReal = value;
 
-                CategoryHelper.WriteParametersOfCategory(Category.Sources, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Sources, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
                 OnPropertyChanged("OscillationFrequency");
             }
         }
@@ -867,15 +867,15 @@ namespace MCTools.ViewModels.SensorlessViewModels.Torque
                     new Action(
                         delegate()
                         {
-                            _motionController.ConfigHelper.MotionSettings.OperationMode = OperationMode.CurrentMode;
-                            CategoryHelper.WriteParametersOfCategory(Category.Profile, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Profile, _motionController));
+                            _motionController.ConfigHelper.MotionSettings.OperationMode = OperationMode.ProfileTorque;
+                            CategoryHelper.WriteParametersOfCategory(Category.Motion, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
 
-                            _motionController.ConfigHelper.SourcesSettings.CommandSource = CommandSources.Internal;
-                            CategoryHelper.WriteParametersOfCategory(Category.Sources, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Sources, _motionController));
+                            _motionController.ConfigHelper.SourcesSettings.CommandSource = CommandSources.InternalGenerator;
+                            CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
 
                             _motionController.ConfigHelper.MotionSettings.InterpolationPeriod = 1;
                             _motionController.ConfigHelper.MotionSettings.InterpolationPeriodIndex = 0.0001M;
-                            CategoryHelper.WriteParametersOfCategory(Category.Profile, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Profile, _motionController));
+                            CategoryHelper.WriteParametersOfCategory(Category.Motion, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
 
                             // This is turned back on only in _bWorkerFineTuningCompleted.
                             Statusbar.Instance.CanPoolDriveInformation = false;
@@ -906,7 +906,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Torque
                 {
                     // A failed enable is ignored. The status word loop then ends when the drive is
                     // not in the enabled state.
-                    this._motionController.setStateMachine(EStateMachineStatusManaged.SMS_DRV_ENABLE, false);
+                    this._motionController.setStateMachine(EStateMachineStatusManaged.ValueEnabled, false);
                     
                 }
                 catch (Exception)
@@ -922,11 +922,11 @@ namespace MCTools.ViewModels.SensorlessViewModels.Torque
 
                 // A shutdown is sent only when the drive has not already dropped to inhibited or
                 // switched on.
-                if ((Statusbar.Instance.DriveStatus != StateMachine.DriveInhibited)&& (Statusbar.Instance.DriveStatus != StateMachine.SwitchedOn))
+                if ((Statusbar.Instance.DriveStatus != StateMachine.ReadyToSwitchOn)&& (Statusbar.Instance.DriveStatus != StateMachine.SwitchedOn))
                 {
                     try
                     {
-                        this._motionController.setStateMachine(EStateMachineStatusManaged.SMS_SHUTDOWN, false);
+                        this._motionController.setStateMachine(EStateMachineStatusManaged.ValueReadyToSwitchOn, false);
                     }
                     catch (Exception)
                     {                        

@@ -166,7 +166,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
             }
 
             _oscillationModeValues = new ObservableCollection<string> { "Square", "Step" };
-            _oscillationMode = InternalGeneratorFunctionType.SQUARE_WAVE.ToString();
+            _oscillationMode = InternalGeneratorFunctionType.Square.ToString();
 
             _progressBarValue = 0d;
             _progressBarText = "";
@@ -275,7 +275,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
 
                 _motionController.ConfigHelper.VelocityLoopSettings.ProportionalGain = (uint)Math.Round(65536.0 * value);
 
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
                 OnPropertyChanged("KpSliderValue");
             }
         }
@@ -296,7 +296,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
 
                 _motionController.ConfigHelper.VelocityLoopSettings.ProportionalGain = (uint)Math.Round(65536.0 * kpVal);
 
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
 
                 OnPropertyChanged("KpValue");
             }
@@ -315,7 +315,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
 
                 _motionController.ConfigHelper.PositionLoopSettings.ProportionalGain = (uint)Math.Round(65536.0 * value);
 
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("KpSliderPositionValue");
             }
         }
@@ -334,7 +334,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
 
                 _motionController.ConfigHelper.PositionLoopSettings.ProportionalGain = (uint)Math.Round(65536.0 * kpVal);
 
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
 
                 OnPropertyChanged("KpPositionValue");
             }
@@ -355,7 +355,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
 
                 _motionController.ConfigHelper.VelocityLoopSettings.IntegralGain = (uint)Math.Round(value / 1000d * 65536);
 
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
                 OnPropertyChanged("KiSliderValue");
             }
         }
@@ -374,7 +374,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
 
                 _motionController.ConfigHelper.VelocityLoopSettings.IntegralGain = (uint)Math.Round(kiVal / 1000d * 65536);
 
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
 
                 OnPropertyChanged("KiValue");
             }
@@ -393,7 +393,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
 
                 _motionController.ConfigHelper.PositionLoopSettings.IntegralGain = (uint)Math.Round(value / 1000d * 65536);
 
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("KiSliderPositionValue");
             }
         }
@@ -412,7 +412,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
 
                 _motionController.ConfigHelper.PositionLoopSettings.IntegralGain = (uint)Math.Round(kiVal / 1000d * 65536);
 
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
 
                 OnPropertyChanged("KiPositionValue");
             }
@@ -433,7 +433,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
                 // 4,294,967,295 range.
                 _motionController.ConfigHelper.VelocityLoopSettings.DerivativeGain = (uint)Math.Round(value * 1000d * 65536d);
 
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
                 OnPropertyChanged("KdSliderValue");
             }
         }
@@ -452,7 +452,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
 
                 _motionController.ConfigHelper.VelocityLoopSettings.DerivativeGain = (uint)Math.Round(65536 * kdVal * 1000d);
 
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
                 OnPropertyChanged("KdValue");
             }
         }
@@ -469,7 +469,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
 
                 _motionController.ConfigHelper.PositionLoopSettings.DerivativeGain = (uint)Math.Round(value * 1000d * 65536d);
 
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("KdSliderPositionValue");
             }
         }
@@ -488,7 +488,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
 
                 _motionController.ConfigHelper.PositionLoopSettings.DerivativeGain = (uint)Math.Round(65536 * kdVal * 1000d);
 
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("KdPositionValue");
             }
         }
@@ -506,7 +506,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
             {
                 _motionController.ConfigHelper.VelocityLoopSettings.IntegralLimit = (uint)Math.Round(value * 1000 / 32768);
 
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
                 OnPropertyChanged("IntegralLimit");
             }
         }
@@ -521,7 +521,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
             {
                 _motionController.ConfigHelper.VelocityLoopSettings.IntegralAWGain = value;
 
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
                 OnPropertyChanged("IntegralAntiWindup");
             }
         }
@@ -537,7 +537,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
             {
                 _motionController.ConfigHelper.PositionLoopSettings.IntegralAWGain = value;
 
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("PositionIntegralAntiWindup");
             }
         }
@@ -552,7 +552,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
             {
                 _motionController.ConfigHelper.VelocityLoopSettings.AccelerationFFGain = (uint)Math.Round(value * 65536.0);
 
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
                 OnPropertyChanged("AccFeedForward");
             }
         }
@@ -567,7 +567,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
             {
                 _motionController.ConfigHelper.PositionLoopSettings.AccelerationFFGain = (uint)Math.Round(value * 65536.0);
 
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("PositionAccFeedForward");
             }
         }
@@ -584,7 +584,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
                 // get and set, with no local copy.
                 _motionController.ConfigHelper.ProfilerSettings.ProfileAcceleration = _motionController.UnitsConverter.GetAccelerationDriveValue(value);
 
-                CategoryHelper.WriteParametersOfCategory(Category.PROFILE_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PROFILE_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.Profiler, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Profiler, _motionController));
             }
         }
 
@@ -597,7 +597,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
             set
             {
                 _motionController.ConfigHelper.ProfilerSettings.ProfileDeceleration = _motionController.UnitsConverter.GetAccelerationDriveValue(value);
-                CategoryHelper.WriteParametersOfCategory(Category.PROFILE_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PROFILE_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.Profiler, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Profiler, _motionController));
             }
         }
 
@@ -615,11 +615,11 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
             {
                 // Only the square wave is written to the drive; other modes are passed to
                 // SignalTypeChanged and stored.
-                if(value == InternalGeneratorFunctionType.SQUARE_WAVE.ToString())
+                if(value == InternalGeneratorFunctionType.Square.ToString())
                 {
-                    _motionController.ConfigHelper.SourcesSettings.ISignalFunctionType = InternalGeneratorFunctionType.SQUARE_WAVE;
+                    _motionController.ConfigHelper.SourcesSettings.ISignalFunctionType = InternalGeneratorFunctionType.Square;
 
-                    CategoryHelper.WriteParametersOfCategory(Category.SOURCES_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.SOURCES_SETTINGS, _motionController));
+                    CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
                 }
 
                 SignalTypeChanged(value);
@@ -643,7 +643,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
                 _oscillationAmplitude = value;
                 _motionController.ConfigHelper.SourcesSettings.ISignalAmplitude = _motionController.UnitsConverter.GetVelocityDriveValue(value);
 
-                CategoryHelper.WriteParametersOfCategory(Category.SOURCES_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.SOURCES_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
                 OnPropertyChanged("OscillationAmplitude"); 
             }
         }
@@ -662,7 +662,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
             {
                 _oscillationFrequency = value;
                 _motionController.ConfigHelper.SourcesSettings.ISignalFrequencyReal = value;
-                CategoryHelper.WriteParametersOfCategory(Category.SOURCES_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.SOURCES_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
                 OnPropertyChanged("OscillationFrequency");
             }
         }
@@ -824,7 +824,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
             set
             {
                 _motionController.ConfigHelper.VelocityLoopSettings.ProportionalGain = (uint)value;
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
             }
             get
             {
@@ -836,7 +836,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.ProportionalGain = (uint)value;
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
             }
             get
             {
@@ -850,7 +850,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
             set
             {
                 _motionController.ConfigHelper.VelocityLoopSettings.IntegralGain = (uint)value;
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
             }
             get
             {
@@ -862,7 +862,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.IntegralGain = (uint)value;
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
             }
             get
             {
@@ -876,7 +876,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
             set
             {
                 _motionController.ConfigHelper.VelocityLoopSettings.DerivativeGain = (uint)value;
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
             }
             get
             {
@@ -888,7 +888,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.DerivativeGain = (uint)value;
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
             }
             get
             {
@@ -902,7 +902,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
             set
             {
                 _motionController.ConfigHelper.VelocityLoopSettings.IntegralLimit = (uint)value;
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
             }
             get
             {
@@ -914,7 +914,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.IntegralLimit = (uint)value;
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
             }
             get
             {
@@ -928,7 +928,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
             set
             {
                 _motionController.ConfigHelper.VelocityLoopSettings.AccelerationFFGain = (uint)value;
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
             }
             get
             {
@@ -940,7 +940,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.AccelerationFFGain = (uint)value;
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
             }
             get
             {
@@ -963,7 +963,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
                 _motionController.ConfigHelper.VelocityLoopSettings.IntegralLimit = _IntegralLimitInitial;
                 _motionController.ConfigHelper.VelocityLoopSettings.AccelerationFFGain = _AccFeedForwardInitial;
                 _motionController.ConfigHelper.VelocityLoopSettings.IntegralAWGain = _IntegralAntiWindupInitial;
-                CategoryHelper.WriteParametersOfCategory(Category.VELOCITY_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VELOCITY_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
 
                 KpValue = KpValue;
                 KiValue = KiValue;
@@ -993,7 +993,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
                 _motionController.ConfigHelper.PositionLoopSettings.AccelerationFFGain = _AccFeedForwardPositionInitial;
                 _motionController.ConfigHelper.PositionLoopSettings.IntegralAWGain = _IntegralAntiWindupPositionInitial;
 
-                CategoryHelper.WriteParametersOfCategory(Category.POSITION_LOOP_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.POSITION_LOOP_SETTINGS, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
 
                 KpPositionValue = KpPositionValue;
                 KiPositionValue = KiPositionValue;
@@ -1043,21 +1043,21 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
                         // velocity mode, monitoring mapping on 0x2C55, bus command source, then a
                         // 1 ms interpolation period.
                         _motionController.ConfigHelper.SensorsSettings.OpenCloseTransitionEnabled = (byte)1;
-                        CategoryHelper.WriteParametersOfCategory(Category.MOTOR_POSITION_SENSOR, _motionController, false, false, true, CategoryHelper.GetFriendlyCategoryInfo(Category.MOTOR_POSITION_SENSOR, _motionController, false));
+                        CategoryHelper.WriteParametersOfCategory(Category.Sensorless, _motionController, false, false, true, CategoryHelper.GetFriendlyCategoryInfo(Category.Sensorless, _motionController, false));
 
-                        _motionController.ConfigHelper.MotionSettings.OperationMode = OperationMode.CYCLIC_SYNC_VELOCITY_MODE;
-                        CategoryHelper.WriteParametersOfCategory(Category.MOTION_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MOTION_SETTINGS, _motionController));
+                        _motionController.ConfigHelper.MotionSettings.OperationMode = OperationMode.CyclicSyncVelocity;
+                        CategoryHelper.WriteParametersOfCategory(Category.Motion, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
 
                         _motionController.writeMCObjectToNetworkConfirmed("0x2C55", "0x01", "0x2");
                         _motionController.writeMCObjectToNetworkConfirmed("0x2C55", "0x02", "0x606B");
                         _motionController.writeMCObjectToNetworkConfirmed("0x2C55", "0x03", "0x0");
 
-                        _motionController.ConfigHelper.SourcesSettings.CommandSource = CommandSources.BUS;
-                        CategoryHelper.WriteParametersOfCategory(Category.SOURCES_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.SOURCES_SETTINGS, _motionController));
+                        _motionController.ConfigHelper.SourcesSettings.CommandSource = CommandSources.Network;
+                        CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
 
                         _motionController.ConfigHelper.MotionSettings.InterpolationPeriod = 1;
                         _motionController.ConfigHelper.MotionSettings.InterpolationPeriodIndex = 0.001M;
-                        CategoryHelper.WriteParametersOfCategory(Category.MOTION_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MOTION_SETTINGS, _motionController));
+                        CategoryHelper.WriteParametersOfCategory(Category.Motion, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
 
                         // Progress bar length is 2.3 times two oscillation periods; at 0.5 Hz that
                         // is (1 / 0.5) * 2 * 2.3 = 9.2 s.
@@ -1091,7 +1091,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
                 // Failures to switch on are swallowed; the loop below then decides when to leave.
                 try
                 {
-                    _motionController.setStateMachine(EStateMachineStatusManaged.SWITCH_ON, false);
+                    _motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchedOn, false);
                 }
                 catch (Exception ex) { }
 
@@ -1123,11 +1123,11 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
 
                 // Voltage is disabled only when the drive is in neither the quick stop nor the
                 // enabled state.
-                if (MCManager.Models.Statusbar.Instance.DriveStatus != StateMachine.QUICK_STOP_ACTIVE && MCManager.Models.Statusbar.Instance.DriveStatus != StateMachine.ENABLED)
+                if (MCManager.Models.Statusbar.Instance.DriveStatus != StateMachine.QuickStopActive && MCManager.Models.Statusbar.Instance.DriveStatus != StateMachine.OperationEnabled)
                 {
                     try
                     {
-                        _motionController.setStateMachine(EStateMachineStatusManaged.DISABLE_VOLTAGE, false);
+                        _motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchOnDisabled, false);
                     }
                     catch (Exception ex) { }
                 }
@@ -1167,7 +1167,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
                     {
                         // Monitoring is only cancelled if its state is not already STOPPED;
                         // MotorDisabled is set in either case.
-                        if (!_sensorlessMonitoringModel._monitoring.State.Equals(MCLIB_NET.EMonitoringStateManaged.STOPPED))
+                        if (!_sensorlessMonitoringModel._monitoring.State.Equals(MCLIB_NET.EMonitoringStateManaged.Idle))
                         {
                                 _sensorlessMonitoringModel.Worker.CancelAsync();
                                 _sensorlessMonitoringModel.ProgressBarTimer.Stop();
@@ -1214,11 +1214,11 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
         {
             try
             {
-                _motionController.ConfigHelper.SourcesSettings.CommandSource = CommandSources.BUS;
+                _motionController.ConfigHelper.SourcesSettings.CommandSource = CommandSources.Network;
                 // Unlike the other writes, the second flag is true here and the dictionary is
                 // refreshed from the category right after.
-                CategoryHelper.WriteParametersOfCategory(Category.SOURCES_SETTINGS, _motionController, false, true, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.SOURCES_SETTINGS, _motionController));
-                CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.SOURCES_SETTINGS, _motionController);
+                CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _motionController, false, true, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
+                CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.CommandSource, _motionController);
 
                 MCManager.Models.MCObject controlword = _motionController.getObjectByIndex("0x6040", "0x00");
                 MCManager.Models.MCObject modeOfOperation = _motionController.getObjectByIndex("0x607A", "0x00");
@@ -1227,7 +1227,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
                 // Drive information polling is paused while the state machine is switched on, and
                 // resumed below before the move.
                 MCManager.Models.Statusbar.Instance.CanPoolDriveInformation = false;
-                _motionController.setStateMachine(EStateMachineStatusManaged.SWITCH_ON, false);
+                _motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchedOn, false);
 
 
                 if (IsScopeSelected == false)
@@ -1279,7 +1279,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
                 new Action(() =>
                 {
                     IsStepEnabled = true;
-                    _motionController.setStateMachine(EStateMachineStatusManaged.DISABLE_VOLTAGE, true);
+                    _motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchOnDisabled, true);
                 }));
         }
 
@@ -1376,8 +1376,8 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
 
             if(!_bWorkerProfilePosition.IsBusy)
             {
-                _motionController.ConfigHelper.MotionSettings.OperationMode = OperationMode.PROFILE_POSITION_MODE;
-                CategoryHelper.WriteParametersOfCategory(Category.MOTION_SETTINGS, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MOTION_SETTINGS, _motionController));
+                _motionController.ConfigHelper.MotionSettings.OperationMode = OperationMode.ProfilePosition;
+                CategoryHelper.WriteParametersOfCategory(Category.Motion, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
 
                 _bWorkerProfilePosition.RunWorkerAsync();
             }
