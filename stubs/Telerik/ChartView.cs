@@ -137,6 +137,12 @@ namespace Telerik.Windows.Controls.ChartView
 
 namespace Telerik.Windows.Controls
 {
+    // The stand-in draws no chart, so there is no drag-to-zoom to cancel.
+    public class ChartPanAndZoomBehavior
+    {
+        public void CancelDragToZoom() { }
+    }
+
     [ContentProperty(nameof(Series))]
     public class RadCartesianChart : Control
     {
@@ -154,6 +160,7 @@ namespace Telerik.Windows.Controls
             Series.CollectionChanged += (s, e) => { foreach (CartesianSeries series in e.NewItems ?? new CartesianSeries[0]) AddLogicalChild(series); };
         }
         public ObservableCollection<CartesianChartAnnotation> Annotations { get; } = new ObservableCollection<CartesianChartAnnotation>();
+        public ObservableCollection<ChartPanAndZoomBehavior> Behaviors { get; } = new ObservableCollection<ChartPanAndZoomBehavior>();
 
         // The whole control is the plot area.
         public RadRect PlotAreaClip => new RadRect(0, 0, ActualWidth, ActualHeight);
