@@ -24,17 +24,17 @@ namespace MCTools.ViewModels
                 case MotionModes.Velocity:
                     source = "tachometer";
                     break;
-                // step and pulseStep share one icon.
-                case MotionModes.step:
+                // Torque and Force share one icon.
+                case MotionModes.Torque:
                     source = "external-link-square";
                     break;
-                case MotionModes.pulseStep:
+                case MotionModes.Force:
                     source = "external-link-square";
                     break;
                 case MotionModes.MultiPoint:
                     source = "list-ol";
                     break;
-                case MotionModes.offset:
+                case MotionModes.Oscillation:
                     source = "rotate-left";
                     break;
                 case MotionModes.OpenLoop:
@@ -43,7 +43,7 @@ namespace MCTools.ViewModels
                 case MotionModes.Homing:
                     source = "home";
                     break;
-                // Any mode not listed gets the same icon as sensor.
+                // Any mode not listed gets the same icon as Homing.
                 default:
                     source = "home";
                     break;

@@ -188,7 +188,7 @@ namespace MCTools.Models.Sensorless
         {
             switch (dataTypeValue)
             {
-                case MCManager.Models.DataTypeValue.BOOLEAN: return MCLIB_NET.EDataSizeManaged.Bool;
+                case MCManager.Models.DataTypeValue.Boolean: return MCLIB_NET.EDataSizeManaged.Bool;
                 case MCManager.Models.DataTypeValue.Int8: return MCLIB_NET.EDataSizeManaged.Int8;
                 case MCManager.Models.DataTypeValue.Int16: return MCLIB_NET.EDataSizeManaged.Int16;
                 case MCManager.Models.DataTypeValue.Int32: return MCLIB_NET.EDataSizeManaged.Int32;

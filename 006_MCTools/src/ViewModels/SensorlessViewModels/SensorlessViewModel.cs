@@ -134,7 +134,7 @@ namespace MCTools.ViewModels.SensorlessViewModels
                     _bGeneric = false;
                     break;
 
-                case MotorTypes.GENERIC:
+                case MotorTypes.Generic:
                     _bGeneric = true;
                     break;
 
