@@ -18,32 +18,32 @@ namespace MCTools.ViewModels
             string source;
             switch (mode)
             {
-                case MotionModes.position:           
+                case MotionModes.Position:           
                     source = "map-marker";
                     break;
-                case MotionModes.speed:
+                case MotionModes.Velocity:
                     source = "tachometer";
                     break;
-                // step and pulseStep share one icon.
-                case MotionModes.step:
+                // Torque and Force share one icon.
+                case MotionModes.Torque:
                     source = "external-link-square";
                     break;
-                case MotionModes.pulseStep:
+                case MotionModes.Force:
                     source = "external-link-square";
                     break;
-                case MotionModes.teaching:
+                case MotionModes.MultiPoint:
                     source = "list-ol";
                     break;
-                case MotionModes.offset:
+                case MotionModes.Oscillation:
                     source = "rotate-left";
                     break;
-                case MotionModes.velocity:
+                case MotionModes.OpenLoop:
                     source = "unlink";
                     break;
-                case MotionModes.sensor:
+                case MotionModes.Homing:
                     source = "home";
                     break;
-                // Any mode not listed gets the same icon as sensor.
+                // Any mode not listed gets the same icon as Homing.
                 default:
                     source = "home";
                     break;

@@ -1,4 +1,3 @@
-using MCTools.Helpers;
 using MCTools.Views;
 using MCManager.Models;
 using MCManager.Models.Enums;
@@ -32,14 +31,12 @@ namespace MCTools.ViewModels
             // HERCULES @MGZ-313: Initial state
             _mcManager = MCManagerClass.Instance;
             _myMC = _mcManager.getOnlineMCByName(_mcManager.CurrentDriveInfo.Name);
-            // Set before the lookup below is repeated; if getOnlineMCByName returns null, this
-            // line already throws, so the null check further down never gets to guard it.
-            _myMC.SensorlessWindowOpen = true; //@MGDEV-2141
             string drive_name = MCManagerClass.Instance.CurrentDriveInfo.Name;
             _myMC = MCManagerClass.Instance.getOnlineMCByName(drive_name);
             // Falls back to the raw drive name when no online controller matches; the current name
             // argument is not used.
             onDriveNameChanged("", _myMC!=null?_myMC.DisplayName:drive_name); //@MGZ-621 #168818170
+            _myMC.SensorlessWindowOpen = true; //@MGDEV-2141
             // Read before any other window is closed or any setting is changed here, so the
             // restore on close returns to the state the user had.
             _initCommandSources = _myMC.ConfigHelper.SourcesSettings.CommandSource;
@@ -108,14 +105,14 @@ namespace MCTools.ViewModels
             try
             {
                 _myMC.ConfigHelper.SourcesSettings.CommandSource = _initCommandSources;
-                CategoryHelper.WriteParametersOfCategory(Category.MotionCommand, _myMC, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.MotionCommand, _myMC));
+                CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _myMC, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _myMC));
                 
                 _myMC.ConfigHelper.MotionSettings.OperationMode = _initOperationMode;
                 CategoryHelper.WriteParametersOfCategory(Category.Motion, _myMC, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _myMC));
 
                 // Set to 1 unconditionally rather than to a value saved on open.
                 _myMC.ConfigHelper.SensorsSettings.OpenCloseTransitionEnabled = 1;
-                CategoryHelper.WriteParametersOfCategory(Category.Sensors, _myMC, false, false, true, CategoryHelper.GetFriendlyCategoryInfo(Category.Sensors, _myMC, false));
+                CategoryHelper.WriteParametersOfCategory(Category.Sensorless, _myMC, false, false, true, CategoryHelper.GetFriendlyCategoryInfo(Category.Sensorless, _myMC, false));
             }
             catch (Exception e) { MCManagerClass.ShowError(e.Message); }
             //End of @MGZ-313: Restore
