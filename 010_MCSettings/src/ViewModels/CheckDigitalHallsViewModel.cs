@@ -83,7 +83,7 @@ namespace MCSettings.ViewModels
 
             // The feedback type must be set before TargetTorque is read below, so that the default
             // torque shown matches the Hall test.
-            this._digitalHallsTest.SetFeedback(EFeedbacksManaged.ePL_E_DIGITAL_FEEDBACK);
+            this._digitalHallsTest.SetFeedback(EFeedbacksManaged.DigitalHalls);
 
             this.ResultsVisible = Visibility.Collapsed;
             this._baseBrush     = (SolidColorBrush)new BrushConverter().ConvertFrom("#575859");

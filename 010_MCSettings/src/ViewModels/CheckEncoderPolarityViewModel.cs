@@ -76,7 +76,7 @@ namespace MCSettings.ViewModels
             this._encoderPolarityTest   = _myMC.OnlineInfo.Device.Instance.ChannelsGet()[0].GetNodeByID( _myMC.OnlineInfo.NodeID ).FeedbackPolarityTest;
             // The feedback type is set before TargetTorque is read, so the initial torque belongs
             // to the encoder test.
-            this._encoderPolarityTest.SetFeedback(EFeedbacksManaged.ePL_E_ENCODER);
+            this._encoderPolarityTest.SetFeedback(EFeedbacksManaged.DigitalEncoder);
 
             this.ResultsVisible         = Visibility.Collapsed;
             this._baseBrush             = (SolidColorBrush)new BrushConverter().ConvertFrom("#575859");

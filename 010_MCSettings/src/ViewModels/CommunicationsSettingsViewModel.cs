@@ -170,7 +170,7 @@ namespace MCSettings.ViewModels
                 {
                     // Needs three things: CAN baud configuration allowed, a device instance, and
                     // CAN DS-301 among the node's interfaces.
-                    if (_myMC.OnlineInfo.CanConfigureCANopenBaudRate && _myMC.OnlineInfo.Device.Instance != null && _myMC.OnlineInfo.Device.Instance.ChannelsGet()[0].GetNodeByID(_myMC.OnlineInfo.NodeID).DriveCapabilities.SupportedCommunicationInterfaces.Contains(ECommunicationInterfacesManaged.ECI_CAN_DS_301))
+                    if (_myMC.OnlineInfo.CanConfigureCANopenBaudRate && _myMC.OnlineInfo.Device.Instance != null && _myMC.OnlineInfo.Device.Instance.ChannelsGet()[0].GetNodeByID(_myMC.OnlineInfo.NodeID).DriveCapabilities.SupportedCommunicationInterfaces.Contains(ECommunicationInterfacesManaged.CAN))
                     {
                         // The option must also exist in the object dictionary, object 0x2001
                         // subindex 0x02.
