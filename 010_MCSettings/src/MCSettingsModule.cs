@@ -1,7 +1,7 @@
 using System;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using MCSettings.Views;
 
 namespace MCSettings

@@ -9,7 +9,7 @@ using System.Windows.Media;
 using Telerik.Windows.Controls;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MCManager;
 using MCManager.Models;
 using MCManager.Models.Enums;
@@ -228,9 +228,9 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                // This compares against the literal "Yes", so it depends on the exact text in
-                // AvailableValues. Any other text, or null, hides the link.
-                return _brake.IsBrakeAvailable == "Yes" ? Visibility.Visible : Visibility.Collapsed;
+                // The brake's AvailableValues are "Automatic" and "Manual": only "Automatic" shows
+                // the link. Any other text, or null, hides it.
+                return _brake.IsBrakeAvailable == SettingsBrake.sCAvailableTrue ? Visibility.Visible : Visibility.Collapsed;
             }
         }
 
@@ -263,7 +263,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return CategoryHelper.GetResumeCategoryInfo(Category.MotorSettings, _myMC);
+                return CategoryHelper.GetResumeCategoryInfo(Category.Motor, _myMC);
             }
         }
 
@@ -271,7 +271,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return CategoryHelper.GetResumeCategoryInfo(Category.CommutationSettings, _myMC);
+                return CategoryHelper.GetResumeCategoryInfo(Category.Commutation, _myMC);
             }
         }
 
@@ -279,7 +279,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return CategoryHelper.GetResumeCategoryInfo(Category.BrakeSettings, _myMC);
+                return CategoryHelper.GetResumeCategoryInfo(Category.Brake, _myMC);
             }
         }
 
@@ -287,7 +287,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return CategoryHelper.GetResumeCategoryInfo(Category.ShuntSettings, _myMC);
+                return CategoryHelper.GetResumeCategoryInfo(Category.Shunt, _myMC);
             }
         }
 
@@ -296,29 +296,29 @@ namespace MCSettings.ViewModels
             get
             {
                 String resumeImage = string.Empty;
-                // NONE uses the digital encoder image, and its summary and link go to the Hall
-                // sensors category. An unlisted value leaves the empty string here, but falls back
-                // to the QuadEncoder summary below.
+                // DigitalHalls uses the digital encoder image, and its summary and link go to the
+                // digital halls category. An unlisted value leaves the empty string here, but falls
+                // back to the DigitalEncoder summary below.
                 switch (_feedbacks.PositionSensor)
                 {
-                    case PositionFeedbacks.QuadEnc:
-                    case PositionFeedbacks.QuadEncNoIndex:
+                    case PositionFeedbacks.DigitalEncoder:
+                    case PositionFeedbacks.SSIAbsoluteEncoder:
                         resumeImage = ResourceNames.ImageConverter.Convert(null, null, "encoder_digital_24.png", null) as string;
                         break;
 
-                    case PositionFeedbacks.NONE:
+                    case PositionFeedbacks.DigitalHalls:
                         resumeImage = ResourceNames.ImageConverter.Convert(null, null, "encoder_digital_24.png", null) as string;
                         break;
 
-                    case PositionFeedbacks.AnalogIncrEnc:
+                    case PositionFeedbacks.AnalogHalls:
                         resumeImage = ResourceNames.ImageConverter.Convert(null, null, "analog_sensor_24.png", null) as string;
                         break;
 
-                    case PositionFeedbacks.AnalogAbsEnc04V:
+                    case PositionFeedbacks.AnalogSignal:
                         resumeImage = ResourceNames.ImageConverter.Convert(null, null, "analog_sensor_24.png", null) as string;
                         break;
 
-                    case PositionFeedbacks.HighResEnc:
+                    case PositionFeedbacks.SinCos:
                         resumeImage = ResourceNames.ImageConverter.Convert(null, null, "sincos_24.png", null) as string;
                         break;
                 }
@@ -333,32 +333,32 @@ namespace MCSettings.ViewModels
                 String resume = string.Empty;
                 switch (_feedbacks.PositionSensor)
                 {
-                    case PositionFeedbacks.QuadEnc:
-                        resume = CategoryHelper.GetResumeCategoryInfo(Category.QuadEncoder, _myMC);
+                    case PositionFeedbacks.DigitalEncoder:
+                        resume = CategoryHelper.GetResumeCategoryInfo(Category.DigitalEncoder, _myMC);
                         break;
 
-                    case PositionFeedbacks.QuadEncNoIndex:
-                        resume = CategoryHelper.GetResumeCategoryInfo(Category.QuadEncoderNoIndex, _myMC);
+                    case PositionFeedbacks.SSIAbsoluteEncoder:
+                        resume = CategoryHelper.GetResumeCategoryInfo(Category.SSIAbsoluteEncoder, _myMC);
                         break;
 
-                    case PositionFeedbacks.NONE:
-                        resume = CategoryHelper.GetResumeCategoryInfo(Category.HallSensors, _myMC);
+                    case PositionFeedbacks.DigitalHalls:
+                        resume = CategoryHelper.GetResumeCategoryInfo(Category.DigitalHalls, _myMC);
                         break;
 
-                    case PositionFeedbacks.AnalogIncrEnc:
-                        resume = CategoryHelper.GetResumeCategoryInfo(Category.AnalogIncrementalEncoder, _myMC);
+                    case PositionFeedbacks.AnalogHalls:
+                        resume = CategoryHelper.GetResumeCategoryInfo(Category.AnalogHalls, _myMC);
                         break;
 
-                    case PositionFeedbacks.AnalogAbsEnc04V:
-                        resume = CategoryHelper.GetResumeCategoryInfo(Category.Analog04VAbsoluteEncoder, _myMC);
+                    case PositionFeedbacks.AnalogSignal:
+                        resume = CategoryHelper.GetResumeCategoryInfo(Category.AnalogSignal, _myMC);
                         break;
 
-                    case PositionFeedbacks.HighResEnc:
-                        resume = CategoryHelper.GetResumeCategoryInfo(Category.HighResEncoder, _myMC);
+                    case PositionFeedbacks.SinCos:
+                        resume = CategoryHelper.GetResumeCategoryInfo(Category.SinCosEncoder, _myMC);
                         break;
 
                     default:
-                        resume = CategoryHelper.GetResumeCategoryInfo(Category.QuadEncoder, _myMC);
+                        resume = CategoryHelper.GetResumeCategoryInfo(Category.DigitalEncoder, _myMC);
                         break;
                 }
                 return resume;
@@ -375,14 +375,14 @@ namespace MCSettings.ViewModels
                 // listed.
                 switch (velocitySensor)
                 {
-                    case VelocityFeedbacks.FromCommutationSensor:
-                    case VelocityFeedbacks.AnalogTacho:
+                    case VelocityFeedbacks.DigitalHalls:
+                    case VelocityFeedbacks.Tachometer:
                         resumeImage = ResourceNames.ImageConverter.Convert(null, null, "tachometer_24.png", null) as string;
                         break;
 
-                    case VelocityFeedbacks.VelocityDisabled:
-                    case VelocityFeedbacks.VelocityDelta:
-                    case VelocityFeedbacks.VelocityIndexDelta:
+                    case VelocityFeedbacks.None:
+                    case VelocityFeedbacks.EstimateFromPosition:
+                    case VelocityFeedbacks.Sensorless:
                     default:
                         resumeImage = ResourceNames.ImageConverter.Convert(null, null, "tachometer_24.png", null) as string;
                         break;
@@ -397,24 +397,24 @@ namespace MCSettings.ViewModels
             {
                 String resume = string.Empty;
                 VelocityFeedbacks velocitySensor = _feedbacks.VelocitySensor;
-                // Only FromCommutationSensor (Hall sensors) and AnalogTacho have a summary.
-                // Disabled, delta and any unlisted value give an empty string.
+                // Only DigitalHalls and Tachometer have a summary. None, EstimateFromPosition,
+                // Sensorless and any unlisted value give an empty string.
                 switch (velocitySensor)
                 {
-                    case VelocityFeedbacks.FromCommutationSensor:
-                        resume = CategoryHelper.GetResumeCategoryInfo(Category.HallSensors, _myMC);
+                    case VelocityFeedbacks.DigitalHalls:
+                        resume = CategoryHelper.GetResumeCategoryInfo(Category.DigitalHalls, _myMC);
                         break;
 
-                    case VelocityFeedbacks.VelocityDisabled:
+                    case VelocityFeedbacks.None:
                     default:
                         break;
 
-                    case VelocityFeedbacks.AnalogTacho:
-                        resume = CategoryHelper.GetResumeCategoryInfo(Category.AnalogTacho, _myMC);
+                    case VelocityFeedbacks.Tachometer:
+                        resume = CategoryHelper.GetResumeCategoryInfo(Category.AnalogTachometer, _myMC);
                         break;
 
-                    case VelocityFeedbacks.VelocityDelta:
-                    case VelocityFeedbacks.VelocityIndexDelta:
+                    case VelocityFeedbacks.EstimateFromPosition:
+                    case VelocityFeedbacks.Sensorless:
                         break;
                 }
                 return resume;
@@ -506,12 +506,12 @@ namespace MCSettings.ViewModels
                 // this list.
                 switch (_feedbacks.PositionSensor)
                 {
-                    case PositionFeedbacks.NONE:
-                    case PositionFeedbacks.QuadEnc:
-                    case PositionFeedbacks.AnalogIncrEnc:
-                    case PositionFeedbacks.AnalogAbsEnc04V:
-                    case PositionFeedbacks.QuadEncNoIndex:
-                    case PositionFeedbacks.HighResEnc:
+                    case PositionFeedbacks.DigitalHalls:
+                    case PositionFeedbacks.DigitalEncoder:
+                    case PositionFeedbacks.AnalogHalls:
+                    case PositionFeedbacks.AnalogSignal:
+                    case PositionFeedbacks.SSIAbsoluteEncoder:
+                    case PositionFeedbacks.SinCos:
                         return Visibility.Visible;
                     default:
                         return Visibility.Collapsed;
@@ -528,7 +528,7 @@ namespace MCSettings.ViewModels
             {
                 VelocityFeedbacks velocitySensor = _feedbacks.VelocitySensor;
                 // Matches the two velocity sources that have a summary and a settings page.
-                return velocitySensor == VelocityFeedbacks.FromCommutationSensor || velocitySensor == VelocityFeedbacks.AnalogTacho
+                return velocitySensor == VelocityFeedbacks.DigitalHalls || velocitySensor == VelocityFeedbacks.Tachometer
                     ? Visibility.Visible : Visibility.Collapsed;
             }
         }
@@ -542,7 +542,7 @@ namespace MCSettings.ViewModels
             {
                 // Reads ConfigHelper.Warnings on each get. It is visible when at least one message
                 // of this content exists.
-                return _myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.VELOCITY_SENSOR_TYPE).Count() > 0 ? Visibility.Visible : Visibility.Collapsed;
+                return _myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.VelocityFeedbackCannotBeEstimatedFromPosition).Count() > 0 ? Visibility.Visible : Visibility.Collapsed;
             }
         }
 
@@ -553,7 +553,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return MessageContent.VELOCITY_SENSOR_TYPE.GetLocalizedDescription();
+                return MessageContent.VelocityFeedbackCannotBeEstimatedFromPosition.GetLocalizedDescription();
             }
         }
 
@@ -564,7 +564,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.VELOCITY_SENSOR_TYPE);
+                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.VelocityFeedbackCannotBeEstimatedFromPosition);
             }
         }
 
@@ -577,7 +577,7 @@ namespace MCSettings.ViewModels
             {
                 // Like the velocity warning. It is raised again on both MotorType and
                 // PositionSensor changes, since either may add or clear the message.
-                return _myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.POSITION_SENSOR_TYPE).Count() > 0 ? Visibility.Visible : Visibility.Collapsed;
+                return _myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.SimulatedOnlyWorksWithStepper).Count() > 0 ? Visibility.Visible : Visibility.Collapsed;
             }
         }
 
@@ -588,7 +588,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return MessageContent.POSITION_SENSOR_TYPE.GetLocalizedDescription();
+                return MessageContent.SimulatedOnlyWorksWithStepper.GetLocalizedDescription();
             }
         }
 
@@ -599,7 +599,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.POSITION_SENSOR_TYPE);
+                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.SimulatedOnlyWorksWithStepper);
             }
         }
 
@@ -612,7 +612,7 @@ namespace MCSettings.ViewModels
             {
                 // The NONE-specific warning is separate from the general position warning, and
                 // both can be shown at once.
-                return _myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.POSITION_SENSOR_TYPE_NONE).Count() > 0 ? Visibility.Visible : Visibility.Collapsed;
+                return _myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.SimulatedRecommendedInsteadOfNoneWhenUsingStepper).Count() > 0 ? Visibility.Visible : Visibility.Collapsed;
             }
         }
 
@@ -623,7 +623,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return MessageContent.POSITION_SENSOR_TYPE_NONE.GetLocalizedDescription();
+                return MessageContent.SimulatedRecommendedInsteadOfNoneWhenUsingStepper.GetLocalizedDescription();
             }
         }
 
@@ -634,7 +634,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.POSITION_SENSOR_TYPE_NONE);
+                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.SimulatedRecommendedInsteadOfNoneWhenUsingStepper);
             }
         }
         #endregion // Resume
@@ -683,7 +683,7 @@ namespace MCSettings.ViewModels
                 // Runs after GetParameters has already refreshed everything once. It copies the
                 // stored values into the models, and the second AfterReadWriteParameters call
                 // refreshes the bindings with those values.
-                CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.ActuatorSettings, _myMC);
+                CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.Actuator, _myMC);
                 AfterReadWriteParameters();
             }
         }
@@ -701,8 +701,8 @@ namespace MCSettings.ViewModels
                 // made on this page are not written back from here.
                 if (!_myMC.ConnectionLost)
                 {
-                    CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.ActuatorSettings, _myMC);
-                    Tree.Instance.UpdateNodeNotSyncImageVisibility(CategoryHelper.GetNodeCategoryPath(Category.ActuatorSettings, _myMC), _myMC);
+                    CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.Actuator, _myMC);
+                    Tree.Instance.UpdateNodeNotSyncImageVisibility(CategoryHelper.GetNodeCategoryPath(Category.Actuator, _myMC), _myMC);
                 }
                 _myMC.UnitsConverter.PropertyChanged -= UnitsConverter_PropertyChanged;
             }
@@ -836,11 +836,11 @@ namespace MCSettings.ViewModels
             {
                 type = _myMC.NavInfo.type,
                 object_id = _myMC.NavInfo.object_id,
-                page_url = CategoryHelper.GetPageURIFromCategory(Category.MotorSettings)
+                page_url = CategoryHelper.GetPageURIFromCategory(Category.Motor)
             };
 
             Tree.Instance.RequestNavigate(customNavInfo);
-            Tree.Instance.SelectNode(CategoryHelper.GetNodeCategoryPath(Category.MotorSettings, _myMC));
+            Tree.Instance.SelectNode(CategoryHelper.GetNodeCategoryPath(Category.Motor, _myMC));
         }
 
         public ICommand CommutationNavigationCommand { get; set; }
@@ -853,11 +853,11 @@ namespace MCSettings.ViewModels
             {
                 type = _myMC.NavInfo.type,
                 object_id = _myMC.NavInfo.object_id,
-                page_url = CategoryHelper.GetPageURIFromCategory(Category.CommutationSettings)
+                page_url = CategoryHelper.GetPageURIFromCategory(Category.Commutation)
             };
 
             Tree.Instance.RequestNavigate(customNavInfo);
-            Tree.Instance.SelectNode(CategoryHelper.GetNodeCategoryPath(Category.CommutationSettings, _myMC));
+            Tree.Instance.SelectNode(CategoryHelper.GetNodeCategoryPath(Category.Commutation, _myMC));
         }
 
         public ICommand BrakeNavigationCommand { get; set; }
@@ -870,11 +870,11 @@ namespace MCSettings.ViewModels
             {
                 type = _myMC.NavInfo.type,
                 object_id = _myMC.NavInfo.object_id,
-                page_url = CategoryHelper.GetPageURIFromCategory(Category.BrakeSettings)
+                page_url = CategoryHelper.GetPageURIFromCategory(Category.Brake)
             };
 
             Tree.Instance.RequestNavigate(customNavInfo);
-            Tree.Instance.SelectNode(CategoryHelper.GetNodeCategoryPath(Category.BrakeSettings, _myMC));
+            Tree.Instance.SelectNode(CategoryHelper.GetNodeCategoryPath(Category.Brake, _myMC));
         }
 
         public ICommand ShuntNavigationCommand { get; set; }
@@ -887,11 +887,11 @@ namespace MCSettings.ViewModels
             {
                 type = _myMC.NavInfo.type,
                 object_id = _myMC.NavInfo.object_id,
-                page_url = CategoryHelper.GetPageURIFromCategory(Category.ShuntSettings)
+                page_url = CategoryHelper.GetPageURIFromCategory(Category.Shunt)
             };
 
             Tree.Instance.RequestNavigate(customNavInfo);
-            Tree.Instance.SelectNode(CategoryHelper.GetNodeCategoryPath(Category.ShuntSettings, _myMC));
+            Tree.Instance.SelectNode(CategoryHelper.GetNodeCategoryPath(Category.Shunt, _myMC));
         }
 
         public ICommand PositionSensorNavigationCommand { get; set; }
@@ -905,33 +905,33 @@ namespace MCSettings.ViewModels
                 type = _myMC.NavInfo.type,
                 object_id = _myMC.NavInfo.object_id
             };
-            // An unlisted sensor leaves Category.NONE, and its page URI and tree path are then
-            // whatever CategoryHelper returns for NONE.
-            Category positionSensorPage = Category.NONE;
+            // An unlisted sensor leaves Category.Unknown, and its page URI and tree path are then
+            // whatever CategoryHelper returns for Unknown.
+            Category positionSensorPage = Category.Unknown;
             switch (_feedbacks.PositionSensor)
             {
-                case PositionFeedbacks.QuadEnc:
-                    positionSensorPage = Category.QuadEncoder;
+                case PositionFeedbacks.DigitalEncoder:
+                    positionSensorPage = Category.DigitalEncoder;
                     break;
 
-                case PositionFeedbacks.QuadEncNoIndex:
-                    positionSensorPage = Category.QuadEncoderNoIndex;
+                case PositionFeedbacks.SSIAbsoluteEncoder:
+                    positionSensorPage = Category.SSIAbsoluteEncoder;
                     break;
 
-                case PositionFeedbacks.NONE:
-                    positionSensorPage = Category.HallSensors;
+                case PositionFeedbacks.DigitalHalls:
+                    positionSensorPage = Category.DigitalHalls;
                     break;
 
-                case PositionFeedbacks.AnalogIncrEnc:
-                    positionSensorPage = Category.AnalogIncrementalEncoder;
+                case PositionFeedbacks.AnalogHalls:
+                    positionSensorPage = Category.AnalogHalls;
                     break;
 
-                case PositionFeedbacks.AnalogAbsEnc04V:
-                    positionSensorPage = Category.Analog04VAbsoluteEncoder;
+                case PositionFeedbacks.AnalogSignal:
+                    positionSensorPage = Category.AnalogSignal;
                     break;
 
-                case PositionFeedbacks.HighResEnc:
-                    positionSensorPage = Category.HighResEncoder;
+                case PositionFeedbacks.SinCos:
+                    positionSensorPage = Category.SinCosEncoder;
                     break;
             }
             customNavInfo.page_url = CategoryHelper.GetPageURIFromCategory(positionSensorPage);
@@ -951,26 +951,27 @@ namespace MCSettings.ViewModels
                 type = _myMC.NavInfo.type,
                 object_id = _myMC.NavInfo.object_id
             };
-            // Disabled, delta and unlisted values navigate with Category.NONE. The configure link
+            // None, EstimateFromPosition, Sensorless and unlisted values navigate with
+            // Category.Unknown. The configure link
             // for them is collapsed by ConfigureVelocitySensorVisibility.
-            Category velocitySensorPage = Category.NONE;
+            Category velocitySensorPage = Category.Unknown;
             VelocityFeedbacks velocitySensor = _feedbacks.VelocitySensor;
             switch (velocitySensor)
             {
-                case VelocityFeedbacks.FromCommutationSensor:
-                    velocitySensorPage = Category.HallSensors;
+                case VelocityFeedbacks.DigitalHalls:
+                    velocitySensorPage = Category.DigitalHalls;
                     break;
 
-                case VelocityFeedbacks.VelocityDisabled:
+                case VelocityFeedbacks.None:
                 default:
                     break;
 
-                case VelocityFeedbacks.AnalogTacho:
-                    velocitySensorPage = Category.AnalogTacho;
+                case VelocityFeedbacks.Tachometer:
+                    velocitySensorPage = Category.AnalogTachometer;
                     break;
 
-                case VelocityFeedbacks.VelocityDelta:
-                case VelocityFeedbacks.VelocityIndexDelta:
+                case VelocityFeedbacks.EstimateFromPosition:
+                case VelocityFeedbacks.Sensorless:
                     break;
             }
             customNavInfo.page_url = CategoryHelper.GetPageURIFromCategory(velocitySensorPage);

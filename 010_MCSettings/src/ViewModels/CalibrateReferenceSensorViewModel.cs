@@ -8,7 +8,7 @@ using MCSettings.Models;
 
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 using MCManager;
 using MCManager.Models;
@@ -85,13 +85,13 @@ namespace MCSettings.ViewModels
                 // Types not listed are not written at all.
                 switch (dataType)
                 {
-                    case DataTypeValue.U16: node.Write<UInt16>(index, subindex, (UInt16)value); break;
-                    case DataTypeValue.U32: node.Write<UInt32>(index, subindex, (UInt32)value); break;
-                    case DataTypeValue.S8:
-                    // S8 and S8H are both written as a single byte.
-                    case DataTypeValue.S8H: node.Write<Byte>(index, subindex, (Byte)value); break;
-                    case DataTypeValue.S16: node.Write<Int16>(index, subindex, (Int16)value); break;
-                    case DataTypeValue.S32: node.Write<Int32>(index, subindex, (Int32)value); break;
+                    case DataTypeValue.UInt16: node.Write<UInt16>(index, subindex, (UInt16)value); break;
+                    case DataTypeValue.UInt32: node.Write<UInt32>(index, subindex, (UInt32)value); break;
+                    case DataTypeValue.Int8:
+                    // Int8 and UInt8 are both written as a single byte.
+                    case DataTypeValue.UInt8: node.Write<Byte>(index, subindex, (Byte)value); break;
+                    case DataTypeValue.Int16: node.Write<Int16>(index, subindex, (Int16)value); break;
+                    case DataTypeValue.Int32: node.Write<Int32>(index, subindex, (Int32)value); break;
                 }
             }
         }

@@ -8,7 +8,7 @@ using MCSettings.Models;
 
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 using MCManager;
 using MCManager.Models;

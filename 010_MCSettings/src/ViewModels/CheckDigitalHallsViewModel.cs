@@ -12,8 +12,7 @@ using MCManager;
 using MCSettings.Models;
 using MCManager.Models;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
-using NavigationManager;
+using CommonServiceLocator;
 using MCLIB_NET;
 
 namespace MCSettings.ViewModels

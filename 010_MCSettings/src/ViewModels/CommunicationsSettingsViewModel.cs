@@ -8,7 +8,7 @@ using MCLIB_NET;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
 using Telerik.Windows.Controls;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MCManager.Models.Enums;
 using MCManager.Views;
 using System.Linq;
@@ -285,17 +285,18 @@ namespace MCSettings.ViewModels
 
         private void UpdateParameterValues()
         {
-            OnPropertyChanged("Hysteresis");
-            OnPropertyChanged("DutyUsed");
-            OnPropertyChanged("ShuntGPO");
+            OnPropertyChanged("UartDaisyChain");
+            OnPropertyChanged("UARTStatusWord");
+            OnPropertyChanged("UartBaseFormat");
         }
         private void UpdateVisibilities()
         {
         }
         private void UpdateParameterColors()
         {
-            OnPropertyChanged("HysteresisColor");
-            OnPropertyChanged("DutyUsedColor");
+            OnPropertyChanged("UartDaisyChainColor");
+            OnPropertyChanged("UARTStatusWordColor");
+            OnPropertyChanged("UartBaseFormatColor");
         }
         #endregion
 

@@ -1,5 +1,5 @@
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MCManager.Models;
 using System.Windows;
 using MCManager.ViewModels.ViewHelpers;
@@ -83,31 +83,31 @@ namespace MCSettings.ViewModels
             get
             {
                 string path = ResourceNames.ImageConverter.Convert(null, null, "encoder_digital_24.png", null) as string;
-                // Any sensor without a case here, such as ResolverAngle, keeps the digital encoder
+                // Any sensor without a case here, such as Resolver, keeps the digital encoder
                 // image assigned above.
                 switch (_commutation.CommutationSensor)
                 {
-                    case PositionFeedbacks.Digital_encoder:
+                    case PositionFeedbacks.DigitalEncoder:
                         {
                             path = ResourceNames.ImageConverter.Convert(null, null, "encoder_digital_24.png", null) as string;
                             break;
                         }
-                    case PositionFeedbacks.Non_incrmental_sensor:
+                    case PositionFeedbacks.DigitalHalls:
                         {
                             path = ResourceNames.ImageConverter.Convert(null, null, "encoder_digital_24.png", null) as string;
                             break;
                         }
-                    case PositionFeedbacks.Hall_sensors:
+                    case PositionFeedbacks.AnalogHalls:
                         {
                             path = ResourceNames.ImageConverter.Convert(null, null, "analog_sensor_24.png", null) as string;
                             break;
                         }
-                    case PositionFeedbacks.Analog:
+                    case PositionFeedbacks.AnalogSignal:
                         {
                             path = ResourceNames.ImageConverter.Convert(null, null, "analog_sensor_24.png", null) as string;
                             break;
                         }
-                    case PositionFeedbacks.SinCosAnalogEncoder:
+                    case PositionFeedbacks.SinCos:
                         {
                             path = ResourceNames.ImageConverter.Convert(null, null, "sincos_24.png", null) as string;
                             break;
@@ -146,7 +146,7 @@ namespace MCSettings.ViewModels
             {
                 // The warning is shown while the configuration helper holds at least one message
                 // of this kind. The same rule is used for the other warning visibilities below.
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.CommutationSignalsSelectionDescription).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.DigitalHallsNotRecommendedWithBrushlessAC).Count() > 0)
                 {
                     return Visibility.Visible;
                 }
@@ -158,7 +158,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.CommutationSignalsSelectionDescription);
+                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.DigitalHallsNotRecommendedWithBrushlessAC);
             }
         }
 
@@ -205,7 +205,7 @@ namespace MCSettings.ViewModels
             }
         }
 
-        public string CommutationSensorWarning { get { return MessageContent.CommutationSignalsSelectionDescription.GetLocalizedDescription(); } }
+        public string CommutationSensorWarning { get { return MessageContent.DigitalHallsNotRecommendedWithBrushlessAC.GetLocalizedDescription(); } }
 
         public string InitialAngleDetermination
         {
@@ -220,7 +220,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.InitialAngleDeterminationMethodDescription).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.InitialAngleDeterminationShouldBeFixedIfUsingDigitalHalls).Count() > 0)
                 {
                     return Visibility.Visible;
                 }
@@ -232,7 +232,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.InitialAngleDeterminationMethodDescription);
+                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.InitialAngleDeterminationShouldBeFixedIfUsingDigitalHalls);
             }
         }
 
@@ -240,7 +240,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.ResolverCommutationCalibrationDescription).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.InitialAngleDeterminationShouldBeNonSensorUsedIfUsingResolver).Count() > 0)
                 {
                     return Visibility.Visible;
                 }
@@ -252,17 +252,17 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.ResolverCommutationCalibrationDescription);
+                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.InitialAngleDeterminationShouldBeNonSensorUsedIfUsingResolver);
             }
         }
 
-        public string ResolverWarning { get { return MessageContent.ResolverCommutationCalibrationDescription.GetLocalizedDescription(); } }
+        public string ResolverWarning { get { return MessageContent.InitialAngleDeterminationShouldBeNonSensorUsedIfUsingResolver.GetLocalizedDescription(); } }
 
         public Visibility BLDCWarningVisible
         {
             get
             {
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.BLDCMotorWarningDescription).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MotorShouldBeBLDCWhenUsingIncrementalCommutationSensorAndHallsForInitialAngle).Count() > 0)
                 {
                     return Visibility.Visible;
                 }
@@ -274,11 +274,11 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.BLDCMotorWarningDescription);
+                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.MotorShouldBeBLDCWhenUsingIncrementalCommutationSensorAndHallsForInitialAngle);
             }
         }
 
-        public string BLDCWarning { get { return MessageContent.BLDCMotorWarningDescription.GetLocalizedDescription(); } }
+        public string BLDCWarning { get { return MessageContent.MotorShouldBeBLDCWhenUsingIncrementalCommutationSensorAndHallsForInitialAngle.GetLocalizedDescription(); } }
 
         public ObservableCollection<string> InitialAngleDeterminationValues
         {
@@ -304,7 +304,7 @@ namespace MCSettings.ViewModels
             }
         }
 
-        public string InitialAngleWarning { get { return MessageContent.InitialAngleDeterminationMethodDescription.GetLocalizedDescription(); } }
+        public string InitialAngleWarning { get { return MessageContent.InitialAngleDeterminationShouldBeFixedIfUsingDigitalHalls.GetLocalizedDescription(); } }
 
         public string ProcessTime
         {
@@ -493,7 +493,7 @@ namespace MCSettings.ViewModels
             get
             {
                 if (_commutation.InitialAngleDetermination == "Non incremental sensor used" &&
-                    _commutation.CommutationSensor == PositionFeedbacks.ResolverAngle)
+                    _commutation.CommutationSensor == PositionFeedbacks.Resolver)
                 {
                     return Visibility.Visible;
                 }
@@ -577,14 +577,14 @@ namespace MCSettings.ViewModels
             {
                 switch (_commutation.CommutationSensor)
                 {
-                    case PositionFeedbacks.Non_incrmental_sensor:
-                    case PositionFeedbacks.Digital_encoder:
-                    case PositionFeedbacks.Analog:
-                    case PositionFeedbacks.Hall_sensors:
-                    case PositionFeedbacks.SinCosAnalogEncoder:
+                    case PositionFeedbacks.DigitalHalls:
+                    case PositionFeedbacks.DigitalEncoder:
+                    case PositionFeedbacks.AnalogSignal:
+                    case PositionFeedbacks.AnalogHalls:
+                    case PositionFeedbacks.SinCos:
                         return Visibility.Visible;
-                    case PositionFeedbacks.NotDefined:
-                    case PositionFeedbacks.ResolverAngle:
+                    case PositionFeedbacks.None:
+                    case PositionFeedbacks.Resolver:
                     default:
                         return Visibility.Collapsed;
                 }
@@ -613,23 +613,23 @@ namespace MCSettings.ViewModels
             {
                 switch (_commutation.CommutationSensor)
                 {
-                    case PositionFeedbacks.Digital_encoder:
-                        return CategoryHelper.GetResumeCategoryInfo(Category.EncoderDigital, _myMC);
-                    case PositionFeedbacks.Hall_sensors:
-                        return CategoryHelper.GetResumeCategoryInfo(Category.Hall, _myMC);
-                    case PositionFeedbacks.Non_incrmental_sensor:
-                        return CategoryHelper.GetResumeCategoryInfo(Category.Grec, _myMC);
-                    case PositionFeedbacks.Analog:
-                        return CategoryHelper.GetResumeCategoryInfo(Category.Analog, _myMC);
-                    case PositionFeedbacks.SinCosAnalogEncoder:
-                        return CategoryHelper.GetResumeCategoryInfo(Category.SinCos, _myMC);
+                    case PositionFeedbacks.DigitalEncoder:
+                        return CategoryHelper.GetResumeCategoryInfo(Category.DigitalEncoder, _myMC);
+                    case PositionFeedbacks.AnalogHalls:
+                        return CategoryHelper.GetResumeCategoryInfo(Category.AnalogHalls, _myMC);
+                    case PositionFeedbacks.DigitalHalls:
+                        return CategoryHelper.GetResumeCategoryInfo(Category.DigitalHalls, _myMC);
+                    case PositionFeedbacks.AnalogSignal:
+                        return CategoryHelper.GetResumeCategoryInfo(Category.AnalogSignal, _myMC);
+                    case PositionFeedbacks.SinCos:
+                        return CategoryHelper.GetResumeCategoryInfo(Category.SinCosEncoder, _myMC);
                     default:
-                    case PositionFeedbacks.NotDefined:
-                    case PositionFeedbacks.NetworkSISensor:
-                    case PositionFeedbacks.SupplementaryTransducer:
-                    case PositionFeedbacks.SSI1Sensor:
-                    case PositionFeedbacks.AnalogPlusHallMark:
-                    case PositionFeedbacks.ResolverAngle:
+                    case PositionFeedbacks.None:
+                    case PositionFeedbacks.PWMSignal:
+                    case PositionFeedbacks.Sensorless:
+                    case PositionFeedbacks.SSIAbsoluteEncoder:
+                    case PositionFeedbacks.Panasonic:
+                    case PositionFeedbacks.Resolver:
                         return string.Empty;
                 }
             }
@@ -944,32 +944,32 @@ namespace MCSettings.ViewModels
                 type = _myMC.NavInfo.type,
                 object_id = _myMC.NavInfo.object_id,
             };
-            // Sensors without their own configuration page keep the Advanced category as the
+            // Sensors without their own configuration page keep the Unknown category as the
             // navigation target.
-            MCManager.Models.Category category = MCManager.Models.Category.Advanced;
+            MCManager.Models.Category category = MCManager.Models.Category.Unknown;
             switch (_commutation.CommutationSensor)
             {
-                case PositionFeedbacks.Digital_encoder:
-                    category = MCManager.Models.Category.EncoderDigital;
+                case PositionFeedbacks.DigitalEncoder:
+                    category = MCManager.Models.Category.DigitalEncoder;
                     break;
-                case PositionFeedbacks.Hall_sensors:
-                    category = MCManager.Models.Category.Hall;
+                case PositionFeedbacks.AnalogHalls:
+                    category = MCManager.Models.Category.AnalogHalls;
                     break;
-                case PositionFeedbacks.Non_incrmental_sensor:
-                    category = MCManager.Models.Category.Grec;
+                case PositionFeedbacks.DigitalHalls:
+                    category = MCManager.Models.Category.DigitalHalls;
                     break;
-                case PositionFeedbacks.Analog:
-                    category = MCManager.Models.Category.Analog;
+                case PositionFeedbacks.AnalogSignal:
+                    category = MCManager.Models.Category.AnalogSignal;
                     break;
-                case PositionFeedbacks.SinCosAnalogEncoder:
-                    category = MCManager.Models.Category.SinCos;
+                case PositionFeedbacks.SinCos:
+                    category = MCManager.Models.Category.SinCosEncoder;
                     break;
-                case PositionFeedbacks.NotDefined:
-                case PositionFeedbacks.NetworkSISensor:
-                case PositionFeedbacks.SupplementaryTransducer:
-                case PositionFeedbacks.SSI1Sensor:
-                case PositionFeedbacks.AnalogPlusHallMark:
-                case PositionFeedbacks.ResolverAngle:
+                case PositionFeedbacks.None:
+                case PositionFeedbacks.PWMSignal:
+                case PositionFeedbacks.Sensorless:
+                case PositionFeedbacks.SSIAbsoluteEncoder:
+                case PositionFeedbacks.Panasonic:
+                case PositionFeedbacks.Resolver:
                     break;
             }
             info.page_url = CategoryHelper.GetPageURIFromCategory(category);

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using MCManager;
-using MCManager.Interfaces;
 using MCManager.Models;
 using MCManager.ViewModels.ViewHelpers;
 using Microsoft.Practices.Prism.Commands;
@@ -114,7 +113,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                var enableMotorIndex = SettingsIO.GetGPIMappingParameterIndex(_myMC, GPIMappingParameter.MotorEnable);
+                var enableMotorIndex = SettingsIO.GetGPIMappingParameterIndex(_myMC, GPIMappingParameter.EnableDisable);
                 var switchValue = SettingsIO.GetSwitchValueFromIndex(enableMotorIndex);
                 // Adds " GPI" when the mapping reports "none", so the label reads as "no GPI"
                 // rather than a bare "none". The check ignores case.
@@ -127,8 +126,8 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                var enableMotorIndex = SettingsIO.GetGPIMappingParameterIndex(_myMC, GPIMappingParameter.MotorEnable);
-                var syncEnableMotorIndex = SettingsIO.GetGPIMappingParameterSyncIndex(_myMC, GPIMappingParameter.MotorEnable);
+                var enableMotorIndex = SettingsIO.GetGPIMappingParameterIndex(_myMC, GPIMappingParameter.EnableDisable);
+                var syncEnableMotorIndex = SettingsIO.GetGPIMappingParameterSyncIndex(_myMC, GPIMappingParameter.EnableDisable);
                 // The input mapping is compared between the working and synchronized indexes
                 // instead of the settings objects, because it is stored in the I/O settings.
                 return enableMotorIndex != syncEnableMotorIndex ? LayoutValues.ModifiedBrush : LayoutValues.BaseBrush;
@@ -154,13 +153,13 @@ namespace MCSettings.ViewModels
             get
             {
                 // One visibility covers two warnings. The message and image getters below give
-                // priority to EnableAutomaticOffAfterPowerOn and fall back to
-                // EnableAutomaticOnEnableUnmapped when it is absent.
+                // priority to MotorEnableAfterPowerOnUnchecked and fall back to
+                // MotorEnableAfterPowerOnChecked when it is absent.
                 return
                     _myMC.ConfigHelper.Warnings.Where(
                         message =>
-                            message.MessageContent == MessageContent.EnableAutomaticOffAfterPowerOn ||
-                            message.MessageContent == MessageContent.EnableAutomaticOnEnableUnmapped).Count() > 0
+                            message.MessageContent == MessageContent.MotorEnableAfterPowerOnUnchecked ||
+                            message.MessageContent == MessageContent.MotorEnableAfterPowerOnChecked).Count() > 0
                         ? Visibility.Visible
                         : Visibility.Collapsed;
             }
@@ -170,13 +169,13 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.EnableAutomaticOffAfterPowerOn).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MotorEnableAfterPowerOnUnchecked).Count() > 0)
                 {
-                    return MessageContent.EnableAutomaticOffAfterPowerOn.GetLocalizedDescription();
+                    return MessageContent.MotorEnableAfterPowerOnUnchecked.GetLocalizedDescription();
                 }
                 else
                 {
-                    return MessageContent.EnableAutomaticOnEnableUnmapped.GetLocalizedDescription();
+                    return MessageContent.MotorEnableAfterPowerOnChecked.GetLocalizedDescription();
                 }
             }
         }
@@ -185,13 +184,13 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.EnableAutomaticOffAfterPowerOn).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MotorEnableAfterPowerOnUnchecked).Count() > 0)
                 {
-                    return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.EnableAutomaticOffAfterPowerOn);
+                    return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.MotorEnableAfterPowerOnUnchecked);
                 }
                 else
                 {
-                    return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.EnableAutomaticOnEnableUnmapped);
+                    return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.MotorEnableAfterPowerOnChecked);
                 }
             }
         }
@@ -200,7 +199,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return _myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MotorEnableMappedToGPI).Count() >
+                return _myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MotorEnableIsMappedToGPI).Count() >
                        0
                     ? Visibility.Visible
                     : Visibility.Collapsed;
@@ -211,7 +210,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return MessageContent.MotorEnableMappedToGPI.GetLocalizedDescription();
+                return MessageContent.MotorEnableIsMappedToGPI.GetLocalizedDescription();
             }
         }
 
@@ -219,7 +218,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.MotorEnableMappedToGPI);
+                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.MotorEnableIsMappedToGPI);
             }
         }
         #endregion
@@ -297,7 +296,7 @@ namespace MCSettings.ViewModels
                 Toolbar.Instance.AfterWriteParametersDelegate = AfterReadWriteParameters;
 
                 // Updating dictionary for automatic profile saving
-                CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.Settings_EnableDisable, _myMC);
+                CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.EnableDisable, _myMC);
                 AfterReadWriteParameters();
             }
         }
@@ -319,11 +318,11 @@ namespace MCSettings.ViewModels
                 if (!_myMC.ConnectionLost)
                 {
                     //Update Dictionary for Automatic Profile Saving
-                    CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.Settings_EnableDisable, _myMC);
+                    CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.EnableDisable, _myMC);
 
                     //Update the tree synch image visibility
                     Tree.Instance.UpdateNodeNotSyncImageVisibility(
-                        CategoryHelper.GetNodeCategoryPath(Category.Settings_EnableDisable, _myMC), _myMC);
+                        CategoryHelper.GetNodeCategoryPath(Category.EnableDisable, _myMC), _myMC);
                 }
                 _myMC.UnitsConverter.PropertyChanged -= UnitsConverter_PropertyChanged;
             }

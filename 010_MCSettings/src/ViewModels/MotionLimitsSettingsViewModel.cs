@@ -1,9 +1,8 @@
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MCManager;
 using MCManager.Models;
-using MCManager.ViewModels.Templates;
 using MCManager.ViewModels.ViewHelpers;
 using System;
 using System.Collections.Generic;
@@ -395,7 +394,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.MaxVelocityLimit);
+                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.MaxPermissibleSpeedIsAboveMaxMotorSpeed);
             }
         }
 
@@ -413,7 +412,7 @@ namespace MCSettings.ViewModels
 
                 // The warning shows when at least one current configuration warning has this
                 // message content. Duplicates change nothing.
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MaxVelocityLimit).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MaxPermissibleSpeedIsAboveMaxMotorSpeed).Count() > 0)
                     visibility = Visibility.Visible;
                 else
                     visibility = Visibility.Collapsed;
@@ -432,7 +431,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return MessageContent.MaxVelocityLimit.GetLocalizedDescription();
+                return MessageContent.MaxPermissibleSpeedIsAboveMaxMotorSpeed.GetLocalizedDescription();
             }
         }
         #endregion
@@ -647,10 +646,10 @@ namespace MCSettings.ViewModels
         {
             get 
             {
-                // For an open-loop stepper the lower bound of the torque range is 0 instead of the
+                // For a stepper the lower bound of the torque range is 0 instead of the
                 // mirrored peak torque. The MotorType case in _settings_PropertyChanged refreshes
                 // this when the motor type changes.
-                if (_myMC.ConfigHelper.MotorSettings.MotorType == MCManager.Models.Enums.MotorTypes.StepperOpenLoop)
+                if (_myMC.ConfigHelper.MotorSettings.MotorType == MCManager.Models.Enums.MotorTypes.Stepper)
                     return 0;
                 else
                     return -this.MaximumMotorTorque; 
@@ -691,7 +690,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.MaxTorqueLimit);
+                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.MaxTorqueLimitIsAboveMaxMotorTorque);
             }
         }
 
@@ -709,7 +708,7 @@ namespace MCSettings.ViewModels
 
                 // This is visible whenever the drive's warning list holds a maximum torque limit
                 // message. It is refreshed after torque limit edits.
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MaxTorqueLimit).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MaxTorqueLimitIsAboveMaxMotorTorque).Count() > 0)
                     visibility = Visibility.Visible;
                 else
                     visibility = Visibility.Collapsed;
@@ -728,7 +727,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return MessageContent.MaxTorqueLimit.GetLocalizedDescription();
+                return MessageContent.MaxTorqueLimitIsAboveMaxMotorTorque.GetLocalizedDescription();
             }
         }
 
@@ -742,7 +741,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.NegativeTorqueLimitWarning);
+                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.MinTorqueLimitIsBelowMaxMotorTorque);
             }
         }
 
@@ -758,7 +757,7 @@ namespace MCSettings.ViewModels
             {
                 Visibility visibility;
 
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.NegativeTorqueLimitWarning).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MinTorqueLimitIsBelowMaxMotorTorque).Count() > 0)
                     visibility = Visibility.Visible;
                 else
                     visibility = Visibility.Collapsed;
@@ -777,7 +776,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return MessageContent.NegativeTorqueLimitWarning.GetLocalizedDescription();
+                return MessageContent.MinTorqueLimitIsBelowMaxMotorTorque.GetLocalizedDescription();
             }
         }
 
@@ -791,7 +790,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.NegativeTorqueStepperLimit);
+                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.TorqueMustBePositiveForSteppers);
             }
         }
 
@@ -807,7 +806,7 @@ namespace MCSettings.ViewModels
             {
                 Visibility visibility;
 
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.NegativeTorqueStepperLimit).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.TorqueMustBePositiveForSteppers).Count() > 0)
                     visibility = Visibility.Visible;
                 else
                     visibility = Visibility.Collapsed;
@@ -826,7 +825,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return MessageContent.NegativeTorqueStepperLimit.GetLocalizedDescription();
+                return MessageContent.TorqueMustBePositiveForSteppers.GetLocalizedDescription();
             }
         }
 
@@ -897,7 +896,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return MessageContent.MaxProfilerVelocityLimit.GetLocalizedDescription();
+                return MessageContent.ProfileVelocityOutOfLimits.GetLocalizedDescription();
             }
         }
 
@@ -913,7 +912,7 @@ namespace MCSettings.ViewModels
             {
                 Visibility visibility;
 
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MaxProfilerVelocityLimit).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.ProfileVelocityOutOfLimits).Count() > 0)
                     visibility = Visibility.Visible;
                 else
                     visibility = Visibility.Collapsed;
@@ -934,7 +933,7 @@ namespace MCSettings.ViewModels
             {
                 Visibility visibility;
 
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.PositionUnitsWarning).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.PositionUnitsCannotBeEstimatedFromFeedback).Count() > 0)
                     visibility = Visibility.Visible;
                 else
                     visibility = Visibility.Collapsed;
@@ -953,7 +952,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return MessageContent.PositionUnitsWarning.GetLocalizedDescription();
+                return MessageContent.PositionUnitsCannotBeEstimatedFromFeedback.GetLocalizedDescription();
             }
         }
 
@@ -967,7 +966,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.PositionUnitsWarning);
+                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.PositionUnitsCannotBeEstimatedFromFeedback);
             }
         }
 
@@ -983,7 +982,7 @@ namespace MCSettings.ViewModels
             {
                 Visibility visibility;
 
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.VelocityUnitsWarning).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.VelocityUnitsCannotBeEstimatedFromFeedback).Count() > 0)
                     visibility = Visibility.Visible;
                 else
                     visibility = Visibility.Collapsed;
@@ -1002,7 +1001,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return MessageContent.VelocityUnitsWarning.GetLocalizedDescription();
+                return MessageContent.VelocityUnitsCannotBeEstimatedFromFeedback.GetLocalizedDescription();
             }
         }
 
@@ -1016,7 +1015,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.VelocityUnitsWarning);
+                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.VelocityUnitsCannotBeEstimatedFromFeedback);
             }
         }
 
@@ -1032,7 +1031,7 @@ namespace MCSettings.ViewModels
             {
                 Visibility visibility;
 
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.AccelerationUnitsWarning).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.AccelerationUnitsCannotBeEstimatedFromFeedback).Count() > 0)
                     visibility = Visibility.Visible;
                 else
                     visibility = Visibility.Collapsed;
@@ -1051,7 +1050,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return MessageContent.AccelerationUnitsWarning.GetLocalizedDescription();
+                return MessageContent.AccelerationUnitsCannotBeEstimatedFromFeedback.GetLocalizedDescription();
             }
         }
         #endregion
@@ -1464,9 +1463,6 @@ namespace MCSettings.ViewModels
             OnPropertyChanged("TorqueUnits");
             OnPropertyChanged("IsIntegerTorque");
             OnPropertyChanged("MaxTorqueCtSpeed");
-            // Raised for any binding that names it. This class defines no such property, so the
-            // notification has no effect here.
-            OnPropertyChanged("TorqueTickFrecuency");
             OnPropertyChanged("MaximumMotorTorque");
             OnPropertyChanged("NegativeMaximumMotorTorque");
             OnPropertyChanged("MaximumMaxTorqueCtSpeedValue");
@@ -1481,8 +1477,6 @@ namespace MCSettings.ViewModels
         {
             OnPropertyChanged("MaxProfVelocityWarningVisible");
             OnPropertyChanged("MaxVelocityWarningVisibility");
-            // Raised for any binding that names it. This class defines no such property.
-            OnPropertyChanged("MaxTorqueWarningVisible");
 
             OnPropertyChanged("PositionUnitsWarningVisibility");
             OnPropertyChanged("VelocityUnitsWarningVisibility");

@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MCManager;
 using MCManager.Models;
 using MCManager.Models.Chart;
@@ -329,7 +329,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.OperationModeInvalidDueToExceedingMaximumMotorCurrent).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.PeakCurrentIsLowerThanRatedCurrent).Count() > 0)
                     return Visibility.Visible;
                 return Visibility.Collapsed;
             }
@@ -339,7 +339,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return ((MessageContent)MessageContent.OperationModeInvalidDueToExceedingMaximumMotorCurrent).GetLocalizedDescription();
+                return ((MessageContent)MessageContent.PeakCurrentIsLowerThanRatedCurrent).GetLocalizedDescription();
             }
         }
 
@@ -347,7 +347,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.OperationModeInvalidDueToExceedingMaximumMotorCurrent);
+                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.PeakCurrentIsLowerThanRatedCurrent);
             }
         }
 
@@ -748,7 +748,7 @@ namespace MCSettings.ViewModels
                 Toolbar.Instance.AfterReadParametersDelegate = AfterReadWriteParameters;
                 Toolbar.Instance.AfterWriteParametersDelegate = AfterReadWriteParameters;
 
-                CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.MotorConfig, _myMC);
+                CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.Motor, _myMC);
 
                 // GetParameters already called this, but the category models were refreshed just
                 // above, so bindings are raised again.
@@ -786,8 +786,8 @@ namespace MCSettings.ViewModels
                     // Edits are copied back only while the connection is alive. Afterwards the
                     // local models are released, and KeepAlive false lets the region drop this
                     // view.
-                    CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.MotorConfig, _myMC);
-                    Tree.Instance.UpdateNodeNotSyncImageVisibility(CategoryHelper.GetNodeCategoryPath(Category.MotorConfig, _myMC), _myMC);
+                    CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.Motor, _myMC);
+                    Tree.Instance.UpdateNodeNotSyncImageVisibility(CategoryHelper.GetNodeCategoryPath(Category.Motor, _myMC), _myMC);
                 }
 
                 _myMC.UnitsConverter.PropertyChanged -= UnitsConverter_PropertyChanged;
@@ -813,7 +813,7 @@ namespace MCSettings.ViewModels
         public System.Windows.Input.ICommand CheckMotorCommand { get; private set; }
         public void OnCheckMotor(object arg)
         {
-            MotorPhasesWindow motorPhasesWindow = new MotorPhasesWindow();
+            CheckMotorPhasesWindow motorPhasesWindow = new CheckMotorPhasesWindow();
             motorPhasesWindow.Header = "Verify motor phases connection";
             motorPhasesWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             motorPhasesWindow.Owner = Application.Current.MainWindow;
@@ -1039,7 +1039,6 @@ namespace MCSettings.ViewModels
             OnPropertyChanged("IsUseEnhancedCurrentModeVisible");
             OnPropertyChanged("ConfigureCommutationVisibility");
             OnPropertyChanged("AlertMessageVisibility");
-            OnPropertyChanged("VelocityUnitsWarningVisibility");
             OnPropertyChanged("PeakCurrentWarningVisibility");
             OnPropertyChanged("IsLinear");
             OnPropertyChanged("IsNotLinear");

@@ -1,6 +1,6 @@
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.ComponentModel;
 using System.Windows;
@@ -11,7 +11,7 @@ using Telerik.Windows.Controls.Navigation;
 using MCManager;
 using MCManager.Models;
 using MCManager.Models.Enums;
-using MCManager.ResourceNames;
+using static MCManager.ResourceNames;
 using MCManager.ViewModels.ViewHelpers;
 using MCSettings.Views;
 
@@ -53,7 +53,7 @@ namespace MCSettings.ViewModels
 
         public string TorqueControlResume
         {
-            get { return CategoryHelper.GetResumeCategoryInfo(Category.TorqueLoopManagement, _myMC); }
+            get { return CategoryHelper.GetResumeCategoryInfo(Category.CurrentLoop, _myMC); }
         }
 
         public string PositionSensorName
@@ -70,24 +70,24 @@ namespace MCSettings.ViewModels
                 // Sensor types with no icon give an empty string.
                 switch (_myMC.ConfigHelper.FeedbacksSettings.PositionSensor)
                 {
-                    case PositionFeedbacks.NonOptimizedQuadrature: s = (string)ImageConverter.Convert(null, null, "encoder_digital_24.png", null);
+                    case PositionFeedbacks.DigitalEncoder: s = (string)ImageConverter.Convert(null, null, "encoder_digital_24.png", null);
                         break;
-                    case PositionFeedbacks.NonOptimizedQuadratureArticulus: s = (string)ImageConverter.Convert(null, null, "encoder_digital_24.png", null);
+                    case PositionFeedbacks.SSIAbsoluteEncoder: s = (string)ImageConverter.Convert(null, null, "encoder_digital_24.png", null);
                         break;
-                    case PositionFeedbacks.OptimizedQuadrature: s = (string)ImageConverter.Convert(null, null, "encoder_digital_24.png", null);
+                    case PositionFeedbacks.DigitalHalls: s = (string)ImageConverter.Convert(null, null, "encoder_digital_24.png", null);
                         break;
-                    case PositionFeedbacks.AnalogInput: s = (string)ImageConverter.Convert(null, null, "analog_sensor_24.png", null);
+                    case PositionFeedbacks.AnalogHalls: s = (string)ImageConverter.Convert(null, null, "analog_sensor_24.png", null);
                         break;
-                    case PositionFeedbacks.AnalogInputOneDirection: s = (string)ImageConverter.Convert(null, null, "analog_sensor_24.png", null);
+                    case PositionFeedbacks.AnalogSignal: s = (string)ImageConverter.Convert(null, null, "analog_sensor_24.png", null);
                         break;
-                    case PositionFeedbacks.Resolver: s = (string)ImageConverter.Convert(null, null, "sincos_24.png", null);
+                    case PositionFeedbacks.SinCos: s = (string)ImageConverter.Convert(null, null, "sincos_24.png", null);
                         break;
-                    case PositionFeedbacks.SinCosIdentificationBISS: break;
-                    case PositionFeedbacks.QuadratureAccurateSelectedIndex: break;
-                    case PositionFeedbacks.SinCosIdentificationHiperface: break;
-                    case PositionFeedbacks.Serial: break;
-                    case PositionFeedbacks.AeroComm: break;
-                    case PositionFeedbacks.Artus: break;
+                    case PositionFeedbacks.PWMSignal: break;
+                    case PositionFeedbacks.Resolver: break;
+                    case PositionFeedbacks.Sensorless: break;
+                    case PositionFeedbacks.Simulated: break;
+                    case PositionFeedbacks.None: break;
+                    case PositionFeedbacks.Panasonic: break;
 
                     default: break;
                 }
@@ -105,24 +105,24 @@ namespace MCSettings.ViewModels
                 // Sensor types with no summary category give an empty string.
                 switch (_myMC.ConfigHelper.FeedbacksSettings.PositionSensor)
                 {
-                    case PositionFeedbacks.NonOptimizedQuadrature: s = CategoryHelper.GetResumeCategoryInfo(Category.NonOptimizedQuadrature, _myMC);
+                    case PositionFeedbacks.DigitalEncoder: s = CategoryHelper.GetResumeCategoryInfo(Category.DigitalEncoder, _myMC);
                         break;
-                    case PositionFeedbacks.NonOptimizedQuadratureArticulus: s = CategoryHelper.GetResumeCategoryInfo(Category.NonOptimizedQuadratureArticulus, _myMC);
+                    case PositionFeedbacks.SSIAbsoluteEncoder: s = CategoryHelper.GetResumeCategoryInfo(Category.SSIAbsoluteEncoder, _myMC);
                         break;
-                    case PositionFeedbacks.OptimizedQuadrature: s = CategoryHelper.GetResumeCategoryInfo(Category.OptimizedQuadature, _myMC);
+                    case PositionFeedbacks.DigitalHalls: s = CategoryHelper.GetResumeCategoryInfo(Category.DigitalHalls, _myMC);
                         break;
-                    case PositionFeedbacks.AnalogInput: s = CategoryHelper.GetResumeCategoryInfo(Category.AnalogInput, _myMC);
+                    case PositionFeedbacks.AnalogHalls: s = CategoryHelper.GetResumeCategoryInfo(Category.AnalogHalls, _myMC);
                         break;
-                    case PositionFeedbacks.AnalogInputOneDirection: s = CategoryHelper.GetResumeCategoryInfo(Category.AnalogInputOneDirection, _myMC);
+                    case PositionFeedbacks.AnalogSignal: s = CategoryHelper.GetResumeCategoryInfo(Category.AnalogSignal, _myMC);
                         break;
-                    case PositionFeedbacks.Resolver: s = CategoryHelper.GetResumeCategoryInfo(Category.Resolver, _myMC);
+                    case PositionFeedbacks.SinCos: s = CategoryHelper.GetResumeCategoryInfo(Category.SinCosEncoder, _myMC);
                         break;
-                    case PositionFeedbacks.SinCosIdentificationBISS: break;
-                    case PositionFeedbacks.QuadratureAccurateSelectedIndex: break;
-                    case PositionFeedbacks.SinCosIdentificationHiperface: break;
-                    case PositionFeedbacks.Serial: break;
-                    case PositionFeedbacks.AeroComm: break;
-                    case PositionFeedbacks.Artus: break;
+                    case PositionFeedbacks.PWMSignal: break;
+                    case PositionFeedbacks.Resolver: break;
+                    case PositionFeedbacks.Sensorless: break;
+                    case PositionFeedbacks.Simulated: break;
+                    case PositionFeedbacks.None: break;
+                    case PositionFeedbacks.Panasonic: break;
                     default: break;
                 }
 
@@ -136,10 +136,10 @@ namespace MCSettings.ViewModels
             {
                 // These four sensor types disable the configure link. The remaining types return
                 // true, including some for which the navigation switch finds no page.
-                return _myMC.ConfigHelper.FeedbacksSettings.PositionSensor != PositionFeedbacks.Artus &&
-                    _myMC.ConfigHelper.FeedbacksSettings.PositionSensor != PositionFeedbacks.Serial &&
-                    _myMC.ConfigHelper.FeedbacksSettings.PositionSensor != PositionFeedbacks.AeroComm &&
-                    _myMC.ConfigHelper.FeedbacksSettings.PositionSensor != PositionFeedbacks.SinCosIdentificationHiperface;
+                return _myMC.ConfigHelper.FeedbacksSettings.PositionSensor != PositionFeedbacks.Panasonic &&
+                    _myMC.ConfigHelper.FeedbacksSettings.PositionSensor != PositionFeedbacks.Simulated &&
+                    _myMC.ConfigHelper.FeedbacksSettings.PositionSensor != PositionFeedbacks.None &&
+                    _myMC.ConfigHelper.FeedbacksSettings.PositionSensor != PositionFeedbacks.Sensorless;
             }
         }
         #endregion
@@ -334,7 +334,7 @@ namespace MCSettings.ViewModels
 
                 // The models are refreshed from the dictionary after binding.
                 // AfterReadWriteParameters then runs again so the view shows the refreshed values.
-                CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.PositionControl, _myMC);
+                CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.PositionLoop, _myMC);
 
                 AfterReadWriteParameters();
             }
@@ -348,8 +348,8 @@ namespace MCSettings.ViewModels
                 // connection holds. Handlers are removed in both cases.
                 if (!_myMC.ConnectionLost)
                 {
-                    CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.PositionControl, _myMC);
-                    Tree.Instance.UpdateNodeNotSyncImageVisibility(CategoryHelper.GetNodeCategoryPath(Category.PositionControl, _myMC), _myMC);
+                    CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.PositionLoop, _myMC);
+                    Tree.Instance.UpdateNodeNotSyncImageVisibility(CategoryHelper.GetNodeCategoryPath(Category.PositionLoop, _myMC), _myMC);
                 }
 
                 _myMC.UnitsConverter.PropertyChanged -= new PropertyChangedEventHandler(UnitsConverter_PropertyChanged);
@@ -423,10 +423,10 @@ namespace MCSettings.ViewModels
         public void OnTorqueControlNavigate(object arg)
         {
             NavigationInfo navigationInfo = new NavigationInfo() { type = _myMC.NavInfo.type, object_id = _myMC.NavInfo.object_id };
-            navigationInfo.page_url = CategoryHelper.GetPageURIFromCategory(Category.TorqueLoopManagement);
+            navigationInfo.page_url = CategoryHelper.GetPageURIFromCategory(Category.CurrentLoop);
 
             Tree.Instance.RequestNavigate(navigationInfo);
-            Tree.Instance.SelectNode(CategoryHelper.GetNodeCategoryPath(Category.TorqueLoopManagement, _myMC));
+            Tree.Instance.SelectNode(CategoryHelper.GetNodeCategoryPath(Category.CurrentLoop, _myMC));
         }
 
         #endregion
@@ -436,30 +436,30 @@ namespace MCSettings.ViewModels
         public void OnPositionSensorNavigate(object arg)
         {
             NavigationInfo navigationInfo = new NavigationInfo() { type = _myMC.NavInfo.type, object_id = _myMC.NavInfo.object_id };
-            // Sensor types without a settings page leave NO_CATEGORY, which is still passed on to
+            // Sensor types without a settings page leave Unknown, which is still passed on to
             // the tree.
-            Category category = Category.NO_CATEGORY;
+            Category category = Category.Unknown;
 
             switch (_myMC.ConfigHelper.FeedbacksSettings.PositionSensor)
             {
-                case PositionFeedbacks.NonOptimizedQuadrature: category = Category.NonOptimizedQuadrature;
+                case PositionFeedbacks.DigitalEncoder: category = Category.DigitalEncoder;
                     break;
-                case PositionFeedbacks.NonOptimizedQuadratureArticulus: category = Category.NonOptimizedQuadratureArticulus;
+                case PositionFeedbacks.SSIAbsoluteEncoder: category = Category.SSIAbsoluteEncoder;
                     break;
-                case PositionFeedbacks.OptimizedQuadrature: category = Category.OptimizedQuadature;
+                case PositionFeedbacks.DigitalHalls: category = Category.DigitalHalls;
                     break;
-                case PositionFeedbacks.AnalogInput: category = Category.AnalogInput;
+                case PositionFeedbacks.AnalogHalls: category = Category.AnalogHalls;
                     break;
-                case PositionFeedbacks.AnalogInputOneDirection: category = Category.AnalogInputOneDirection;
+                case PositionFeedbacks.AnalogSignal: category = Category.AnalogSignal;
                     break;
-                case PositionFeedbacks.Resolver: category = Category.Resolver;
+                case PositionFeedbacks.SinCos: category = Category.SinCosEncoder;
                     break;
-                case PositionFeedbacks.SinCosIdentificationBISS: break;
-                case PositionFeedbacks.QuadratureAccurateSelectedIndex: break;
-                case PositionFeedbacks.SinCosIdentificationHiperface: break;
-                case PositionFeedbacks.Serial: break;
-                case PositionFeedbacks.AeroComm: break;
-                case PositionFeedbacks.Artus: break;
+                case PositionFeedbacks.PWMSignal: break;
+                case PositionFeedbacks.Resolver: break;
+                case PositionFeedbacks.Sensorless: break;
+                case PositionFeedbacks.Simulated: break;
+                case PositionFeedbacks.None: break;
+                case PositionFeedbacks.Panasonic: break;
                 default: break;
             }
 

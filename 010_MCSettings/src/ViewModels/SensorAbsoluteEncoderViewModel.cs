@@ -141,9 +141,9 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                // Any JointNotDefined warning shows the units warning, whatever the number of such
-                // warnings.
-                if (_myMC.ConfigHelper.Warnings.Where(p => p.MessageContent == MessageContent.JointNotDefined).Count() > 0)
+                // Any PositionUnitsCannotBeEstimatedFromFeedback warning shows the units warning,
+                // whatever the number of such warnings.
+                if (_myMC.ConfigHelper.Warnings.Where(p => p.MessageContent == MessageContent.PositionUnitsCannotBeEstimatedFromFeedback).Count() > 0)
                     return Visibility.Visible;
                 return Visibility.Collapsed;
             }
@@ -156,7 +156,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return EnumExtender.GetLocalizedDescription(MessageContent.JointNotDefined);
+                return EnumExtender.GetLocalizedDescription(MessageContent.PositionUnitsCannotBeEstimatedFromFeedback);
             }
         }
 
@@ -167,7 +167,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.JointNotDefined);
+                return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.PositionUnitsCannotBeEstimatedFromFeedback);
             }
         }
         
@@ -552,7 +552,7 @@ namespace MCSettings.ViewModels
                 // refresh a page that has been left.
                 Toolbar.Instance.AfterReadParametersDelegate = AfterReadWriteParameters;
                 Toolbar.Instance.AfterWriteParametersDelegate = AfterReadWriteParameters;
-                CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.Sensors, _myMC);
+                CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.SSIAbsoluteEncoder, _myMC);
                 // GetParameters already calls AfterReadWriteParameters. This second call repeats
                 // the refresh after the model has been rebuilt from the Sensors dictionary, so the
                 // values shown reflect that update.
@@ -578,8 +578,8 @@ namespace MCSettings.ViewModels
                 // but event handlers and delegates are still detached below.
                 if (!_myMC.ConnectionLost)
                 {
-                    CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.Sensors, _myMC);
-                    Tree.Instance.UpdateNodeNotSyncImageVisibility(CategoryHelper.GetNodeCategoryPath(Category.Sensors, _myMC), _myMC);
+                    CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.SSIAbsoluteEncoder, _myMC);
+                    Tree.Instance.UpdateNodeNotSyncImageVisibility(CategoryHelper.GetNodeCategoryPath(Category.SSIAbsoluteEncoder, _myMC), _myMC);
                 }
                 _myMC.UnitsConverter.PropertyChanged -= UnitsConverter_PropertyChanged;
             }
@@ -709,7 +709,7 @@ namespace MCSettings.ViewModels
                 MCManagerClass.ShowInfo(_myMC, "Load configuration", "Configuration loaded successfully.");
             // Runs even when a write fails, so the page and the position resolution reflect
             // whatever actually reached the drive.
-            CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.Sensors, _myMC);
+            CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.SSIAbsoluteEncoder, _myMC);
             // Resolution is recalculated because the turn bit counts just written change how
             // native position counts convert to user units.
             _myMC.UnitsConverter.CalculateResolution();
@@ -741,7 +741,7 @@ namespace MCSettings.ViewModels
                 MCManagerClass.ShowError(_myMC, "Load configuration", "Error loading configuration:\n" + errorMessage);
             else
                 MCManagerClass.ShowInfo(_myMC, "Load configuration", "Configuration loaded successfully.");
-            CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.Sensors, _myMC);
+            CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.SSIAbsoluteEncoder, _myMC);
             _myMC.UnitsConverter.CalculateResolution();
             UpdateParameterValues();
             UpdateParameterColors();
@@ -771,7 +771,7 @@ namespace MCSettings.ViewModels
                 MCManagerClass.ShowError(_myMC, "Load configuration", "Error loading configuration:\n" + errorMessage);
             else
                 MCManagerClass.ShowInfo(_myMC, "Load configuration", "Configuration loaded successfully.");
-            CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.Sensors, _myMC);
+            CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.SSIAbsoluteEncoder, _myMC);
             _myMC.UnitsConverter.CalculateResolution();
             UpdateParameterValues();
             UpdateParameterColors();
@@ -801,7 +801,7 @@ namespace MCSettings.ViewModels
                 MCManagerClass.ShowError(_myMC, "Load configuration", "Error loading configuration:\n" + errorMessage);
             else
                 MCManagerClass.ShowInfo(_myMC, "Load configuration", "Configuration loaded successfully.");
-            CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.Sensors, _myMC);
+            CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.SSIAbsoluteEncoder, _myMC);
             _myMC.UnitsConverter.CalculateResolution();
             UpdateParameterValues();
             UpdateParameterColors();

@@ -4,8 +4,7 @@ using System.Linq;
 using System.Windows.Input;
 using System.Collections.ObjectModel;
 using System.Windows;
-using Microsoft.Practices.Unity;
-using Microsoft.Practices.Prism.Events;
+using Unity;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Regions;
@@ -137,11 +136,11 @@ namespace MCSettings.ViewModels
         /// The warning stays visible as long as any warning with this content is in the drive's
         /// list.
         /// </summary>
-        public Visibility PositionUnitsWarningVisibility { get{ if( _myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MCManager.Models.MessageContent.SensorTotalResolutionTooBig).Count() > 0)
+        public Visibility PositionUnitsWarningVisibility { get{ if( _myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MCManager.Models.MessageContent.PositionUnitsCannotBeEstimatedFromFeedback).Count() > 0)
             return Visibility.Visible;
             else return Visibility.Collapsed;  }}
-        public string PositionUnitsWarningMessage { get { return MCManager.Models.MessageContent.SensorTotalResolutionTooBig.GetLocalizedDescription(); } }
-        public string PositionUnitsWarningImage{ get { return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MCManager.Models.MessageContent.SensorTotalResolutionTooBig); }}
+        public string PositionUnitsWarningMessage { get { return MCManager.Models.MessageContent.PositionUnitsCannotBeEstimatedFromFeedback.GetLocalizedDescription(); } }
+        public string PositionUnitsWarningImage{ get { return DriveConfigurationMessage.GetSeverityImageFromMessageContent(MCManager.Models.MessageContent.PositionUnitsCannotBeEstimatedFromFeedback); }}
         #endregion Bind Properties from Settings
         
         #region Events
@@ -166,7 +165,7 @@ namespace MCSettings.ViewModels
                 
                 // The models are refreshed from the parameter dictionary first, so the
                 // notifications that follow show the loaded values.
-                MCManager.Models.CategoryHelper.UpdateModelsFromDictionaryFromCategory(MCManager.Models.Category.SensorDigitalEncoder, _myMC);
+                MCManager.Models.CategoryHelper.UpdateModelsFromDictionaryFromCategory(MCManager.Models.Category.DigitalEncoder, _myMC);
                 AfterReadWriteParameters();
                 
                 // A worker cancelled on a previous visit may still be finishing. Starting it again
@@ -186,8 +185,8 @@ namespace MCSettings.ViewModels
                 // they are.
                 if (!_myMC.ConnectionLost)
                 {
-                    MCManager.Models.CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(MCManager.Models.Category.SensorDigitalEncoder, _myMC);
-                    MCManager.Models.Tree.Instance.UpdateNodeNotSyncImageVisibility(MCManager.Models.CategoryHelper.GetNodeCategoryPath(MCManager.Models.Category.SensorDigitalEncoder, _myMC), _myMC);
+                    MCManager.Models.CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(MCManager.Models.Category.DigitalEncoder, _myMC);
+                    MCManager.Models.Tree.Instance.UpdateNodeNotSyncImageVisibility(MCManager.Models.CategoryHelper.GetNodeCategoryPath(MCManager.Models.Category.DigitalEncoder, _myMC), _myMC);
                 }
                 _myMC.UnitsConverter.PropertyChanged -= UnitsConverter_PropertyChanged;
             }

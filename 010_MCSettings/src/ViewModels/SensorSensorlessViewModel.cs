@@ -1,7 +1,7 @@
 using MCManager;
 using MCManager.Models;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Windows;
 using System.Windows.Media;
 using Telerik.Windows.Controls;

@@ -7,7 +7,7 @@ using MCManager.Models;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
 using Telerik.Windows.Controls;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace MCSettings.ViewModels
 {
@@ -103,7 +103,7 @@ namespace MCSettings.ViewModels
         public string ShuntGPO
         {
             get {
-                return SettingsIO.GetOutputByValue(SettingsIO.GetGPOMappingParameterIndex(_myMC, GPOMappingParameter.SHUNT_RESISTOR));
+                return SettingsIO.GetOutputByValue(SettingsIO.GetGPOMappingParameterIndex(_myMC, GPOMappingParameter.Shunt));
             }
         }
 
@@ -140,7 +140,7 @@ namespace MCSettings.ViewModels
 
                 // Loads the shunt models from the parameter dictionary before the bindings are
                 // refreshed.
-                CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.SHUNT, _myMC);
+                CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.Shunt, _myMC);
                 AfterReadWriteParameters();
             }
         }
@@ -150,8 +150,8 @@ namespace MCSettings.ViewModels
             if (_myMC != null) {
                 // getting the variables just to update the MN tree view
                 if (!_myMC.ConnectionLost) { 
-                    CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.SHUNT, _myMC);
-                    Tree.Instance.UpdateNodeNotSyncImageVisibility(CategoryHelper.GetNodeCategoryPath(Category.SHUNT, _myMC), _myMC);
+                    CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.Shunt, _myMC);
+                    Tree.Instance.UpdateNodeNotSyncImageVisibility(CategoryHelper.GetNodeCategoryPath(Category.Shunt, _myMC), _myMC);
                 }
 
                 _myMC.UnitsConverter.PropertyChanged -= UnitsConverter_PropertyChanged;
@@ -183,8 +183,8 @@ namespace MCSettings.ViewModels
                     // Index 0 or 9 means no output is mapped to the shunt resistor, so the
                     // "configured" hint is collapsed; it is only checked when the device exposes
                     // GPIO mapping parameters, otherwise it always stays visible.
-                    if (SettingsIO.GetGPOMappingParameterIndex(_myMC, GPOMappingParameter.SHUNT_RESISTOR) == 0 ||
-                        SettingsIO.GetGPOMappingParameterIndex(_myMC, GPOMappingParameter.SHUNT_RESISTOR) == 9) {
+                    if (SettingsIO.GetGPOMappingParameterIndex(_myMC, GPOMappingParameter.Shunt) == 0 ||
+                        SettingsIO.GetGPOMappingParameterIndex(_myMC, GPOMappingParameter.Shunt) == 9) {
 
                         return Visibility.Collapsed;
                     }

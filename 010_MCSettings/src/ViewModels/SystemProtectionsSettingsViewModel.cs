@@ -3,7 +3,7 @@ using MCManager.Models;
 using MCManager.ViewModels.ViewHelpers;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -49,15 +49,15 @@ namespace MCSettings.ViewModels
             get
             {
                 var text = string.Empty;
-                // The hardware peak current warning wins over the motor peak current warning when
+                // The rated current warning wins over the motor peak current warning when
                 // both are present, so only one message shows at a time.
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.SystemProtectionMaximumCurrentOverHardwarePeakCurrent).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MaxSystemCurrentIsBelowMotorRatedCurrent).Count() > 0)
                 {
-                    text = MessageContent.SystemProtectionMaximumCurrentOverHardwarePeakCurrent.GetLocalizedDescription();
+                    text = MessageContent.MaxSystemCurrentIsBelowMotorRatedCurrent.GetLocalizedDescription();
                 }
-                else if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.SystemProtectionMaximumCurrentOverMotorPeakCurrent).Count() > 0)
+                else if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MaxSystemCurrentIsBelowMotorPeakCurrent).Count() > 0)
                 {
-                    text = MessageContent.SystemProtectionMaximumCurrentOverMotorPeakCurrent.GetLocalizedDescription();
+                    text = MessageContent.MaxSystemCurrentIsBelowMotorPeakCurrent.GetLocalizedDescription();
                 }
                 return text;
             }
@@ -69,11 +69,11 @@ namespace MCSettings.ViewModels
                 var image = string.Empty;
                 // Without a hardware warning this falls back to the motor warning's image even
                 // when no warning exists; MaxCurrentWarningVisible hides the image in that case.
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.SystemProtectionMaximumCurrentOverHardwarePeakCurrent).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MaxSystemCurrentIsBelowMotorRatedCurrent).Count() > 0)
                 {
-                    image = DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.SystemProtectionMaximumCurrentOverHardwarePeakCurrent);
+                    image = DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.MaxSystemCurrentIsBelowMotorRatedCurrent);
                 }
-                else { image = DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.SystemProtectionMaximumCurrentOverMotorPeakCurrent); }
+                else { image = DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.MaxSystemCurrentIsBelowMotorPeakCurrent); }
                 return image;
             }
         }
@@ -83,8 +83,8 @@ namespace MCSettings.ViewModels
             {
                 // Visible when either current warning is present, matching the pair of checks in
                 // MaxCurrentWarningMessage and MaxCurrentWarningImage.
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.SystemProtectionMaximumCurrentOverHardwarePeakCurrent).Count() > 0 ||
-                   _myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.SystemProtectionMaximumCurrentOverMotorPeakCurrent).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MaxSystemCurrentIsBelowMotorRatedCurrent).Count() > 0 ||
+                   _myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MaxSystemCurrentIsBelowMotorPeakCurrent).Count() > 0)
                 {
                     return Visibility.Visible;
                 }
@@ -160,19 +160,19 @@ namespace MCSettings.ViewModels
             get
             {
                 var text = string.Empty;
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.SystemProtectionMinimumDCVoltageOverMaximumDCVoltage).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MinVoltageProtectionsOutOfHWLimits).Count() > 0)
                 {
-                    text = MessageContent.SystemProtectionMinimumDCVoltageOverMaximumDCVoltage.GetLocalizedDescription();
+                    text = MessageContent.MinVoltageProtectionsOutOfHWLimits.GetLocalizedDescription();
                 }
                 return text;
             }
         }
-        public string MinVoltageWarningImage { get => DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.SystemProtectionMinimumDCVoltageOverMaximumDCVoltage); }
+        public string MinVoltageWarningImage { get => DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.MinVoltageProtectionsOutOfHWLimits); }
         public Visibility MinVoltageWarningVisible
         {
             get
             {
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.SystemProtectionMinimumDCVoltageOverMaximumDCVoltage).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MinVoltageProtectionsOutOfHWLimits).Count() > 0)
                 {
                     return Visibility.Visible;
                 }
@@ -183,13 +183,13 @@ namespace MCSettings.ViewModels
         /// The message text is always set; only MaxVoltageWarningVisible reflects whether the
         /// warning is present. The same holds for the temperature warning messages below.
         /// </summary>
-        public string MaxVoltageWarningMessage { get => MessageContent.SystemProtectionMaximumDCVoltageOverHardwareMaximumValue.GetLocalizedDescription(); }
-        public string MaxVoltageWarningImage { get => DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.SystemProtectionMaximumDCVoltageOverHardwareMaximumValue);  }
+        public string MaxVoltageWarningMessage { get => MessageContent.MaxVoltageProtectionsOutOfHWLimits.GetLocalizedDescription(); }
+        public string MaxVoltageWarningImage { get => DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.MaxVoltageProtectionsOutOfHWLimits);  }
         public Visibility MaxVoltageWarningVisible
         {
             get
             {
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.SystemProtectionMaximumDCVoltageOverHardwareMaximumValue).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MaxVoltageProtectionsOutOfHWLimits).Count() > 0)
                 {
                     return Visibility.Visible;
                 }
@@ -219,26 +219,26 @@ namespace MCSettings.ViewModels
                 return LayoutValues.BaseBrush;
             }
         }
-        public string MinTemperatureWarningMessage { get => MessageContent.SystemProtectionMinimumTemperatureOverMaximumTemperature.GetLocalizedDescription(); }
-        public string MinTemperatureWarningImage { get => DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.SystemProtectionMinimumTemperatureOverMaximumTemperature); }
+        public string MinTemperatureWarningMessage { get => MessageContent.MinTemperatureProtectionsOutOfHWLimits.GetLocalizedDescription(); }
+        public string MinTemperatureWarningImage { get => DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.MinTemperatureProtectionsOutOfHWLimits); }
         public Visibility MinTemperatureWarningVisible
         {
             get
             {
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.SystemProtectionMinimumTemperatureOverMaximumTemperature).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MinTemperatureProtectionsOutOfHWLimits).Count() > 0)
                 {
                     return Visibility.Visible;
                 }
                 else return Visibility.Collapsed;
             }
         }
-        public string MaxTemperatureWarningMessage { get => MessageContent.SystemProtectionMaximumTemperatureOverHardwareMaximumValue.GetLocalizedDescription(); }
-        public string MaxTemperatureWarningImage { get => DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.SystemProtectionMaximumTemperatureOverHardwareMaximumValue); }
+        public string MaxTemperatureWarningMessage { get => MessageContent.MaxTemperatureProtectionsOutOfHWLimits.GetLocalizedDescription(); }
+        public string MaxTemperatureWarningImage { get => DriveConfigurationMessage.GetSeverityImageFromMessageContent(MessageContent.MaxTemperatureProtectionsOutOfHWLimits); }
         public Visibility MaxTemperatureWarningVisible
         {
             get
             {
-                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.SystemProtectionMaximumTemperatureOverHardwareMaximumValue).Count() > 0)
+                if (_myMC.ConfigHelper.Warnings.Where(message => message.MessageContent == MessageContent.MaxTemperatureProtectionsOutOfHWLimits).Count() > 0)
                 {
                     return Visibility.Visible;
                 }
@@ -303,7 +303,7 @@ namespace MCSettings.ViewModels
 
                 // Values are loaded into the models under the GeneralSettings category, and
                 // OnNavigatedFrom writes back under the same category; the two must stay matched.
-                CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.GeneralSettings, _myMC);
+                CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.SystemProtections, _myMC);
                 AfterReadWriteParameters();
             }
         }
@@ -315,8 +315,8 @@ namespace MCSettings.ViewModels
                 // so edits on this page are not carried over in that case.
                 if (!_myMC.ConnectionLost)
                 {
-                    CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.GeneralSettings, _myMC);
-                    Tree.Instance.UpdateNodeNotSyncImageVisibility(CategoryHelper.GetNodeCategoryPath(Category.GeneralSettings, _myMC), _myMC);
+                    CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.SystemProtections, _myMC);
+                    Tree.Instance.UpdateNodeNotSyncImageVisibility(CategoryHelper.GetNodeCategoryPath(Category.SystemProtections, _myMC), _myMC);
                 }
                 _myMC.UnitsConverter.PropertyChanged -= UnitsConverter_PropertyChanged;
             }

@@ -1,10 +1,10 @@
 using MCManager;
 using MCManager.Models;
-using MCManager.ResourceNames;
+using static MCManager.ResourceNames;
 using MCSettings.Views;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Windows;
 using System.Windows.Input;
@@ -44,7 +44,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return CategoryHelper.GetResumeCategoryInfo(Category.SystemProtection, _myMC);
+                return CategoryHelper.GetResumeCategoryInfo(Category.SystemProtections, _myMC);
             }
         }
 
@@ -52,7 +52,7 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                return CategoryHelper.GetResumeCategoryInfo(Category.Limits, _myMC);
+                return CategoryHelper.GetResumeCategoryInfo(Category.MotionLimits, _myMC);
             }
         }
 
@@ -428,7 +428,7 @@ namespace MCSettings.ViewModels
                 Toolbar.Instance.AfterWriteParametersDelegate = new AfterWriteParametersDelegate(AfterReadWriteParameters);
 
                 //Update checks and models from dictionary
-                CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.TorqueControl, _myMC);
+                CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.CurrentLoop, _myMC);
 
                 // Also run inside GetParameters; repeated here after the dictionary update so
                 // bindings and colors show the updated models.
@@ -444,10 +444,10 @@ namespace MCSettings.ViewModels
                 // removed either way.
                 if (_myMC.ConnectionLost == false)
                 {
-                    CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.TorqueControl, _myMC);
+                    CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.CurrentLoop, _myMC);
 
                     //Update no synch. left tree image node, if necessary
-                    Tree.Instance.UpdateNodeNotSyncImageVisibility(CategoryHelper.GetNodeCategoryPath(Category.TorqueControl, _myMC), _myMC);
+                    Tree.Instance.UpdateNodeNotSyncImageVisibility(CategoryHelper.GetNodeCategoryPath(Category.CurrentLoop, _myMC), _myMC);
                 }
 
                 _myMC.UnitsConverter.PropertyChanged -= UnitsConverter_PropertyChanged;//Ensure updates
@@ -555,10 +555,10 @@ namespace MCSettings.ViewModels
             {
                 type = _myMC.NavInfo.type,
                 object_id = _myMC.NavInfo.object_id,
-                page_url = CategoryHelper.GetPageURIFromCategory(Category.Limits)
+                page_url = CategoryHelper.GetPageURIFromCategory(Category.MotionLimits)
             };
             Tree.Instance.RequestNavigate(nAvInfo);
-            Tree.Instance.SelectNode(CategoryHelper.GetNodeCategoryPath(Category.Limits, _myMC));
+            Tree.Instance.SelectNode(CategoryHelper.GetNodeCategoryPath(Category.MotionLimits, _myMC));
         }
 
         public ICommand SystemProtectionsNavigationCommand { get; set; }
@@ -569,10 +569,10 @@ namespace MCSettings.ViewModels
             {
                 type = _myMC.NavInfo.type,
                 object_id = _myMC.NavInfo.object_id,
-                page_url = CategoryHelper.GetPageURIFromCategory(Category.SystemProtection)
+                page_url = CategoryHelper.GetPageURIFromCategory(Category.SystemProtections)
             };
             Tree.Instance.RequestNavigate(nAvInfo);
-            Tree.Instance.SelectNode(CategoryHelper.GetNodeCategoryPath(Category.SystemProtection, _myMC));
+            Tree.Instance.SelectNode(CategoryHelper.GetNodeCategoryPath(Category.SystemProtections, _myMC));
         }
 
         public ICommand TorqueLoopTuningCommand { get; set; }

@@ -2,12 +2,12 @@ using System;
 using System.ComponentModel;
 using System.Text;
 using Telerik.Windows.Controls;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.Prism.Commands;
 using MCManager;
 
-using MCManager.ResourceNames;
+using static MCManager.ResourceNames;
 using System.Windows;
 using System.ComponentModel.Design;
 using System.Windows.Input;
@@ -48,8 +48,8 @@ namespace MCSettings.ViewModels
             // Compares against the literal "Yes", so any other text, including other casing,
             // counts as disabled.
             get { return (_myMC.ConfigHelper.LoopsConfigSettings.EnableTorqueLoopValue == "Yes"); } }
-        public bool IsPositionSensorUsed { get { return (_myMC.ConfigHelper.FeedbacksSettings.VelocitySensor == VelocityFeedbacks.PositionSensor); } }
-        public String TorqueControlResume { get { return CategoryHelper.GetResumeCategoryInfo(Category.TorqueControlCategory, _myMC); } }
+        public bool IsPositionSensorUsed { get { return (_myMC.ConfigHelper.FeedbacksSettings.VelocitySensor == VelocityFeedbacks.EstimateFromPosition); } }
+        public String TorqueControlResume { get { return CategoryHelper.GetResumeCategoryInfo(Category.CurrentLoop, _myMC); } }
         public String PositionSensorName { get { return _myMC.ConfigHelper.FeedbacksSettings.PositionSensor.GetLocalizedDescription(); } }
         public String PositionSensorImage
         {
@@ -60,35 +60,35 @@ namespace MCSettings.ViewModels
                 // for them.
                 switch (_myMC.ConfigHelper.FeedbacksSettings.PositionSensor)
                 {
-                    case PositionFeedbacks.AqAbsolute:
+                    case PositionFeedbacks.DigitalEncoder:
                         lValue = ImageConverter.Convert(null, null, "encoder_digital_24.png", null) as String;
                         break;
-                    case PositionFeedbacks.NikonRib:
+                    case PositionFeedbacks.SSIAbsoluteEncoder:
                         lValue = ImageConverter.Convert(null, null, "encoder_digital_24.png", null) as String;
                         break;
-                    case PositionFeedbacks.DifferentialIncremental:
+                    case PositionFeedbacks.DigitalHalls:
                         lValue = ImageConverter.Convert(null, null, "encoder_digital_24.png", null) as String;
                         break;
-                    case PositionFeedbacks.DifferentialAnalog:
+                    case PositionFeedbacks.AnalogHalls:
                         lValue = ImageConverter.Convert(null, null, "analog_sensor_24.png", null) as String;
                         break;
-                    case PositionFeedbacks.HDSL:
+                    case PositionFeedbacks.AnalogSignal:
                         lValue = ImageConverter.Convert(null, null, "analog_sensor_24.png", null) as String;
                         break;
-                    case PositionFeedbacks.HyperFace:
+                    case PositionFeedbacks.SinCos:
                         lValue = ImageConverter.Convert(null, null, "sincos_24.png", null) as String;
                         break;
-                    case PositionFeedbacks.HighDefinitionIncremental:
+                    case PositionFeedbacks.PWMSignal:
                         break;
-                    case PositionFeedbacks.ProfiFaceDigital:
+                    case PositionFeedbacks.Resolver:
                         break;
-                    case PositionFeedbacks.ProfiFaceAnalog:
+                    case PositionFeedbacks.Sensorless:
                         break;
-                    case PositionFeedbacks.Sin20:
+                    case PositionFeedbacks.Simulated:
                         break;
-                    case PositionFeedbacks.DigitalEncoder:
+                    case PositionFeedbacks.None:
                         break;
-                    case PositionFeedbacks.DigitalEncoderSIKos:
+                    case PositionFeedbacks.Panasonic:
                         break;
                 }
                 return lValue;
@@ -102,35 +102,35 @@ namespace MCSettings.ViewModels
                 // Sensor types without a category return an empty summary.
                 switch (_myMC.ConfigHelper.FeedbacksSettings.PositionSensor)
                 {
-                    case PositionFeedbacks.AqAbsolute:
-                        lValue = CategoryHelper.GetResumeCategoryInfo(Category.PositionSensorAqAbsoluteCategory, _myMC);
-                        break;
-                    case PositionFeedbacks.NikonRib:
-                        lValue = CategoryHelper.GetResumeCategoryInfo(Category.PositionSensorNikonCategory, _myMC);
-                        break;
-                    case PositionFeedbacks.DifferentialIncremental:
-                        lValue = CategoryHelper.GetResumeCategoryInfo(Category.PositionSensorDifferentialIncrementalCategory, _myMC);
-                        break;
-                    case PositionFeedbacks.DifferentialAnalog:
-                        lValue = CategoryHelper.GetResumeCategoryInfo(Category.PositionSensorDifferentialAnalogCategory, _myMC);
-                        break;
-                    case PositionFeedbacks.HDSL:
-                        lValue = CategoryHelper.GetResumeCategoryInfo(Category.PositionSensorHDSLCategory, _myMC);
-                        break;
-                    case PositionFeedbacks.HyperFace:
-                        lValue = CategoryHelper.GetResumeCategoryInfo(Category.PositionSensorHyperFaceCategory, _myMC);
-                        break;
-                    case PositionFeedbacks.HighDefinitionIncremental:
-                        break;
-                    case PositionFeedbacks.ProfiFaceDigital:
-                        break;
-                    case PositionFeedbacks.ProfiFaceAnalog:
-                        break;
-                    case PositionFeedbacks.Sin20:
-                        break;
                     case PositionFeedbacks.DigitalEncoder:
+                        lValue = CategoryHelper.GetResumeCategoryInfo(Category.DigitalEncoder, _myMC);
                         break;
-                    case PositionFeedbacks.DigitalEncoderSIKos:
+                    case PositionFeedbacks.SSIAbsoluteEncoder:
+                        lValue = CategoryHelper.GetResumeCategoryInfo(Category.SSIAbsoluteEncoder, _myMC);
+                        break;
+                    case PositionFeedbacks.DigitalHalls:
+                        lValue = CategoryHelper.GetResumeCategoryInfo(Category.DigitalHalls, _myMC);
+                        break;
+                    case PositionFeedbacks.AnalogHalls:
+                        lValue = CategoryHelper.GetResumeCategoryInfo(Category.AnalogHalls, _myMC);
+                        break;
+                    case PositionFeedbacks.AnalogSignal:
+                        lValue = CategoryHelper.GetResumeCategoryInfo(Category.AnalogSignal, _myMC);
+                        break;
+                    case PositionFeedbacks.SinCos:
+                        lValue = CategoryHelper.GetResumeCategoryInfo(Category.SinCosEncoder, _myMC);
+                        break;
+                    case PositionFeedbacks.PWMSignal:
+                        break;
+                    case PositionFeedbacks.Resolver:
+                        break;
+                    case PositionFeedbacks.Sensorless:
+                        break;
+                    case PositionFeedbacks.Simulated:
+                        break;
+                    case PositionFeedbacks.None:
+                        break;
+                    case PositionFeedbacks.Panasonic:
                         break;
                 }
                 return lValue;
@@ -144,13 +144,13 @@ namespace MCSettings.ViewModels
                 String lValue = String.Empty;
                 switch (_myMC.ConfigHelper.FeedbacksSettings.VelocitySensor)
                 {
-                    case VelocityFeedbacks.PositionSensor:
+                    case VelocityFeedbacks.EstimateFromPosition:
                         break;
-                    case VelocityFeedbacks.SeparateSensor:
+                    case VelocityFeedbacks.DigitalHalls:
                         break;
-                    case VelocityFeedbacks.HallSensor:
+                    case VelocityFeedbacks.None:
                         break;
-                    case VelocityFeedbacks.General:
+                    case VelocityFeedbacks.Tachometer:
                         lValue = ImageConverter.Convert(null, null, "tachometer_24.png", null) as String;
                         break;
                 }
@@ -164,18 +164,17 @@ namespace MCSettings.ViewModels
                 String lValue = String.Empty;
                 switch (_myMC.ConfigHelper.FeedbacksSettings.VelocitySensor)
                 {
-                    case VelocityFeedbacks.PositionSensor:
+                    case VelocityFeedbacks.EstimateFromPosition:
                         break;
-                    case VelocityFeedbacks.SeparateSensor:
-                        // A separate velocity sensor is summarised with the differential
-                        // incremental position sensor category, and navigation below uses the same
-                        // category.
-                        lValue = CategoryHelper.GetResumeCategoryInfo(Category.PositionSensorDifferentialIncrementalCategory, _myMC);
+                    case VelocityFeedbacks.DigitalHalls:
+                        // Digital halls as velocity sensor are summarised with the digital halls
+                        // position sensor category, and navigation below uses the same category.
+                        lValue = CategoryHelper.GetResumeCategoryInfo(Category.DigitalHalls, _myMC);
                         break;
-                    case VelocityFeedbacks.HallSensor:
+                    case VelocityFeedbacks.None:
                         break;
-                    case VelocityFeedbacks.General:
-                        lValue = CategoryHelper.GetResumeCategoryInfo(Category.VelocityGeneralSensorCategory, _myMC);
+                    case VelocityFeedbacks.Tachometer:
+                        lValue = CategoryHelper.GetResumeCategoryInfo(Category.AnalogTachometer, _myMC);
                         break;
                 }
                 return lValue;
@@ -185,10 +184,10 @@ namespace MCSettings.ViewModels
         {
             get
             {
-                // A Hall sensor or a velocity taken from the position sensor has no configuration
-                // page to open.
-                return (_myMC.ConfigHelper.FeedbacksSettings.VelocitySensor != VelocityFeedbacks.HallSensor &&
-                        _myMC.ConfigHelper.FeedbacksSettings.VelocitySensor != VelocityFeedbacks.PositionSensor);
+                // No velocity sensor, or a velocity taken from the position sensor, has no
+                // configuration page to open.
+                return (_myMC.ConfigHelper.FeedbacksSettings.VelocitySensor != VelocityFeedbacks.None &&
+                        _myMC.ConfigHelper.FeedbacksSettings.VelocitySensor != VelocityFeedbacks.EstimateFromPosition);
             }
         }
         public bool CanConfigurePositionSensor
@@ -196,10 +195,10 @@ namespace MCSettings.ViewModels
             get
             {
                 // Listed types have no page of their own, so navigation for them is disabled.
-                return (_myMC.ConfigHelper.FeedbacksSettings.PositionSensor != PositionFeedbacks.DigitalEncoderSIKos &&
-                        _myMC.ConfigHelper.FeedbacksSettings.PositionSensor != PositionFeedbacks.HighDefinitionIncremental &&
-                        _myMC.ConfigHelper.FeedbacksSettings.PositionSensor != PositionFeedbacks.ProfiFaceDigital &&
-                        _myMC.ConfigHelper.FeedbacksSettings.PositionSensor != PositionFeedbacks.DigitalEncoder);
+                return (_myMC.ConfigHelper.FeedbacksSettings.PositionSensor != PositionFeedbacks.Panasonic &&
+                        _myMC.ConfigHelper.FeedbacksSettings.PositionSensor != PositionFeedbacks.PWMSignal &&
+                        _myMC.ConfigHelper.FeedbacksSettings.PositionSensor != PositionFeedbacks.Resolver &&
+                        _myMC.ConfigHelper.FeedbacksSettings.PositionSensor != PositionFeedbacks.None);
             }
         }
         #region Parameters
@@ -455,7 +454,7 @@ namespace MCSettings.ViewModels
 
                 // Loads the tuning parameters from the dictionary into the models before the first
                 // full refresh.
-                CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.VelocityLoopTuningCategory, _myMC);
+                CategoryHelper.UpdateModelsFromDictionaryFromCategory(Category.VelocityLoop, _myMC);
 
                 AfterReadWriteParameters();
             }
@@ -503,10 +502,10 @@ namespace MCSettings.ViewModels
             {
                 type = _myMC.NavInfo.type,
                 object_id = _myMC.NavInfo.object_id,
-                page_url = CategoryHelper.GetPageURIFromCategory(Category.TorqueControlCategory)
+                page_url = CategoryHelper.GetPageURIFromCategory(Category.CurrentLoop)
             };
             Tree.Instance.RequestNavigate(lRequest);
-            Tree.Instance.SelectNode(CategoryHelper.GetNodeCategoryPath(Category.TorqueControlCategory, _myMC));
+            Tree.Instance.SelectNode(CategoryHelper.GetNodeCategoryPath(Category.CurrentLoop, _myMC));
         }
         public ICommand VelocitySensorNavigationCommand { get; set; }
         public void OnVelocitySensorNavigate(Object arg)
@@ -518,18 +517,18 @@ namespace MCSettings.ViewModels
             };
             // Stays Undefined for sensors without a page. The request is still sent with the page
             // URL for Undefined.
-            Category lCategory = Category.Undefined;
+            Category lCategory = Category.Unknown;
             switch (_myMC.ConfigHelper.FeedbacksSettings.VelocitySensor)
             {
-                case VelocityFeedbacks.PositionSensor:
+                case VelocityFeedbacks.EstimateFromPosition:
                     break;
-                case VelocityFeedbacks.SeparateSensor:
-                    lCategory = Category.PositionSensorDifferentialIncrementalCategory;
+                case VelocityFeedbacks.DigitalHalls:
+                    lCategory = Category.DigitalHalls;
                     break;
-                case VelocityFeedbacks.HallSensor:
+                case VelocityFeedbacks.None:
                     break;
-                case VelocityFeedbacks.General:
-                    lCategory = Category.VelocityGeneralSensorCategory;
+                case VelocityFeedbacks.Tachometer:
+                    lCategory = Category.AnalogTachometer;
                     break;
             }
             lRequest.page_url = CategoryHelper.GetPageURIFromCategory(lCategory);
@@ -544,38 +543,38 @@ namespace MCSettings.ViewModels
                 type = _myMC.NavInfo.type,
                 object_id = _myMC.NavInfo.object_id
             };
-            Category lCategory = Category.Undefined;
+            Category lCategory = Category.Unknown;
             switch (_myMC.ConfigHelper.FeedbacksSettings.PositionSensor)
             {
-                case PositionFeedbacks.AqAbsolute:
-                    lCategory = Category.PositionSensorAqAbsoluteCategory;
-                    break;
-                case PositionFeedbacks.NikonRib:
-                    lCategory = Category.PositionSensorNikonCategory;
-                    break;
-                case PositionFeedbacks.DifferentialIncremental:
-                    lCategory = Category.PositionSensorDifferentialIncrementalCategory;
-                    break;
-                case PositionFeedbacks.DifferentialAnalog:
-                    lCategory = Category.PositionSensorDifferentialAnalogCategory;
-                    break;
-                case PositionFeedbacks.HDSL:
-                    lCategory = Category.PositionSensorHDSLCategory;
-                    break;
-                case PositionFeedbacks.HyperFace:
-                    lCategory = Category.PositionSensorHyperFaceCategory;
-                    break;
-                case PositionFeedbacks.HighDefinitionIncremental:
-                    break;
-                case PositionFeedbacks.ProfiFaceDigital:
-                    break;
-                case PositionFeedbacks.ProfiFaceAnalog:
-                    break;
-                case PositionFeedbacks.Sin20:
-                    break;
                 case PositionFeedbacks.DigitalEncoder:
+                    lCategory = Category.DigitalEncoder;
                     break;
-                case PositionFeedbacks.DigitalEncoderSIKos:
+                case PositionFeedbacks.SSIAbsoluteEncoder:
+                    lCategory = Category.SSIAbsoluteEncoder;
+                    break;
+                case PositionFeedbacks.DigitalHalls:
+                    lCategory = Category.DigitalHalls;
+                    break;
+                case PositionFeedbacks.AnalogHalls:
+                    lCategory = Category.AnalogHalls;
+                    break;
+                case PositionFeedbacks.AnalogSignal:
+                    lCategory = Category.AnalogSignal;
+                    break;
+                case PositionFeedbacks.SinCos:
+                    lCategory = Category.SinCosEncoder;
+                    break;
+                case PositionFeedbacks.PWMSignal:
+                    break;
+                case PositionFeedbacks.Resolver:
+                    break;
+                case PositionFeedbacks.Sensorless:
+                    break;
+                case PositionFeedbacks.Simulated:
+                    break;
+                case PositionFeedbacks.None:
+                    break;
+                case PositionFeedbacks.Panasonic:
                     break;
             }
             lRequest.page_url = CategoryHelper.GetPageURIFromCategory(lCategory);
@@ -595,8 +594,8 @@ namespace MCSettings.ViewModels
                 // values.
                 if (!_myMC.ConnectionLost)
                 {
-                    CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.VelocityLoopTuningCategory, _myMC);
-                    Tree.Instance.UpdateNodeNotSyncImageVisibility(CategoryHelper.GetNodeCategoryPath(Category.VelocityLoopTuningCategory, _myMC), _myMC);
+                    CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.VelocityLoop, _myMC);
+                    Tree.Instance.UpdateNodeNotSyncImageVisibility(CategoryHelper.GetNodeCategoryPath(Category.VelocityLoop, _myMC), _myMC);
                 }
 
                 _myMC.UnitsConverter.PropertyChanged -= UnitsConverter_PropertyChanged;

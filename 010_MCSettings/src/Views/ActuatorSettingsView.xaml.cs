@@ -84,15 +84,15 @@ namespace MCSettings.Views
             if (string.Equals(e.PropertyName, "MotorType"))
             {
                 // Read after the change, so this reflects the newly selected motor type.
-                bool bBrushlessWasSelected = _vm.MotorType == MotorTypes.E_MOTOR_TYPE_COMMUTATION_BRUSHLESS;
+                bool bBrushlessWasSelected = MCManager.Models.SettingsMotor.IsBrushless(_vm.MotorType);
 
                 _velocitySensorDataProvider.Refresh(); // Allow binding to know whether to display Motor_Internal (which is only available if we're using brushless)
 
                 // If we switched away from brushless, switch the loop running on motor internal to digital. We do this here, because if we were to do it from the cue card,
                 // Then the actuator config applet isn't the active navigation page and the view wouldn't update properly.
-                if (!bBrushlessWasSelected && _vm.VelocitySensor == VelocityFeedbacks.E_VELOCITY_FEEDBACK_MOTOR_INTERNAL)
+                if (!bBrushlessWasSelected && _vm.VelocitySensor == VelocityFeedbacks.DigitalHalls)
                 {
-                    _vm.VelocitySensor = VelocityFeedbacks.E_VELOCITY_FEEDBACK_DIGITAL;
+                    _vm.VelocitySensor = VelocityFeedbacks.EstimateFromPosition;
                 }
             }
         }
@@ -166,10 +166,10 @@ namespace MCSettings.Views
         {
             if (_vm != null && _vm.SupportedVelocityFeedbacksGet() != null)
             {
-                bool isBrushless = _vm.MotorType == MotorTypes.E_MOTOR_TYPE_COMMUTATION_BRUSHLESS;
+                bool isBrushless = MCManager.Models.SettingsMotor.IsBrushless(_vm.MotorType);
                 foreach (VelocityFeedbacks keyValuePair in _vm.SupportedVelocityFeedbacksGet())
                 {
-                    if ((keyValuePair != VelocityFeedbacks.E_VELOCITY_FEEDBACK_MOTOR_INTERNAL) || isBrushless)
+                    if ((keyValuePair != VelocityFeedbacks.DigitalHalls) || isBrushless)
                     {
                         yield return keyValuePair;
                     }

@@ -1,12 +1,8 @@
 using MCLocalization;
 using MCManager.Models;
 using MCManager.Models.Controls;
-using MCManager.Models.Enumerates;
-using MCManager.Models.Managers.INIManager;
-using MCManager.Models.Patterns.MVP;
-using MCNavigationManager;
 using MCSettings.ViewModels;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Linq;
 using System.Windows;
@@ -15,19 +11,19 @@ using Telerik.Windows.Controls;
 
 namespace MCSettings.Views
 {
-    #region MotorPhasesWindow
+    #region CheckMotorPhasesWindow
 
     /// <summary>
-    /// Interaction logic for MotorPhasesWindow.xaml
+    /// Interaction logic for CheckMotorPhasesWindow.xaml
     /// </summary>
-    public partial class MotorPhasesWindow : RadWindow
+    public partial class CheckMotorPhasesWindow : RadWindow
     {
         /// <summary>
         /// The view model receives a reference to this window so it can act on the window itself.
         /// </summary>
         private CheckMotorPhasesWindowViewModel _vm;
 
-        public MotorPhasesWindow()
+        public CheckMotorPhasesWindow()
             : base()
         {
             InitializeComponent();
@@ -40,13 +36,14 @@ namespace MCSettings.Views
         #region Events methods
 
         /// <summary>
-        /// Unlike the other views, there is no Enter test here: any key that reaches this handler
-        /// commits the text and marks the key handled.
+        /// As in the other views, only Enter commits the text and marks the key handled.
         /// </summary>
         private void Numeric_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
             try
             {
+                if (e.Key != System.Windows.Input.Key.Return)
+                    return;
                 // Empty text clears the value to null; a parse failure is ignored and the value is
                 // left as it was.
                 if (String.IsNullOrEmpty(((RadNumericUpDown)sender).ContentText))

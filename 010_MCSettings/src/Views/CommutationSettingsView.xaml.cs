@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using MCSettings;
 using MCLocalization;
 using MCManager;
@@ -15,9 +15,7 @@ using System.Windows.Input;
 using System.ComponentModel;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Data;
-using MCSettings.Events;
 using Microsoft.Practices.Prism.UnityExtensions;
-using Microsoft.Practices.Prism.ViewModel;
 using Microsoft.Practices.Prism.Regions;
 using System.Diagnostics;
 

@@ -131,7 +131,7 @@ namespace MCSettings.Views
                 // rows constant.
                 _vm.MappedObjects.Remove(mappedGridView.SelectedItem as MCObject);
 
-                _vm.MappedObjects.Add(new MCObject() { Index = "", SubIndex = "", Name = "", DataType = DataTypeValue.E_BASIC_DATA_TYPE_NONE });
+                _vm.MappedObjects.Add(new MCObject() { Index = "", SubIndex = "", Name = "", DataType = DataTypeValue.None });
 
                 // Index 0 always exists here, because a placeholder was just added.
                 mappedGridView.SelectedItem = _vm.MappedObjects[0];
@@ -152,7 +152,7 @@ namespace MCSettings.Views
                         // Every removal is paired with an appended placeholder, so the list length
                         // does not change.
                         _vm.MappedObjects.RemoveAt(i);
-                        _vm.MappedObjects.Add(new MCObject() { Index = "", SubIndex = "", Name = "", DataType = DataTypeValue.E_BASIC_DATA_TYPE_NONE });
+                        _vm.MappedObjects.Add(new MCObject() { Index = "", SubIndex = "", Name = "", DataType = DataTypeValue.None });
                     }
                 }
             }

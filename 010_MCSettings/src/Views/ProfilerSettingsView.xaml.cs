@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using MCSettings;
 using MCManager;
 using MCManager.Models;

@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using MCSettings;
 using MCManager;
 using MCManager.Models;
@@ -10,7 +10,6 @@ using Telerik.Windows.Controls;
 using System.Windows.Markup;
 using System.Windows.Controls.Primitives;
 using Telerik.Windows;
-using MCManager.Interfaces;
 using System.Diagnostics;
 
 namespace MCSettings.Views

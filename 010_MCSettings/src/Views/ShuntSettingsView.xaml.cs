@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using MCSettings;
 using MCManager;
 using MCManager.Models;
@@ -8,10 +8,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using MCSettings.Events;
 using Telerik.Windows.Controls;
 using Microsoft.Practices.Prism.UnityExtensions;
-using Microsoft.Practices.Prism.ViewModel;
 using Microsoft.Practices.Prism.Regions;
 using System.Diagnostics;
 
