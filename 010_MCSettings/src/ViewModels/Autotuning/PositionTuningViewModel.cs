@@ -14,7 +14,7 @@ namespace MCSettings.ViewModels.Autotuning
 
         private SettingsPositionLoop Loop { get { return _myMC.ConfigHelper.PositionLoopSettings; } }
 
-        protected override ITest GetTest(INode node)
+        protected override IObjectsTest GetTest(INode node)
         {
             PositionAutoTuningTest test = node.PositionAutoTuningTest;
             test.TestType = EPositionAutoTuningTestTypeManaged.eATT_PT_EXC;

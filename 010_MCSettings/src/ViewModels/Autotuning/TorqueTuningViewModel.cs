@@ -16,7 +16,7 @@ namespace MCSettings.ViewModels.Autotuning
         private SettingsCurrentLoop Loop { get { return _myMC.ConfigHelper.CurrentLoopSettings; } }
         private SettingsMotor Motor { get { return _myMC.ConfigHelper.MotorSettings; } }
 
-        protected override ITest GetTest(INode node)
+        protected override IObjectsTest GetTest(INode node)
         {
             OnlineIdentificationMultisinusTest test = node.OnlineIdentificationMultisinusTest;
             test.TestType = EMultisinusTestTypeManaged.eSTT_MSIN_EXC;

@@ -30,7 +30,7 @@ namespace MCSettings.ViewModels.Autotuning
         protected readonly MotionController _myMC;
         private readonly Category _category;
         private readonly BackgroundWorker _worker = new BackgroundWorker();
-        private ITest _test;
+        private IObjectsTest _test;
         private double _desiredBandwidth;
         private double _verificationSignalAmplitude;
         private SystemResponses _systemResponse;
@@ -51,7 +51,7 @@ namespace MCSettings.ViewModels.Autotuning
         /// <summary>
         /// The loop's test on the drive's node, prepared to run.
         /// </summary>
-        protected abstract ITest GetTest(INode node);
+        protected abstract IObjectsTest GetTest(INode node);
 
         /// <summary>
         /// Highest bandwidth the loop's frequency allows, the maximum of the bandwidth input.

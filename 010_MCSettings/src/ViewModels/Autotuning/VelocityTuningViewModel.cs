@@ -14,7 +14,7 @@ namespace MCSettings.ViewModels.Autotuning
 
         private SettingsVelocityLoop Loop { get { return _myMC.ConfigHelper.VelocityLoopSettings; } }
 
-        protected override ITest GetTest(INode node)
+        protected override IObjectsTest GetTest(INode node)
         {
             VelocityTuningTest test = node.VelocityTuningTest;
             test.TestType = EVelocityTuningTestTypeManaged.eVT_TT_EXC;
