@@ -42,7 +42,7 @@ namespace MCSettings.ViewModels
 
         public EnableDisableSettingsViewModel()
         {
-            _regionManager = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IRegionManager>();
+            _regionManager = CommonServiceLocator.ServiceLocator.Current.GetInstance<IRegionManager>();
             ResetLocalModelSettingsVariables();
 
             IONavigationCommand = new DelegateCommand<object>(OnIONavigate);

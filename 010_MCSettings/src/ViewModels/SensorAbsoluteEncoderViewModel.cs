@@ -65,7 +65,7 @@ namespace MCSettings.ViewModels
         {
             // Resolved through the service locator because the view model is constructed without
             // constructor injection.
-            this._regionManager = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IRegionManager>();
+            this._regionManager = CommonServiceLocator.ServiceLocator.Current.GetInstance<IRegionManager>();
 
             ResetLocalModelSettingsVariables();
 

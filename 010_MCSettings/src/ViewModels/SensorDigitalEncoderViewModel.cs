@@ -28,7 +28,7 @@ namespace MCSettings.ViewModels
        
         public SensorDigitalEncoderViewModel()
         {
-            _regionManager = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IRegionManager>();
+            _regionManager = CommonServiceLocator.ServiceLocator.Current.GetInstance<IRegionManager>();
             ResetLocalModelSettingsVariables();
    
             CheckSwapMode = new DelegateCommand<object>(OnCheckSwapMode);
