@@ -1,11 +1,9 @@
-using Microsoft.Practices.Prism.Commands;
 using System;
 using System.Collections.Generic;
 using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Windows;
-using System.Windows.Forms;
 using Telerik.Windows.Controls;
 
 namespace MCManager.Models

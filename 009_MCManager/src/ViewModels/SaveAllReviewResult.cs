@@ -1,9 +1,7 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using Telerik.Windows.Controls;
 using MCManager.Views;
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Prism.Commands;
+using CommonServiceLocator;
 using MCManager.Models;
 using MCManager;
 using MCLIB_NET;

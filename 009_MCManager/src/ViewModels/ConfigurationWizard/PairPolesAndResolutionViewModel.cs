@@ -1,7 +1,6 @@
 using MCLIB_NET;
 using MCManager.Models;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Prism.Mvvm;
 using System;
 using System.Collections.ObjectModel;
 using System.Globalization;
@@ -51,7 +50,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
                 // applies the reverse of this formula.
                 _digitalEncoderResolution = (decimal)_motionController.ConfigHelper.SensorsSettings.DigitalEncoderTotalResolution / ( 0.4m * (decimal)_motionController.ConfigHelper.SensorsSettings.MotorRevolution);
             }
-            else if (feedback == EFeedbacksManaged.SinCosEncoder)
+            else if (feedback == EFeedbacksManaged.SinCos)
             {
                 // This list is created only for SinCos feedback, so it stays null for every other
                 // feedback type.
@@ -116,14 +115,14 @@ namespace MCManager.ViewModels.ConfigurationWizard
         {
             get
             {
-                return _feedback == EFeedbacksManaged.SinCosEncoder;
+                return _feedback == EFeedbacksManaged.SinCos;
             }
         }
         public bool IsSSIEncoder
         {
             get
             {
-                return _feedback == EFeedbacksManaged.SSIEncoder;
+                return _feedback == EFeedbacksManaged.SSIAbsoluteEncoder;
             }
         }
 
