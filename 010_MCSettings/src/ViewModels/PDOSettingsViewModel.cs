@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
@@ -81,6 +82,21 @@ namespace MCSettings.ViewModels
                     CurrentPDO.COB_ID = cobId;
             }
         }
+
+        /// <summary>
+        /// The COB-IDs the page accepts (the view checks the typed text with it).
+        /// </summary>
+        public static bool IsValidCOBId(UInt16 cobId)
+        {
+            // Accepts 0x181 to 0x57F inclusive, except the multiples of 0x80 inside that range.
+            // 0x180 and 0x580 already fall outside the bounds.
+            if (cobId >= 0x181 && cobId <= 0x57F && cobId != 0x200 && cobId != 0x280 && cobId != 0x300 && cobId != 0x380 && cobId != 0x400 && cobId != 0x480 && cobId != 0x500)
+            {
+                return true;
+            }
+            return false;
+        }
+
         public Brush COB_IDColor { get { return ColorOf(CurrentPDO.COB_ID != CurrentPDOSynch.COB_ID); } }
 
         public IEnumerable<PDOTransmissionType> TransmissionTypeValues

@@ -103,24 +103,13 @@ namespace MCSettings.Views
             // The text is read as bare hex with no "0x" prefix and no surrounding spaces, e.g.
             // "181" gives 0x181 (385). Empty text, or anything above FFFF, fails the parse.
             bool bParseSuccess = ushort.TryParse(cobIdTextBox.Text, NumberStyles.AllowHexSpecifier, null, out COB); ;
-            if (!bParseSuccess || !IsValidCOBId(COB))
+            if (!bParseSuccess || !PDOSettingsViewModel.IsValidCOBId(COB))
             {
                 // On rejection the box reverts to the current PDO's COB-ID as uppercase hex
                 // without a prefix, e.g. 0x181 shows as "181".
                 cobIdTextBox.Text = _vm.CurrentPDO.COB_ID.ToString("X");
                 MCManagerClass.ShowError("Invalid COB-ID", "Please enter a COB-ID in the range of 181 to 57F\nexcluding 200, 280, 300, 380, 400, 480 and 500.");
             }
-        }
-
-        private bool IsValidCOBId(UInt16 cobId)
-        {
-            // Accepts 0x181 to 0x57F inclusive, except the multiples of 0x80 inside that range.
-            // 0x180 and 0x580 already fall outside the bounds.
-            if (cobId >= 0x181 && cobId <= 0x57F && cobId != 0x200 && cobId != 0x280 && cobId != 0x300 && cobId != 0x380 && cobId != 0x400 && cobId != 0x480 && cobId != 0x500)
-            {
-                return true;
-            }
-            return false;
         }
 
         private void mappedGridView_KeyUp(object sender, KeyEventArgs e)
