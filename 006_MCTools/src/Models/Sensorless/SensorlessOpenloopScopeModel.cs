@@ -440,11 +440,8 @@ namespace MCTools.Models.Sensorless
                             foreach (ScopeChartPoint item in MotionActualChannel.ChartPoints)
                             {
                                 // Points are appended in time order, so the scan stops at the
-                                // first point inside the window. Because MaxX is never below chart
-                                // time, the threshold chartTime - MaxX is at most 0. Points are
-                                // therefore removed only if their time is negative, and the list
-                                // is not trimmed to MinX.
-                                if (item.Time >= _dChartTime - MaxX)
+                                // first point inside the window.
+                                if (item.Time >= MinX)
                                     break;
 
                                 itemsToBeRemoved.Add(item);
@@ -457,7 +454,7 @@ namespace MCTools.Models.Sensorless
 
                             foreach (ScopeChartPoint item in MotionDemandChannel.ChartPoints)
                             {
-                                if (item.Time >= _dChartTime - MaxX)
+                                if (item.Time >= MinX)
                                     break;
 
                                 itemsToBeRemoved.Add(item);
@@ -525,10 +522,10 @@ namespace MCTools.Models.Sensorless
 
             switch (tmpObj.DataType)
             {
-                case DataTypeValue.uint64:
-                case DataTypeValue.uint32:
-                case DataTypeValue.uint16:
-                case DataTypeValue.uint8:
+                case DataTypeValue.UInt64:
+                case DataTypeValue.UInt32:
+                case DataTypeValue.UInt16:
+                case DataTypeValue.UInt8:
                     UInt64 u64;
 
                     // The hex check looks at Value, but the parse is done on SyncValue, so both
@@ -596,7 +593,7 @@ namespace MCTools.Models.Sensorless
 
                     return Convert.ToDecimal(dValue_uint);
 
-                case DataTypeValue.int8:
+                case DataTypeValue.Int8:
 
                     SByte i8;
 
@@ -654,7 +651,7 @@ namespace MCTools.Models.Sensorless
                     }
                     return Convert.ToDecimal(dValue_int8);
 
-                case DataTypeValue.int16:
+                case DataTypeValue.Int16:
                     Int16 i16;
 
                     if (tmpObj.Value.StartsWith("0x"))
@@ -711,7 +708,7 @@ namespace MCTools.Models.Sensorless
                     }
                     return Convert.ToDecimal(dValue_int16);
 
-                case DataTypeValue.int32:
+                case DataTypeValue.Int32:
                     Int32 i32;
 
                     if (tmpObj.Value.StartsWith("0x"))
@@ -768,7 +765,7 @@ namespace MCTools.Models.Sensorless
                     }
                     return Convert.ToDecimal(dValue_int32);
 
-                case DataTypeValue.int64:
+                case DataTypeValue.Int64:
                     Int64 i64;
 
                     if (tmpObj.Value.StartsWith("0x"))
