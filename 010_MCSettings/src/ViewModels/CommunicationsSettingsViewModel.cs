@@ -8,7 +8,7 @@ using MCLIB_NET;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
 using Telerik.Windows.Controls;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MCManager.Models.Enums;
 using MCManager.Views;
 using System.Linq;
@@ -170,7 +170,7 @@ namespace MCSettings.ViewModels
                 {
                     // Needs three things: CAN baud configuration allowed, a device instance, and
                     // CAN DS-301 among the node's interfaces.
-                    if (_myMC.OnlineInfo.CanConfigureCANopenBaudRate && _myMC.OnlineInfo.Device.Instance != null && _myMC.OnlineInfo.Device.Instance.ChannelsGet()[0].GetNodeByID(_myMC.OnlineInfo.NodeID).DriveCapabilities.SupportedCommunicationInterfaces.Contains(ECommunicationInterfacesManaged.ECI_CAN_DS_301))
+                    if (_myMC.OnlineInfo.CanConfigureCANopenBaudRate && _myMC.OnlineInfo.Device.Instance != null && _myMC.OnlineInfo.Device.Instance.ChannelsGet()[0].GetNodeByID(_myMC.OnlineInfo.NodeID).DriveCapabilities.SupportedCommunicationInterfaces.Contains(ECommunicationInterfacesManaged.CAN))
                     {
                         // The option must also exist in the object dictionary, object 0x2001
                         // subindex 0x02.
@@ -285,17 +285,18 @@ namespace MCSettings.ViewModels
 
         private void UpdateParameterValues()
         {
-            OnPropertyChanged("Hysteresis");
-            OnPropertyChanged("DutyUsed");
-            OnPropertyChanged("ShuntGPO");
+            OnPropertyChanged("UartDaisyChain");
+            OnPropertyChanged("UARTStatusWord");
+            OnPropertyChanged("UartBaseFormat");
         }
         private void UpdateVisibilities()
         {
         }
         private void UpdateParameterColors()
         {
-            OnPropertyChanged("HysteresisColor");
-            OnPropertyChanged("DutyUsedColor");
+            OnPropertyChanged("UartDaisyChainColor");
+            OnPropertyChanged("UARTStatusWordColor");
+            OnPropertyChanged("UartBaseFormatColor");
         }
         #endregion
 
