@@ -137,17 +137,17 @@ namespace GuidedTuning.Models
             switch (dataTypeValue)
             {
                 case DataTypeValue.Unsigned8:
-                    return EDataSizeManaged.Unsigned8;
+                    return EDataSizeManaged.Uint8;
                 case DataTypeValue.Unsigned16:
-                    return EDataSizeManaged.Unsigned16;
+                    return EDataSizeManaged.Uint16;
                 case DataTypeValue.Unsigned32:
-                    return EDataSizeManaged.Unsigned32;
+                    return EDataSizeManaged.Uint32;
                 case DataTypeValue.Signed8:
-                    return EDataSizeManaged.Signed8;
+                    return EDataSizeManaged.Int8;
                 case DataTypeValue.Signed16:
-                    return EDataSizeManaged.Signed16;
+                    return EDataSizeManaged.Int16;
                 case DataTypeValue.Signed32:
-                    return EDataSizeManaged.Signed32;
+                    return EDataSizeManaged.Int32;
                 case DataTypeValue.Boolean:
                 default:
                     return EDataSizeManaged.Unknown;
@@ -203,13 +203,13 @@ namespace GuidedTuning.Models
                 string ret = "";
                 switch (registerType)
                 {
-                    case RegisterType.PositionActual:
+                    case RegisterType.Position:
                         ret = "Position (" + _motionController.UnitsConverter.PositionUnit + ")";
                         break;
-                    case RegisterType.VelocityActual:
+                    case RegisterType.Velocity:
                         ret = "Velocity (" + _motionController.UnitsConverter.VelocityUnit + ")";
                         break;
-                    case RegisterType.TorqueActual:
+                    case RegisterType.Torque:
                         ret = "Torque (‰)";
                         break;
                     default:
@@ -432,10 +432,7 @@ namespace GuidedTuning.Models
                             {
                                 _progressBarValue = 0;
                                 ResetProgressBar.Invoke(_progressBarValue);
-                                // The cast applies to ProgressBarDuration before the
-                                // multiplication, so fractional seconds are lost. A duration of
-                                // 2.7 gives 2000 ms.
-                                int nMilliseconds = (int)ProgressBarDuration * 1000;
+                                int nMilliseconds = (int)(ProgressBarDuration * 1000);
                                 AnimateProgBar(nMilliseconds);
                                 ProgressBarTimer.Start();
                             }
@@ -473,28 +470,28 @@ namespace GuidedTuning.Models
                             // Polls the device state about every 1 ms until it returns to
                             // NotActive or cancellation is requested. The status text is refreshed
                             // only on a state transition, not on every poll.
-                            while (scopeState != EMonitoringStateManaged.NotActive && !worker.CancellationPending)
+                            while (scopeState != EMonitoringStateManaged.Idle && !worker.CancellationPending)
                             {
                                 EMonitoringStateManaged _scopeState = _monitoring.State;
                                 if (_scopeState != scopeState) // refresh text when state change
                                 {
                                     switch (_scopeState)
                                     {
-                                        case EMonitoringStateManaged.ConfiguringMonitoring:
-                                            ScopeStateChanged(MCTools.Models.Scope.Enums.ScopeState.Init);
+                                        case EMonitoringStateManaged.Preparing:
+                                            ScopeStateChanged(MCTools.Models.Scope.Enums.ScopeState.Preparing);
                                             break;
-                                        case EMonitoringStateManaged.MonitoringReadyTriggerConditionNotActive:
-                                            ScopeStateChanged(MCTools.Models.Scope.Enums.ScopeState.ReadyNotActive);
+                                        case EMonitoringStateManaged.WaitingForTrigger:
+                                            ScopeStateChanged(MCTools.Models.Scope.Enums.ScopeState.WaitingForTrigger);
                                             break;               
-                                        case EMonitoringStateManaged.WaitingTriggerDelayExpire:
-                                            ScopeStateChanged(MCTools.Models.Scope.Enums.ScopeState.WaitingTriggered);
+                                        case EMonitoringStateManaged.FillingEntries:
+                                            ScopeStateChanged(MCTools.Models.Scope.Enums.ScopeState.FillingEntries);
                                             break;
-                                        case EMonitoringStateManaged.MonitoringFinished:
-                                            ScopeStateChanged(MCTools.Models.Scope.Enums.ScopeState.MonitoringFinished);
+                                        case EMonitoringStateManaged.CollectingData:
+                                            ScopeStateChanged(MCTools.Models.Scope.Enums.ScopeState.CollectingData);
                                             break;
-                                        case EMonitoringStateManaged.NotActive:
+                                        case EMonitoringStateManaged.Idle:
                                         default:
-                                            ScopeStateChanged(MCTools.Models.Scope.Enums.ScopeState.ReadyActive);
+                                            ScopeStateChanged(MCTools.Models.Scope.Enums.ScopeState.IDLE);
                                             break;
                                     }
                                     scopeState = _scopeState;
@@ -526,23 +523,23 @@ namespace GuidedTuning.Models
                                             double sample;
                                             // Raw samples are converted from native units to the
                                             // user's units according to the channel type.
-                                            // TorqueActual and Unknown are plotted raw.
+                                            // Torque and Regular are plotted raw.
                                             switch (channel.Type)
                                             {
-                                                case RegisterType.PositionActual:
+                                                case RegisterType.Position:
                                                     sample = _motionController.UnitsConverter.positionNativeToUser(samples[j],_motionController.UnitsConverter.PositionUnit);
                                                     break;
-                                                case RegisterType.VelocityActual:
+                                                case RegisterType.Velocity:
                                                     sample = _motionController.UnitsConverter.velocityNativeToUser(samples[j], _motionController.UnitsConverter.VelocityUnit);
                                                     break;
-                                                case RegisterType.AccelerationActual:
+                                                case RegisterType.Acceleration:
                                                     sample = _motionController.UnitsConverter.accelerationNativeToUser(samples[j], _motionController.UnitsConverter.AccelerationUnit);
                                                     break;
-                                                case RegisterType.TorqueActual:
+                                                case RegisterType.Torque:
                                                     sample = samples[j];
                                                     break;
-                                                case RegisterType.TorqueDemand:
-                                                    // For TorqueDemand the conversion follows the
+                                                case RegisterType.Motion:
+                                                    // For Motion the conversion follows the
                                                     // current operation mode: position, velocity or
                                                     // torque units. Any other mode plots the raw value.
                                                     if (SettingsMotion.IsPositionOperationMode(_motionController.ConfigHelperSync.MotionSettings.OperationMode))
@@ -562,7 +559,7 @@ namespace GuidedTuning.Models
                                                         sample = samples[j];
                                                     }
                                                     break;
-                                                case RegisterType.Unknown:
+                                                case RegisterType.Regular:
                                                 default:
                                                     sample = samples[j];
                                                     break;
@@ -659,7 +656,7 @@ namespace GuidedTuning.Models
                 {
                     // This runs on a timer thread. Any exception from the handler or the state
                     // read is swallowed so that the timer keeps going.
-                    if (_monitoring.State != EMonitoringStateManaged.NotActive)       //Stop animation when reaching state Not Active i.e acquisitition finish
+                    if (_monitoring.State != EMonitoringStateManaged.Idle)       //Stop animation when reaching state Not Active i.e acquisitition finish
                     {
                         RefreshProgressBar.Invoke(_progressBarValue);
                     }
@@ -709,7 +706,7 @@ namespace GuidedTuning.Models
 
         /// <summary>
         /// Maps the scope state to user text on the UI thread and forwards it to the progress bar
-        /// text. ReadyActive and WaitingTriggered show the same message.
+        /// text. IDLE and FillingEntries show the same message.
         /// </summary>
         internal void ScopeStateChanged(MCTools.Models.Scope.Enums.ScopeState newScopeState)
         {
@@ -717,23 +714,23 @@ namespace GuidedTuning.Models
             {
                 switch (newScopeState)
                 {
-                    case MCTools.Models.Scope.Enums.ScopeState.ReadyActive:
+                    case MCTools.Models.Scope.Enums.ScopeState.IDLE:
                         EmptyContentText = "Trigger activated, drive is recording data ...";
                         RefreshProgressBarText.Invoke(EmptyContentText);
                         break;
-                    case MCTools.Models.Scope.Enums.ScopeState.Init:
+                    case MCTools.Models.Scope.Enums.ScopeState.Preparing:
                         EmptyContentText = "Configuring monitoring ...";
                         RefreshProgressBarText.Invoke(EmptyContentText);
                         break;
-                    case MCTools.Models.Scope.Enums.ScopeState.ReadyNotActive:
+                    case MCTools.Models.Scope.Enums.ScopeState.WaitingForTrigger:
                         EmptyContentText = "Waiting for trigger to activate ...";
                         RefreshProgressBarText.Invoke(EmptyContentText);
                         break;
-                    case MCTools.Models.Scope.Enums.ScopeState.WaitingTriggered:
+                    case MCTools.Models.Scope.Enums.ScopeState.FillingEntries:
                         EmptyContentText = "Trigger activated, drive is recording data ...";
                         RefreshProgressBarText.Invoke(EmptyContentText);
                         break;
-                    case MCTools.Models.Scope.Enums.ScopeState.MonitoringFinished:
+                    case MCTools.Models.Scope.Enums.ScopeState.CollectingData:
                         EmptyContentText = "Monitoring finished, collecting data ...";
                         RefreshProgressBarText.Invoke(EmptyContentText);
                         break;

@@ -140,13 +140,13 @@ namespace GuidedTuning.Models
                 // the vertical axis title empty.
                 switch (registerType)
                 {
-                    case RegisterType.POSITION:
+                    case RegisterType.Position:
                         sChartVerticalAxisTitle = "Position" + " (" + _motionController.UnitsConverter.PositionUnit + ")";
                         break;
-                    case RegisterType.VELOCITY:
+                    case RegisterType.Velocity:
                         sChartVerticalAxisTitle = "Velocity" + " (" + _motionController.UnitsConverter.VelocityUnit + ")";
                         break;
-                    case RegisterType.TORQUE:
+                    case RegisterType.Torque:
                         sChartVerticalAxisTitle = "Torque" + " (" + _motionController.UnitsConverter.RotaryTorqueUnit + ")";
                         break;
                 }
@@ -336,7 +336,7 @@ namespace GuidedTuning.Models
                 start_time = watch.ElapsedTicks;
                 last_loop_time = watch.ElapsedTicks;
 
-                // The rated current is read once per run and used by every RATED_CURRENT
+                // The rated current is read once per run and used by every Current
                 // conversion. Before the worker has run it is 0.
                 MCObject temp = _motionController.getObjectByIndex("0x6075", "0x0");
                 temp = _motionController.readMCObjectFromNetwork(temp);
@@ -483,7 +483,7 @@ namespace GuidedTuning.Models
                             // time order.
                             foreach (ScopeChartPoint p in this.MotionActualChannel.ChartPoints)
                             {
-                                if (p.Time >= _dChartTime - MaxX)
+                                if (p.Time >= MinX)
                                     break;
 
                                 itemsToBeRemoved.Add(p);
@@ -501,7 +501,7 @@ namespace GuidedTuning.Models
 
                             foreach (ScopeChartPoint p in this.MotionDemandChannel.ChartPoints)
                             {
-                                if (p.Time >= _dChartTime - MaxX)
+                                if (p.Time >= MinX)
                                     break;
 
                                 itemsToBeRemoved.Add(p);
@@ -586,34 +586,34 @@ namespace GuidedTuning.Models
                         // converter. A change to one branch should be made in all of them.
                         switch (regType)
                         {
-                            case RegisterType.POSITION:
+                            case RegisterType.Position:
                                 udValue = this._motionController.UnitsConverter.positionNativeToUser(uValue,
                                     this._motionController.UnitsConverter.PositionUnit);
                                 break;
 
-                            case RegisterType.VELOCITY:
+                            case RegisterType.Velocity:
                                 udValue = this._motionController.UnitsConverter.velocityNativeToUser(uValue,
                                     this._motionController.UnitsConverter.VelocityUnit);
                                 break;
 
-                            case RegisterType.ACCELERATION:
+                            case RegisterType.Acceleration:
                                 udValue = this._motionController.UnitsConverter.accelerationNativeToUser(uValue,
                                     this._motionController.UnitsConverter.AccelerationUnit);
                                 break;
 
-                            case RegisterType.TORQUE:
+                            case RegisterType.Torque:
                                 udValue = this._motionController.UnitsConverter.torqueNativeToUser(uValue,
                                     this._motionController.UnitsConverter.RotaryTorqueUnit);
                                 break;
 
                             // Scaled against the rated current read when the worker started.
-                            case RegisterType.RATED_CURRENT:
+                            case RegisterType.Current:
                                 udValue = this._motionController.UnitsConverter.currentRatedToValue(uValue, _u32RatedCurrentValue);
                                 break;
 
-                            // LINKED follows the current operation mode: position, velocity or
+                            // Motion follows the current operation mode: position, velocity or
                             // torque conversion. In any other mode the raw value is used.
-                            case RegisterType.LINKED:
+                            case RegisterType.Motion:
                                 if (SettingsMotion.IsPositionOperationMode(this._motionController.ConfigHelperSync.MotionSettings.OperationMode))
                                 {
                                     udValue = this._motionController.UnitsConverter.positionNativeToUser(uValue,
@@ -635,8 +635,8 @@ namespace GuidedTuning.Models
                                 }
                                 break;
 
-                            // NATIVE and any unlisted type keep the raw number unchanged.
-                            case RegisterType.NATIVE:
+                            // Regular and any unlisted type keep the raw number unchanged.
+                            case RegisterType.Regular:
                             default:
                                 udValue = uValue;
                                 break;
@@ -658,31 +658,31 @@ namespace GuidedTuning.Models
 
                         switch (regType)
                         {
-                            case RegisterType.POSITION:
+                            case RegisterType.Position:
                                 dBValue = this._motionController.UnitsConverter.positionNativeToUser(sBValue,
                                     this._motionController.UnitsConverter.PositionUnit);
                                 break;
 
-                            case RegisterType.VELOCITY:
+                            case RegisterType.Velocity:
                                 dBValue = this._motionController.UnitsConverter.velocityNativeToUser(sBValue,
                                     this._motionController.UnitsConverter.VelocityUnit);
                                 break;
 
-                            case RegisterType.ACCELERATION:
+                            case RegisterType.Acceleration:
                                 dBValue = this._motionController.UnitsConverter.accelerationNativeToUser(sBValue,
                                     this._motionController.UnitsConverter.AccelerationUnit);
                                 break;
 
-                            case RegisterType.TORQUE:
+                            case RegisterType.Torque:
                                 dBValue = this._motionController.UnitsConverter.torqueNativeToUser(sBValue,
                                     this._motionController.UnitsConverter.RotaryTorqueUnit);
                                 break;
 
-                            case RegisterType.RATED_CURRENT:
+                            case RegisterType.Current:
                                 dBValue = this._motionController.UnitsConverter.currentRatedToValue(sBValue, _u32RatedCurrentValue);
                                 break;
 
-                            case RegisterType.LINKED:
+                            case RegisterType.Motion:
                                 if (SettingsMotion.IsPositionOperationMode(this._motionController.ConfigHelperSync.MotionSettings.OperationMode))
                                 {
                                     dBValue = this._motionController.UnitsConverter.positionNativeToUser(sBValue,
@@ -704,7 +704,7 @@ namespace GuidedTuning.Models
                                 }
                                 break;
 
-                            case RegisterType.NATIVE:
+                            case RegisterType.Regular:
                             default:
                                 dBValue = sBValue;
                                 break;
@@ -723,31 +723,31 @@ namespace GuidedTuning.Models
 
                         switch (regType)
                         {
-                            case RegisterType.POSITION:
+                            case RegisterType.Position:
                                 dValue = this._motionController.UnitsConverter.positionNativeToUser(sValue,
                                     this._motionController.UnitsConverter.PositionUnit);
                                 break;
 
-                            case RegisterType.VELOCITY:
+                            case RegisterType.Velocity:
                                 dValue = this._motionController.UnitsConverter.velocityNativeToUser(sValue,
                                     this._motionController.UnitsConverter.VelocityUnit);
                                 break;
 
-                            case RegisterType.ACCELERATION:
+                            case RegisterType.Acceleration:
                                 dValue = this._motionController.UnitsConverter.accelerationNativeToUser(sValue,
                                     this._motionController.UnitsConverter.AccelerationUnit);
                                 break;
 
-                            case RegisterType.TORQUE:
+                            case RegisterType.Torque:
                                 dValue = this._motionController.UnitsConverter.torqueNativeToUser(sValue,
                                     this._motionController.UnitsConverter.RotaryTorqueUnit);
                                 break;
 
-                            case RegisterType.RATED_CURRENT:
+                            case RegisterType.Current:
                                 dValue = this._motionController.UnitsConverter.currentRatedToValue(sValue, _u32RatedCurrentValue);
                                 break;
 
-                            case RegisterType.LINKED:
+                            case RegisterType.Motion:
                                 if (SettingsMotion.IsPositionOperationMode(this._motionController.ConfigHelperSync.MotionSettings.OperationMode))
                                 {
                                     dValue = this._motionController.UnitsConverter.positionNativeToUser(sValue,
@@ -769,7 +769,7 @@ namespace GuidedTuning.Models
                                 }
                                 break;
 
-                            case RegisterType.NATIVE:
+                            case RegisterType.Regular:
                             default:
                                 dValue = sValue;
                                 break;
@@ -788,31 +788,31 @@ namespace GuidedTuning.Models
 
                         switch (regType)
                         {
-                            case RegisterType.POSITION:
+                            case RegisterType.Position:
                                 idValue = this._motionController.UnitsConverter.positionNativeToUser(iValue,
                                     this._motionController.UnitsConverter.PositionUnit);
                                 break;
 
-                            case RegisterType.VELOCITY:
+                            case RegisterType.Velocity:
                                 idValue = this._motionController.UnitsConverter.velocityNativeToUser(iValue,
                                     this._motionController.UnitsConverter.VelocityUnit);
                                 break;
 
-                            case RegisterType.ACCELERATION:
+                            case RegisterType.Acceleration:
                                 idValue = this._motionController.UnitsConverter.accelerationNativeToUser(iValue,
                                     this._motionController.UnitsConverter.AccelerationUnit);
                                 break;
 
-                            case RegisterType.TORQUE:
+                            case RegisterType.Torque:
                                 idValue = this._motionController.UnitsConverter.torqueNativeToUser(iValue,
                                     this._motionController.UnitsConverter.RotaryTorqueUnit);
                                 break;
 
-                            case RegisterType.RATED_CURRENT:
+                            case RegisterType.Current:
                                 idValue = this._motionController.UnitsConverter.currentRatedToValue(iValue, _u32RatedCurrentValue);
                                 break;
 
-                            case RegisterType.LINKED:
+                            case RegisterType.Motion:
                                 if (SettingsMotion.IsPositionOperationMode(this._motionController.ConfigHelperSync.MotionSettings.OperationMode))
                                 {
                                     idValue = this._motionController.UnitsConverter.positionNativeToUser(iValue,
@@ -834,7 +834,7 @@ namespace GuidedTuning.Models
                                 }
                                 break;
 
-                            case RegisterType.NATIVE:
+                            case RegisterType.Regular:
                             default:
                                 idValue = iValue;
                                 break;
@@ -853,31 +853,31 @@ namespace GuidedTuning.Models
 
                         switch (regType)
                         {
-                            case RegisterType.POSITION:
+                            case RegisterType.Position:
                                 ldValue = this._motionController.UnitsConverter.positionNativeToUser(lValue,
                                     this._motionController.UnitsConverter.PositionUnit);
                                 break;
 
-                            case RegisterType.VELOCITY:
+                            case RegisterType.Velocity:
                                 ldValue = this._motionController.UnitsConverter.velocityNativeToUser(lValue,
                                     this._motionController.UnitsConverter.VelocityUnit);
                                 break;
 
-                            case RegisterType.ACCELERATION:
+                            case RegisterType.Acceleration:
                                 ldValue = this._motionController.UnitsConverter.accelerationNativeToUser(lValue,
                                     this._motionController.UnitsConverter.AccelerationUnit);
                                 break;
 
-                            case RegisterType.TORQUE:
+                            case RegisterType.Torque:
                                 ldValue = this._motionController.UnitsConverter.torqueNativeToUser(lValue,
                                     this._motionController.UnitsConverter.RotaryTorqueUnit);
                                 break;
 
-                            case RegisterType.RATED_CURRENT:
+                            case RegisterType.Current:
                                 ldValue = this._motionController.UnitsConverter.currentRatedToValue(lValue, _u32RatedCurrentValue);
                                 break;
 
-                            case RegisterType.LINKED:
+                            case RegisterType.Motion:
                                 if (SettingsMotion.IsPositionOperationMode(this._motionController.ConfigHelperSync.MotionSettings.OperationMode))
                                 {
                                     ldValue = this._motionController.UnitsConverter.positionNativeToUser(lValue,
@@ -899,7 +899,7 @@ namespace GuidedTuning.Models
                                 }
                                 break;
 
-                            case RegisterType.NATIVE:
+                            case RegisterType.Regular:
                             default:
                                 ldValue = lValue;
                                 break;

@@ -62,7 +62,7 @@ namespace GuidedTuning.ViewModels
         {
             try
             {
-                _motionController.setStateMachine(EStateMachineStatusManaged.eSecondStepAssertion, true);
+                _motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchOnDisabled, true);
                 // Run before the snapshot so the page visibilities are set even if reading the
                 // settings later fails.
                 UpdateSupportedModes();
@@ -90,7 +90,7 @@ namespace GuidedTuning.ViewModels
         {
             try
             {
-                _motionController.setStateMachine(EStateMachineStatusManaged.eSecondStepAssertion, true);
+                _motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchOnDisabled, true);
 
                 // The source fields are set first and then written as the Sources category in one
                 // call, so all four reach the drive together.
@@ -171,28 +171,28 @@ namespace GuidedTuning.ViewModels
                 {
                     switch (tmpMode)
                     {
-                        case EDriveModesManaged.eDM_CurrentMode:
-                        case EDriveModesManaged.eDM_NoMode:
-                        case EDriveModesManaged.eSM_AccelerationMode:
-                        case EDriveModesManaged.eSM_ClockDirectionMode:
-                        case EDriveModesManaged.eSM_ClockDirectionMultiplierDividerAccelerationMode:
-                        case EDriveModesManaged.eSM_ClockDirectionMultiplierDividerMode:
-                        case EDriveModesManaged.eSM_InterpolatedPositionMode:
-                        case EDriveModesManaged.eSM_ProfilePositionMode:
-                        case EDriveModesManaged.eSM_ProfileVelocityMode:
+                        case EDriveModesManaged.CURRENT_MODE:
+                        case EDriveModesManaged.NO_COMMAND:
+                        case EDriveModesManaged.ACCELERATION_MODE:
+                        case EDriveModesManaged.CLOCK_DIRECTION_MODE:
+                        case EDriveModesManaged.CLOCK_DIRECTION_MULTIPLIER_DIVIDER_ACCELERATION_MODE:
+                        case EDriveModesManaged.CLOCK_DIRECTION_MULTIPLIER_DIVIDER_MODE:
+                        case EDriveModesManaged.INTERPOLATED_POSITION:
+                        case EDriveModesManaged.PROFILE_POSITION:
+                        case EDriveModesManaged.PROFILE_VELOCITY:
                             break;
-                        case EDriveModesManaged.eCSP_PositionMode:
+                        case EDriveModesManaged.CYCLIC_SYNC_POSITION:
                             if (!noPositionSensor && !bStep)
                                 bPosition = true;
                             break;
-                        case EDriveModesManaged.eCST_TorqueMode:
+                        case EDriveModesManaged.CYCLIC_SYNC_TORQUE:
                             // skip if step motor
                             if (!bStep)
                             {
                                 bTorque = true;
                             }
                             break;
-                        case EDriveModesManaged.eCSV_VelocityMode:
+                        case EDriveModesManaged.CYCLIC_SYNC_VELOCITY:
                             // Velocity tuning needs a non-step motor and a velocity sensor, and is
                             // refused when velocity comes from position, either through the
                             // position loop or the real position sensor, while no position sensor

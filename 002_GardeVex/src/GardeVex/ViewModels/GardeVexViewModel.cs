@@ -9,7 +9,7 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using Telerik.Windows.Controls;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 using MCLIB_NET;
 using MCManager.Models;
@@ -103,10 +103,9 @@ namespace GardeVex.ViewModels
         {
             get
             {
-                // The indexer throws KeyNotFoundException when the device has no entry, which
-                // happens for an adapter that reported zero channels, since OnLoad adds such a
-                // device to the list but never to the dictionary.
-                if (_channelValues != null && _sDevice != null && _channelValues[_sDevice] != null)
+                // An adapter that reported zero channels is listed by OnLoad but has no entry here,
+                // so it gives null like the placeholder.
+                if (_channelValues != null && _sDevice != null && _channelValues.ContainsKey(_sDevice) && _channelValues[_sDevice] != null)
                 {
                     // The getter also resets Channel to the first channel on every read, so
                     // rereading the list discards any earlier channel choice.
@@ -242,9 +241,9 @@ namespace GardeVex.ViewModels
         {
             _deviceValues = new ObservableCollection<string>();
             MCLIB_NET.MCLIB_NET.Instance.ScanDevices();
-            List<Device> lDevices = MCLIB_NET.MCLIB_NET.Instance.DevicesGet();
+            List<MCLIB_NET.Device> lDevices = MCLIB_NET.MCLIB_NET.Instance.DevicesGet();
 
-            foreach (Device device in lDevices)
+            foreach (MCLIB_NET.Device device in lDevices)
             {
                 sDeviceInfo devInfo = device.DeviceInfoGet();
                 // The same name tests as GetDeviceDriver; a device listed here must also match
@@ -507,7 +506,7 @@ namespace GardeVex.ViewModels
                             // The connected controller's network ID becomes the node to reset
                             // unless the user supplied one, which overrides it below.
                             nodeID = (UInt32)_motionController.NetworkID;
-                            MCManagerClass.Instance.closeController(_motionController.OnlineInfo, _motionController.Type);
+                            MCManagerClass.Instance.closeController(_motionController.OnlineInfo, _motionController.Type, false);
                         }
                         catch
                         {
@@ -561,14 +560,17 @@ namespace GardeVex.ViewModels
                 UInt64 ui64MCUChecksum = 0;
                 cblNetLib.cblNetComputeMCUChecksum(iCANProtocolID, ref ui64MCUChecksum);
 
-                // The firmware is started only when checksums match, yet the success text below is
-                // set either way.
+                // The firmware is started, and success reported, only when the checksums match.
                 if (ui64HostChecksum == ui64MCUChecksum)
                 {
                     cblNetLib.cblNetRunMCU(iCANProtocolID);
+                    ResultOperation = "Firmware update successful";
                 }
-
-                ResultOperation = "Firmware update successful";
+                else
+                {
+                    _bErrorFound = true;
+                    _sErrorMessage = "Firmware checksum mismatch: the firmware was not started.";
+                }
             }
             catch (Exception ex)
             {

@@ -1,4 +1,4 @@
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
@@ -8,7 +8,7 @@ using MCManager.Models;
 
 namespace GardeVex.Views
 {
-    public partial class GardeVex : UserControl, ICustomApp, IComponentConnector
+    public partial class GardeVex : UserControl, ICustomApp
     {
         GardeVexViewModel _viewModel;
 

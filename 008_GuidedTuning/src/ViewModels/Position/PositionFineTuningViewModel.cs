@@ -3,7 +3,6 @@ using MCManager.Models;
 using MCManager.Models.Enums;
 using MCLIB_NET;
 using MCTools.Models;
-using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using System;
 using System.Collections.ObjectModel;
@@ -11,7 +10,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Controls.Charting;
 using Telerik.Windows.Data;
 
 using System.Threading;
@@ -96,8 +94,8 @@ namespace GuidedTuning.ViewModels.Position
             _bWorkerProfilePosition.WorkerSupportsCancellation = true;
             _bWorkerProfilePosition.RunWorkerCompleted += new RunWorkerCompletedEventHandler(WorkerProfilePositionWorkCompleted);
 
-            TuningMonitoringModel = new TuningMonitoringModel(_motionController, "0x6064", "0x6062", "", RegisterType.IO);
-            _tuningScopeModel = new TuningScopeModel(_motionController, "0x6064", "0x6062", RegisterType.IO);
+            TuningMonitoringModel = new TuningMonitoringModel(_motionController, "0x6064", "0x6062", "", RegisterType.Regular);
+            _tuningScopeModel = new TuningScopeModel(_motionController, "0x6064", "0x6062", RegisterType.Regular);
 
             _chartTypes = new ObservableCollection<string> { "Monitoring", "Scope" };
             _chartType = "Scope";
@@ -1121,7 +1119,7 @@ namespace GuidedTuning.ViewModels.Position
                 {
                     // Failures here are swallowed. The polling loop below then decides from the
                     // status word whether the stage is on.
-                    _motionController.setStateMachine(EStateMachineStatusManaged.ENABLE_OPERATION, false);
+                    _motionController.setStateMachine(EStateMachineStatusManaged.ValueEnabled, false);
                 }
                 catch (Exception ex)
                 {
@@ -1146,7 +1144,7 @@ namespace GuidedTuning.ViewModels.Position
                 {
                     try
                     {
-                        _motionController.setStateMachine(EStateMachineStatusManaged.DISABLE_OPERATION, false);
+                        _motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchedOn, false);
                     }
                     catch (Exception ex)
                     {
@@ -1188,7 +1186,7 @@ namespace GuidedTuning.ViewModels.Position
 
                 if (!IsScopeSelected)
                 {
-                    if (!_tuningMonitoringModel._monitoring.State.Equals(EMonitoringStateManaged.COMPLETED))
+                    if (!_tuningMonitoringModel._monitoring.State.Equals(EMonitoringStateManaged.Idle))
                     {
                         _tuningMonitoringModel.Worker.CancelAsync();
                         _tuningMonitoringModel.ProgressBarTimer.Stop();
@@ -1258,7 +1256,7 @@ namespace GuidedTuning.ViewModels.Position
                 //change setpoint
                 _motionController.getObjectByIndex("0x607A", "0x00");
 
-                _motionController.setStateMachine(EStateMachineStatusManaged.ENABLE_OPERATION, false);
+                _motionController.setStateMachine(EStateMachineStatusManaged.ValueEnabled, false);
                 
 
                 if (!IsScopeSelected)
@@ -1316,7 +1314,7 @@ namespace GuidedTuning.ViewModels.Position
 
                 // Runs on the UI thread after every step, including one that failed, so the power
                 // stage is always disabled and the Step button re-enabled.
-                _motionController.setStateMachine(EStateMachineStatusManaged.DISABLE_OPERATION, true);
+                _motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchedOn, true);
                 
             }));
         }

@@ -1,0 +1,20 @@
+using System.Windows.Controls;
+
+namespace GuidedTuning.Views.Torque
+{
+    /// <summary>
+    /// Interaction logic for TorqueAnalyticsView.xaml. The page has no view model and runs nothing, so Unload
+    /// has nothing to release.
+    /// </summary>
+    public partial class TorqueAnalyticsView : UserControl
+    {
+        public TorqueAnalyticsView()
+        {
+            InitializeComponent();
+        }
+
+        public void Unload()
+        {
+        }
+    }
+}
