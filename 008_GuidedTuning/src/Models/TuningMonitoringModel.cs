@@ -136,22 +136,21 @@ namespace GuidedTuning.Models
         {
             switch (dataTypeValue)
             {
-                case DataTypeValue.Unsigned8:
+                case DataTypeValue.UInt8:
                     return EDataSizeManaged.Uint8;
-                case DataTypeValue.Unsigned16:
+                case DataTypeValue.UInt16:
                     return EDataSizeManaged.Uint16;
-                case DataTypeValue.Unsigned32:
+                case DataTypeValue.UInt32:
                     return EDataSizeManaged.Uint32;
-                case DataTypeValue.Signed8:
+                case DataTypeValue.Int8:
                     return EDataSizeManaged.Int8;
-                case DataTypeValue.Signed16:
+                case DataTypeValue.Int16:
                     return EDataSizeManaged.Int16;
-                case DataTypeValue.Signed32:
+                case DataTypeValue.Int32:
                     return EDataSizeManaged.Int32;
-                case DataTypeValue.Boolean:
                 default:
                     return EDataSizeManaged.Unknown;
-                case DataTypeValue.VisbleString:
+                case DataTypeValue.String:
                     return EDataSizeManaged.VisibleString;
             }
         }

@@ -568,10 +568,10 @@ namespace GuidedTuning.Models
             {
                 switch (tmpObj.DataType)
                 {
-                    case DataTypeValue.BINARY:
-                    case DataTypeValue.HEX:
-                    case DataTypeValue.UDECIMAL:
-                    case DataTypeValue.UDECIMAL64:
+                    case DataTypeValue.UInt8:
+                    case DataTypeValue.UInt16:
+                    case DataTypeValue.UInt32:
+                    case DataTypeValue.UInt64:
                         ulong uValue;
                         // The number base is chosen from the prefix of Value, while the text
                         // parsed is SyncValue.
@@ -646,7 +646,7 @@ namespace GuidedTuning.Models
                         // range would throw.
                         return Convert.ToDecimal(udValue);
 
-                    case DataTypeValue.BDECIMAL:
+                    case DataTypeValue.Int8:
                         // A signed 8-bit parse. A hex text above 0x7F gives a negative value.
                         sbyte sBValue;
                         if (tmpObj.Value.StartsWith("0x"))
@@ -712,7 +712,7 @@ namespace GuidedTuning.Models
 
                         return Convert.ToDecimal(dBValue);
 
-                    case DataTypeValue.SHORT:
+                    case DataTypeValue.Int16:
                         short sValue;
                         if (tmpObj.Value.StartsWith("0x"))
                             sValue = Convert.ToInt16(tmpObj.SyncValue, 16);
@@ -777,7 +777,7 @@ namespace GuidedTuning.Models
 
                         return Convert.ToDecimal(dValue);
 
-                    case DataTypeValue.INTEGER:
+                    case DataTypeValue.Int32:
                         int iValue;
                         if (tmpObj.Value.StartsWith("0x"))
                             iValue = Convert.ToInt32(tmpObj.SyncValue, 16);
@@ -842,7 +842,7 @@ namespace GuidedTuning.Models
 
                         return Convert.ToDecimal(idValue);
 
-                    case DataTypeValue.LONG:
+                    case DataTypeValue.Int64:
                         long lValue;
                         if (tmpObj.Value.StartsWith("0x"))
                             lValue = Convert.ToInt64(tmpObj.SyncValue, 16);

@@ -5,9 +5,7 @@ using Telerik.Windows.Controls;
 namespace GuidedTuning.ViewModels
 {
     using MCLIB_NET;
-    using MCManager.Helpers;
     using MCManager.Models;
-    using MCManager.Models.DB;
     using MCManager.Models.Enums;
     using System.Windows;
 
@@ -99,7 +97,7 @@ namespace GuidedTuning.ViewModels
                 _motionController.ConfigHelper.SourcesSettings.ISignalFunctionType = _bSignalFunctionType;
                 _motionController.ConfigHelper.SourcesSettings.CommandSource = _bCommandSource;
 
-                CategoryHelper.WriteParametersOfCategory(Category.Sources, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Sources, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
 
                 // Same pattern for the General category: assign all three motion fields, then
                 // write the category once.
@@ -107,7 +105,7 @@ namespace GuidedTuning.ViewModels
                 _motionController.ConfigHelper.MotionSettings.InterpolationPeriod = _bInterpolationPeriod;
                 _motionController.ConfigHelper.MotionSettings.InterpolationPeriodIndex = _bInterpolationPeriodIndex;
                 
-                CategoryHelper.WriteParametersOfCategory(Category.General, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.General, _motionController));
+                CategoryHelper.WriteParametersOfCategory(Category.Motion, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
 
                 // Written with confirmation after both categories are restored; the object and
                 // value are kept exactly as given.
@@ -134,20 +132,15 @@ namespace GuidedTuning.ViewModels
             // falls to false.
             switch (_motionController.ConfigHelperSync.MotorSettings.MotorType)
             {
-                case MotorTypes.Servo_Brushless_Trapezoidal_Voltage:
-                case MotorTypes.Servo_Brushless_Sinusoidal_Voltage:
-                case MotorTypes.Servo_Brushless_2_0_EC_32_3Trapezoidal_ControlCard_2_4:
-                case MotorTypes.Servo_Brushless_2_0_EC_32_3Sinusoidal_ControlCard_2_4:
+                case MotorTypes.RotaryBrushlessDC:
+                case MotorTypes.RotaryBrushlessAC:
                     bStep = false;
                     break;
                 case MotorTypes.Stepper:
                     bStep = true;
                     break;
-                case MotorTypes.Stepper_Mikro:
-                case MotorTypes.Linear_Step:
-                case MotorTypes.Linear_Servo:
-                case MotorTypes.Linear_Voltage:
-                case MotorTypes.Stepper_Mikro_Compax:
+                case MotorTypes.LinearBrushlessAC:
+                case MotorTypes.LinearBrushlessDC:
                 default:
                     bStep = false;
                     break;
@@ -161,7 +154,7 @@ namespace GuidedTuning.ViewModels
             // Compared as the text "Yes"; any other string, including another casing, counts as
             // not using the position loop.
             velocityPosition = (_motionController.ConfigHelperSync.LoopsConfigSettings.VelocityModeUsePositionLoopValue == "Yes");
-            noPositionSensor = (_motionController.ConfigHelperSync.FeedbacksSettings.PositionSensor == PositionFeedbacks.Tuning_None);
+            noPositionSensor = (_motionController.ConfigHelperSync.FeedbacksSettings.PositionSensor == PositionFeedbacks.None);
 
             // A mode only counts when the drive lists it as supported; modes not handled by the
             // switch below add nothing.
@@ -197,7 +190,7 @@ namespace GuidedTuning.ViewModels
                             // refused when velocity comes from position, either through the
                             // position loop or the real position sensor, while no position sensor
                             // is fitted.
-                            if ((!bStep) && (tmpVelocitySensors != VelocityFeedbacks.Tuning_None) && !((!velocityPosition && tmpVelocitySensors == VelocityFeedbacks.Tuning_Real_Position && noPositionSensor) || (velocityPosition && noPositionSensor)))
+                            if ((!bStep) && (tmpVelocitySensors != VelocityFeedbacks.None) && !((!velocityPosition && tmpVelocitySensors == VelocityFeedbacks.EstimateFromPosition && noPositionSensor) || (velocityPosition && noPositionSensor)))
                                 bVelocity = true;
                             break;
                     }

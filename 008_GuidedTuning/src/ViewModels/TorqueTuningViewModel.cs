@@ -1,7 +1,6 @@
 using GuidedTuning.Views.Torque;
 using GuidedTuning.ViewModels.Torque;
 using MCManager;
-using MCManager.Helpers;
 using MCManager.Models;
 using Microsoft.Practices.Prism.Commands;
 using System;

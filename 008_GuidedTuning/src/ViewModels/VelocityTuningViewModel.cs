@@ -1,6 +1,5 @@
 using GuidedTuning.Views.Velocity;
 using MCManager;
-using MCManager.Helpers;
 using MCManager.Models;
 using Microsoft.Practices.Prism.Commands;
 using System;

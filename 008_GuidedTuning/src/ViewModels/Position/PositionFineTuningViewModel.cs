@@ -234,12 +234,12 @@ namespace GuidedTuning.ViewModels.Position
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.ProportionalGain = value;
-                CategoryHelper.WriteParametersOfCategory(Category.CONTROL_POSITIONAL_CURRENT_LOOPS,
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop,
                                                           _motionController,
                                                           false,
                                                           false,
                                                           true,
-                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CONTROL_POSITIONAL_CURRENT_LOOPS, _motionController));
+                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
             }
         }
         public UInt32 PositionIntegralGain
@@ -251,12 +251,12 @@ namespace GuidedTuning.ViewModels.Position
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.IntegralGain = value;
-                CategoryHelper.WriteParametersOfCategory(Category.CONTROL_POSITIONAL_CURRENT_LOOPS,
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop,
                                                           _motionController,
                                                           false,
                                                           false,
                                                           true,
-                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CONTROL_POSITIONAL_CURRENT_LOOPS, _motionController));
+                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
             }
         }
 
@@ -269,12 +269,12 @@ namespace GuidedTuning.ViewModels.Position
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.DerivativeGain = value;
-                CategoryHelper.WriteParametersOfCategory(Category.CONTROL_POSITIONAL_CURRENT_LOOPS,
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop,
                                                           _motionController,
                                                           false,
                                                           false,
                                                           true,
-                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CONTROL_POSITIONAL_CURRENT_LOOPS, _motionController));
+                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
             }
         }
 
@@ -287,12 +287,12 @@ namespace GuidedTuning.ViewModels.Position
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.IntegralAWGain = value;
-                CategoryHelper.WriteParametersOfCategory(Category.CONTROL_POSITIONAL_CURRENT_LOOPS,
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop,
                                                           _motionController,
                                                           false,
                                                           false,
                                                           true,
-                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CONTROL_POSITIONAL_CURRENT_LOOPS, _motionController));
+                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
             }
         }
 
@@ -305,12 +305,12 @@ namespace GuidedTuning.ViewModels.Position
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.VelocityFFGain = value;
-                CategoryHelper.WriteParametersOfCategory(Category.CONTROL_POSITIONAL_CURRENT_LOOPS,
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop,
                                                           _motionController,
                                                           false,
                                                           false,
                                                           true,
-                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CONTROL_POSITIONAL_CURRENT_LOOPS, _motionController));
+                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
             }
         }
 
@@ -323,12 +323,12 @@ namespace GuidedTuning.ViewModels.Position
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.AccelerationFFGain = value;
-                CategoryHelper.WriteParametersOfCategory(Category.CONTROL_POSITIONAL_CURRENT_LOOPS,
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop,
                                                           _motionController,
                                                           false,
                                                           false,
                                                           true,
-                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CONTROL_POSITIONAL_CURRENT_LOOPS, _motionController));
+                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
             }
         }
 
@@ -341,12 +341,12 @@ namespace GuidedTuning.ViewModels.Position
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.IntegralLimit = value;
-                CategoryHelper.WriteParametersOfCategory(Category.CONTROL_POSITIONAL_CURRENT_LOOPS,
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop,
                                                           _motionController,
                                                           false,
                                                           false,
                                                           true,
-                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CONTROL_POSITIONAL_CURRENT_LOOPS, _motionController));
+                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
             }
         }
 
@@ -369,12 +369,12 @@ namespace GuidedTuning.ViewModels.Position
                 // the other gains, the stored gain is truncated by the cast, not rounded.
                 _kpSliderValue = value != 0 ? Math.Log(256 * value) / (19 * Math.Log(2)) : 0;
                 _motionController.ConfigHelper.PositionLoopSettings.ProportionalGain = (UInt32)(65536 * value);
-                CategoryHelper.WriteParametersOfCategory(Category.CONTROL_POSITIONAL_CURRENT_LOOPS,
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop,
                                                           _motionController,
                                                           false,
                                                           false,
                                                           true,
-                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CONTROL_POSITIONAL_CURRENT_LOOPS, _motionController));
+                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("KpValue");
                 OnPropertyChanged("KpSliderValue");
             }
@@ -395,12 +395,12 @@ namespace GuidedTuning.ViewModels.Position
 		// rather than 2^-8.
 		double tmpVal = (value != 0) ? (Math.Pow(2, value * 19 - 8)) : 0;
                 _motionController.ConfigHelper.PositionLoopSettings.ProportionalGain = (UInt32)(65536 * tmpVal);
-                CategoryHelper.WriteParametersOfCategory(Category.CONTROL_POSITIONAL_CURRENT_LOOPS,
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop,
                                                           _motionController,
                                                           false,
                                                           false,
                                                           true,
-                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CONTROL_POSITIONAL_CURRENT_LOOPS, _motionController));
+                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("KpValue");
             }
         }
@@ -418,12 +418,12 @@ namespace GuidedTuning.ViewModels.Position
                 // The value is rounded to the nearest count, so 1.0 is stored as 66, not 65. Small
                 // values can round to 0.
                 _motionController.ConfigHelper.PositionLoopSettings.IntegralGain = (UInt32)Math.Round(value * 65.536);
-                CategoryHelper.WriteParametersOfCategory(Category.CONTROL_POSITIONAL_CURRENT_LOOPS,
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop,
                                                           _motionController,
                                                           false,
                                                           false,
                                                           true,
-                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CONTROL_POSITIONAL_CURRENT_LOOPS, _motionController));
+                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("KiValue");
                 OnPropertyChanged("KiSliderValue");
             }
@@ -443,12 +443,12 @@ namespace GuidedTuning.ViewModels.Position
                 // This uses the same log slider as Kp, then the Ki scale. For example, s = 8/19
                 // gives 1.0 and is stored as round(65.536) = 66.
                 _motionController.ConfigHelper.PositionLoopSettings.IntegralGain = (UInt32)Math.Round(65.536 * tmpVal);
-                CategoryHelper.WriteParametersOfCategory(Category.CONTROL_POSITIONAL_CURRENT_LOOPS,
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop,
                                                           _motionController,
                                                           false,
                                                           false,
                                                           true,
-                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CONTROL_POSITIONAL_CURRENT_LOOPS, _motionController));
+                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("KiValue");
             }
         }
@@ -464,12 +464,12 @@ namespace GuidedTuning.ViewModels.Position
             {
                 _kdSliderValue = value != 0 ? Math.Log(256 * value) / (19 * Math.Log(2)) : 0;
                 _motionController.ConfigHelper.PositionLoopSettings.DerivativeGain = (UInt32)Math.Round(value * (65536.0 * 1000.0));
-                CategoryHelper.WriteParametersOfCategory(Category.CONTROL_POSITIONAL_CURRENT_LOOPS,
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop,
                                                           _motionController,
                                                           false,
                                                           false,
                                                           true,
-                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CONTROL_POSITIONAL_CURRENT_LOOPS, _motionController));
+                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("KdValue");
                 OnPropertyChanged("KdSliderValue");
             }
@@ -488,12 +488,12 @@ namespace GuidedTuning.ViewModels.Position
                 // Example: s = 8/19 gives 1.0 and is stored as 65,536,000. With s = 1 the product
                 // 2048 × 65,536,000 exceeds the UInt32 range before the cast.
                 _motionController.ConfigHelper.PositionLoopSettings.DerivativeGain = (UInt32)Math.Round(65536.0 * 1000.0 * tmpVal);
-                CategoryHelper.WriteParametersOfCategory(Category.CONTROL_POSITIONAL_CURRENT_LOOPS,
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop,
                                                           _motionController,
                                                           false,
                                                           false,
                                                           true,
-                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CONTROL_POSITIONAL_CURRENT_LOOPS, _motionController));
+                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("KdValue");
             }
         }
@@ -511,12 +511,12 @@ namespace GuidedTuning.ViewModels.Position
                 // This is the inverse of the getter, rounded. For example, 32768 is stored as
                 // 1000, and anything below about 16.4 becomes 0.
                 _motionController.ConfigHelper.PositionLoopSettings.IntegralLimit = (UInt32)Math.Round(value * 1000.0 / 32768.0);
-                CategoryHelper.WriteParametersOfCategory(Category.CONTROL_POSITIONAL_CURRENT_LOOPS,
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop,
                                                           _motionController,
                                                           false,
                                                           false,
                                                           true,
-                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CONTROL_POSITIONAL_CURRENT_LOOPS, _motionController));
+                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
 
                 OnPropertyChanged("IntegralLimit");
             }
@@ -533,12 +533,12 @@ namespace GuidedTuning.ViewModels.Position
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.IntegralAWGain = (UInt32)value;
-                CategoryHelper.WriteParametersOfCategory(Category.CONTROL_POSITIONAL_CURRENT_LOOPS,
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop,
                                                           _motionController,
                                                           false,
                                                           false,
                                                           true,
-                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CONTROL_POSITIONAL_CURRENT_LOOPS, _motionController));
+                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("IntegralAntiWindup");
             }
         }
@@ -554,12 +554,12 @@ namespace GuidedTuning.ViewModels.Position
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.AccelerationFFGain = (UInt32)Math.Round(value * 65536.0);
-                CategoryHelper.WriteParametersOfCategory(Category.CONTROL_POSITIONAL_CURRENT_LOOPS,
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop,
                                                           _motionController,
                                                           false,
                                                           false,
                                                           true,
-                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CONTROL_POSITIONAL_CURRENT_LOOPS, _motionController));
+                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("AccFeedForward");
             }
         }
@@ -573,12 +573,12 @@ namespace GuidedTuning.ViewModels.Position
             set
             {
                 _motionController.ConfigHelper.PositionLoopSettings.VelocityFFGain = (UInt32)Math.Round(value * 65536.0);
-                CategoryHelper.WriteParametersOfCategory(Category.CONTROL_POSITIONAL_CURRENT_LOOPS,
+                CategoryHelper.WriteParametersOfCategory(Category.PositionLoop,
                                                           _motionController,
                                                           false,
                                                           false,
                                                           true,
-                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CONTROL_POSITIONAL_CURRENT_LOOPS, _motionController));
+                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("VelFeedForward");
             }
         }
@@ -595,12 +595,12 @@ namespace GuidedTuning.ViewModels.Position
             {
                 _velocity = value;
                 _motionController.ConfigHelper.ProfilerSettings.ProfileVelocity = _motionController.UnitsConverter.GetVelocityDriveValue(value);
-                CategoryHelper.WriteParametersOfCategory(MCManager.Models.Category.OBJECTS_PROFILER_POSITIONER,
+                CategoryHelper.WriteParametersOfCategory(MCManager.Models.Category.Profiler,
                                                           _motionController,
                                                           false,
                                                           false,
                                                           true,
-                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(MCManager.Models.Category.OBJECTS_PROFILER_POSITIONER, _motionController));
+                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(MCManager.Models.Category.Profiler, _motionController));
                 OnPropertyChanged("Velocity");
             }
         }
@@ -614,12 +614,12 @@ namespace GuidedTuning.ViewModels.Position
             {
                 _acceleration = value;
                 _motionController.ConfigHelper.ProfilerSettings.ProfileAcceleration = _motionController.UnitsConverter.GetAccelerationDriveValue(value);
-                CategoryHelper.WriteParametersOfCategory(MCManager.Models.Category.OBJECTS_PROFILER_POSITIONER,
+                CategoryHelper.WriteParametersOfCategory(MCManager.Models.Category.Profiler,
                                                           _motionController,
                                                           false,
                                                           false,
                                                           true,
-                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(MCManager.Models.Category.OBJECTS_PROFILER_POSITIONER, _motionController));
+                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(MCManager.Models.Category.Profiler, _motionController));
                 OnPropertyChanged("Acceleration");
             }
         }
@@ -633,12 +633,12 @@ namespace GuidedTuning.ViewModels.Position
             set
             {
                 _motionController.ConfigHelper.ProfilerSettings.ProfileDeceleration = _motionController.UnitsConverter.GetAccelerationDriveValue(value);
-                CategoryHelper.WriteParametersOfCategory(Category.OBJECTS_PROFILER_POSITIONER,
+                CategoryHelper.WriteParametersOfCategory(Category.Profiler,
                                                           _motionController,
                                                           false,
                                                           false,
                                                           true,
-                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.OBJECTS_PROFILER_POSITIONER, _motionController));
+                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Profiler, _motionController));
             }
         }
 
@@ -700,12 +700,12 @@ namespace GuidedTuning.ViewModels.Position
                 {
 
                     _motionController.ConfigHelper.SourcesSettings.ISignalFunctionType = InternalGeneratorFunctionType.Square;
-                    CategoryHelper.WriteParametersOfCategory(Category.COMMAND_SOURCES,
+                    CategoryHelper.WriteParametersOfCategory(Category.CommandSource,
                                                        _motionController,
                                                        false,
                                                        false,
                                                        true,
-                                                       CategoryHelper.GetMotionFriendlyCategoryInfo(Category.COMMAND_SOURCES, _motionController));
+                                                       CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
                 }
 
                 // A subscriber must be attached before this setter runs; with none, the event
@@ -731,12 +731,12 @@ namespace GuidedTuning.ViewModels.Position
             {
                 _oscillationAmplitude = value;
                 _motionController.ConfigHelper.SourcesSettings.ISignalAmplitude = _motionController.UnitsConverter.GetPositionDriveValue(value);
-                CategoryHelper.WriteParametersOfCategory(Category.COMMAND_SOURCES,
+                CategoryHelper.WriteParametersOfCategory(Category.CommandSource,
                                            _motionController,
                                            false,
                                            false,
                                            true,
-                                           CategoryHelper.GetMotionFriendlyCategoryInfo(Category.COMMAND_SOURCES, _motionController));
+                                           CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
                 OnPropertyChanged("OscillationAmplitude");
             }
         }
@@ -754,12 +754,12 @@ namespace GuidedTuning.ViewModels.Position
             {
                 _oscillationFrequency = value;
                 _motionController.ConfigHelper.SourcesSettings.ISignalFrequencyReal = value;
-                CategoryHelper.WriteParametersOfCategory(Category.COMMAND_SOURCES,
+                CategoryHelper.WriteParametersOfCategory(Category.CommandSource,
                                                        _motionController,
                                                        false,
                                                        false,
                                                        true,
-                                                       CategoryHelper.GetMotionFriendlyCategoryInfo(Category.COMMAND_SOURCES, _motionController));
+                                                       CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
                 OnPropertyChanged("OscillationFrequency");
             }
         }
@@ -1027,33 +1027,33 @@ namespace GuidedTuning.ViewModels.Position
                 {
                     try
                     {
-                        _motionController.ConfigHelper.MotionSettings.OperationMode = OperationMode.POSITION;
-                        CategoryHelper.WriteParametersOfCategory(Category.OBJECTS_MOTION_MODE_SETTINGS,
+                        _motionController.ConfigHelper.MotionSettings.OperationMode = OperationMode.CyclicSyncPosition;
+                        CategoryHelper.WriteParametersOfCategory(Category.Motion,
                                                                   _motionController,
                                                                   false,
                                                                   false,
                                                                   true,
-                                                                  CategoryHelper.GetMotionFriendlyCategoryInfo(Category.OBJECTS_MOTION_MODE_SETTINGS, _motionController));
+                                                                  CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
 
-                        _motionController.ConfigHelper.SourcesSettings.CommandSource = CommandSources.SINE_GENERATOR;
-                        CategoryHelper.WriteParametersOfCategory(MCManager.Models.Category.COMMAND_SOURCES,
+                        _motionController.ConfigHelper.SourcesSettings.CommandSource = CommandSources.InternalGenerator;
+                        CategoryHelper.WriteParametersOfCategory(MCManager.Models.Category.CommandSource,
                                                    _motionController,
                                                    false,
                                                    true,
                                                    true,
-                                                   CategoryHelper.GetMotionFriendlyCategoryInfo(MCManager.Models.Category.COMMAND_SOURCES, _motionController));
+                                                   CategoryHelper.GetMotionFriendlyCategoryInfo(MCManager.Models.Category.CommandSource, _motionController));
 
-                        CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.COMMAND_SOURCES, _motionController);
+                        CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.CommandSource, _motionController);
 
                         //set Interpolation Time Period = 1 ms
                         _motionController.ConfigHelper.MotionSettings.InterpolationPeriod = 1;
                         _motionController.ConfigHelper.MotionSettings.InterpolationPeriodIndex = 0.001m;
-                        CategoryHelper.WriteParametersOfCategory(Category.OBJECTS_MOTION_MODE_SETTINGS,
+                        CategoryHelper.WriteParametersOfCategory(Category.Motion,
                                                            _motionController,
                                                            false,
                                                            false,
                                                            true,
-                                                           CategoryHelper.GetMotionFriendlyCategoryInfo(Category.OBJECTS_MOTION_MODE_SETTINGS, _motionController));
+                                                           CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
 
                         // If the position object is missing or cannot be read, the start position
                         // stays 0, and that value is sent as the monitoring start value.
@@ -1140,7 +1140,7 @@ namespace GuidedTuning.ViewModels.Position
 
                 //change status to DISABLE OPERATION is FAULT REACTION ACTIVE not exit, or SWITCH ON DISABLED does not exist
 
-                if (Statusbar.Instance.DriveStatus != StateMachine.FAULT_REACTION_ACTIVE && Statusbar.Instance.DriveStatus != StateMachine.FAULT)
+                if (Statusbar.Instance.DriveStatus != StateMachine.FaultReactionActive && Statusbar.Instance.DriveStatus != StateMachine.Fault)
                 {
                     try
                     {
@@ -1241,15 +1241,15 @@ namespace GuidedTuning.ViewModels.Position
         {
             try
             {
-                _motionController.ConfigHelper.SourcesSettings.CommandSource = CommandSources.PROFILE_POSITION;
-                CategoryHelper.WriteParametersOfCategory(Category.COMMAND_SOURCES,
+                _motionController.ConfigHelper.SourcesSettings.CommandSource = CommandSources.Network;
+                CategoryHelper.WriteParametersOfCategory(Category.CommandSource,
                                        _motionController,
                                        false,
                                        true,
                                        true,
-                                       CategoryHelper.GetMotionFriendlyCategoryInfo(Category.COMMAND_SOURCES, _motionController));
+                                       CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
 
-                CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.COMMAND_SOURCES, _motionController);
+                CategoryHelper.UpdateDictionaryFromApplicationModelFromCategory(Category.CommandSource, _motionController);
 
                 //new setpoint
                 _motionController.getObjectByIndex("0x6040", "0x00");
@@ -1334,7 +1334,7 @@ namespace GuidedTuning.ViewModels.Position
         {
             // Sets the sine generator as source in the configuration before the worker writes the
             // command sources category.
-            _motionController.ConfigHelper.SourcesSettings.CommandSource = CommandSources.SINE_GENERATOR;
+            _motionController.ConfigHelper.SourcesSettings.CommandSource = CommandSources.InternalGenerator;
             //update oscillation values
             OscillationAmplitude = _oscillationAmplitude;
             OscillationFrequency = _oscillationFrequency;
@@ -1430,13 +1430,13 @@ namespace GuidedTuning.ViewModels.Position
             {
                 // Profiled position mode is written on the UI thread before the worker starts, so
                 // the mode is in place before the worker changes the command source.
-                _motionController.ConfigHelper.MotionSettings.OperationMode = OperationMode.PROFILED_POSITION;
-                CategoryHelper.WriteParametersOfCategory(Category.OBJECTS_MOTION_MODE_SETTINGS,
+                _motionController.ConfigHelper.MotionSettings.OperationMode = OperationMode.ProfilePosition;
+                CategoryHelper.WriteParametersOfCategory(Category.Motion,
                                                           _motionController,
                                                           false,
                                                           false,
                                                           true,
-                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.OBJECTS_MOTION_MODE_SETTINGS, _motionController));
+                                                          CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
                 _bWorkerProfilePosition.RunWorkerAsync();
             }
         }
