@@ -4,14 +4,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Threading;
-using static MCManager.NotificationsFrame;
-using static MCManager.Models.MCMonitoring;
 using System.Linq.Expressions;
 using Telerik.Windows.Data;
 using System.Timers;
 using MCTools.Models.Scope;
 using MCTools.Models.Scope.Enums;
-using MCTools.Models.Scope.Events;
 
 namespace MCTools.Models.Sensorless
 {
@@ -53,7 +50,7 @@ namespace MCTools.Models.Sensorless
         private RegisterType registerType;
 
         private bool _motorDisabled = false;
-        public Timer ProgressBarTimer;
+        public System.Timers.Timer ProgressBarTimer;
         private double _progressBarValue;
         private double _progressBarDuration;
 
@@ -103,7 +100,7 @@ namespace MCTools.Models.Sensorless
             MinX = 0;
             _progressBarValue = 0;
             _progressBarDuration = 0;
-            ProgressBarTimer = new Timer();
+            ProgressBarTimer = new System.Timers.Timer();
             ProgressBarTimer.Elapsed += new ElapsedEventHandler(ProgressBarTimer_Tick);
             _motorDisabled = false;
         }
@@ -149,17 +146,17 @@ namespace MCTools.Models.Sensorless
             {
                 case DataTypeValue.Boolean:
                     return MCLIB_NET.EDataSizeManaged.Bool;
-                case DataTypeValue.Integer8:
+                case DataTypeValue.Int8:
                     return MCLIB_NET.EDataSizeManaged.Int8;
-                case DataTypeValue.Integer16:
+                case DataTypeValue.Int16:
                     return MCLIB_NET.EDataSizeManaged.Int16;
-                case DataTypeValue.Integer32:
+                case DataTypeValue.Int32:
                     return MCLIB_NET.EDataSizeManaged.Int32;
-                case DataTypeValue.Unsigned8:
+                case DataTypeValue.UInt8:
                     return MCLIB_NET.EDataSizeManaged.Uint8;
-                case DataTypeValue.Unsigned16:
+                case DataTypeValue.UInt16:
                     return MCLIB_NET.EDataSizeManaged.Uint16;
-                case DataTypeValue.Real32:
+                case DataTypeValue.Float:
                     return MCLIB_NET.EDataSizeManaged.Float;
                 default:
                     return MCLIB_NET.EDataSizeManaged.Uint32;
