@@ -148,6 +148,7 @@ namespace GuidedTuning.Models
                     return EDataSizeManaged.Int16;
                 case DataTypeValue.Int32:
                     return EDataSizeManaged.Int32;
+                case DataTypeValue.Boolean:
                 default:
                     return EDataSizeManaged.Unknown;
                 case DataTypeValue.String:
