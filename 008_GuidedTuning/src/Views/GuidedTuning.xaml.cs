@@ -32,11 +32,15 @@ namespace GuidedTuning.Views
         }
 
         /// <summary>
-        /// Shows the pages the drive supports and keeps the settings that Unload writes back.
+        /// Shows the pages the drive supports and keeps the settings that Unload writes back. The
+        /// pages are built after that, since the position page writes its test signal when built.
         /// </summary>
         public void Load()
         {
             _viewModel.Load();
+            PositionTab.Content = new global::GuidedTuning.Views.Position.PositionTuningView();
+            VelocityTab.Content = new global::GuidedTuning.Views.Velocity.VelocityTuningView();
+            TorqueTab.Content = new global::GuidedTuning.Views.Torque.TorqueTuningView();
         }
 
         public void SaveConfiguration(StreamWriter streamWriter)
@@ -45,13 +49,14 @@ namespace GuidedTuning.Views
         }
 
         /// <summary>
-        /// The pages stop their tests first, then the drive's settings are written back.
+        /// The pages that Load built stop their tests first, then the drive's settings are written
+        /// back.
         /// </summary>
         public void Unload()
         {
-            ((global::GuidedTuning.Views.Position.PositionTuningView)PositionTab.Content).Unload();
-            ((global::GuidedTuning.Views.Velocity.VelocityTuningView)VelocityTab.Content).Unload();
-            ((global::GuidedTuning.Views.Torque.TorqueTuningView)TorqueTab.Content).Unload();
+            (PositionTab.Content as global::GuidedTuning.Views.Position.PositionTuningView)?.Unload();
+            (VelocityTab.Content as global::GuidedTuning.Views.Velocity.VelocityTuningView)?.Unload();
+            (TorqueTab.Content as global::GuidedTuning.Views.Torque.TorqueTuningView)?.Unload();
             _viewModel.Unload();
         }
         #endregion ICustomApp
