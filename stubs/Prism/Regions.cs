@@ -28,12 +28,10 @@ namespace Microsoft.Practices.Prism.Regions
     {
         public NavigationContext(Uri uri)
         {
-            Uri = uri;
             int q = uri.OriginalString.IndexOf('?');
             Parameters = new UriQuery(q < 0 ? "" : uri.OriginalString.Substring(q));
         }
 
-        public Uri Uri { get; }
         public UriQuery Parameters { get; }
     }
 
@@ -91,7 +89,6 @@ namespace Microsoft.Practices.Prism.Regions
         public static void SetRegionName(DependencyObject d, string value) => d.SetValue(RegionNameProperty, value);
         public static IRegionManager GetRegionManager(DependencyObject d) => (IRegionManager)d.GetValue(RegionManagerProperty);
         public static void SetRegionManager(DependencyObject d, IRegionManager value) => d.SetValue(RegionManagerProperty, value);
-        public static object GetRegionContext(DependencyObject d) => d.GetValue(RegionContextProperty);
         public static void SetRegionContext(DependencyObject d, object value) => d.SetValue(RegionContextProperty, value);
 
         readonly Dictionary<string, List<Func<object>>> registered = new Dictionary<string, List<Func<object>>>();
