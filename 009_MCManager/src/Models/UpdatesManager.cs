@@ -1,3 +1,4 @@
+using Microsoft.Practices.Prism.Commands;
 using System;
 using System.Collections.Generic;
 using System.IO.Compression;

@@ -1,4 +1,5 @@
 using Microsoft.Practices.Prism.Commands;
+using Microsoft.Practices.Prism.Regions;
 using CommonServiceLocator;
 using MCLIB_NET;
 using MCManager.Models;

@@ -15,6 +15,7 @@ namespace MCManager.ViewModels
     using Telerik.Windows.Data;
     using Telerik.Windows.Controls.GridView;
     using Microsoft.Win32;
+    using Microsoft.Practices.Prism.Commands;
     public class DriveInformationViewModel : ViewModelBase
     {
         private MotionController _motionController;

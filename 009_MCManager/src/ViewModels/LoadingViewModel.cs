@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Input;
 
 using Microsoft.Practices.Prism.Commands;
+using Microsoft.Practices.Prism.Regions;
 using CommonServiceLocator;
 using Telerik.Windows.Controls;
 

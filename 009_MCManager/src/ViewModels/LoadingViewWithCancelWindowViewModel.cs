@@ -4,6 +4,8 @@ using MCManager.Models;
 namespace MCManager.ViewModels
 {
     using System;
+    using Microsoft.Practices.Prism.Commands;
+    using Microsoft.Practices.Prism.Regions;
     using CommonServiceLocator;
     using System.Windows;
     using Telerik.Windows.Controls;

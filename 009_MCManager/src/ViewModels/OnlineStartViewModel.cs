@@ -10,6 +10,7 @@ using System.Windows.Input;
 using System.Windows.Navigation;
 using System.Windows.Threading;
 using Microsoft.Practices.Prism.Commands;
+using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Regions;
 using CommonServiceLocator;
 using Telerik.Windows.Controls;

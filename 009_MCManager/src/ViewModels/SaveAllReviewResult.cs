@@ -2,6 +2,8 @@ using Unity;
 using Telerik.Windows.Controls;
 using MCManager.Views;
 using CommonServiceLocator;
+using Microsoft.Practices.Prism.Regions;
+using Microsoft.Practices.Prism.Commands;
 using MCManager.Models;
 using MCManager;
 using MCLIB_NET;

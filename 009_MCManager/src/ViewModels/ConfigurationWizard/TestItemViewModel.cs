@@ -1,4 +1,6 @@
 using System;
+using Microsoft.Practices.Prism;
+using Microsoft.Practices.Prism.Commands;
 using MCLIB_NET;
 using System.Windows;
 using System.Windows.Media;
@@ -10,6 +12,7 @@ using System.Xml.Schema;
 using MCManager.Models;
 using Telerik.Windows.Controls;
 using System.Threading;
+using Microsoft.Practices.Prism.Regions;
 
 namespace MCManager.ViewModels.ConfigurationWizard
 {
