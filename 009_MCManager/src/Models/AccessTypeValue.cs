@@ -8,10 +8,6 @@ namespace MCManager.Models
         Const = 0x0000,
         ReadOnly = 0x0001,
         WriteOnly = 0x0002,
-        ReadWrite = 0x0003,
-        /// <summary>
-        /// No access type known for the object; it is not written.
-        /// </summary>
-        UNDEFINED = 0x0004
+        ReadWrite = 0x0003            
     }
 }

@@ -342,7 +342,7 @@ namespace MCManager.Models
                 return false;
             }
 
-            if (mcObject.AccessType == AccessTypeValue.UNDEFINED || mcObject.AccessType == AccessTypeValue.ReadOnly)
+            if (mcObject.AccessType == AccessTypeValue.Const || mcObject.AccessType == AccessTypeValue.ReadOnly)
             {
                 return false;
             }
@@ -356,7 +356,7 @@ namespace MCManager.Models
             uint index = DataConverter.getNumericValueU32(mcObject.Index);
             
 
-            if (mcObject.AccessType == AccessTypeValue.UNDEFINED || mcObject.AccessType == AccessTypeValue.ReadOnly)
+            if (mcObject.AccessType == AccessTypeValue.Const || mcObject.AccessType == AccessTypeValue.ReadOnly)
             {
                 return false;
             }
