@@ -521,7 +521,9 @@ namespace MCManager.Models
                             _commandSourceValues.Add(CommandSources.Network);
                             break;
                         case MCLIB_NET.ECommandSourcesManaged.SPI:
-                            _commandSourceValues.Add(CommandSources.SPI);
+                            // SPI commands come over a communication link as well: the Network source
+                            if (!_commandSourceValues.Contains(CommandSources.Network))
+                                _commandSourceValues.Add(CommandSources.Network);
                             break;
                         case MCLIB_NET.ECommandSourcesManaged.Input_Encoder:
                             _commandSourceValues.Add(CommandSources.ElectronicGearing);

@@ -20,11 +20,6 @@ namespace MCManager.Models.Enums
         [LocalizableDescription("CommandSourcesElectronicGearing", typeof(ResourceTexts))]
         ElectronicGearing = 0x05,
         [LocalizableDescription("CommandSourcesInternalGenerator", typeof(ResourceTexts))]
-        InternalGenerator = 0x06,
-        /// <summary>
-        /// Commands over SPI (MCLIB_NET ECommandSourcesManaged.SPI); the other library sources are
-        /// Network (Serial) and ElectronicGearing (Input_Encoder).
-        /// </summary>
-        SPI = 0x07
+        InternalGenerator = 0x06
     }
 }
