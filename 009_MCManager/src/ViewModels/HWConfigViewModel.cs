@@ -10,18 +10,17 @@ using Telerik.Windows.Controls;
 namespace MCManager.ViewModels
 {
     /// <summary>
-    /// View model of the HW config window (manufacturing mode): writes a hardware configuration
-    /// file and the programming date to a detected drive and stores them to non-volatile memory.
-    /// The file holds one object per line, "index subindex value" (e.g. "0x2FF0 0x08 48000");
-    /// empty lines and lines starting with '#' are skipped. The date is written to 0x2FF4/0x03
-    /// packed as MotionController.UpdateOnlineInfo unpacks it: day in bits 0-4, month in bits 5-8,
-    /// two-digit year in bits 9-15.
+    /// View model of the HW config window: writes the chosen hardware configuration file and the
+    /// programming date to a detected drive and stores them to non-volatile memory. Nothing in the
+    /// program fixes the file's layout; it is read as one object per line, "index subindex value"
+    /// (e.g. "0x2FF0 0x08 48000"). The date goes to 0x2FF4/0x03 packed as
+    /// MotionController.UpdateOnlineInfo unpacks it: day in bits 0-4, month in bits 5-8, two-digit
+    /// year in bits 9-15.
     /// </summary>
     public class HWConfigViewModel : ViewModelBase
     {
         private string _hwProgrammingDate;
         private string _hwConfigFilePath;
-        private string _statusMessage;
 
         public HWConfigViewModel()
         {
@@ -49,12 +48,6 @@ namespace MCManager.ViewModels
             set { _hwConfigFilePath = value; OnPropertyChanged("HWConfigFilePath"); }
         }
 
-        public string StatusMessage
-        {
-            get { return _statusMessage; }
-            set { _statusMessage = value; OnPropertyChanged("StatusMessage"); }
-        }
-
         public ICommand BrowseFileCommand { get; private set; }
 
         public void OnBrowseFile(object arg)
@@ -74,26 +67,22 @@ namespace MCManager.ViewModels
             {
                 MCLIB_NET.INode node = MCOnlineInfo.Device.Instance.ChannelsGet()[0].GetNodeByID(MCOnlineInfo.NodeID);
 
-                if (!string.IsNullOrEmpty(HWConfigFilePath))
+                foreach (string line in File.ReadAllLines(HWConfigFilePath))
                 {
-                    foreach (string line in File.ReadAllLines(HWConfigFilePath))
-                    {
-                        string[] fields = line.Split(new char[] { ' ', '\t', ';' }, StringSplitOptions.RemoveEmptyEntries);
-                        if (fields.Length == 0 || fields[0].StartsWith("#"))
-                            continue;
+                    string[] fields = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (fields.Length > 0)
                         node.Write<uint>(DataConverter.getNumericValueU16(fields[0]), DataConverter.getNumericValueU8(fields[1]), DataConverter.getNumericValueU32(fields[2]));
-                    }
                 }
 
                 DateTime date = DateTime.ParseExact(HWProgrammingDate, "dd/MM/yy", CultureInfo.CurrentCulture);
                 node.Write<ushort>(0x2FF4, 0x03, (ushort)(date.Day | (date.Month << 5) | ((date.Year % 100) << 9)));
 
                 node.SaveAllParametersToNonVolatileMemory();
-                StatusMessage = "HW configuration updated.";
+                Window.Close();
             }
             catch (Exception ex)
             {
-                StatusMessage = "Error: " + ex.Message;
+                MCManagerClass.ShowError("Update HW Config", "Error updating the HW configuration: " + ex.Message);
             }
         }
     }
