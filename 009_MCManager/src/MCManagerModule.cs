@@ -38,8 +38,6 @@ namespace MCManager
             _container.RegisterType<Object, StartView>("StartView");
             _container.RegisterType<Object, OfflineStartView>("OfflineStartView");
             _container.RegisterType<Object, OfflineMCView>("OfflineMCView");
-            _container.RegisterType<Object, SelectXddView>("SelectXddView");
-            _container.RegisterType<Object, MapToOnlineView>("MapToOnlineView");
 
             // View discovery: the factory runs when MainRegion is created, so the start view is
             // resolved then, not during Initialize.
