@@ -11,8 +11,8 @@ using static MCManager.ResourceNames;
 namespace MCSettings.ViewModels
 {
     /// <summary>
-    /// View model for the motion page: operation mode, polarity and interpolation period of the
-    /// motion settings, the two loop selectors of the loops configuration, and the links of the
+    /// View model for the motion page: operation mode and interpolation period of the motion
+    /// settings, the two loop selectors of the loops configuration, and the links of the
     /// motion diagram to the pages of its blocks.
     /// </summary>
     public class MotionSettingsViewModel : SettingsPageViewModel
@@ -63,28 +63,17 @@ namespace MCSettings.ViewModels
         public OperationMode OperationMode { get { return _motion.OperationMode; } set { _motion.OperationMode = value; } }
         public Brush OperationModeColor { get { return ColorOf(_motion.OperationMode != _motionSynch.OperationMode); } }
 
-        public ObservableCollection<string> SystemPolarityValues { get { return _motion.SystemPolarityValues; } }
-        public string SystemPolarity { get { return _motion.SystemPolarity; } set { _motion.SystemPolarity = value; } }
-        public Brush SystemPolarityColor { get { return ColorOf(_motion.SystemPolarity != _motionSynch.SystemPolarity); } }
-        public bool IsSystemPolarityConfigurable { get { return MotionParametersHelper.IsSystemPolarityConfigurable(_myMC); } }
-
         public bool CanConfigureCyclicSettings { get { return _motion.CanConfigureCyclicSettings; } }
         public byte InterpolationPeriod { get { return _motion.InterpolationPeriod; } set { _motion.InterpolationPeriod = value; } }
         public Brush InterpolationPeriodColor { get { return ColorOf(_motion.InterpolationPeriod != _motionSynch.InterpolationPeriod); } }
-        public byte MinimumInterpolationTimePeriodValue { get { return _motion.MinimumInterpolationTimePeriodValue; } }
-        public ObservableCollection<decimal> InterpolationPeriodIndexes { get { return _motion.InterpolationPeriodIndexes; } }
-        public decimal InterpolationPeriodIndex { get { return _motion.InterpolationPeriodIndex; } set { _motion.InterpolationPeriodIndex = value; } }
-        public Brush InterpolationPeriodIndexColor { get { return ColorOf(_motion.InterpolationPeriodIndex != _motionSynch.InterpolationPeriodIndex); } }
 
         public ObservableCollection<string> VelocityModeUsePositionLoopValues { get { return _loops.VelocityModeUsePositionLoopValues; } }
         public string VelocityModeUsePositionLoopValue { get { return _loops.VelocityModeUsePositionLoopValue; } set { _loops.VelocityModeUsePositionLoopValue = value; } }
         public Brush VelocityModeUsePositionLoopValueColor { get { return ColorOf(_loops.VelocityModeUsePositionLoopValue != _loopsSynch.VelocityModeUsePositionLoopValue); } }
-        public bool IsUsePositionLoopForVelocityModesConfigurable { get { return MotionParametersHelper.IsUsePositionLoopForVelocityModesConfigurable(_myMC); } }
 
         public ObservableCollection<string> EnableTorqueLoopValues { get { return _loops.EnableTorqueLoopValues; } }
         public string EnableTorqueLoopValue { get { return _loops.EnableTorqueLoopValue; } set { _loops.EnableTorqueLoopValue = value; } }
         public Brush EnableTorqueLoopValueColor { get { return ColorOf(_loops.EnableTorqueLoopValue != _loopsSynch.EnableTorqueLoopValue); } }
-        public bool IsTorqueLoopEnableConfigurable { get { return MotionParametersHelper.IsTorqueLoopEnableConfigurable(_myMC); } }
 
         public bool IsPositionControlConfigurable { get { return MotionParametersHelper.IsPositionLoopConfigurable(_myMC); } }
         public bool IsVelocityControlConfigurable { get { return MotionParametersHelper.IsVelocityLoopConfigurable(_myMC); } }

@@ -21,8 +21,6 @@ namespace MCSettings.ViewModels.Autotuning
             return test;
         }
 
-        public override double BandwidthHighBoundary { get { return Loop.BandwidthHighBoundary; } }
-
         public uint ProportionalGain { get { return Loop.ProportionalGain; } set { Loop.ProportionalGain = value; } }
         public uint IntegralGain { get { return Loop.IntegralGain; } set { Loop.IntegralGain = value; } }
         public uint DerivativeGain { get { return Loop.DerivativeGain; } set { Loop.DerivativeGain = value; } }

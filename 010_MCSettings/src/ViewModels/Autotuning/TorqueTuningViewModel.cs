@@ -23,8 +23,6 @@ namespace MCSettings.ViewModels.Autotuning
             return test;
         }
 
-        public override double BandwidthHighBoundary { get { return Loop.BandwidthHighBoundary; } }
-
         public ushort MotorResistance { get { return Motor.MotorResistance; } set { Motor.MotorResistance = value; } }
         public double Inductance { get { return Motor.Inductance; } set { Motor.Inductance = value; } }
 

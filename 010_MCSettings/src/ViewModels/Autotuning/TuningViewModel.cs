@@ -53,11 +53,6 @@ namespace MCSettings.ViewModels.Autotuning
         /// </summary>
         protected abstract IObjectsTest GetTest(INode node);
 
-        /// <summary>
-        /// Highest bandwidth the loop's frequency allows, the maximum of the bandwidth input.
-        /// </summary>
-        public abstract double BandwidthHighBoundary { get; }
-
         public double DesiredBandwidth
         {
             get { return _desiredBandwidth; }
