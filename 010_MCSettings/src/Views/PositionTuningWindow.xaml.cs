@@ -62,7 +62,7 @@ namespace MCSettings.Views
         }
         /// <summary>
         /// The view model's close handler runs before the base class, on every close path: title
-        /// image, wizard completion and the torque button.
+        /// image, wizard completion and the velocity button.
         /// </summary>
         protected override void OnPreviewClosed(WindowPreviewClosedEventArgs args)
         {
