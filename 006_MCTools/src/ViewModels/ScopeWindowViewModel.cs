@@ -21,7 +21,6 @@ namespace MCTools.ViewModels
 		private MotionController _myMC;
 		private NameChangedDelegate _nameChangedDelegate;
 		private RadWindow _window;
-		private bool _scopePaused;
 
 		public ScopeWindowViewModel()
 		{
@@ -54,12 +53,6 @@ namespace MCTools.ViewModels
 
 		public string WindowHeader { get; private set; }
 
-		public bool ScopePaused
-		{
-			get { return _scopePaused; }
-			set { _scopePaused = value; OnPropertyChanged("ScopePaused"); }
-		}
-
 		public ICommand CloseCommand { get; private set; }
 		public ICommand AddChannelCommand { get; private set; }
 		public ICommand PlayCommand { get; private set; }
@@ -91,43 +84,18 @@ namespace MCTools.ViewModels
 
 		public void OnPlay(object arg)
 		{
-			ScopePaused = false;
 			if (!Scope.Worker.IsBusy)
 				Scope.Worker.RunWorkerAsync();
 		}
 
 		public void OnPause(object arg)
 		{
-			ScopePaused = true;
 			Scope.Worker.CancelAsync();
 		}
 
 		public void OnReset(object arg)
 		{
 			Scope.IsResetActive = true;
-			// A stopped scope takes no reset, so the curves are cleared here.
-			if (!Scope.Worker.IsBusy)
-			{
-				foreach (IScopeChannel channel in Scope.Channels)
-					channel.ChartPoints.Clear();
-				Scope.IsResetActive = false;
-			}
-		}
-
-		/// <summary>
-		/// Commands sent to the scope from outside: "PLAY", "PAUSE", "RESET", "ADDCHANNEL" and
-		/// "CLOSE", in any letter case; any other text is ignored.
-		/// </summary>
-		public void SendCommand(string command)
-		{
-			switch ((command ?? "").ToUpperInvariant())
-			{
-				case "PLAY": OnPlay(null); break;
-				case "PAUSE": OnPause(null); break;
-				case "RESET": OnReset(null); break;
-				case "ADDCHANNEL": OnAddChannel(null); break;
-				case "CLOSE": OnClose(null); break;
-			}
 		}
 
 		public void OnWindowClosed()

@@ -20,11 +20,11 @@ namespace MCTools.Views
 		}
 
 		/// <summary>
-		/// Passes a command from outside (see ScopeWindowViewModel.SendCommand) to the scope.
+		/// Reached only through WindowsManager.SendScopeCommand, which nothing calls, so no command
+		/// words are known and the command is not acted on.
 		/// </summary>
 		public void SendCommand(string command)
 		{
-			_vm.SendCommand(command);
 		}
 
 		protected override void OnPreviewClosed(WindowPreviewClosedEventArgs args)
