@@ -31,12 +31,14 @@ namespace MCTools.ViewModels
             // HERCULES @MGZ-313: Initial state
             _mcManager = MCManagerClass.Instance;
             _myMC = _mcManager.getOnlineMCByName(_mcManager.CurrentDriveInfo.Name);
+            // Set before the lookup below is repeated; if getOnlineMCByName returns null, this
+            // line already throws, so the null check further down never gets to guard it.
+            _myMC.SensorlessWindowOpen = true; //@MGDEV-2141
             string drive_name = MCManagerClass.Instance.CurrentDriveInfo.Name;
             _myMC = MCManagerClass.Instance.getOnlineMCByName(drive_name);
             // Falls back to the raw drive name when no online controller matches; the current name
             // argument is not used.
             onDriveNameChanged("", _myMC!=null?_myMC.DisplayName:drive_name); //@MGZ-621 #168818170
-            _myMC.SensorlessWindowOpen = true; //@MGDEV-2141
             // Read before any other window is closed or any setting is changed here, so the
             // restore on close returns to the state the user had.
             _initCommandSources = _myMC.ConfigHelper.SourcesSettings.CommandSource;
