@@ -94,8 +94,8 @@ namespace GuidedTuning.ViewModels.Position
             _bWorkerProfilePosition.WorkerSupportsCancellation = true;
             _bWorkerProfilePosition.RunWorkerCompleted += new RunWorkerCompletedEventHandler(WorkerProfilePositionWorkCompleted);
 
-            TuningMonitoringModel = new TuningMonitoringModel(_motionController, "0x6064", "0x6062", "", RegisterType.Regular);
-            _tuningScopeModel = new TuningScopeModel(_motionController, "0x6064", "0x6062", RegisterType.Regular);
+            TuningMonitoringModel = new TuningMonitoringModel(_motionController, "0x6064", "0x6062", "", RegisterType.Position);
+            _tuningScopeModel = new TuningScopeModel(_motionController, "0x6064", "0x6062", RegisterType.Position);
 
             _chartTypes = new ObservableCollection<string> { "Monitoring", "Scope" };
             _chartType = "Scope";
