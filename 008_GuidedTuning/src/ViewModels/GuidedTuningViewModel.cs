@@ -99,7 +99,7 @@ namespace GuidedTuning.ViewModels
 
                 CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
 
-                // Same pattern for the General category: assign all three motion fields, then
+                // Same pattern for the Motion category: assign all three motion fields, then
                 // write the category once.
                 _motionController.ConfigHelper.MotionSettings.OperationMode = _bOperationMode;
                 _motionController.ConfigHelper.MotionSettings.InterpolationPeriod = _bInterpolationPeriod;

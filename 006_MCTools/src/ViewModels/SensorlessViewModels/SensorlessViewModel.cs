@@ -92,7 +92,7 @@ namespace MCTools.ViewModels.SensorlessViewModels
                 _motionController.ConfigHelper.SourcesSettings.CommandSource = _bCommandSource;
                 CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
 
-                // The motion values are sent with the LOGIC_IO category, so they must be set
+                // The motion values are sent with the Motion category, so they must be set
                 // before that write.
                 _motionController.ConfigHelper.MotionSettings.OperationMode = _bOperationMode;
                 _motionController.ConfigHelper.MotionSettings.InterpolationPeriod = _bInterpolationPeriod;
