@@ -10,10 +10,12 @@ using Xunit;
 
 namespace MotionLab.Tests
 {
-    // 006 MCTools. The view models hold a MotionController, which Mono cannot initialise, so the rules
-    // are reached through reflection on objects made without their constructors. Not run here: the
-    // paths that read or write the drive (torque PI conversion, multi-point save/load) and the classes
-    // with WPF-typed fields (add-channel merge, the chart utilities' nearest-sample rule).
+    // 006 MCTools. The view models hold a MotionController, which Mono cannot initialise, so their
+    // private rules are reached through reflection on objects made without their constructors (the
+    // sensorless scope's conversion is otherwise reached only from its sampling loop, which needs the
+    // WPF dispatcher). Not run here: the paths that read or write the drive (torque PI conversion,
+    // multi-point save/load) and the classes with WPF-typed fields (add-channel merge, the chart
+    // utilities' nearest-sample rule).
     public class MCToolsTests
     {
         private static object Call(Type type, string method, object target, params object[] args) =>
@@ -25,7 +27,7 @@ namespace MotionLab.Tests
             var points = new RadObservableCollection<ScopeChartPoint>();
             decimal?[] values = { 1, 5, 5, 5, 7, 8 };
             for (int i = 0; i < values.Length; i++)
-                Call(typeof(MCTools.Models.Scope.ScopeModel), "AddPoint", null, points, new ScopeChartPoint(values[i], i), Math.Max(i - 3.0, 0));
+                MCTools.Models.Scope.ScopeModel.AddPoint(points, new ScopeChartPoint(values[i], i), Math.Max(i - 3.0, 0));
 
             // Times 0 and 1 fell out of the window 2..5; of the run 5, 5, 5 the middle one was dropped.
             Assert.Equal(new double[] { 3, 4, 5 }, points.Select(p => p.Time));
@@ -35,7 +37,7 @@ namespace MotionLab.Tests
         [Fact]
         public void RegularRegisterValueIsParsedByItsTypeAndTheBaseOfItsText()
         {
-            Type model = typeof(RegisterType).Assembly.GetType("MCTools.Models.Sensorless.SensorlessScopeModel");
+            Type model = typeof(MCTools.Models.Sensorless.SensorlessScopeModel);
             object scope = FormatterServices.GetUninitializedObject(model);
             Func<DataTypeValue, string, object> convert = (type, text) =>
                 Call(model, "ConvertValueToDecimal", scope, new MCObject { DataType = type, Value = text, SyncValue = text }, RegisterType.Regular);
