@@ -3,6 +3,7 @@ using MCManager.Models;
 using MCManager.Models.Enums;
 using MCLIB_NET;
 using MCTools.Models;
+using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using System;
 using System.Collections.ObjectModel;
