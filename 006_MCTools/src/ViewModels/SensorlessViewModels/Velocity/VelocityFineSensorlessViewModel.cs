@@ -1091,7 +1091,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
                 // Failures to switch on are swallowed; the loop below then decides when to leave.
                 try
                 {
-                    _motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchedOn, false);
+                    _motionController.setStateMachine(EStateMachineStatusManaged.ValueEnabled, false);
                 }
                 catch (Exception ex) { }
 
@@ -1227,7 +1227,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
                 // Drive information polling is paused while the state machine is switched on, and
                 // resumed below before the move.
                 MCManager.Models.Statusbar.Instance.CanPoolDriveInformation = false;
-                _motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchedOn, false);
+                _motionController.setStateMachine(EStateMachineStatusManaged.ValueEnabled, false);
 
 
                 if (IsScopeSelected == false)
