@@ -1,5 +1,6 @@
 using MCLocalization;
 using MCManager.Models;
+using Microsoft.Practices.Prism.UnityExtensions;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

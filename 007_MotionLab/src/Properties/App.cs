@@ -1,6 +1,7 @@
 using System.Configuration;
 using System.Windows;
 using System.Reflection;
+using Microsoft.Practices.Prism.UnityExtensions;
 
 namespace MotionLab.Properties {
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

@@ -3,8 +3,7 @@ using Telerik.Windows.Controls;
 namespace MotionLab.Views
 {
     /// <summary>
-    /// The main window: hidden until the start view shows it, it hosts the docking with the
-    /// toolbar, tree, status bar and main regions.
+    /// The main window: it hosts the docking with the toolbar, tree, status bar and main regions.
     /// </summary>
     public partial class Shell : RadWindow
     {
