@@ -62,7 +62,7 @@ namespace MCComposer.Models
 
     /// <summary>
     /// Parameter 0x2C00:62 of the BIOS motion functions: 0 waits until the target is reached, 1
-    /// goes on at once. Force, Position and Velocity blocks use it.
+    /// goes on at once. The Force block uses it.
     /// </summary>
     public enum EForceFunctionWaitMode { TargetReached, NoWait }
 

@@ -6,8 +6,7 @@ using MCManager.Models;
 namespace MCComposer.Models
 {
     /// <summary>
-    /// Block that sets the target position and runs the BIOS position function, waiting for the
-    /// target or not.
+    /// Block that moves to a target position in profile position mode.
     /// </summary>
     public class PositionFunction : ComposerFunction, IComposerFunction
     {
@@ -18,7 +17,6 @@ namespace MCComposer.Models
         private UInt16 _u16Instruction;
         private string _sLabel;
         private string _sTargetPosition;
-        private EForceFunctionWaitMode _waitMode;
 
         private MotionController _myMC;
 
@@ -39,7 +37,6 @@ namespace MCComposer.Models
             Active = true;
             Label = "";
             TargetPosition = "0";
-            WaitMode = EForceFunctionWaitMode.TargetReached;
             // Called for its side effect: it sets Size.
             getMacroCode();
         }
@@ -60,7 +57,6 @@ namespace MCComposer.Models
                 Comment = origin.Comment;
                 Label = origin.Label;
                 TargetPosition = origin.TargetPosition;
-                WaitMode = origin.WaitMode;
             }
             catch (Exception)
             {
@@ -81,7 +77,7 @@ namespace MCComposer.Models
         public string Name { get { return "Position Function"; } }
 
         [Display(AutoGenerateField = false)]
-        public string Description { get { return "Target Position: " + TargetPosition + "; " + WaitMode.ToString(); } }
+        public string Description { get { return "Target Position: " + TargetPosition; } }
 
         [Display(AutoGenerateField = false)]
         public EFunctionType Type { get { return EFunctionType.Position; } }
@@ -120,33 +116,21 @@ namespace MCComposer.Models
             }
         }
 
-        [Display(Name = "Wait Mode", Order = 2)]
-        public EForceFunctionWaitMode WaitMode
-        {
-            get { return _waitMode; }
-            set
-            {
-                _waitMode = value;
-                OnPropertyChanged("WaitMode");
-                OnPropertyChanged("Description");
-            }
-        }
-
         /// <summary>
-        /// Built as Force's constant mode: the target (0x607A, 32-bit write), the function selector
-        /// 0x2C00:60, its wait parameter 0x2C00:62 and the BIOS call, so Size is 4. The selector 3
-        /// is inferred from the known ones (1 axis, 2 torque, 5 homing); no file of the project
-        /// defines it.
+        /// CiA 402 objects only (no BIOS function is known for a position move): the mode of
+        /// operation 0x6060 = 1, profile position (an 8-bit write, as Oscillation sets its mode),
+        /// the target 0x607A, then the controlword 0x6040 = 0x0F and 0x1F, whose rising new
+        /// set-point bit starts the move with the profile of 0x6081/83/84. Size is 4.
         /// </summary>
         public EmclMacro getMacroCode()
         {
             EmclMacro auxMacro = new EmclMacro();
             // The first entry has empty address fields and only carries the block's comment text.
             auxMacro.Instructions.Add(new MacroInstruction("", "", "", Comment));
+            auxMacro.Instructions.Add(new MacroInstruction("0x2c05", "0x03", "0x60601000000001", "Set mode of operation to profile position"));
             auxMacro.Instructions.Add(new MacroInstruction("0x2c05", "0x03", (0x00607A4000000000UL | (UInt32)DataConverter.getNumericValue32(_sTargetPosition)).ToString(), "Set Target Position"));
-            auxMacro.Instructions.Add(new MacroInstruction("0x2c05", "0x03", "0x602C004000000003", "Call to Position Function"));
-            auxMacro.Instructions.Add(new MacroInstruction("0x2c05", "0x03", "0x622C00400000000" + (_waitMode == EForceFunctionWaitMode.TargetReached ? "0" : "1"), _waitMode == EForceFunctionWaitMode.TargetReached ? "Parameter = Mode Wait Reached" : "Parameter = Mode None Wait"));
-            auxMacro.Instructions.Add(new MacroInstruction("0x2c05", "0x03", "0x12C04400000003D", "Call to BIOS"));
+            auxMacro.Instructions.Add(new MacroInstruction("0x2c05", "0x03", "0x6040200000000F", "Enable Operation"));
+            auxMacro.Instructions.Add(new MacroInstruction("0x2c05", "0x03", "0x6040200000001F", "New Set-Point"));
             Size = 4;
             return auxMacro;
         }

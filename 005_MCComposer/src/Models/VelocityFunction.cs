@@ -6,8 +6,7 @@ using MCManager.Models;
 namespace MCComposer.Models
 {
     /// <summary>
-    /// Block that sets the target velocity and runs the BIOS velocity function, waiting for the
-    /// target or not.
+    /// Block that runs at a target velocity in profile velocity mode.
     /// </summary>
     public class VelocityFunction : ComposerFunction, IComposerFunction
     {
@@ -18,7 +17,6 @@ namespace MCComposer.Models
         private UInt16 _u16Instruction;
         private string _sLabel;
         private string _sTargetVelocity;
-        private EForceFunctionWaitMode _waitMode;
 
         private MotionController _myMC;
 
@@ -39,7 +37,6 @@ namespace MCComposer.Models
             Active = true;
             Label = "";
             TargetVelocity = "0";
-            WaitMode = EForceFunctionWaitMode.TargetReached;
             // Called for its side effect: it sets Size.
             getMacroCode();
         }
@@ -60,7 +57,6 @@ namespace MCComposer.Models
                 Comment = origin.Comment;
                 Label = origin.Label;
                 TargetVelocity = origin.TargetVelocity;
-                WaitMode = origin.WaitMode;
             }
             catch (Exception)
             {
@@ -81,7 +77,7 @@ namespace MCComposer.Models
         public string Name { get { return "Velocity Function"; } }
 
         [Display(AutoGenerateField = false)]
-        public string Description { get { return "Target Velocity: " + TargetVelocity + "; " + WaitMode.ToString(); } }
+        public string Description { get { return "Target Velocity: " + TargetVelocity; } }
 
         [Display(AutoGenerateField = false)]
         public EFunctionType Type { get { return EFunctionType.Velocity; } }
@@ -120,34 +116,21 @@ namespace MCComposer.Models
             }
         }
 
-        [Display(Name = "Wait Mode", Order = 2)]
-        public EForceFunctionWaitMode WaitMode
-        {
-            get { return _waitMode; }
-            set
-            {
-                _waitMode = value;
-                OnPropertyChanged("WaitMode");
-                OnPropertyChanged("Description");
-            }
-        }
-
         /// <summary>
-        /// Built as Force's constant mode: the target (0x60FF, 32-bit write), the function selector
-        /// 0x2C00:60, its wait parameter 0x2C00:62 and the BIOS call, so Size is 4. The selector 4
-        /// is inferred from the known ones (1 axis, 2 torque, 5 homing); no file of the project
-        /// defines it.
+        /// CiA 402 objects only (no BIOS function is known for a velocity move): the mode of
+        /// operation 0x6060 = 3, profile velocity (an 8-bit write, as Oscillation sets its mode),
+        /// the target 0x60FF, then the controlword 0x6040 = 0x0F (operation enabled, the halt bit
+        /// of a Stop cleared), so the motor runs up with the profile of 0x6083/84. Size is 3.
         /// </summary>
         public EmclMacro getMacroCode()
         {
             EmclMacro auxMacro = new EmclMacro();
             // The first entry has empty address fields and only carries the block's comment text.
             auxMacro.Instructions.Add(new MacroInstruction("", "", "", Comment));
+            auxMacro.Instructions.Add(new MacroInstruction("0x2c05", "0x03", "0x60601000000003", "Set mode of operation to profile velocity"));
             auxMacro.Instructions.Add(new MacroInstruction("0x2c05", "0x03", (0x0060FF4000000000UL | (UInt32)DataConverter.getNumericValue32(_sTargetVelocity)).ToString(), "Set Target Velocity"));
-            auxMacro.Instructions.Add(new MacroInstruction("0x2c05", "0x03", "0x602C004000000004", "Call to Velocity Function"));
-            auxMacro.Instructions.Add(new MacroInstruction("0x2c05", "0x03", "0x622C00400000000" + (_waitMode == EForceFunctionWaitMode.TargetReached ? "0" : "1"), _waitMode == EForceFunctionWaitMode.TargetReached ? "Parameter = Mode Wait Reached" : "Parameter = Mode None Wait"));
-            auxMacro.Instructions.Add(new MacroInstruction("0x2c05", "0x03", "0x12C04400000003D", "Call to BIOS"));
-            Size = 4;
+            auxMacro.Instructions.Add(new MacroInstruction("0x2c05", "0x03", "0x6040200000000F", "Enable Operation"));
+            Size = 3;
             return auxMacro;
         }
 
