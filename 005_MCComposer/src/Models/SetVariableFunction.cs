@@ -147,8 +147,9 @@ namespace MCComposer.Models
         }
 
         /// <summary>
-        /// One 32-bit object write (op 0x40) laid out as Get Variable's read: subindex in the top
-        /// byte, index in the 16 bits below it, the value in the low 32 bits. Size is 1.
+        /// One object write laid out as Get Variable's read: subindex in the top byte, index in the
+        /// 16 bits below it, the value in the low 32 bits. The op is the object's size, as in the
+        /// other blocks: 0x10, 0x20 or 0x40 for an 8-, 16- or 32-bit object. Size is 1.
         /// </summary>
         public EmclMacro getMacroCode()
         {
@@ -156,9 +157,11 @@ namespace MCComposer.Models
             // The first entry has empty address fields and only carries the block's comment text.
             auxMacro.Instructions.Add(new MacroInstruction("", "", "", Comment));
             // Generation throws if the controller has no object at this index and subindex.
-            if (_myMC.getObjectByIndex(_sIndex, _sSubIndex) == null) throw new Exception();
+            MCObject mcObject = _myMC.getObjectByIndex(_sIndex, _sSubIndex);
+            if (mcObject == null) throw new Exception();
+            UInt64 u64Op = mcObject.DataByteSize == "1" ? 0x10UL : mcObject.DataByteSize == "2" ? 0x20UL : 0x40UL;
 
-            UInt64 u64Aux = (DataConverter.getNumericValueU64(_sSubIndex) << 56) | (DataConverter.getNumericValueU64(_sIndex) << 40) | 0x0000004000000000UL | (UInt32)DataConverter.getNumericValue32(_sValue);
+            UInt64 u64Aux = (DataConverter.getNumericValueU64(_sSubIndex) << 56) | (DataConverter.getNumericValueU64(_sIndex) << 40) | (u64Op << 32) | (UInt32)DataConverter.getNumericValue32(_sValue);
             auxMacro.Instructions.Add(new MacroInstruction("0x2c05", "0x03", u64Aux.ToString(), "Set Value"));
             Size = 1;
             return auxMacro;
