@@ -90,11 +90,26 @@ namespace MCComposer.Models
         public void ReDo()
         {
             Functions = _caretaker.GetRedoMemento().Functions;
+            SubscribeFunctions();
         }
 
         public void UnDo()
         {
             Functions = _caretaker.GetUndoMemento().Functions;
+            SubscribeFunctions();
+        }
+
+        /// <summary>
+        /// The restored blocks are new copies: the jump, macro and if blocks among them forward
+        /// their field changes again, as addFunction subscribes them.
+        /// </summary>
+        private void SubscribeFunctions()
+        {
+            foreach (IComposerFunction function in _functions)
+            {
+                if (function.Type == EFunctionType.Jump || function.Type == EFunctionType.Macro || function.Type == EFunctionType.If)
+                    function.FunctionFieldsChanged += FunctionFieldsChanged;
+            }
         }
 
         internal void addFunction(IComposerFunction newFunction, IComposerFunction currentFunction)

@@ -924,6 +924,7 @@ namespace MCComposer.ViewModels
                 _macro = aComposerFile.GetMacro(_macro.Number);
                 if (_macro != null)
                 {
+                    _macro.MacroFunctionsChanged += OnMacroFunctionsChanged;
                     // update macro grid
                     OnPropertyChanged("Functions");
 
