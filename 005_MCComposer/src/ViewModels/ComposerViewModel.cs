@@ -66,8 +66,6 @@ namespace MCComposer.ViewModels
             }
         }
 
-        public IComposerFunction SelectedFunction { get { return _selectedFunction; } }
-
         /// <summary>
         /// The selected block alone, as rows for the field editor; a new array each time, so the
         /// editor builds its fields again.
@@ -127,6 +125,8 @@ namespace MCComposer.ViewModels
             if (_macroViewModels.TryGetValue(_u16SelectedMacro, out macroViewModel))
             {
                 CurrentMacro = macroViewModel;
+                // Its macro may have been filled or emptied by a copy/move since it was shown.
+                macroViewModel.UpdateMemoryCharts();
                 macroViewModel.SelectMacro();
             }
             else
@@ -153,7 +153,6 @@ namespace MCComposer.ViewModels
             _selectedFunction = (IComposerFunction)((List<object>)arg)[1];
             if (_selectedFunction != null)
                 _selectedFunction.RefreshFieldsVisibility();
-            OnPropertyChanged("SelectedFunction");
             OnPropertyChanged("FunctionFields");
         }
 
