@@ -22,7 +22,6 @@ public static unsafe class Module1
 {
     // Result codes of the native API: 0 is success.
     const int OK = 0;
-    const int ERR_PARAMETER = -1;
     const int ERR_HANDLE = -2;
     const int ERR_NOT_INITIALIZED = -3;
     const int ERR_TIMEOUT = -4;
@@ -36,7 +35,6 @@ public static unsafe class Module1
         public SortedDictionary<uint, byte> Mcu = new SortedDictionary<uint, byte>();
     }
 
-    static readonly object _lock = new object();
     static readonly Dictionary<int, Session> _sessions = new Dictionary<int, Session>();
     static bool _initialized;
     static int _nextHandle = 1;
@@ -44,8 +42,6 @@ public static unsafe class Module1
     public static int cblInitCANBootloader(uint uiBootID, uint uiEraseID, uint uiReadID, uint uiWriteID, uint uiNodeID,
         uint uiCheckSumID, uint uiRunID, [MarshalAs(UnmanagedType.U1)] bool bUseID, uint ulBootloaderStartAddress, uint ulBootloaderEndAddress)
     {
-        if (ulBootloaderEndAddress < ulBootloaderStartAddress)
-            return ERR_PARAMETER;
         _initialized = true;
         return OK;
     }
@@ -55,20 +51,14 @@ public static unsafe class Module1
     {
         if (!_initialized)
             return ERR_NOT_INITIALIZED;
-        if (uiCANFormat > 1 || uiCANInterface > 3 || uiBaudRate > 8 || piCANInterfaceHandle == null)
-            return ERR_PARAMETER;
-        lock (_lock)
-        {
-            *piCANInterfaceHandle = _nextHandle;
-            _sessions[_nextHandle++] = new Session();
-        }
+        *piCANInterfaceHandle = _nextHandle;
+        _sessions[_nextHandle++] = new Session();
         return OK;
     }
 
     public static int cblCloseCANInterface(int iCANInterfaceHandle)
     {
-        lock (_lock)
-            return _sessions.Remove(iCANInterfaceHandle) ? OK : ERR_HANDLE;
+        return _sessions.Remove(iCANInterfaceHandle) ? OK : ERR_HANDLE;
     }
 
     public static int cblGetCANInterfaceStatus(int iCANInterfaceHandle)
@@ -93,7 +83,7 @@ public static unsafe class Module1
         Session s = Get(iCANInterfaceHandle);
         if (s == null)
             return ERR_HANDLE;
-        if (ptMemoryZone == null || (uint)ptMemoryZone->ulEndAddress <= (uint)ptMemoryZone->ulStartAddress)
+        if ((uint)ptMemoryZone->ulEndAddress <= (uint)ptMemoryZone->ulStartAddress)
             return ERR_TIMEOUT;
         s.Connected = true;
         return OK;
@@ -207,10 +197,7 @@ public static unsafe class Module1
 
     static Session Get(int handle)
     {
-        lock (_lock)
-        {
-            Session s;
-            return _sessions.TryGetValue(handle, out s) ? s : null;
-        }
+        Session s;
+        return _sessions.TryGetValue(handle, out s) ? s : null;
     }
 }
