@@ -2,6 +2,7 @@ using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Regions;
 using Unity;
 using System;
+using MCComposer.Views;
 
 namespace MCComposer
 {
@@ -28,8 +29,9 @@ namespace MCComposer
 
         public void Initialize()
         {
-            // Nothing to register: the composer window is opened by WindowsManager
-            // (new ComposerView(drive, owner)), not resolved through a region or by name.
+            // The drive's "Program Memory" tree node navigates MainRegion to this name. The composer
+            // window is opened by WindowsManager (new ComposerView(drive, owner)), not by name.
+            _container.RegisterType<Object, DriveMacrosView>("DriveMacrosView");
         }
     }
 }
