@@ -87,8 +87,15 @@ namespace MCComposer.ViewModels
         /// </summary>
         public void FunctionFieldEdited()
         {
-            if (_currentMacro != null)
-                _currentMacro.CreateUndo();
+            try
+            {
+                if (_currentMacro != null)
+                    _currentMacro.CreateUndo();
+            }
+            catch (Exception ex)
+            {
+                MCManagerClass.ShowError(ex.Message, _window);
+            }
         }
 
         public void ActivateFunction(IComposerFunction function)
@@ -140,9 +147,20 @@ namespace MCComposer.ViewModels
             OnPropertyChanged("SelectedMacro");
         }
 
+        /// <summary>
+        /// Compiles every macro, so a block field that does not compile (empty, not a number) is
+        /// shown as an error here.
+        /// </summary>
         private void OnSizeRecalc(object arg)
         {
-            _file.RecalcMemoryUsage();
+            try
+            {
+                _file.RecalcMemoryUsage();
+            }
+            catch (Exception ex)
+            {
+                MCManagerClass.ShowError(ex.Message, _window);
+            }
         }
 
         /// <summary>
