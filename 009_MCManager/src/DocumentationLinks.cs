@@ -27,7 +27,6 @@ namespace MCManager
         public static string sCSystemProtections = "http://doc.drivemanuals.example/display/i02201/System+Protections";
         public static string sCMotor = "http://doc.drivemanuals.example/display/i02201/Motor";
         public static string sCBrake = "http://doc.drivemanuals.example/display/i02201/Brake";
-        public static string sCShunt = "http://doc.drivemanuals.example/display/i02201/Shunt";
         public static string sCCommutation = "http://doc.drivemanuals.example/display/i02201/Commutation";
         public static string sCDigEncoder = "http://doc.drivemanuals.example/display/i02201/Digital+Encoder";
         public static string sCAbsEncoder = "http://doc.drivemanuals.example/display/i02201/Absolute+Encoder";

@@ -42,7 +42,6 @@ namespace MCManager.Views
 
         private void radListBox_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            _vm.CreateMCFromXDDCommand.Execute(radListBox.SelectedItems);
         }
 
         /// <summary>

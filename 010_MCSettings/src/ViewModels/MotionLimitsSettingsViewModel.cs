@@ -1463,6 +1463,9 @@ namespace MCSettings.ViewModels
             OnPropertyChanged("TorqueUnits");
             OnPropertyChanged("IsIntegerTorque");
             OnPropertyChanged("MaxTorqueCtSpeed");
+            // Raised for any binding that names it. This class defines no such property, so the
+            // notification has no effect here.
+            OnPropertyChanged("TorqueTickFrecuency");
             OnPropertyChanged("MaximumMotorTorque");
             OnPropertyChanged("NegativeMaximumMotorTorque");
             OnPropertyChanged("MaximumMaxTorqueCtSpeedValue");
@@ -1477,6 +1480,8 @@ namespace MCSettings.ViewModels
         {
             OnPropertyChanged("MaxProfVelocityWarningVisible");
             OnPropertyChanged("MaxVelocityWarningVisibility");
+            // Raised for any binding that names it. This class defines no such property.
+            OnPropertyChanged("MaxTorqueWarningVisible");
 
             OnPropertyChanged("PositionUnitsWarningVisibility");
             OnPropertyChanged("VelocityUnitsWarningVisibility");

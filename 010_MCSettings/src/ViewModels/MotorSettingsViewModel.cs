@@ -813,7 +813,7 @@ namespace MCSettings.ViewModels
         public System.Windows.Input.ICommand CheckMotorCommand { get; private set; }
         public void OnCheckMotor(object arg)
         {
-            CheckMotorPhasesWindow motorPhasesWindow = new CheckMotorPhasesWindow();
+            MotorPhasesWindow motorPhasesWindow = new MotorPhasesWindow();
             motorPhasesWindow.Header = "Verify motor phases connection";
             motorPhasesWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             motorPhasesWindow.Owner = Application.Current.MainWindow;
@@ -1039,6 +1039,7 @@ namespace MCSettings.ViewModels
             OnPropertyChanged("IsUseEnhancedCurrentModeVisible");
             OnPropertyChanged("ConfigureCommutationVisibility");
             OnPropertyChanged("AlertMessageVisibility");
+            OnPropertyChanged("VelocityUnitsWarningVisibility");
             OnPropertyChanged("PeakCurrentWarningVisibility");
             OnPropertyChanged("IsLinear");
             OnPropertyChanged("IsNotLinear");

@@ -11,19 +11,19 @@ using Telerik.Windows.Controls;
 
 namespace MCSettings.Views
 {
-    #region CheckMotorPhasesWindow
+    #region MotorPhasesWindow
 
     /// <summary>
-    /// Interaction logic for CheckMotorPhasesWindow.xaml
+    /// Interaction logic for MotorPhasesWindow.xaml
     /// </summary>
-    public partial class CheckMotorPhasesWindow : RadWindow
+    public partial class MotorPhasesWindow : RadWindow
     {
         /// <summary>
         /// The view model receives a reference to this window so it can act on the window itself.
         /// </summary>
         private CheckMotorPhasesWindowViewModel _vm;
 
-        public CheckMotorPhasesWindow()
+        public MotorPhasesWindow()
             : base()
         {
             InitializeComponent();
@@ -36,14 +36,13 @@ namespace MCSettings.Views
         #region Events methods
 
         /// <summary>
-        /// As in the other views, only Enter commits the text and marks the key handled.
+        /// Unlike the other views, there is no Enter test here: any key that reaches this handler
+        /// commits the text and marks the key handled.
         /// </summary>
         private void Numeric_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
             try
             {
-                if (e.Key != System.Windows.Input.Key.Return)
-                    return;
                 // Empty text clears the value to null; a parse failure is ignored and the value is
                 // left as it was.
                 if (String.IsNullOrEmpty(((RadNumericUpDown)sender).ContentText))

@@ -62,7 +62,7 @@ namespace MCSettings.Views
         }
         /// <summary>
         /// The view model's close handler runs before the base class, on every close path: title
-        /// image, wizard completion and the velocity button.
+        /// image, wizard completion and the torque button.
         /// </summary>
         protected override void OnPreviewClosed(WindowPreviewClosedEventArgs args)
         {
@@ -107,7 +107,7 @@ namespace MCSettings.Views
         }
 
         /// <summary>
-        /// This window is closed first, so the velocity wizard never opens on top of it, even when
+        /// This window is closed first, so the torque wizard never opens on top of it, even when
         /// the check below fails.
         /// </summary>
         private void RadButton_Click(object sender, RoutedEventArgs e)
@@ -118,14 +118,14 @@ namespace MCSettings.Views
             {
                 // Only the first channel is queried, for the node of the current online
                 // connection. A missing node or device throws and ends up in the catch below.
-                var velocityTuningTest = this.motionController.OnlineInfo.Device.Instance.ChannelsGet()[0].GetNodeByID(this.motionController.OnlineInfo.NodeID).VelocityTuningTest;
+                var onlineIdentificationTest = this.motionController.OnlineInfo.Device.Instance.ChannelsGet()[0].GetNodeByID(this.motionController.OnlineInfo.NodeID).OnlineIdentificationMultisinusTest;
                 // A null test object or one that cannot run means the drive firmware lacks the
                 // feature, which is reported as an error.
-                if (velocityTuningTest != null && velocityTuningTest.CanTestRun())
+                if (onlineIdentificationTest != null && onlineIdentificationTest.CanTestRun())
                 {
-                    // ShowDialog blocks until the velocity wizard closes, so BringToFront runs only
+                    // ShowDialog blocks until the torque wizard closes, so BringToFront runs only
                     // afterwards.
-                    var TT = new VelocityTuningWindow(this.motionController) { Owner = Application.Current.MainWindow, WindowStartupLocation = WindowStartupLocation.CenterScreen }; RadWindowInteropHelper.SetShowInTaskbar(TT, true); TT.ShowDialog();
+                    var TT = new TorqueTuningWindow(this.motionController) { Owner = Application.Current.MainWindow, WindowStartupLocation = WindowStartupLocation.CenterScreen }; RadWindowInteropHelper.SetShowInTaskbar(TT, true); TT.ShowDialog();
                     TT.BringToFront();
                 }
                 else
@@ -134,7 +134,7 @@ namespace MCSettings.Views
             }
             catch (Exception error)
             {
-                MCManagerClass.ShowError("Unable to open Velocity Loop Tuning window: " + error.Message);
+                MCManagerClass.ShowError("Unable to open Torque Loop Tuning window: " + error.Message);
             }
         }
     }

@@ -64,8 +64,8 @@ namespace MCSettings.Views
 
         private void HelpTextBlock_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            // Opens the shunt help link.
-            Process.Start(DocumentationLinks.sCShunt);
+            // Opens the brake help link.
+            Process.Start(DocumentationLinks.sCBrake);
         }
 
         private void Configure_MouseUp(object sender, MouseButtonEventArgs e)
