@@ -13,7 +13,7 @@ namespace MCManager.Models
         private bool                _errorFound;
 
         /// <summary>
-        /// Neither constructor creates this, so SubObjects is null until assigned.
+        /// No constructor creates this, so SubObjects is null until assigned.
         /// </summary>
         private ObservableCollection<MCObjectIOResult> _subObjects;
 

@@ -1176,7 +1176,7 @@ namespace GuidedTuning.ViewModels.Position
         }
         /// <summary>
         /// Runs through Dispatcher.Invoke because the flags and models touched here are bound to
-        /// the view. If monitoring has not reached COMPLETED, it stops the monitoring worker and
+        /// the view. If monitoring is not Idle, it stops the monitoring worker and
         /// timer and makes the same 0x2C55 sub 0x01 write that monitoring_StopMonitoring makes, so
         /// both stop paths leave the drive alike.
         /// </summary>

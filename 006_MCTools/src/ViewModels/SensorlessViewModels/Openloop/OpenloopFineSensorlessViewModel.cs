@@ -388,7 +388,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Openloop
                 catch (System.Exception) { }
                 double firtcount = 0;
                 double timeExtended = 100;
-                // Each pass is one start and stop cycle: fault reset, set the target velocity,
+                // Each pass is one start and stop cycle: enable, set the target velocity,
                 // wait for lock plus open-loop time, then drop back to switch-on. The loop ends
                 // only on cancellation.
                 while (!worker.CancellationPending)

@@ -1165,7 +1165,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
 
                     if(IsScopeSelected == false)
                     {
-                        // Monitoring is only cancelled if its state is not already STOPPED;
+                        // Monitoring is only cancelled if its state is not already Idle;
                         // MotorDisabled is set in either case.
                         if (!_sensorlessMonitoringModel._monitoring.State.Equals(MCLIB_NET.EMonitoringStateManaged.Idle))
                         {
