@@ -1252,6 +1252,11 @@ namespace MCManager.ViewModels
 
                 this._cVM.LoadDBMotors();
                 this._cVM.Manufacturer = "Generic";
+                // A motor picked in the motor source step is handed to the motor step by its part
+                // number, after the reset above.
+                var motorSource = this._stepsList.OfType<ConfigurationWizardMotorSourceView>().FirstOrDefault()?.DataContext as ConfigurationWizard.ConfigurationWizardMotorSourceViewModel;
+                if (motorSource != null && motorSource.IsMotorDatabaseChecked && motorSource.MotorSelected != null)
+                    this._cVM.PartNumber = motorSource.MotorSelected.reference;
                 this._cVSE.InitializeSinCos(isRotary);
                 this._cVDE.IsRotary = isRotary;
 
