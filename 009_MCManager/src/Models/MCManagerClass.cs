@@ -1051,14 +1051,19 @@ namespace MCManager.Models
         }
 
         /// <summary>
-        /// A drive found by the scan, with its dictionary from the xdd, connected; null when the
-        /// connection cannot be opened.
+        /// A drive found by the scan, with its dictionary from the xdd, connected and its tree
+        /// built; null when the connection cannot be opened.
         /// </summary>
         public MotionController createOnlineMC(String name, MCOnlineInfo info, String xdd_filename)
         {
             MotionController mc = new MotionController(name, MotionControllerType.Online, info);
             mc.loadValuesFromXDD(xdd_filename);
-            return mc.connect() ? mc : null;
+            if (!mc.connect())
+            {
+                return null;
+            }
+            mc.createModuleList();
+            return mc;
         }
 
         public MotionController createOfflineMCFromXDD(String name, String xdd_filename)
