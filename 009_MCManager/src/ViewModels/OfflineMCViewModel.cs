@@ -140,6 +140,8 @@ namespace MCManager.ViewModels
 
                     _mcManager.CurrentDriveInfo.Name = id_name;
       
+                    // The name box was bound before the drive was loaded.
+                    OnPropertyChanged("Name");
             }            
         }
 

@@ -181,7 +181,7 @@ namespace MCManager.ViewModels
             string name = "Offline Drive" + _mcManager.OfflineMControllers.Count.ToString();
             MotionController mc = _mcManager.createOfflineMCFromXDD(name, xdd_filename);
             _mcManager.addOfflineMC(mc);
-            return name;
+            return mc.Name;
         }
 
         private string addOfflineMCFromXDC(string xdc_path, string xdc_filename)
@@ -193,7 +193,7 @@ namespace MCManager.ViewModels
             MotionController mc = _mcManager.createOfflineMCFromXDC(name, xdc_path, xdc_filename);
             _mcManager.addOfflineMC(mc);
 
-            return name;
+            return mc.Name;
         }
 
         #endregion
