@@ -1,6 +1,4 @@
-// Stand-in for the enums of MCLIB_NET, the drive vendor's communication library. One spelling per
-// enum, the one MotionController.cs / MotionControllerNetCommunicator.cs use, else the most used;
-// /work/notes/mclib-spellings.md maps every other spelling in the code to these members.
+// Stand-in for the enums of MCLIB_NET, the drive vendor's communication library.
 namespace MCLIB_NET
 {
     public enum ECommandSourcesManaged { Analog, InternalSignalGenerator, PWM, Serial, SPI, Input_Encoder }
@@ -11,8 +9,8 @@ namespace MCLIB_NET
 
     public enum EDataTypeManaged { UINT8, UINT16, UINT64, INT8, INT16, INT32, INT64, STRING }
 
-    /// <summary>VIRTUAL is the type of the stand-in's own virtual device.</summary>
-    public enum EDeviceTypeManaged { SERIAL_PORT, VIRTUAL }
+    /// <summary>VIRTUAL and CAN are the types of the stand-in's own virtual device and CAN adapters.</summary>
+    public enum EDeviceTypeManaged { SERIAL_PORT, VIRTUAL, CAN }
 
     public enum EDriveModesManaged
     {

@@ -1,8 +1,8 @@
 // Stand-in for MCLIB_NET, the drive vendor's communication library: the library object, its
 // devices (bus adapters and serial ports) and their channels. It drives no hardware: ScanDevices
-// reports the virtual device (after SetVirtualNodeEnable(true)) and whatever devices were put in
-// OfferedDevices. Errors are thrown as exceptions whose message is the library's error code in
-// decimal, the form the program's ErrorManager parses.
+// reports a CAN adapter with an empty channel for each CAN driver loaded and the virtual device
+// (after SetVirtualNodeEnable(true)). Errors are thrown as exceptions whose message is the library's
+// error code in decimal, the form the program's ErrorManager parses.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,8 +24,13 @@ namespace MCLIB_NET
 
         public static MCLIB_NET Instance { get; } = new MCLIB_NET();
 
-        /// <summary>Devices the scan finds besides the virtual one (none unless a caller adds some).</summary>
-        public readonly List<Device> OfferedDevices = new List<Device>();
+        // The adapter of each CAN driver, named as the program tells the drivers apart.
+        static readonly Dictionary<EDriverTypeManaged, string> CanAdapters = new Dictionary<EDriverTypeManaged, string>
+        {
+            [EDriverTypeManaged.CAN_OPEN_KVASER] = "Kvaser CAN adapter", [EDriverTypeManaged.CAN_OPEN_PEAK] = "PCAN-USB",
+            [EDriverTypeManaged.CAN_OPEN_IXXAT] = "IXXAT USB-to-CAN", [EDriverTypeManaged.CAN_OPEN_VECTOR] = "Vector CAN adapter",
+            [EDriverTypeManaged.CAN_OPEN_LAWICEL] = "Lawicel CAN adapter"
+        };
 
         readonly HashSet<EDriverTypeManaged> _loaded = new HashSet<EDriverTypeManaged>();
         List<Device> _devices = new List<Device>();
@@ -48,7 +53,8 @@ namespace MCLIB_NET
         public void ScanDevices()
         {
             CheckInitialized();
-            _devices = OfferedDevices.ToList();
+            _devices = CanAdapters.Where(adapter => _loaded.Contains(adapter.Key)).Select(adapter => new Device(new sDeviceInfo {
+                strFriendlyName = adapter.Value, strDriverVersion = Version }, "undefined", EDeviceTypeManaged.CAN)).ToList();
             if (_virtualNodeEnabled)
                 _devices.Add(_virtualDevice = _virtualDevice ?? new Device(new sDeviceInfo { strFriendlyName = "Virtual Drive",
                     strManufacturer = "Virtual", strHardwareID = "VIRTUAL", strDriverVersion = Version }, "undefined",
@@ -70,17 +76,22 @@ namespace MCLIB_NET
         public void UpdateFW(string port, string file, FirmwareLoaderStateEventHandlerDelegate callback) => UpdateFW(file, callback);
         public void UpdateFW(int deviceIndex, byte nodeId, string file, FirmwareLoaderStateEventHandlerDelegate callback) => UpdateFW(file, callback);
 
-        /// <summary>Reports the loader's states in order; a missing file ends in StateManagedError and throws.</summary>
+        /// <summary>Reports the loader's states in order; an empty or unreadable image ends loading in StateManagedError and throws.</summary>
         static void UpdateFW(string file, FirmwareLoaderStateEventHandlerDelegate callback)
         {
             for (var state = EFirmwareLoaderStateManaged.StateManagedConnecting; state < EFirmwareLoaderStateManaged.StateManagedError; state++)
             {
-                if (state == EFirmwareLoaderStateManaged.StateManagedFirmwareLoaded && !File.Exists(file))
+                callback?.Invoke(state);
+                if (state != EFirmwareLoaderStateManaged.StateManagedLoadingFirmware) continue;
+                try
+                {
+                    if (File.ReadAllBytes(file).Length == 0) throw new InvalidDataException("The firmware file is empty.");
+                }
+                catch
                 {
                     callback?.Invoke(EFirmwareLoaderStateManaged.StateManagedError);
-                    throw new FileNotFoundException("The firmware file was not found.", file);
+                    throw;
                 }
-                callback?.Invoke(state);
             }
         }
 
@@ -100,7 +111,7 @@ namespace MCLIB_NET
         readonly EDeviceTypeManaged _type;
         readonly List<Channel> _channels;
 
-        public Device(sDeviceInfo info, string port, EDeviceTypeManaged type, params Node[] nodes)
+        internal Device(sDeviceInfo info, string port, EDeviceTypeManaged type, params Node[] nodes)
         {
             _info = info; _port = port; _type = type;
             _channels = new List<Channel> { new Channel(nodes) };
@@ -120,7 +131,7 @@ namespace MCLIB_NET
         List<INode> _found = new List<INode>();
         internal bool IsOpen;
 
-        public Channel(IEnumerable<Node> nodes)
+        internal Channel(IEnumerable<Node> nodes)
         {
             _nodes = nodes.ToList();
             foreach (Node node in _nodes) node.Channel = this;

@@ -180,10 +180,13 @@ namespace MCLIB_NET
         public override ENodeTypeManaged NodeTypeGet() => ENodeTypeManaged.LIVE;
     }
 
-    /// <summary>A node on a serial port: node ID in 0x2000/1, UART baud rate code in 0x2000/2.</summary>
+    /// <summary>
+    /// A node on a serial port: node ID in 0x2000/1, UART baud rate code in 0x2000/2. The stand-in
+    /// lists no serial port, so none is made; the type serves the program's casts.
+    /// </summary>
     public class SerialNode : Node
     {
-        public SerialNode(byte nodeId) : base(nodeId, 0x2000) { }
+        SerialNode(byte nodeId) : base(nodeId, 0x2000) { }
         public override ENodeTypeManaged NodeTypeGet() => ENodeTypeManaged.NONE;
         public bool IsBinaryEnabled { get; set; }
     }
