@@ -76,6 +76,11 @@ namespace Telerik.Windows.Controls
 
     public class RadTreeListView : RadGridView
     {
+        // Expanding the items shows every row's details; collapsing hides them.
+        public static readonly DependencyProperty AutoExpandItemsProperty = DependencyProperty.Register(nameof(AutoExpandItems), typeof(bool), typeof(RadTreeListView),
+            new PropertyMetadata(false, (d, e) => ((DataGrid)d).RowDetailsVisibilityMode = (bool)e.NewValue ? DataGridRowDetailsVisibilityMode.Visible : DataGridRowDetailsVisibilityMode.Collapsed));
+        public bool AutoExpandItems { get => (bool)GetValue(AutoExpandItemsProperty); set => SetValue(AutoExpandItemsProperty, value); }
+
         // Rows show only while every descriptor matches them.
         public RadTreeListView()
         {

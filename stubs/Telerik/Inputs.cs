@@ -11,8 +11,6 @@ using Telerik.Windows.Controls.MaskedInput.Tokens;
 
 namespace Telerik.Windows.Controls
 {
-    // One character per mask position; a position whose mask character has a token rule takes only
-    // the characters the rule accepts. Value is the text typed.
     // Raises SelectionChanged whenever the value changes.
     public class RadSlider : Slider
     {
@@ -26,6 +24,8 @@ namespace Telerik.Windows.Controls
         }
     }
 
+    // One character per mask position; a position whose mask character has a token rule takes only
+    // the characters the rule accepts. Value is the text typed.
     public class RadMaskedTextInput : TextBox
     {
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register(nameof(Value), typeof(string), typeof(RadMaskedTextInput),
