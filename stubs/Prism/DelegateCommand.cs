@@ -4,7 +4,7 @@ using System.Windows.Input;
 
 namespace Microsoft.Practices.Prism.Commands
 {
-    /// <summary>An ICommand that calls the given methods; CanExecuteChanged is raised by RaiseCanExecuteChanged.</summary>
+    /// <summary>An ICommand that calls the given methods.</summary>
     public class DelegateCommand<T> : ICommand
     {
         readonly Action<T> executeMethod;
@@ -18,13 +18,12 @@ namespace Microsoft.Practices.Prism.Commands
             this.canExecuteMethod = canExecuteMethod;
         }
 
-        public event EventHandler CanExecuteChanged;
+        // Nothing in the program asks for CanExecute again, so the event is never raised.
+        public event EventHandler CanExecuteChanged { add { } remove { } }
 
         public bool CanExecute(T parameter) => canExecuteMethod == null || canExecuteMethod(parameter);
 
         public void Execute(T parameter) => executeMethod(parameter);
-
-        public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
 
         bool ICommand.CanExecute(object parameter) => CanExecute((T)parameter);
 

@@ -37,7 +37,7 @@ namespace Microsoft.Practices.Prism.Regions
 
     public interface IRegion
     {
-        /// <summary>A value shared through the region; it is also set on the hosting control as RegionManager.RegionContext.</summary>
+        /// <summary>A value shared through the region.</summary>
         object Context { get; set; }
         void RequestNavigate(string target);
     }
@@ -81,15 +81,10 @@ namespace Microsoft.Practices.Prism.Regions
         public static readonly DependencyProperty RegionManagerProperty = DependencyProperty.RegisterAttached(
             "RegionManager", typeof(IRegionManager), typeof(RegionManager), new PropertyMetadata(null));
 
-        /// <summary>The Context of the region the control hosts.</summary>
-        public static readonly DependencyProperty RegionContextProperty = DependencyProperty.RegisterAttached(
-            "RegionContext", typeof(object), typeof(RegionManager), new PropertyMetadata(null));
-
         public static string GetRegionName(DependencyObject d) => (string)d.GetValue(RegionNameProperty);
         public static void SetRegionName(DependencyObject d, string value) => d.SetValue(RegionNameProperty, value);
         public static IRegionManager GetRegionManager(DependencyObject d) => (IRegionManager)d.GetValue(RegionManagerProperty);
         public static void SetRegionManager(DependencyObject d, IRegionManager value) => d.SetValue(RegionManagerProperty, value);
-        public static void SetRegionContext(DependencyObject d, object value) => d.SetValue(RegionContextProperty, value);
 
         readonly Dictionary<string, List<Func<object>>> registered = new Dictionary<string, List<Func<object>>>();
 
@@ -143,7 +138,7 @@ namespace Microsoft.Practices.Prism.Regions
         readonly RegionManager manager;
         readonly string name;
         readonly List<object> views = new List<object>();
-        object active, context;
+        object active;
 
         internal Region(RegionManager manager, string name)
         {
@@ -153,15 +148,7 @@ namespace Microsoft.Practices.Prism.Regions
 
         internal DependencyObject Host { get; private set; }
 
-        public object Context
-        {
-            get => context;
-            set
-            {
-                context = value;
-                if (Host != null) ShareContext();
-            }
-        }
+        public object Context { get; set; }
 
         public void RequestNavigate(string target) => Navigate(new Uri(target, UriKind.Relative));
 
@@ -171,7 +158,6 @@ namespace Microsoft.Practices.Prism.Regions
             if (Host == host) return;
             bool first = Host == null;
             Host = host;
-            ShareContext();
             if (first) foreach (var view in manager.RegisteredViews(name)) Add(view());
             Show();
         }
@@ -218,14 +204,6 @@ namespace Microsoft.Practices.Prism.Regions
                 foreach (var view in itemsControl.Items.Cast<object>().Except(views).ToList()) itemsControl.Items.Remove(view);
                 foreach (var view in views.Except(itemsControl.Items.Cast<object>()).ToList()) itemsControl.Items.Add(view);
             }
-        }
-
-        // Context may be set from any thread; the control gets it on its own thread.
-        void ShareContext()
-        {
-            var host = Host;
-            if (host.CheckAccess()) RegionManager.SetRegionContext(host, context);
-            else host.Dispatcher.BeginInvoke(new Action(() => RegionManager.SetRegionContext(host, context)));
         }
 
         // The view itself and its DataContext, where they are a T.
