@@ -377,8 +377,8 @@ namespace MCTools.ViewModels
                     // count must stay below 255.
                     for (byte i = 1; i <= subCount; i++)
                     {
-                        // Lower-case hex with two digits matches the "0x0c" style of the other
-                        // sub-indexes, since GetRegisterInfo compares the strings exactly.
+                        // Lower-case hex with two digits, the "0x0c" style of the other
+                        // sub-indexes.
                         string scSubIndex = "0x" + i.ToString("X2").ToLower();
                         _registers.Add(new RegisterInfo("0x2a03", scSubIndex, RegisterType.Regular, "ADC counts", POLLING_CHANNEL_TIME_UNIT_TEXT, GetRandomColor()));
                     }
@@ -404,15 +404,16 @@ namespace MCTools.ViewModels
         }
 
         /// <summary>
-        /// Exact, case-sensitive string match on index and sub-index; with duplicates the last
-        /// match wins, and null means the register is not offered.
+        /// String match on index and sub-index, ignoring case; with duplicates the last match
+        /// wins, and null means the register is not offered.
         /// </summary>
         private RegisterInfo GetRegisterInfo(string sIndex, string sSubIndex)
         {
             RegisterInfo info = null;
             foreach (RegisterInfo reg in _registers)
             {
-                if (reg.Index == sIndex && reg.SubIndex == sSubIndex)
+                if (string.Equals(reg.Index, sIndex, StringComparison.InvariantCultureIgnoreCase) &&
+                    string.Equals(reg.SubIndex, sSubIndex, StringComparison.InvariantCultureIgnoreCase))
                 {
                     info = reg;
                 }
