@@ -1,12 +1,16 @@
 // Stand-in for the nodes of MCLIB_NET, the drive vendor's communication library: a node is a drive
 // on a channel, here with an in-memory object dictionary keyed by index and sub-index. A value
 // written is read back (numbers are kept as the 64-bit two's-complement value they were written
-// as), an unwritten object reads 0, and every read and write raises the node's event handlers, as
-// the drive's answers do. The virtual node holds the fixed identity of the virtual drive.
+// as), an object the dictionary does not hold is answered with the library's error, as a drive
+// answers it, and every read and write raises the node's event handlers, as the drive's answers
+// do. The virtual node's dictionary is the device description named by virtual_node_xdd in the
+// program's parameters file, its defaults as initial values.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Xml.Linq;
 
 namespace MCLIB_NET
 {
@@ -47,6 +51,9 @@ namespace MCLIB_NET
 
     public abstract class Node : INode
     {
+        /// <summary>The library's code for a parameter the drive refuses, here an object it does not have.</summary>
+        const uint MCE_MCINVALIDPARAM = 0xC020000D;
+
         readonly Dictionary<ulong, object> _objects = new Dictionary<ulong, object>();
         readonly List<INode.NodeEventHandlerDelegate> _handlers = new List<INode.NodeEventHandlerDelegate>();
         readonly List<KeyValuePair<ulong, INode.NodeEventHandlerDelegate>> _objectHandlers = new List<KeyValuePair<ulong, INode.NodeEventHandlerDelegate>>();
@@ -64,6 +71,7 @@ namespace MCLIB_NET
             _communicationIndex = communicationIndex;
             Set(communicationIndex, 1, nodeId);
             MotionController = new NodeMotionController(this);
+            Actuator = new NodeActuator(this);
             Monitoring = new Monitoring(this);
         }
 
@@ -71,7 +79,7 @@ namespace MCLIB_NET
         public abstract ENodeTypeManaged NodeTypeGet();
         public DriveCapabilities DriveCapabilities { get; } = new DriveCapabilities();
         public NodeMotionController MotionController { get; }
-        public NodeActuator Actuator { get; } = new NodeActuator();
+        public NodeActuator Actuator { get; }
         public Monitoring Monitoring { get; }
 
         static ulong Key(uint index, byte subIndex) => ((ulong)index << 8) | subIndex;
@@ -86,11 +94,33 @@ namespace MCLIB_NET
 
         static ulong Bits(object value) => value is ulong u ? u : unchecked((ulong)Convert.ToInt64(value));
 
+        void CheckObject(uint index, byte subIndex) { if (Get(index, subIndex) == null) throw MCLIB_NET.Error(MCE_MCINVALIDPARAM); }
+
+        /// <summary>
+        /// Fills the dictionary from a device description: each object and sub-object with its
+        /// default value, text for a visible string (data type 09), else the number ("0x" for hex).
+        /// An object already set keeps its value.
+        /// </summary>
+        internal void Load(string xddFile)
+        {
+            foreach (XElement obj in XDocument.Load(xddFile).Descendants("CANopenObject"))
+                foreach (XElement entry in obj.Elements("CANopenSubObject").DefaultIfEmpty(obj))
+                {
+                    uint index = Convert.ToUInt32((string)obj.Attribute("index"), 16);
+                    byte subIndex = entry == obj ? (byte)0 : Convert.ToByte((string)entry.Attribute("subIndex"), 16);
+                    string text = (string)entry.Attribute("defaultValue");
+                    if (Get(index, subIndex) == null)
+                        Set(index, subIndex, (string)entry.Attribute("dataType") == "09" ? text : (object)(text.StartsWith("0x")
+                            ? Convert.ToUInt64(text, 16) : text.StartsWith("-") ? unchecked((ulong)long.Parse(text)) : ulong.Parse(text)));
+                }
+        }
+
         internal void CheckOpen() { if (Channel == null || !Channel.IsOpen) throw MCLIB_NET.Error(MCLIB_NET.MCE_MCCONNNOTACTIVE); }
 
         public T Read<T>(uint index, byte subIndex, uint timeout = 0)
         {
             CheckOpen();
+            CheckObject(index, subIndex);
             long raw = Raw(index, subIndex);
             object value;
             switch (Type.GetTypeCode(typeof(T)))
@@ -112,6 +142,7 @@ namespace MCLIB_NET
         public string ReadString(uint index, byte subIndex, uint timeout = 0)
         {
             CheckOpen();
+            CheckObject(index, subIndex);
             string text = Get(index, subIndex) as string ?? Raw(index, subIndex).ToString();
             Raise(index, subIndex, (uint)text.Length, 0, true);
             return text;
@@ -120,6 +151,7 @@ namespace MCLIB_NET
         public void Write<T>(uint index, byte subIndex, T value, uint timeout = 0)
         {
             CheckOpen();
+            CheckObject(index, subIndex);
             Set(index, subIndex, value);
             Raise(index, subIndex, value is string s ? (uint)s.Length : (uint)Marshal.SizeOf(typeof(T)), Raw(index, subIndex), false);
         }
@@ -189,26 +221,17 @@ namespace MCLIB_NET
     }
 
     /// <summary>
-    /// The virtual drive, reached like a CANopen node. Its identity objects hold fixed values
-    /// (listed in /work/notes/virtual-drive.md); the state machine starts in switch on disabled.
+    /// The library's virtual node: a drive with no hardware behind it, reached like a CANopen
+    /// node, whose object dictionary is its device description, the file that virtual_node_xdd
+    /// in the program's parameters file names in the xdd folder beside the program.
     /// </summary>
     public class VirtualNode : CANNode
     {
-        public const uint ProductCode = 0x19, VendorId = 0x100, Revision = 0x120, SerialNumber = 0x1;
-        public const string FirmwareVersion = "1.2.0";
-
         public VirtualNode(byte nodeId) : base(nodeId)
         {
-            Set(0x1018, 1, VendorId);
-            Set(0x1018, 2, ProductCode);
-            Set(0x1018, 3, Revision);
-            Set(0x1018, 4, SerialNumber);
-            Set(0x100A, 0, FirmwareVersion);
-            Set(0x2FF0, 0x22, ProductCode);
-            Set(0x2FF2, 0, Revision);
-            Set(0x2FF4, 2, 0xFFFFFFFFu);    // no hardware variant
-            Set(0x2FF6, 1, 0x01020000u);    // bootloader 1.02
-            Set(0x6041, 0, NodeStateMachine.StatusWords[(int)EStateMachineStatusManaged.ValueSwitchOnDisabled]);
+            string folder = AppDomain.CurrentDomain.BaseDirectory;
+            Load(Path.Combine(folder, "xdd", XDocument.Load(Path.Combine(folder, "ConfigParameters.xml")).Root.Elements("Parameter")
+                .First(p => (string)p.Attribute("key") == "virtual_node_xdd").Value));
         }
 
         public override ENodeTypeManaged NodeTypeGet() => ENodeTypeManaged.VIRTUAL;
@@ -234,7 +257,11 @@ namespace MCLIB_NET
 
     public class NodeActuator
     {
-        public uint CountsPerRevolution { get; set; } = 4000;
+        readonly Node _node;
+        internal NodeActuator(Node node) => _node = node;
+
+        /// <summary>Encoder increments (0x608F sub 1) per motor revolutions (0x608F sub 2).</summary>
+        public uint CountsPerRevolution => (uint)(_node.Raw(0x608F, 1) / _node.Raw(0x608F, 2));
     }
 
     public class NodeMotionController
