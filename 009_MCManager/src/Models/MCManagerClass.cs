@@ -1047,6 +1047,7 @@ namespace MCManager.Models
 
         public void addOfflineMC(MotionController mc)
         {
+            mc.initializeConfigHelpers();
             this.OfflineMControllers.Add(mc);
         }
 
