@@ -124,7 +124,10 @@ namespace MCLIB_NET
         public int DeviceSpecificIndexGet() => MCLIB_NET.Instance.DevicesGet().IndexOf(this);
     }
 
-    /// <summary>A channel of a device: nodes answer only while it is open and after ScanNodes has found them.</summary>
+    /// <summary>
+    /// A channel of a device: nodes answer only while it is open and after ScanNodes has found them,
+    /// each under the node ID it holds when scanned.
+    /// </summary>
     public class Channel
     {
         readonly List<Node> _nodes;
@@ -143,6 +146,7 @@ namespace MCLIB_NET
         public void ScanNodes(object settings, uint timeout = 0)
         {
             if (!IsOpen) throw MCLIB_NET.Error(MCLIB_NET.MCE_MCCONNNOTACTIVE);
+            foreach (Node node in _nodes) node.Start();
             _found = _nodes.Cast<INode>().ToList();
         }
 

@@ -3,8 +3,10 @@
 // written is read back (numbers are kept as the 64-bit two's-complement value they were written
 // as), an object the dictionary does not hold is answered with the library's error, as a drive
 // answers it, and every read and write raises the node's event handlers, as the drive's answers
-// do. The virtual node's dictionary is the device description named by virtual_node_xdd in the
-// program's parameters file, its defaults as initial values.
+// do. In operation enabled a target written is at once its actual value, and the target is reached.
+// A new node ID is taken when the channel is scanned again. The virtual node's dictionary is the
+// device description named by virtual_node_xdd in the program's parameters file, its defaults as
+// initial values.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -154,7 +156,20 @@ namespace MCLIB_NET
             CheckObject(index, subIndex);
             Set(index, subIndex, value);
             Raise(index, subIndex, value is string s ? (uint)s.Length : (uint)Marshal.SizeOf(typeof(T)), Raw(index, subIndex), false);
+            if (subIndex == 0 && Actuals.TryGetValue(index, out uint actual)
+                && MotionController.StateMachine.GetStateMachineStatus() == EStateMachineStatusManaged.ValueEnabled)
+            {
+                Set(actual, 0, Raw(index, 0));
+                Write(0x6041, 0, (ushort)(Raw(0x6041, 0) | 0x0400));
+            }
         }
+
+        /// <summary>
+        /// The actual value each target becomes at once in operation enabled, where the status word's
+        /// target reached (bit 10) is then set: position 0x607A -> 0x6064, velocity 0x60FF -> 0x606C,
+        /// torque 0x6071 -> 0x6077.
+        /// </summary>
+        static readonly Dictionary<uint, uint> Actuals = new Dictionary<uint, uint> { [0x607A] = 0x6064, [0x60FF] = 0x606C, [0x6071] = 0x6077 };
 
         /// <summary>Handlers run on the caller's thread; what they throw stays on the library's side.</summary>
         void Raise(uint index, byte subIndex, uint size, long data, bool isRead)
@@ -172,12 +187,15 @@ namespace MCLIB_NET
         public void DetachSpecificObjectEventHandler(uint index, byte subIndex, INode.NodeEventHandlerDelegate handler)
         { lock (_handlers) _objectHandlers.Remove(new KeyValuePair<ulong, INode.NodeEventHandlerDelegate>(Key(index, subIndex), handler)); }
 
+        /// <summary>The new ID goes to the communication object; the node answers under its old ID until Start.</summary>
         public void ChangeNodeID(byte nodeId)
         {
             if (DriveCapabilities.IsNodeIdFixedByHW) throw MCLIB_NET.Error(MCLIB_NET.NODE_ID_BY_HW);
             Write(_communicationIndex, 1, nodeId);
-            u8NodeID = nodeId;
         }
+
+        /// <summary>Takes the ID in the communication object as the node's, as a drive does when it starts.</summary>
+        internal void Start() => u8NodeID = (byte)Raw(_communicationIndex, 1);
 
         /// <summary>Both take the program's baud rate enums, whose values are the drive's codes.</summary>
         public void ChangeCANopenBaudRate(Enum baudRate) => Write(0x2001, 2, Convert.ToByte(baudRate));

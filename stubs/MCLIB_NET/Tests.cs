@@ -83,6 +83,9 @@ namespace MCLIB_NET
             return frequency != 0 ? frequency : unset;
         }
 
+        /// <summary>The desired bandwidth (Hz), or the test's default when it is 0.</summary>
+        protected static double Bandwidth(double desired, double unset) => desired != 0 ? desired : unset;
+
         /// <summary>
         /// A PI for the bandwidth (Hz) of a loop run at the frequency (Hz), at the index's sub-indexes 1
         /// and 2: Kp = 2π·bandwidth, Ki = Kp·2π·bandwidth/4 per loop period.
@@ -112,20 +115,21 @@ namespace MCLIB_NET
 
     /// <summary>
     /// Identifies the motor's electrical plant, its resistance (0x2701/1, mΩ) and inductance (0x2701/2,
-    /// 0.01 mH), and proposes the current loop PI for a bandwidth of a tenth of the current loop
-    /// frequency (0x2FF0/0x32, 10 kHz when unset): Kp = 2π·bandwidth·L and Ki = 2π·bandwidth·R per loop
-    /// period (0x2503/1, /2), in the largest scaling (0x2503/3, gain × 2^scaling) that keeps both in 16 bits.
+    /// 0.01 mH), and proposes the current loop PI for the desired bandwidth (Hz; when 0, a tenth of the
+    /// current loop frequency, 0x2FF0/0x32, 10 kHz when unset): Kp = 2π·bandwidth·L and Ki = 2π·bandwidth·R
+    /// per loop period (0x2503/1, /2), in the largest scaling (0x2503/3, gain × 2^scaling) that keeps both in 16 bits.
     /// </summary>
     public class OnlineIdentificationMultisinusTest : ObjectsTest
     {
         bool _repeat;
         public EMultisinusTestTypeManaged TestType { get; set; }
+        public double DesiredBandwidth { get; set; }
         public void RepeatExecutionTest(bool repeat) => _repeat = repeat;
 
         protected override void Measure()
         {
             double resistance = Needed(Node.Raw(0x2701, 1)) / 1e3, inductance = Needed(Node.Raw(0x2701, 2)) / 1e5;
-            double frequency = LoopFrequency(0x32, 10000), angularBandwidth = 2 * Math.PI * frequency / 10;
+            double frequency = LoopFrequency(0x32, 10000), angularBandwidth = 2 * Math.PI * Bandwidth(DesiredBandwidth, frequency / 10);
             double proportional = angularBandwidth * inductance, integral = angularBandwidth * resistance / frequency;
             int scaling = Math.Max(0, (int)Math.Floor(Math.Log(ushort.MaxValue / Math.Max(proportional, integral), 2)));
             Propose(0x2503, 1, (long)Math.Round(proportional * Math.Pow(2, scaling)));
@@ -134,27 +138,32 @@ namespace MCLIB_NET
         }
     }
 
-    /// <summary>Proposes the velocity loop PI (0x2501) for a tenth of the velocity loop frequency (0x2FF0/0x33, 1 kHz when unset).</summary>
+    /// <summary>
+    /// Proposes the velocity loop PI (0x2501) for the desired bandwidth (Hz; when 0, a tenth of the
+    /// velocity loop frequency, 0x2FF0/0x33, 1 kHz when unset).
+    /// </summary>
     public class VelocityTuningTest : ObjectsTest
     {
         public EVelocityTuningTestTypeManaged TestType { get; set; }
+        public double DesiredBandwidth { get; set; }
 
         protected override void Measure()
         {
             double frequency = LoopFrequency(0x33, 1000);
-            ProposePI(0x2501, frequency / 10, frequency);
+            ProposePI(0x2501, Bandwidth(DesiredBandwidth, frequency / 10), frequency);
         }
     }
 
-    /// <summary>Proposes the position loop PI (0x2500) for a fifth of the velocity loop's bandwidth.</summary>
+    /// <summary>Proposes the position loop PI (0x2500) for the desired bandwidth (Hz; when 0, a fifth of the velocity loop's default bandwidth).</summary>
     public class PositionAutoTuningTest : ObjectsTest
     {
         public EPositionAutoTuningTestTypeManaged TestType { get; set; }
+        public double DesiredBandwidth { get; set; }
 
         protected override void Measure()
         {
             double frequency = LoopFrequency(0x33, 1000);
-            ProposePI(0x2500, frequency / 50, frequency);
+            ProposePI(0x2500, Bandwidth(DesiredBandwidth, frequency / 50), frequency);
         }
     }
 

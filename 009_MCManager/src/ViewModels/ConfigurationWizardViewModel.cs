@@ -978,7 +978,7 @@ namespace MCManager.ViewModels
                 decimal dEncoderResolution = _cVDE.RotaryResolution;
 
                 // check if it is linear
-                if (!_cVDE.IsRotary)
+                if (!_cVSE.IsRotary)
                 {
                     dEncoderResolution = SettingsSensors.GetEncoderResolutionFromLinearResolution(_motionController, _cVDE.LinearResolution);
                 }

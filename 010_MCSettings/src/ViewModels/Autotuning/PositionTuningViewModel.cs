@@ -18,6 +18,7 @@ namespace MCSettings.ViewModels.Autotuning
         {
             PositionAutoTuningTest test = node.PositionAutoTuningTest;
             test.TestType = EPositionAutoTuningTestTypeManaged.eATT_PT_EXC;
+            test.DesiredBandwidth = DesiredBandwidth;
             return test;
         }
 

@@ -20,6 +20,7 @@ namespace MCSettings.ViewModels.Autotuning
         {
             OnlineIdentificationMultisinusTest test = node.OnlineIdentificationMultisinusTest;
             test.TestType = EMultisinusTestTypeManaged.eSTT_MSIN_EXC;
+            test.DesiredBandwidth = DesiredBandwidth;
             return test;
         }
 

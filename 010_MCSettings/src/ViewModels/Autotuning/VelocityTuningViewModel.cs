@@ -18,6 +18,7 @@ namespace MCSettings.ViewModels.Autotuning
         {
             VelocityTuningTest test = node.VelocityTuningTest;
             test.TestType = EVelocityTuningTestTypeManaged.eVT_TT_EXC;
+            test.DesiredBandwidth = DesiredBandwidth;
             return test;
         }
 
