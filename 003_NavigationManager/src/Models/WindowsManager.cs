@@ -57,10 +57,10 @@ namespace NavigationManager.Models
             // can never be found or removed.
             string key = type + name;
 
-            // An existing key normally skips creation and only restores the stored window. The key
-            // "CUSTOMAPP1N/A" always goes into the switch, where the IsOpen check decides whether
-            // a new window is made.
-            if (!_windows.ContainsKey(key) || key == "CUSTOMAPP1N/A")
+            // An existing key whose stored window is still open skips creation and only restores
+            // that window. The key "CUSTOMAPP1N/A" always goes into the switch, where the IsOpen
+            // check decides whether a new window is made.
+            if (!_windows.ContainsKey(key) || !_windows[key].IsOpen || key == "CUSTOMAPP1N/A")
             {
                 switch (type)
                 {
