@@ -798,6 +798,7 @@ namespace MCComposer.ViewModels
         public void OnClose()
         {
             _macro.ClearMemento();
+            _macro.MacroFunctionsChanged -= OnMacroFunctionsChanged;
             _window = null;
             _myMC = null;
             _macro = null;
@@ -921,6 +922,7 @@ namespace MCComposer.ViewModels
             {
                 // Reloads the macro from the drive's file; if that slot is missing, _macro becomes
                 // null and later calls on it will throw.
+                _macro.MacroFunctionsChanged -= OnMacroFunctionsChanged;
                 _macro = aComposerFile.GetMacro(_macro.Number);
                 if (_macro != null)
                 {
