@@ -42,7 +42,8 @@ namespace MCTools.Models.Sensorless
             DependencyProperty.RegisterAttached("CurrentX", typeof(object), typeof(SensorlessChartUtilities), new PropertyMetadata(null));
 
         /// <summary>
-        /// Holds strong references to every attached chart until its group is set back to null.
+        /// Holds strong references to every attached chart until its group is set back to null or
+        /// the chart is unloaded. A chart that is loaded again with a group is added back.
         /// </summary>
         private static HashSet<RadCartesianChart> attachedCharts = new HashSet<RadCartesianChart>();
 
@@ -128,8 +129,35 @@ namespace MCTools.Models.Sensorless
                         attachedCharts.Add(chart);
                         chart.MouseMove += Chart_MouseMove;
                         chart.MouseLeave += Chart_MouseLeave;
+                        chart.Unloaded -= Chart_Unloaded;
+                        chart.Unloaded += Chart_Unloaded;
+                        chart.Loaded -= Chart_Loaded;
+                        chart.Loaded += Chart_Loaded;
                     }
                     break;
+            }
+        }
+
+        private static void Chart_Unloaded(object sender, RoutedEventArgs e)
+        {
+            var chart = (RadCartesianChart)sender;
+            chart.MouseMove -= Chart_MouseMove;
+            chart.MouseLeave -= Chart_MouseLeave;
+            attachedCharts.Remove(chart);
+            if (lastMouseOveredChart == chart)
+            {
+                lastMouseOveredChart = null;
+            }
+        }
+
+        private static void Chart_Loaded(object sender, RoutedEventArgs e)
+        {
+            var chart = (RadCartesianChart)sender;
+            if (GetAnnotationsGroup(chart) != null && !attachedCharts.Contains(chart))
+            {
+                attachedCharts.Add(chart);
+                chart.MouseMove += Chart_MouseMove;
+                chart.MouseLeave += Chart_MouseLeave;
             }
         }
 

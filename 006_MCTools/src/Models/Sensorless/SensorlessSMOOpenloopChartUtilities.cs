@@ -21,7 +21,8 @@ namespace MCTools.Models.Sensorless
     {
         private const int Z_INDEX_HIGH_ENOUGH_VALUE_TO_BE_ON_TOP = 100000;
         /// <summary>
-        /// Static, so a chart stays referenced here until its group is set back to null.
+        /// Static, so a chart stays referenced here until its group is set back to null or the
+        /// chart is unloaded. A chart that is loaded again with a group is added back.
         /// </summary>
         private static HashSet<RadCartesianChart> attachedCharts = new HashSet<RadCartesianChart>();
         private static DataTemplate pointDataTemplate = null;
@@ -119,6 +120,10 @@ namespace MCTools.Models.Sensorless
                 attachedCharts.Add(chart);
                 chart.MouseMove += Chart_MouseMove;
                 chart.MouseLeave += Chart_MouseLeave;
+                chart.Unloaded -= Chart_Unloaded;
+                chart.Unloaded += Chart_Unloaded;
+                chart.Loaded -= Chart_Loaded;
+                chart.Loaded += Chart_Loaded;
             }
             else if (newValue == null)
             {
@@ -130,6 +135,29 @@ namespace MCTools.Models.Sensorless
                 {
                     lastMouseOveredChart = null;
                 }
+            }
+        }
+
+        private static void Chart_Unloaded(object sender, RoutedEventArgs e)
+        {
+            RadCartesianChart chart = (RadCartesianChart)sender;
+            chart.MouseMove -= Chart_MouseMove;
+            chart.MouseLeave -= Chart_MouseLeave;
+            attachedCharts.Remove(chart);
+            if (lastMouseOveredChart == chart)
+            {
+                lastMouseOveredChart = null;
+            }
+        }
+
+        private static void Chart_Loaded(object sender, RoutedEventArgs e)
+        {
+            RadCartesianChart chart = (RadCartesianChart)sender;
+            if (GetAnnotationsGroup(chart) != null && !attachedCharts.Contains(chart))
+            {
+                attachedCharts.Add(chart);
+                chart.MouseMove += Chart_MouseMove;
+                chart.MouseLeave += Chart_MouseLeave;
             }
         }
 
