@@ -239,10 +239,9 @@ namespace MCTools.ViewModels
                 // Save the window configuration
                 dataWriter.WriteLine(_windowWidth);
                 dataWriter.WriteLine(_windowHeight);
-                // This throws when the window never moved and no position was loaded, so it also
-                // exits before the app's configuration is written.
-                dataWriter.WriteLine(_windowLeft.Value);
-                dataWriter.WriteLine(_windowTop.Value);
+                // An empty line is written when the window never moved and no position was loaded.
+                dataWriter.WriteLine(_windowLeft);
+                dataWriter.WriteLine(_windowTop);
                 dataWriter.WriteLine((short)_windowState);
 
                 _iCustomApp.SaveConfiguration(dataWriter);
@@ -276,8 +275,8 @@ namespace MCTools.ViewModels
 
                     _windowWidth = double.Parse(dataReader.ReadLine());
                     _windowHeight = double.Parse(dataReader.ReadLine());
-                    _windowLeft = double.Parse(dataReader.ReadLine());
-                    _windowTop = double.Parse(dataReader.ReadLine());
+                    _windowLeft = ParseOptionalDouble(dataReader.ReadLine());
+                    _windowTop = ParseOptionalDouble(dataReader.ReadLine());
                     _windowState = (WindowState)short.Parse(dataReader.ReadLine());
                     
                     // The app reads its own data from the lines that follow the five window
@@ -293,6 +292,13 @@ namespace MCTools.ViewModels
                 if (dataReader != null)
                     dataReader.Close();
             }
+        }
+
+        private static double? ParseOptionalDouble(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return null;
+            return double.Parse(text);
         }
     }
 }
