@@ -73,5 +73,18 @@ namespace MotionLab.Tests
             Assert.Same(second, list[0]);
             Assert.Equal(new[] { true, true, false, false }, list.Select(p => p.CanCapturePosition));
         }
+
+        [Fact]
+        public void LoadingAFileWithNoPointsLeavesNoOldTarget()
+        {
+            var viewModel = (MultiPointViewModel)FormatterServices.GetUninitializedObject(typeof(MultiPointViewModel));
+            var list = new RadObservableCollection<MultiPoint> { new MultiPoint(100, native => native, user => user), new MultiPoint(null, native => native, user => user) };
+            typeof(MultiPointViewModel).GetField("_multiPointList", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(viewModel, list);
+
+            using (var reader = new System.IO.StreamReader(new System.IO.MemoryStream(System.Text.Encoding.ASCII.GetBytes("False\nFalse\n0\n0\n"))))
+                viewModel.LoadConfiguration(reader);
+
+            Assert.Equal(new double?[] { null, null }, list.Select(p => p.Position));
+        }
     }
 }

@@ -1408,7 +1408,7 @@ namespace MCTools.ViewModels
         /// <summary>
         /// Reads lines in exactly the order SaveConfiguration writes them: expanded flag, repeat
         /// flag, pause, point count, then one native position per point. A malformed line throws. A
-        /// count above 15 throws when indexing the list. Slots beyond the count are not cleared.
+        /// count above 15 throws when indexing the list. Slots beyond the count are left empty.
         /// </summary>
         public void LoadConfiguration(StreamReader streamWriter)
         {
@@ -1418,6 +1418,10 @@ namespace MCTools.ViewModels
             this._u32PauseBeforeRepeating = UInt32.Parse(streamWriter.ReadLine());
 
             int totalPoints = int.Parse(streamWriter.ReadLine());
+            foreach (MultiPoint point in this._multiPointList.ToList())
+            {
+                point.Position = null;
+            }
             for (int i = 0; i < totalPoints; i++)
             {
                 // Positions are stored in native units and converted to the current user unit on
