@@ -1019,12 +1019,11 @@ namespace GuidedTuning.ViewModels.Position
             var worker = sender as BackgroundWorker;
             try
             {
-                // BeginInvoke does not wait, so the mode, source and interpolation writes below
-                // are queued on the UI thread. The worker goes on to request ENABLE_OPERATION
-                // without waiting for them. Only the order inside this block is fixed: operation
-                // mode first, then command source, then interpolation period, then reading the
-                // position that the monitoring start value is taken from.
-                Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                // Invoke waits, so the mode, source and interpolation writes below run on the UI
+                // thread before the worker requests ENABLE_OPERATION. The order inside this block
+                // is: operation mode first, then command source, then interpolation period, then
+                // reading the position that the monitoring start value is taken from.
+                Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
                 {
                     try
                     {

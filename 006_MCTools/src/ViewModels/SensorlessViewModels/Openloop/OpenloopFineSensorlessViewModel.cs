@@ -345,9 +345,9 @@ namespace MCTools.ViewModels.SensorlessViewModels.Openloop
             BackgroundWorker worker = sender as BackgroundWorker;
             try
             {
-                // Drive setup and scope start are queued on the UI thread and not awaited, so the
-                // cycle loop below can begin before this setup has run.
-                Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
+                // Drive setup and scope start run on the UI thread and are awaited, so the cycle
+                // loop below begins after this setup has run.
+                Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                 {
                     try
                     {

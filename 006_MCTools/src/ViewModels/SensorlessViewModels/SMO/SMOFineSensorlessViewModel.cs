@@ -864,9 +864,9 @@ namespace MCTools.ViewModels.SensorlessViewModels.SMO
             BackgroundWorker bw = sender as BackgroundWorker;
             try
             {
-                // BeginInvoke does not wait, so the enable request below can reach the drive
-                // before this configuration block has finished.
-                Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                // Invoke waits, so this configuration block has finished before the enable request
+                // below reaches the drive.
+                Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
                 {
                     // Assigning the property to itself writes the transition setting to the drive
                     // again.

@@ -850,7 +850,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Torque
 
 
         /// <summary>
-        /// Runs on a worker thread. Drive setup is queued on the UI thread, then the thread waits
+        /// Runs on a worker thread. Drive setup runs on the UI thread first, then the thread waits
         /// for the drive to leave operation enabled or for a cancel, and then shuts the drive down
         /// if needed.
         /// </summary>
@@ -860,9 +860,9 @@ namespace MCTools.ViewModels.SensorlessViewModels.Torque
 
             try
             {
-                // BeginInvoke only queues these writes on the UI thread. The enable request below
-                // does not wait for them.
-                Application.Current.Dispatcher.BeginInvoke(
+                // Invoke waits for these writes on the UI thread, so the enable request below
+                // follows them.
+                Application.Current.Dispatcher.Invoke(
                     DispatcherPriority.Normal,
                     new Action(
                         delegate()

@@ -1028,10 +1028,9 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
 
             try
             {
-                // Drive configuration and the monitoring start are queued to the UI thread, so
-                // they can run after the switch-on below has been issued; their order against the
-                // background steps is not fixed.
-                System.Windows.Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal,
+                // Drive configuration and the monitoring start run on the UI thread and are
+                // awaited, so they finish before the switch-on below is issued.
+                System.Windows.Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal,
                 new Action(() => {
                     try
                     {
