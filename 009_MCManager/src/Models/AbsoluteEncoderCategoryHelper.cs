@@ -276,6 +276,13 @@ namespace MCManager.Models
                 errors.Add(result);
             }
 
+            if (_ssiAbsoluteEncoderPolarityObject != null)
+            {
+                var result = _motionController.readMCObjectFromNetworkConfirmed(_ssiAbsoluteEncoderPolarityObject);
+                UpdateModelFromMCObjects(_motionController, false, null, null, null, null, null, null, null, null, null, result.Object);
+                errors.Add(result);
+            }
+
             return errors;
         }
 
