@@ -102,7 +102,10 @@ namespace MCManager.Models
                     _delayAfterEnableBrakeObject = _motionController.getObjectByIndex("0x2A05", DELAY_AFTER_RELEASE_BRAKE_OLD_SUBINDEX);
                 }
 
-                _dutyCycleObject = _motionController.getObjectByIndex("0x2A05", DELAY_AFTER_RELEASE_BRAKE_OLD_SUBINDEX);
+                // In the old layout subindex 0x04 holds the after-enable delay, so no duty cycle object is used there.
+                _dutyCycleObject = _motionController.ConfigHelper.IOSettings.IsAvailableGPIOMappingParameters
+                    ? _motionController.getObjectByIndex("0x2A05", DELAY_AFTER_RELEASE_BRAKE_OLD_SUBINDEX)
+                    : null;
                 // The full-voltage time sits at subindex 0x05 in both layouts.
                 _fullReleaseBrakeObject = _motionController.getObjectByIndex("0x2A05", "0x05");
             }
