@@ -301,6 +301,7 @@ namespace MCManager.Models
                 _motionController.ConfigHelperSync.CommutationSettings.AlignmentMethodDetermination != _motionController.ConfigHelper.CommutationSettings.AlignmentMethodDetermination ||
                 _motionController.ConfigHelperSync.CommutationSettings.ShakingTime != _motionController.ConfigHelper.CommutationSettings.ShakingTime ||
                 _motionController.ConfigHelperSync.CommutationSettings.ShakingMaximumVoltage != _motionController.ConfigHelper.CommutationSettings.ShakingMaximumVoltage ||
+                _motionController.ConfigHelperSync.CommutationSettings.ShakingFrequency != _motionController.ConfigHelper.CommutationSettings.ShakingFrequency ||
                 _motionController.ConfigHelperSync.CommutationSettings.MinimumAngleVariation != _motionController.ConfigHelper.CommutationSettings.MinimumAngleVariation)
                 {
                     return true;
@@ -758,7 +759,8 @@ namespace MCManager.Models
                 #region Alignment_method
                 // This condition also requires a non-empty list of alignment methods, unlike the
                 // earlier alignment row.
-                if (_alignmentMethodObject != null && _motionController.ConfigHelper.CommutationSettings.AlignmentMethodDeterminationValues.Count > 0)
+                if (_alignmentMethodObject != null && _motionController.ConfigHelper.CommutationSettings.AlignmentMethodDeterminationValues.Count > 0 &&
+                    !informationRows.Any(row => row.Name == ALIGNMENT_METHOD_FRIENDLY_TEXT))
                 {
                     informationRows.Add(new ReviewParameterInfo(
                         ALIGNMENT_METHOD_FRIENDLY_TEXT,
