@@ -1,8 +1,11 @@
+using System;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Reflection;
 using MCLocalization;
 using MCLocalization.Resources;
 using MCManager.Models;
+using Microsoft.Win32;
 using Xunit;
 
 namespace MotionLab.Tests
@@ -56,6 +59,34 @@ namespace MotionLab.Tests
 
             LanguageManager.SetNewLanguage(current);
             Assert.False(LanguageManager.MustRestartApplication());
+        }
+
+        // Settings are kept under the current user's registry key, where a bool is stored as the
+        // text "True" or "False". Loaded again, bool settings are bool, as callers cast them
+        // ((bool)GetValue("GTUNING_ENABLED") in the toolbar). The test uses a key of its own.
+        [Fact]
+        public void BoolSettingsSavedToTheRegistryLoadBackAsBool()
+        {
+            ConfigParametersManager.Instance.LoadConfigurationParameters();
+            FieldInfo baseKey = typeof(ConfigurationManager).GetField("sCBaseKey", BindingFlags.NonPublic | BindingFlags.Static);
+            string realKey = (string)baseKey.GetValue(null), testKey = realKey + "Tests" + Guid.NewGuid().ToString("N");
+            baseKey.SetValue(null, testKey);
+            try
+            {
+                var saved = (ConfigurationManager)Activator.CreateInstance(typeof(ConfigurationManager), true);
+                saved.SetValue(ConfigurationManager.sCShowRemoteConfiguration, true);
+                saved.SaveConfiguration();
+
+                var loaded = (ConfigurationManager)Activator.CreateInstance(typeof(ConfigurationManager), true);
+                Assert.True((bool)loaded.GetValue(ConfigurationManager.sCShowRemoteConfiguration));
+                Assert.False((bool)loaded.GetValue(ConfigurationManager.sGuidedTuningModeEnabled));
+                Assert.Equal(500, loaded.GetValue(ConfigurationManager.sCIOTimeout));
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(testKey, false);
+                baseKey.SetValue(null, realKey);
+            }
         }
     }
 }

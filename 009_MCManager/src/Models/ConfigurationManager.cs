@@ -139,8 +139,8 @@ namespace MCManager.Models
                 foreach (KeyValuePair<String, object> conf in _configValues)
                 {
                     // Registry.SetValue picks the value kind from the type: int is stored as a
-                    // DWORD and bool as the string "True" or "False". After a reload, bool
-                    // settings therefore come back as strings, not bool.
+                    // DWORD and bool as the string "True" or "False". LoadConfiguration turns
+                    // those strings back into bool for settings whose default is bool.
                     Registry.SetValue(Registry.CurrentUser.Name + "\\" + sCBaseKey, conf.Key, conf.Value);
                 }
 
@@ -176,6 +176,7 @@ namespace MCManager.Models
                 _configValues[sCIsGeneralPurposeRegistersWriteEnabled] = false;
                 _configValues[sDeveloperModeEnabled] = false;
                 _configValues[sHardwareModeEnabled] = false;
+                _configValues[sGuidedTuningModeEnabled] = false;
                 _configValues[sCIsSaveToNonVolatileCheckedInWriteWindow] = true;
                 _configValues[sCIsStatusWordOnRequestWhenSerialCommunicationEnabled] = true;
                 _configValues[sCIsWatchDogActive] = true;
@@ -228,6 +229,11 @@ namespace MCManager.Models
                         Object data = ConfigurationKey.GetValue(conf.Key);
                         if (data != null)
                         {
+                            bool bData;
+                            if (conf.Value is bool && data is string && bool.TryParse((string)data, out bData))
+                            {
+                                data = bData;
+                            }
                             LocalConfigurationValues[conf.Key] = data;
                         }
                     }
