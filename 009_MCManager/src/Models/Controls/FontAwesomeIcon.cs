@@ -867,7 +867,7 @@ namespace MCManager.Models.Controls
             // UTF-16 character and an unknown name is stored as "" (length 0), while every name in
             // the table has at least two characters, such as "at" or "vk". A one-character value
             // is therefore left in Icon as it is, and Text is not changed.
-            if (e.NewValue.ToString().Length > 1)
+            if (e.NewValue != null && e.NewValue.ToString().Length > 1)
                 c.Icon = e.NewValue.ToString();
         }
     }
