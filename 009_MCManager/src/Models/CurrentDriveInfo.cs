@@ -66,6 +66,7 @@ namespace MCManager.Models
                             _statusEvHandler = null;
                         }
                     }
+                    _statusEvHandler = null;
                     currentMc = MCManagerClass.Instance.getOnlineMCByName(value);
                     if (currentMc != null)
                     {
