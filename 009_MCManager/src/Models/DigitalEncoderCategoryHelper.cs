@@ -318,16 +318,16 @@ namespace MCManager.Models
 
             // The resolution row needs both registers. Shown value = total resolution / (4 ×
             // revolutions); for example, 4000 / (4 × 1) = 1000 channel counts per revolution. The
-            // in-sync flag compares only the total resolution.
+            // in-sync flag compares both the total resolution and the revolutions.
             if (_encoderResolutionObject != null && _motorRevolutionsObject != null)
             {
                 // Rotary motors show counts per revolution. For linear motors,
                 // GetLinearResolutionFromEncoderResolution converts that figure and it is shown in
                 // nm.
                 if (!SettingsMotor.IsLinear(_motionController.ConfigHelper.MotorSettings.MotorType))
-                    info.Add(new ReviewParameterInfo(RESOLUTION_FRIENDLY_TEXT, ((decimal)_motionController.ConfigHelperSync.SensorsSettings.DigitalEncoderTotalResolution / (4.0m * _motionController.ConfigHelperSync.SensorsSettings.MotorRevolution)).ToString(), ((decimal)_motionController.ConfigHelper.SensorsSettings.DigitalEncoderTotalResolution / (4.0m * _motionController.ConfigHelper.SensorsSettings.MotorRevolution)).ToString(), "channel counts / revolution", (_motionController.ConfigHelperSync.SensorsSettings.DigitalEncoderTotalResolution == _motionController.ConfigHelper.SensorsSettings.DigitalEncoderTotalResolution)));
+                    info.Add(new ReviewParameterInfo(RESOLUTION_FRIENDLY_TEXT, ((decimal)_motionController.ConfigHelperSync.SensorsSettings.DigitalEncoderTotalResolution / (4.0m * _motionController.ConfigHelperSync.SensorsSettings.MotorRevolution)).ToString(), ((decimal)_motionController.ConfigHelper.SensorsSettings.DigitalEncoderTotalResolution / (4.0m * _motionController.ConfigHelper.SensorsSettings.MotorRevolution)).ToString(), "channel counts / revolution", (_motionController.ConfigHelperSync.SensorsSettings.DigitalEncoderTotalResolution == _motionController.ConfigHelper.SensorsSettings.DigitalEncoderTotalResolution && _motionController.ConfigHelperSync.SensorsSettings.MotorRevolution == _motionController.ConfigHelper.SensorsSettings.MotorRevolution)));
                 else
-                    info.Add(new ReviewParameterInfo(RESOLUTION_FRIENDLY_TEXT, SettingsSensors.GetLinearResolutionFromEncoderResolution(_motionController, ((decimal)_motionController.ConfigHelperSync.SensorsSettings.DigitalEncoderTotalResolution / (4.0m * _motionController.ConfigHelperSync.SensorsSettings.MotorRevolution))).ToString(), SettingsSensors.GetLinearResolutionFromEncoderResolution(_motionController, ((decimal)_motionController.ConfigHelper.SensorsSettings.DigitalEncoderTotalResolution / (4.0m * _motionController.ConfigHelper.SensorsSettings.MotorRevolution))).ToString(), "nm", (_motionController.ConfigHelperSync.SensorsSettings.DigitalEncoderTotalResolution == _motionController.ConfigHelper.SensorsSettings.DigitalEncoderTotalResolution)));
+                    info.Add(new ReviewParameterInfo(RESOLUTION_FRIENDLY_TEXT, SettingsSensors.GetLinearResolutionFromEncoderResolution(_motionController, ((decimal)_motionController.ConfigHelperSync.SensorsSettings.DigitalEncoderTotalResolution / (4.0m * _motionController.ConfigHelperSync.SensorsSettings.MotorRevolution))).ToString(), SettingsSensors.GetLinearResolutionFromEncoderResolution(_motionController, ((decimal)_motionController.ConfigHelper.SensorsSettings.DigitalEncoderTotalResolution / (4.0m * _motionController.ConfigHelper.SensorsSettings.MotorRevolution))).ToString(), "nm", (_motionController.ConfigHelperSync.SensorsSettings.DigitalEncoderTotalResolution == _motionController.ConfigHelper.SensorsSettings.DigitalEncoderTotalResolution && _motionController.ConfigHelperSync.SensorsSettings.MotorRevolution == _motionController.ConfigHelper.SensorsSettings.MotorRevolution)));
             }
 
             if (_glitchFilterObject != null)
