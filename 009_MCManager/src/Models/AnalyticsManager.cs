@@ -57,7 +57,8 @@ namespace MCManager.Models
                     {
                         // The event is dequeued before the upload, so a failed send drops it for
                         // good and it is never retried.
-                        AnalyticsEvent actualEvent = _eventsWaitingQueue.Dequeue();
+                        AnalyticsEvent actualEvent;
+                        lock (_eventsWaitingQueue) actualEvent = _eventsWaitingQueue.Dequeue();
                         wc.UploadValues(new Uri(actualEvent.Url), "POST", actualEvent.Values);
                         // Skipping the sleep lets a backlog drain without pausing. The loop waits
                         // 100 ms only when the queue is empty.
@@ -122,7 +123,7 @@ namespace MCManager.Models
                 };
 
                 //queue request
-                _eventsWaitingQueue.Enqueue(analyticsEvent);
+                lock (_eventsWaitingQueue) _eventsWaitingQueue.Enqueue(analyticsEvent);
 
             }
             catch (Exception)
@@ -161,7 +162,7 @@ namespace MCManager.Models
                 };
 
                 //queue request
-                _eventsWaitingQueue.Enqueue(analyticsEvent);
+                lock (_eventsWaitingQueue) _eventsWaitingQueue.Enqueue(analyticsEvent);
 
             }
             catch (Exception)

@@ -69,9 +69,18 @@ namespace MCManager.Models
 
             while (!_workerCheckFWVersion.CancellationPending)
             {
-                if (_queueDrivesToCheck.Count > 0)
+                MCOnlineInfo onlineInfo = null;
+                bool dequeued = false;
+                lock (_queueDrivesToCheck)
                 {
-                    MCOnlineInfo onlineInfo = _queueDrivesToCheck.Dequeue();
+                    if (_queueDrivesToCheck.Count > 0)
+                    {
+                        onlineInfo = _queueDrivesToCheck.Dequeue();
+                        dequeued = true;
+                    }
+                }
+                if (dequeued)
+                {
                     try
                     {
                         String Json;
@@ -197,7 +206,10 @@ namespace MCManager.Models
         /// </summary>
         public void getLastFirmwareVersionAsync(MCOnlineInfo onlineInfo)
         {
-            _queueDrivesToCheck.Enqueue(onlineInfo);
+            lock (_queueDrivesToCheck)
+            {
+                _queueDrivesToCheck.Enqueue(onlineInfo);
+            }
         }
 
         /// <summary>
