@@ -2730,7 +2730,7 @@ namespace MCManager.Models
             {
                 digitalOutput.DOUpdateDelegate = null;
             }
-            // One value string is used for both the values object and the mask object.
+            // The values object takes the output states and the mask object takes the output mask.
             string digitalOutputsValues = SettingsIO.GetValueFromDigitalIO(_motionController.ConfigHelper.IOSettings.DigitalOutputs);
             if (_digitalOutputValuesObject != null)
             {
@@ -2738,7 +2738,7 @@ namespace MCManager.Models
             }
             if (_digitalOutputMaskObject != null)
             {
-                _motionController.setObjectValue(_digitalOutputMaskObject, digitalOutputsValues);
+                _motionController.setObjectValue(_digitalOutputMaskObject, SettingsIO.GetMaskFromDigitalIO(_motionController.ConfigHelper.IOSettings.DigitalOutputs));
             }
             #endregion
 
