@@ -113,6 +113,7 @@ namespace MCManager.Models
                 _inputColor        = io_value._inputColor;
                 _analogOutputColor = io_value._analogOutputColor;
                 _outputColor       = io_value._outputColor;
+                _polarityColor     = io_value._polarityColor;
 
                 _delegate          = io_value._delegate;
             }
@@ -138,6 +139,7 @@ namespace MCManager.Models
                 _inputColor         = new SolidColorBrush(LayoutValues.BaseColor);
                 _analogOutputColor  = new SolidColorBrush(LayoutValues.BaseColor);
                 _outputColor        = new SolidColorBrush(LayoutValues.BaseColor);
+                _polarityColor      = new SolidColorBrush(LayoutValues.BaseColor);
 
                 _delegate          = null;
             }
