@@ -603,6 +603,7 @@ namespace MCManager.Models
             {
                 _connected = value;
                 OnPropertyChanged("IsConnected");
+                OnPropertyChanged("IsConnectionEnabled");
             }
         }
 
