@@ -115,12 +115,12 @@ namespace MCManager.Models
             {
                 if (device.Name == mc_device.Name)
                 {
+                    // Captured before IsConnected is set below. Only the first controller
+                    // connected on a device opens channel 0 and scans the nodes; later
+                    // controllers on the same device reuse the open channel.
+                    bool shouldOpenChannel = !device.IsConnected;
                     try
                     {
-                        // Captured before IsConnected is set below. Only the first controller
-                        // connected on a device opens channel 0 and scans the nodes; later
-                        // controllers on the same device reuse the open channel.
-                        bool shouldOpenChannel = !device.IsConnected;
 
                         // The library's device list is matched by friendly name to bind the
                         // library instance. If no name matches, Instance keeps whatever it held
@@ -163,12 +163,25 @@ namespace MCManager.Models
                     }
                     catch (Exception ex)
                     {
-                        // On any failure, channel 0 is closed if an instance is bound, and the
-                        // search continues with the remaining devices of the same name. Errors
-                        // from Close are ignored.
+                        // On any failure, the connection flags set here are cleared, channel 0 is
+                        // closed if this call opened it and an instance is bound, and the search
+                        // continues with the remaining devices of the same name. Errors from
+                        // Close are ignored.
+                        _onlineInfo.IsConnected = false;
+                        foreach (MCOnlineInfo mcOnlineInfo in _onlineInfo.Device.ControllersInfo)
+                        {
+                            if (mcOnlineInfo.NodeID == selectedMCNodeID)
+                            {
+                                mcOnlineInfo.IsConnected = false;
+                            }
+                        }
+                        if (shouldOpenChannel)
+                        {
+                            device.IsConnected = false;
+                        }
                         try
                         {
-                            if (device != null && device.Instance != null)
+                            if (shouldOpenChannel && device != null && device.Instance != null)
                             {
                                 device.Instance.ChannelsGet()[0].Close();
                             }
