@@ -543,7 +543,7 @@ namespace MCManager.Models
         protected override void UpdateModelsFromDictionary()
         {
             UpdateModelFromMCObjects(_motionController, false, _minimumPositionObject, _maximumPositionObject, _maximumProfilerVelocityObject, _maximumProfilerAccelerationObject, _maximumProfilerDecelerationObject,
-                _positiveTorqueObject, _negativeTorqueObject, _maxTorqueObject, _maximumTorqueCteSpeedObject, _quickStopDecelerationObject);
+                _positiveTorqueObject, _negativeTorqueObject, _maxTorqueObject, _maximumTorqueCteSpeedObject, _quickStopDecelerationObject, _quickStopOptionObject);
         }
 
         /// <summary>
@@ -606,7 +606,7 @@ namespace MCManager.Models
 
             if (_quickStopOptionObject != null)
             {
-                reviewParameterList.Add(new ReviewParameterInfo(_motionController.ConfigHelper.MotionLimitsSettings.QuickStopOptionText, _motionController.UnitsConverter.GetAccelerationUserValue(_motionController.ConfigHelperSync.MotionLimitsSettings.QuickStopOption).ToString(), _motionController.UnitsConverter.GetAccelerationUserValue(_motionController.ConfigHelper.MotionLimitsSettings.QuickStopOption).ToString(), UnitsConverter.GetTorqueUnits(_motionController), _motionController.ConfigHelperSync.MotionLimitsSettings.QuickStopOption == _motionController.ConfigHelper.MotionLimitsSettings.QuickStopOption));
+                reviewParameterList.Add(new ReviewParameterInfo(_motionController.ConfigHelper.MotionLimitsSettings.QuickStopOptionText, _motionController.ConfigHelperSync.MotionLimitsSettings.QuickStopOption.ToString(), _motionController.ConfigHelper.MotionLimitsSettings.QuickStopOption.ToString(), "-", _motionController.ConfigHelperSync.MotionLimitsSettings.QuickStopOption == _motionController.ConfigHelper.MotionLimitsSettings.QuickStopOption));
             }
 
             return reviewParameterList;
