@@ -522,8 +522,8 @@ namespace MCManager.Models
       /* Mapping parameters */
       {
         // The application lists are cleared on every call, even with onlyUpdateDriveModel true,
-        // and rebuilt from Value below. A drive-side list is not cleared here: it keeps its
-        // entries and only grows while it holds fewer than its count.
+        // and rebuilt from Value below. The drive-side lists are cleared as well and rebuilt from
+        // SyncValue.
         motionController.ConfigHelper.PDOsSettings.SettingPDOCollection[0].MappedObjects.Clear();
         motionController.ConfigHelper.PDOsSettings.SettingPDOCollection[1].MappedObjects.Clear();
         motionController.ConfigHelper.PDOsSettings.SettingPDOCollection[2].MappedObjects.Clear();
@@ -532,6 +532,14 @@ namespace MCManager.Models
         motionController.ConfigHelper.PDOsSettings.SettingPDOCollection[5].MappedObjects.Clear();
         motionController.ConfigHelper.PDOsSettings.SettingPDOCollection[6].MappedObjects.Clear();
         motionController.ConfigHelper.PDOsSettings.SettingPDOCollection[7].MappedObjects.Clear();
+        motionController.ConfigHelperSync.PDOsSettings.SettingPDOCollection[0].MappedObjects.Clear();
+        motionController.ConfigHelperSync.PDOsSettings.SettingPDOCollection[1].MappedObjects.Clear();
+        motionController.ConfigHelperSync.PDOsSettings.SettingPDOCollection[2].MappedObjects.Clear();
+        motionController.ConfigHelperSync.PDOsSettings.SettingPDOCollection[3].MappedObjects.Clear();
+        motionController.ConfigHelperSync.PDOsSettings.SettingPDOCollection[4].MappedObjects.Clear();
+        motionController.ConfigHelperSync.PDOsSettings.SettingPDOCollection[5].MappedObjects.Clear();
+        motionController.ConfigHelperSync.PDOsSettings.SettingPDOCollection[6].MappedObjects.Clear();
+        motionController.ConfigHelperSync.PDOsSettings.SettingPDOCollection[7].MappedObjects.Clear();
 
         // There are eight entries per PDO, in subindex order. The order matters because each list
         // is filled front to back and cut off at its count.
@@ -606,9 +614,8 @@ namespace MCManager.Models
           SettingsPDO pdo = motionController.ConfigHelper.PDOsSettings.SettingPDOCollection[tuple.Item1];
           SettingsPDO pdoSync = motionController.ConfigHelperSync.PDOsSettings.SettingPDOCollection[tuple.Item1];
           MCObject mcObject = tuple.Item2;
-          // The drive-side entry is handled only inside this check, so it is added only while the
-          // application list also still has room.
-          if( mcObject != null && pdo.NumberOfMappedObjects > pdo.MappedObjects.Count )
+          // Each side adds an entry only while its own list still has room.
+          if( mcObject != null )
           {
             uint value = DataConverter.getNumericValueU32(mcObject.Value);
 
@@ -620,7 +627,7 @@ namespace MCManager.Models
             // A value that names no known object adds nothing, so a list can end shorter than
             // NumberOfMappedObjects.
             MCObject object1 = motionController.getObjectByIndex(index.ToString(), subindex.ToString());
-            if (object1 != null)
+            if (object1 != null && pdo.NumberOfMappedObjects > pdo.MappedObjects.Count)
             {
               if( DataConverter.getNumericValueU8(object1.SubIndex) == 0 )
               {
@@ -1626,6 +1633,12 @@ namespace MCManager.Models
               // 11 and up. Example: a word of 0x80000181 with COB_ID 0x281 becomes 0x80000281.
               uint value = DataConverter.getNumericValueU32(mcObject.Value) & ~COB_ID_BIT_FLAG;
               value = value | UInt16.Parse(pdo.COB_ID.ToString());
+
+              // The PDO is switched off first, because the identifier may not change on a valid PDO.
+              mcObject.Value = (DataConverter.getNumericValueU32(mcObject.Value) | PDO_VALID_BIT_FLAG).ToString();
+              MCObjectIOResult resultDisable = _motionController.writeMCObjectToNetworkConfirmed( mcObject );
+              results.Add( resultDisable );
+
               mcObject.Value = value.ToString();
 
               MCObjectIOResult result = _motionController.writeMCObjectToNetworkConfirmed( mcObject );
