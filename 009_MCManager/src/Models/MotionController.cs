@@ -5783,8 +5783,8 @@ namespace MCManager.Models
                                 // The sensorless node needs the 0x2360 value, parsed as hex, to be
                                 // above 7. Convert.ToInt32 with base 16 accepts an optional "0x",
                                 // so "0x8" shows the node and "0x7" does not. If the register is
-                                // absent, the exception ends the feedback loop.
-                                if (Convert.ToInt32(this.getObjectByIndex("0x2360", "0x0").Value, 16) > 0x7)
+                                // absent, the node stays hidden.
+                                if (this.getObjectByIndex("0x2360", "0x0") != null && Convert.ToInt32(this.getObjectByIndex("0x2360", "0x0").Value, 16) > 0x7)
                                 {
                                     hasSensorless = true;
                                 }

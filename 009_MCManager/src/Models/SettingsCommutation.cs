@@ -580,7 +580,7 @@ namespace MCManager.Models
                             // Object 0x2360 sub 0x00 is parsed as hexadecimal; Convert.ToInt32
                             // with base 16 accepts the "0x" prefix. Sensorless is offered only for
                             // the commutation sensor, and only when that value exceeds 0x07.
-                            if (Convert.ToInt32(_ownerMotionController.getObjectByIndex("0x2360", "0x00").Value, 16) > 0x07)
+                            if (_ownerMotionController.getObjectByIndex("0x2360", "0x00") != null && Convert.ToInt32(_ownerMotionController.getObjectByIndex("0x2360", "0x00").Value, 16) > 0x07)
                             {
                                 _commutationSensorValues.Add(PositionFeedbacks.Sensorless);
                             }

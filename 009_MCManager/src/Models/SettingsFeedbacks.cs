@@ -384,7 +384,7 @@ namespace MCManager.Models
             _velocitySensorValues.Add(VelocityFeedbacks.DigitalHalls);
             // The object value is parsed as hex, so "0x8" gives 8 and passes while "0x7" does not.
             // It is read only when the sensorless capability is present.
-            if (temp.Contains(EFeedbacksManaged.SensorlessNCBF) && Convert.ToInt32(_ownerMotionController.getObjectByIndex("0x2360", "0x00").Value, 16) > 7)
+            if (temp.Contains(EFeedbacksManaged.SensorlessNCBF) && _ownerMotionController.getObjectByIndex("0x2360", "0x00") != null && Convert.ToInt32(_ownerMotionController.getObjectByIndex("0x2360", "0x00").Value, 16) > 7)
                 _velocitySensorValues.Add(VelocityFeedbacks.Sensorless);
             _velocitySensorValues.Add(VelocityFeedbacks.None);
         }

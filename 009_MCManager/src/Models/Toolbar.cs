@@ -1166,8 +1166,8 @@ namespace MCManager.Models
                 // The value is parsed as hexadecimal. For example, "0x08" parses to 8 and passes,
                 // while "0x07" parses to 7 and does not. Convert.ToInt32 with base 16 accepts an
                 // optional 0x prefix; a non-hex value throws out of the CurrentDrive setter.
-                var read = MCManagerClass.Instance.getOnlineMCByName(CurrentDrive).getObjectByIndex("0x2360", "0x00").Value;
-                bool hasTSDriveFunctions = (Convert.ToInt32(read, 16) > 7);
+                var read = MCManagerClass.Instance.getOnlineMCByName(CurrentDrive).getObjectByIndex("0x2360", "0x00");
+                bool hasTSDriveFunctions = read != null && (Convert.ToInt32(read.Value, 16) > 7);
                 bool hasTraceabilitySupport = (MCManagerClass.Instance.getOnlineMCByName(CurrentDrive).OnlineInfo.Device.Instance.ChannelsGet()[0].GetNodeByID(MCManagerClass.Instance.getOnlineMCByName(CurrentDrive).OnlineInfo.NodeID).DriveCapabilities.SupportedFeedbacks.Contains(EFeedbacksManaged.Sensorless_ZeroSpeedObserver));
                 // Both conditions are needed to show the button. Otherwise Hidden keeps its space
                 // in the layout, unlike the Collapsed composer and remote buttons.

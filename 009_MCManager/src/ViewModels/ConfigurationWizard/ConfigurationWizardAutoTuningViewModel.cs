@@ -456,7 +456,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
           if (this._cwVM._cVM.MotorType.Equals("Rotary Brushless"))
           {
             // Not saturate model
-            bool EstimatedOK = System.Convert.ToInt32(this._motionController.getObjectByIndex("0x2360", "0x00").Value, 16) > 7;
+            bool EstimatedOK = this._motionController.getObjectByIndex("0x2360", "0x00") != null && System.Convert.ToInt32(this._motionController.getObjectByIndex("0x2360", "0x00").Value, 16) > 7;
 
             // Sensorless needs Velocity or Torque mode, a "Rotary Brushless" motor, drive support
             // for eFB_OFFLINE_STARTUP, and object 0x2360 above 7. The value is parsed as
