@@ -623,7 +623,7 @@ namespace MCManager.Models
                     // The device holds a bit mask and the model a bit index, taken as the
                     // truncated base-2 logarithm. A mask with several bits set is reduced to its
                     // highest bit index, e.g. 12 gives 3.
-                    triggerStage.BitMask = (int)Math.Log(iBitMask, 2);
+                    triggerStage.BitMask = iBitMask == 0 ? -1 : (int)Math.Log(iBitMask, 2);
                 }
                 else
                 {
@@ -727,7 +727,7 @@ namespace MCManager.Models
         /// <summary>
         /// Writes as many stages as Stages holds, stage i to device index i, then saves to flash
         /// once at the end. BitMask goes back out as 1 &lt;&lt; BitMask, so index 3 is sent as mask
-        /// 8. A null TestDataValue is written as 0, and TestMode is cast to byte, so only its low 8
+        /// 8, and a negative index is sent as mask 0. A null TestDataValue is written as 0, and TestMode is cast to byte, so only its low 8
         /// bits are sent. The first failed write returns at once without a flash save.
         /// </summary>
         public int SetInternalTriggerSettings(SettingsInternalTrigger settingsInternalTrigger)
@@ -753,7 +753,7 @@ namespace MCManager.Models
                 }
 
                 // Trigger input source bit index
-                ret = m_motionController.MCLIB_CSP_writeData(ParameterId.InternalTriggerTestDataMask, new int[] { i }, 1, 1 << settingsInternalTrigger.Stages[i].BitMask, Constants.TIMEOUT);
+                ret = m_motionController.MCLIB_CSP_writeData(ParameterId.InternalTriggerTestDataMask, new int[] { i }, 1, settingsInternalTrigger.Stages[i].BitMask < 0 ? 0 : 1 << settingsInternalTrigger.Stages[i].BitMask, Constants.TIMEOUT);
                 if (ret != Constants.MCLIB_SUCCESSFUL)
                 {
                     return ret;
