@@ -473,8 +473,8 @@ namespace MCManager.Models
             } while (iterator < 1);
 
             // For frequencies above 1 Hz the iterator ends in [1, 10), so the byte cast fits. The
-            // cast truncates, e.g. 3.33 gives 3.
-            _minimumInterpolationTimePeriodWhenIndexIsTheLowest = (byte)Normalize(iterator);
+            // value is rounded up, e.g. 3.33 gives 4.
+            _minimumInterpolationTimePeriodWhenIndexIsTheLowest = (byte)Math.Ceiling(Normalize(iterator));
             _interpolationPeriodIndexes.Add(Normalize(iterator / iterator)); //1
             // Reversed so that the list runs from the largest index to the smallest.
             foreach (decimal value in availableIndexes.AsEnumerable().Reverse())
