@@ -870,6 +870,9 @@ namespace MCManager.Models
             _microstepBitsValues.Add(ONE_SLASH_8_FULL_STEP_TEXT);
             _microstepBitsValues.Add(ONE_SLASH_16_FULL_STEP_TEXT);
             _microstepBitsValues.Add(ONE_SLASH_32_FULL_STEP_TEXT);
+            _microstepBitsValues.Add(ONE_SLASH_64_FULL_STEP_TEXT);
+            _microstepBitsValues.Add(ONE_SLASH_128_FULL_STEP_TEXT);
+            _microstepBitsValues.Add(ONE_SLASH_256_FULL_STEP_TEXT);
 
             // True only if object 0x2700 / 0x06 is found. It is checked once at construction and
             // never refreshed.
