@@ -1,7 +1,9 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Runtime.Serialization;
 using MCLocalization;
 using MCLocalization.Resources;
 using MCManager.Models;
@@ -87,6 +89,34 @@ namespace MotionLab.Tests
                 Registry.CurrentUser.DeleteSubKeyTree(testKey, false);
                 baseKey.SetValue(null, realKey);
             }
+        }
+
+        [Fact]
+        public void GlitchFilterIsChosenTheSameUnderACommaDecimalCulture()
+        {
+            SettingsSensors sensors = (SettingsSensors)FormatterServices.GetUninitializedObject(typeof(SettingsSensors));
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                Assert.Equal("0.625", sensors.GetGlitchFilterFromAproximatedValue(500000));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void SinCosOptimizationLeavesAZeroResolutionAsItIs()
+        {
+            SettingsSensors sensors = (SettingsSensors)FormatterServices.GetUninitializedObject(typeof(SettingsSensors));
+            typeof(SettingsSensors).GetField("_u32MotorRevolution", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(sensors, 10u);
+
+            sensors.OptimizeSincosResolution();
+
+            Assert.Equal(0u, sensors.SinCosResolution);
+            Assert.Equal(10u, sensors.MotorRevolution);
         }
     }
 }

@@ -1059,7 +1059,7 @@ namespace MCManager.Models
                 // Disabled is skipped so that double.Parse never sees it, and so that every match
                 // has an entry before it.
                 if ((filter != _glitchFilterValues[0])
-                    && double.Parse(filter) * 1e6 < (double)value)
+                    && double.Parse(filter, System.Globalization.CultureInfo.InvariantCulture) * 1e6 < (double)value)
                 {
                     strValue = _glitchFilterValues[_glitchFilterValues.IndexOf(filter) - 1];
                     break;
@@ -1093,6 +1093,11 @@ namespace MCManager.Models
         /// </summary>
         public void OptimizeSincosResolution()
         {
+            if (SinCosResolution == 0 || MotorRevolution == 0)
+            {
+                return;
+            }
+
             string sinCosResolution = SinCosResolution.ToString();
             string motorRevolution = MotorRevolution.ToString();
             int sinCosZeroCount = 0;
