@@ -76,7 +76,7 @@ namespace MCManager.Models
             CreateAvailableValues();
 
             //Assign the default values
-            _eCommmandSource = _commandSourceValues.ElementAt(0);
+            _eCommmandSource = _commandSourceValues.FirstOrDefault();
 
             _sAnaloginUsed = "";
             _sAnaloginOffset = "0";
