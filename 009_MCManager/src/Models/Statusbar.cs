@@ -951,6 +951,7 @@ namespace MCManager.Models
         {
             if (_mustStartDriveInformationWorker)
             {
+                _mustStartDriveInformationWorker = false;
                 this._bWorkerDriveInformation.RunWorkerAsync();
             }
         }
