@@ -488,9 +488,11 @@ namespace MCManager.Models
                 if (isFilenameGiven)
                 {
                     string finalPath = arg as string;
+                    bool renamed = false;
                     try
                     {
                         File.Move(finalPath, finalPath + ".oldFile");
+                        renamed = true;
 
                         using (var outputStream = System.IO.File.Create(finalPath))
                         {
@@ -502,16 +504,21 @@ namespace MCManager.Models
                                 }
                             }
                         }
+                        File.Delete(finalPath + ".oldFile");
                     }
                     catch
                     {
+                        if (renamed)
+                        {
+                            File.Delete(finalPath);
+                            File.Move(finalPath + ".oldFile", finalPath);
+                        }
                         throw;
                     }
                     finally
                     {
                         // Runs on success and on failure alike. File.Delete does not throw for a
-                        // missing file, so this also holds when the rename never happened.
-                        File.Delete(finalPath + ".oldFile");
+                        // missing file.
                         File.Delete(finalPath + ".aux");
                     }
                 }
