@@ -51,7 +51,7 @@ namespace MCManager.Models
             get { return _bShowAllSettings; }
             set
             {
-                _bShowAllSettings = value;
+                _bShowAllSettings = !value;
                 OnShowAllSettings(value);
             }
         }
