@@ -216,6 +216,10 @@ namespace MCManager.ViewModels
         {
             // RunWorkerAsync throws if the worker is still busy. DoWork disables the button as its
             // first UI step.
+            if (_bWorkerChangeBaudRateAndRestart.IsBusy)
+            {
+                return;
+            }
             _bWorkerChangeBaudRateAndRestart.RunWorkerAsync();
         }
 

@@ -190,6 +190,10 @@ namespace MCManager.ViewModels
         {
             // RunWorkerAsync throws if the worker is still busy. DoWork disables the button as its
             // first UI step.
+            if (_bWorkerChangeNodeAndRestart.IsBusy)
+            {
+                return;
+            }
             _bWorkerChangeNodeAndRestart.RunWorkerAsync();
         }
 

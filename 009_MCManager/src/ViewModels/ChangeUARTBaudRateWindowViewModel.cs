@@ -95,8 +95,8 @@ namespace MCManager.ViewModels
 
             try
             {
-                // OnOk does not disable anything itself. This disabled button is the only guard
-                // against a second RunWorkerAsync while the worker is busy.
+                // OnOk does not disable anything itself, and it ignores a click while the worker
+                // is busy.
                 OkButtonEnabled = false;
                 OkButtonImage = "ambulance";
                 OkButtonText = OKBUTTON_TEXT_CHANGEBAUDRATE;
@@ -222,6 +222,10 @@ namespace MCManager.ViewModels
         public ICommand OkCommand { get; private set; }
         public void OnOk(object arg)
         {
+            if (_bWorkerChangeBaudRateAndRestart.IsBusy)
+            {
+                return;
+            }
             _bWorkerChangeBaudRateAndRestart.RunWorkerAsync();
         }
         #endregion
