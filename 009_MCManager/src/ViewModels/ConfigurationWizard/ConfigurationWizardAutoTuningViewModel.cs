@@ -328,7 +328,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
 
       this._fullLogText = string.Empty;
       this._bAutoTuningFinished = false;
-      // Starts true and is cleared only by a missing connection, a failed test or cancellation.
+      // Starts true and is cleared only by a missing connection, a failed test, a worker error or cancellation.
       this._bAutoTuningSucceed = true;
       this._bBackToConfigRequested = false;
       this._bIsStepper = false;
@@ -1681,6 +1681,12 @@ namespace MCManager.ViewModels.ConfigurationWizard
       }
 
       this.FullLogText += "ALL DONE!";
+
+      if (e.Error != null)
+      {
+        this._lastExceptionThrwon = e.Error;
+        this.AutoTuningSucceed = false;
+      }
 
       if (!this._bBackToConfigRequested)
       {
