@@ -292,7 +292,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
                     // here on the dispatcher thread.
                     if (_results == null)
                     {
-                        _results = new ObservableCollection<WizardResults>();
+                        Results = new ObservableCollection<WizardResults>();
                     }
                     else
                     {

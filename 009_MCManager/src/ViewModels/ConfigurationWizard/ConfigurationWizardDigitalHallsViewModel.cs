@@ -262,7 +262,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
                 Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                 {
                     if(_results == null)
-                        _results = new ObservableCollection<WizardResults>();
+                        Results = new ObservableCollection<WizardResults>();
                     else
                         _results.Clear();
 
