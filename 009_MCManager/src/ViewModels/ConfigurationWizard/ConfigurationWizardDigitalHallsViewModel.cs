@@ -386,6 +386,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
                     if (_u8CurrentUsed < 100)
                     {
                         _u8CurrentUsed += 20;
+                        StopEnabled = true;
                         
                         InfoTextForeground = LayoutValues.WizardWarningBrush;
                         InfoText = "Running Auto configuration. Applying " + _u8CurrentUsed.ToString() + "% current. Please wait.";
