@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 using MCManager.Models;
 using MCManager.ViewModels.ConfigurationWizard;
 using Xunit;
@@ -69,6 +70,51 @@ namespace MotionLab.Tests
                 Assert.Equal(new[] { "S200" }, found());
                 search("");
                 Assert.Equal(catalogue.Count, found().Count());
+            }
+            finally
+            {
+                motors.ForEach(m => catalogue.Remove(m));
+            }
+        }
+
+        // The motor step's constructor reads the MotionController, so the view model is made
+        // without it; the pole checkbox and the catalogue filter use neither.
+        [Fact]
+        public void MotorStepPolesCheckboxKeepsThePairCount()
+        {
+            var motor = (ConfigurationWizardMotorViewModel)FormatterServices.GetUninitializedObject(typeof(ConfigurationWizardMotorViewModel));
+            motor.RotaryBrushlessPolesField = 4;
+
+            motor.IsPolesChecked = true;
+            Assert.Equal(8, motor.RotaryBrushlessPolesField);
+            Assert.Equal(4, motor.RotaryBrushlessPairPoles);
+            motor.IsPolesChecked = false;
+            Assert.Equal(4, motor.RotaryBrushlessPolesField);
+            Assert.Equal(4, motor.RotaryBrushlessPairPoles);
+        }
+
+        [Fact]
+        public void MotorStepListsEverySeriesAndFiltersPartNumbersByTheChosenSeries()
+        {
+            var catalogue = MotorDatabase.Instance.LinearMotors;
+            var motors = new List<MotorDatabase.MotorDatabaseEntry>
+            {
+                new MotorDatabase.MotorDatabaseEntry { manufacturer = "Acme", serie = "LM 45", reference = "A1" },
+                new MotorDatabase.MotorDatabaseEntry { manufacturer = "Acme", serie = "LM 45 flat", reference = "A2" },
+                new MotorDatabase.MotorDatabaseEntry { manufacturer = "Acme", serie = "LM-i", reference = "A3" },
+            };
+            catalogue.AddRange(motors);
+            try
+            {
+                var motor = (ConfigurationWizardMotorViewModel)FormatterServices.GetUninitializedObject(typeof(ConfigurationWizardMotorViewModel));
+                motor.LoadDBMotors();
+                motor.Manufacturer = "Acme";
+                Assert.Equal(new[] { "-", "LM 45", "LM 45 flat", "LM-i" }, motor.Series);
+
+                motor.Serie = "LM 45";
+                Assert.Equal(new[] { "-", "A1" }, motor.PartNumbers);
+                Assert.Equal(new[] { "A1" }, motor.MotorsFiltered.Select(m => m.reference));
+                Assert.Equal(4, motor.Series.Count);
             }
             finally
             {

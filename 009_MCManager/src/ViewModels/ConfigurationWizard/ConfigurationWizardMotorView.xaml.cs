@@ -1392,12 +1392,13 @@ namespace MCManager.ViewModels.ConfigurationWizard
             {
                 if (_bIsPolesChecked != value)
                 {
+                    _bIsPolesChecked = value;
                     // Must convert any change on pole pairs over the field with 1:2 conversion:
                     if(value) // True
                     {
                         // This switches the field between a pair count and a pole count.
-                        // _bIsPolesChecked is only updated below, so the field setter called here
-                        // still sees the previous checkbox state. The UInt16 cast is unchecked, so
+                        // _bIsPolesChecked is updated first, so the field setter called here
+                        // sees the new checkbox state. The UInt16 cast is unchecked, so
                         // doubling wraps above 32767: 40000 becomes 14464.
                         RotaryBrushlessPolesField = (UInt16)(RotaryBrushlessPolesField * 2);
 
@@ -1818,9 +1819,8 @@ namespace MCManager.ViewModels.ConfigurationWizard
 
             {
 
-                // A manufacturer is skipped when its name contains one already listed, Generic
-                // included.
-                if (!_manufacturers.Any(motor.manufacturer.Contains))
+                // A manufacturer is skipped when it equals one already listed, Generic included.
+                if (!_manufacturers.Contains(motor.manufacturer))
 
                 {
 
@@ -1830,7 +1830,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
 
 
 
-                if (!_series.Any(motor.serie.Contains) && motor.serie != "")
+                if (!_series.Contains(motor.serie) && motor.serie != "")
 
                 {
 
@@ -1908,34 +1908,38 @@ namespace MCManager.ViewModels.ConfigurationWizard
 
                 {
 
-                    // With a specific manufacturer, entries are kept only while no series is
-                    // chosen. With Generic, every loaded part number is offered and the filtered
-                    // list stays empty.
+                    // With a specific manufacturer, entries of that manufacturer are kept, limited
+                    // to the chosen series when one is set. With Generic, every loaded part number
+                    // is offered and the filtered list stays empty.
                     if (!_manufacturer.Equals("Generic"))
 
                     {
 
-                        if (_serie.Equals("-") && motor.manufacturer.Equals(_manufacturer))
+                        if (motor.manufacturer.Equals(_manufacturer))
 
                         {
 
-                            _motorsFiltered.Add(motor);
+                            if (mode == 1 || _serie.Equals("-") || motor.serie.Equals(_serie))
+
+                            {
+
+                                _motorsFiltered.Add(motor);
+
+                                _partNumbers.Add(motor.reference);
+
+                            }
 
 
 
-                            // A series is skipped when it contains any name already listed, not
-                            // only when it equals one. Empty names are skipped too.
-                            if (!_series.Any(motor.serie.Contains) && motor.serie != "")
+                            // A series is skipped when it equals a name already listed. Empty
+                            // names are skipped too.
+                            if (!_series.Contains(motor.serie) && motor.serie != "")
 
                             {
 
                                 _series.Add(motor.serie);
 
                             }
-
-
-
-                            _partNumbers.Add(motor.reference);
 
                         }
 
@@ -2082,7 +2086,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
                     // While PeakCurrentEnabled, the getter replaces this with the automatic value.
                     MotorPeakCurrent = Convert.ToDouble(selectedMotor.peak_current); // A
 
-                    MotorPeakTime = Convert.ToDouble(selectedMotor.peak_time); // ms
+                    MotorPeakTime = Convert.ToDouble(selectedMotor.peak_time) / 1000.0; // ms to seconds
 
 
 
@@ -2098,7 +2102,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
 
                     // This setter recomputes RotaryBrushlessPairPoles from the field and
                     // IsPolesChecked, overwriting the value set on the line above.
-                    RotaryBrushlessPolesField = Convert.ToUInt16(selectedMotor.pair_poles);
+                    RotaryBrushlessPolesField = (UInt16)(Convert.ToUInt16(selectedMotor.pair_poles) * (IsPolesChecked ? 2 : 1));
 
                 }
 
