@@ -987,6 +987,7 @@ namespace MCManager.ViewModels
                 // 4. The 4.0m literal adds one digit of scale itself, so n is at least 1 whenever
                 // motor revolutions can be used, and 0 otherwise.
                 int n = _motionController.ConfigHelper.SensorsSettings.CanUseMotorRevolutions ? BitConverter.GetBytes(decimal.GetBits(dEncoderResolution * 4.0m)[3])[2] : 0;
+                while (n > 0 && (System.Math.Pow(10, n) > UInt32.MaxValue || dEncoderResolution * 4.0m > int.MaxValue / (decimal)System.Math.Pow(10, n))) n--;
 
                 // Counts are scaled by 10^n so the fraction survives as a whole number spread over
                 // MotorRevolution revolutions, and they are capped at int.MaxValue before the uint
@@ -1014,6 +1015,7 @@ namespace MCManager.ViewModels
                 }
 
                 int n = _sensors.CanUseMotorRevolutions ? BitConverter.GetBytes(decimal.GetBits(dSensorResolution * 4.0m)[3])[2] : 0;
+                while (n > 0 && (System.Math.Pow(10, n) > UInt32.MaxValue || dSensorResolution > int.MaxValue / (decimal)System.Math.Pow(10, n))) n--;
                 // Same scale rule as the digital encoder, applied to the SinCos resolution.
                 // Example: 512 × 4.0m = 2048.0 (scale 1), so n = 1, SinCosResolution is 5120 and
                 // MotorRevolution is 10.

@@ -291,6 +291,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
                     // flags word. Trailing zeros count toward the scale. It is forced to 0 when
                     // the controller cannot use motor revolutions.
                     int decimalNr = _motionController.ConfigHelper.SensorsSettings.CanUseMotorRevolutions ? BitConverter.GetBytes(decimal.GetBits(d * 0.4m)[3])[2] : 0; 
+                    while (decimalNr > 0 && (Math.Pow(10, decimalNr) > UInt32.MaxValue || d * 0.4m > Int32.MaxValue / (decimal)Math.Pow(10, decimalNr))) decimalNr--;
                     // The value is scaled to an integer over 10^decimalNr revolutions. For
                     // example, d = 2500.5 gives 1000.20, scale 2, total 100020 over
                     // MotorRevolution 100, and the constructor turns that back into 2500.5.
@@ -311,6 +312,7 @@ namespace MCManager.ViewModels.ConfigurationWizard
                     // integer 2048 still gets decimalNr 1 and is stored as 20480 over
                     // MotorRevolution 10.
                     int decimalNr = _motionController.ConfigHelper.SensorsSettings.CanUseMotorRevolutions ? BitConverter.GetBytes(decimal.GetBits(d * 0.4m)[3])[2] : 0;
+                    while (decimalNr > 0 && (Math.Pow(10, decimalNr) > UInt32.MaxValue || d > Int32.MaxValue / (decimal)Math.Pow(10, decimalNr))) decimalNr--;
                     _motionController.ConfigHelper.SensorsSettings.SinCosResolution = (uint)Math.Min(Math.Round(d * (decimal)Math.Max(1, Math.Pow(10, decimalNr)), 0), Int32.MaxValue);
                     _motionController.ConfigHelper.SensorsSettings.MotorRevolution = Math.Max(1U, (uint)Math.Pow(10, decimalNr));
                     _motionController.ConfigHelper.SensorsSettings.SinCosMultiplierFactor = SinCosCurrentMultiplierFactor.ToString();
