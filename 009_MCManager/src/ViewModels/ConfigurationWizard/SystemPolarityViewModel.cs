@@ -140,9 +140,9 @@ namespace MCManager.ViewModels.ConfigurationWizard
             {
                 ((ITest)this.Test).Stop();
             }
-            catch 
+            catch (System.Exception ex)
             {
-                
+                MCManagerClass.ShowError(ex.Message);
             }
         }
 
