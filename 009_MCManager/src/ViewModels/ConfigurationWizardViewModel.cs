@@ -288,9 +288,8 @@ namespace MCManager.ViewModels
         /// <summary>
         /// Runs on a worker thread. The drive-setup flag is written only if it was not already set.
         /// The parameters are then committed, and after a pause every category is read back so the
-        /// application model and tree match the device. Any exception is swallowed and the
-        /// remaining steps are skipped. No completion handler is attached, so nothing is reported
-        /// back to the wizard.
+        /// application model and tree match the device. On any exception the remaining steps are
+        /// skipped, the wizard and report are marked unsuccessful and the message is shown.
         /// </summary>
         void _backgroundWorkerCommitParameters_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -321,9 +320,14 @@ namespace MCManager.ViewModels
                 CategoryHelper.UpdateNodeNotSyncImageVisibilityFromAllCategories(_motionController);
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    WizardSuccess = false;
+                    _cVR.IsSuccess = false;
+                    MCManagerClass.ShowError(ex.Message);
+                }));
             }
         }
 
@@ -890,10 +894,10 @@ namespace MCManager.ViewModels
             // Motor Rated Torque - Batch mode
             try
             {
-                uint torque_ct = DataConverter.getNumericValueU32(_motor.TorqueConstant);
+                uint torque_ct = DataConverter.getNumericValueU32(((_cVM.TorqueConstant) * 1000).ToString());
                 // Example: a rated current of 2000 and a torque constant of 50 give round(100000 /
                 // 1000) = 100. Any exception here stores 0.
-                _motor.MotorRatedTorque = (uint)System.Math.Round((_motor.MotorRatedCurrent * torque_ct) / 1000.0, 0);
+                _motor.MotorRatedTorque = (uint)System.Math.Round(((uint)(_cVM.MotorContCurrent*1000) * torque_ct) / 1000.0, 0);
                 if (Double.IsNaN(_motor.MotorRatedTorque))
                 {
                     _motor.MotorRatedTorque = 0;
