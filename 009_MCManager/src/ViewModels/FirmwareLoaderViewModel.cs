@@ -986,6 +986,10 @@ namespace MCManager.ViewModels
 
                 ulong ulMCUChecksum = 0;
                 myCANBootloader.cblNetComputeMCUChecksum(iCanHandle, ref ulMCUChecksum);
+                if (ulPCChecksum != ulMCUChecksum)
+                {
+                    throw new Exception("Host and drive checksums do not match");
+                }
 
                 updateStatusMessage(bErrorFound, STATUS_VERIFIED_CHECKSUM);
 
