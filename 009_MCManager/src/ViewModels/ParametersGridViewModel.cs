@@ -297,8 +297,8 @@ namespace MCManager.ViewModels
         }
 
         /// <summary>
-        /// Runs on the worker thread. On an exception e.Result stays null, and that null is what
-        /// WorkerLoadCompleted passes to setAllControllerNetworkValues.
+        /// Runs on the worker thread. On an exception the error is shown and e.Result stays null,
+        /// so WorkerLoadCompleted leaves the controller's values as they are.
         /// </summary>
         private void WorkerDoLoad(object sender, DoWorkEventArgs e)
         {
@@ -322,6 +322,11 @@ namespace MCManager.ViewModels
             }
             catch (Exception)
             {
+                Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal,
+                                                      new Action(delegate
+                                                      {
+                                                          MCManagerClass.ShowError("Read Values", "Unable to Read Parameters from Drive");
+                                                      }));
             }
             
         }
@@ -334,6 +339,9 @@ namespace MCManager.ViewModels
         {
             vmLoad.IsBusy = false;
             vmLoad.OnClose(null);
+
+            if (e.Result == null)
+                return;
 
 
             Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, 
@@ -471,6 +479,12 @@ namespace MCManager.ViewModels
             vmSave.IsBusy = false;
             vmSave.OnClose(null);
 
+            if (e.Error != null)
+            {
+                MCManagerClass.ShowError("Save Values", "Unable to Write Parameters to Drive");
+                return;
+            }
+
             Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal,
                                                         new Action(delegate { _myMC.setAllControllerNetworkValues((ObservableCollection<MCObject>)e.Result);
 
@@ -607,6 +621,12 @@ namespace MCManager.ViewModels
         {
             vmSave.IsBusy = false;
             vmSave.OnClose(null);
+
+            if (e.Error != null)
+            {
+                MCManagerClass.ShowError("Save Values", "Unable to Write Parameters to Drive");
+                return;
+            }
 
             if (Application.Current != null && Application.Current.Dispatcher != null)
             {
