@@ -16,6 +16,7 @@ namespace MCManager.Models
         private string  _valueReaded;
         private string  _errorInfo;
         private ReadErrorsActionTypes _currentAction;
+        private bool    _isMappable;
         private ObservableCollection<ReadErrorsActionTypes> _actions;
 
         /// <summary>
@@ -75,12 +76,14 @@ namespace MCManager.Models
         }
 
         /// <summary>
-        /// Write-only; each write rebuilds the choices. None is always offered. True also offers
+        /// Each write rebuilds the choices. None is always offered. True also offers
         /// MapToNewObject and selects it, while false leaves SelectedAction as it was.
         /// </summary>
         public bool IsMappable
         {
+            get { return this._isMappable; }
             set { 
+                this._isMappable = value;
                 // Cleared in place so bound views keep the same collection instance.
                 this._actions.Clear();
                 this._actions.Add(ReadErrorsActionTypes.None);

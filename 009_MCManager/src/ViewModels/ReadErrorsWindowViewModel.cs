@@ -405,7 +405,7 @@ namespace MCManager.ViewModels
                 // Renamed objects keep their index and subindex, so the saved value is written
                 // back to the same place.
                 MCObjectErrorInfo mcobjectErrorInfoVelocityModeUsePositionLoop = GetMCObjectErrorInfoFromIndexAndSubIndex("0x2507", "0x05");
-                if (mcobjectErrorInfoVelocityModeUsePositionLoop != null)
+                if (mcobjectErrorInfoVelocityModeUsePositionLoop != null && mcobjectErrorInfoVelocityModeUsePositionLoop.IsMappable)
                 {
                     ushort velocityModeUsesPosition = DataConverter.getNumericValueU8(mcobjectErrorInfoVelocityModeUsePositionLoop.ValueReaded);
                     MCObject mcObject = _motionController.getObjectByIndex("0x2507", "0x05");
@@ -413,7 +413,7 @@ namespace MCManager.ViewModels
                 }
 
                 MCObjectErrorInfo mcobjectErrorInfoTorqueLimit = GetMCObjectErrorInfoFromIndexAndSubIndex("0x2102", "0x02");
-                if (mcobjectErrorInfoTorqueLimit != null)
+                if (mcobjectErrorInfoTorqueLimit != null && mcobjectErrorInfoTorqueLimit.IsMappable)
                 {
                     ushort torqueLimitValue = DataConverter.getNumericValueU8(mcobjectErrorInfoTorqueLimit.ValueReaded);
                     MCObject mcObject = _motionController.getObjectByIndex("0x2102", "0x02");
@@ -421,7 +421,7 @@ namespace MCManager.ViewModels
                 }
 
                 MCObjectErrorInfo mcobjectErrorInfoInternalTargetValue = GetMCObjectErrorInfoFromIndexAndSubIndex("0x243A", "0x00");
-                if (mcobjectErrorInfoInternalTargetValue != null)
+                if (mcobjectErrorInfoInternalTargetValue != null && mcobjectErrorInfoInternalTargetValue.IsMappable)
                 {
                     int internalTargetValueValue = DataConverter.getNumericValue32(mcobjectErrorInfoInternalTargetValue.ValueReaded);
                     MCObject mcObject = _motionController.getObjectByIndex("0x243A", "0x00");
