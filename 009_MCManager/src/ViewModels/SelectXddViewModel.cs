@@ -116,8 +116,8 @@ namespace MCManager.ViewModels
     public ICommand AddNewXDDCommand { get; private set; }
     /// <summary>
     /// Copies the chosen file into the local "xdd" folder, overwriting any file of the same name.
-    /// The context then receives the copy's path, not the source path. Any exception is swallowed
-    /// and the dialog stays open.
+    /// The context then receives the copy's path, not the source path. Any exception is reported in
+    /// an error window and the dialog stays open.
     /// </summary>
     public void OnAddNewXDD(object arg)
     {
@@ -162,9 +162,12 @@ namespace MCManager.ViewModels
                 }
             }
         }
-        catch (Exception)
+        catch (Exception ex)
         {
-
+            UserInteractionWindow pWindow = new UserInteractionWindow(UserWindowType.Error, "Error", ex.Message, "", "");
+            pWindow.Owner = Application.Current.MainWindow;
+            pWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            pWindow.ShowDialog();
         }
     }
 
