@@ -120,6 +120,12 @@ namespace MCManager.ViewModels
 
         private void DownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
         {
+            if (e.Error != null || e.Cancelled)
+            {
+                InstallCancelled(sender, e);
+                return;
+            }
+
             InstallText = "Downloaded, Installing...";
 
             System.Diagnostics.Process myProcess = new System.Diagnostics.Process
@@ -128,7 +134,14 @@ namespace MCManager.ViewModels
                 EnableRaisingEvents = true
             };
             myProcess.Exited += InstallCancelled;
-            myProcess.Start();
+            try
+            {
+                myProcess.Start();
+            }
+            catch (Exception)
+            {
+                InstallCancelled(sender, e);
+            }
 
         }
         private void InstallCancelled(object sender, EventArgs e)
