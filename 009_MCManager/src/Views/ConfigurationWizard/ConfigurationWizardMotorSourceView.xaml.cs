@@ -27,7 +27,7 @@ namespace MCManager.Views.ConfigurationWizard
         /// Shows the picture of the motor selected in the grid. A missing or empty image name hides
         /// the border and clears the picture.
         /// </summary>
-        private void RadGridView_SelectedCellsChanged(object sender, GridViewSelectedCellsChangedEventArgs e)
+        private async void RadGridView_SelectedCellsChanged(object sender, GridViewSelectedCellsChangedEventArgs e)
         {
             Telerik.Windows.Controls.RadGridView startingChild = (Telerik.Windows.Controls.RadGridView)sender;
             var currentCell = startingChild.CurrentCell;
@@ -49,16 +49,16 @@ namespace MCManager.Views.ConfigurationWizard
 
                     var request = WebRequest.Create(new Uri("https://motordb.example/motorpictures/download/" + seletedMotor.image, UriKind.Absolute));
                     request.Timeout = -1;
-                    BinaryReader reader = new BinaryReader(request.GetResponse().GetResponseStream());
+                    BinaryReader reader = new BinaryReader((await request.GetResponseAsync()).GetResponseStream());
                     MemoryStream memoryStream = new MemoryStream();
                     byte[] buffer = new byte[bufferSize];
                     // Copies the response in 100-byte chunks until Read returns 0. For example, a
                     // 250-byte picture arrives as 100, 100 and 50 bytes.
-                    int bytesRead = reader.Read(buffer, 0, bufferSize);
+                    int bytesRead = await reader.BaseStream.ReadAsync(buffer, 0, bufferSize);
                     while (bytesRead > 0)
                     {
                         memoryStream.Write(buffer, 0, bytesRead);
-                        bytesRead = reader.Read(buffer, 0, bufferSize);
+                        bytesRead = await reader.BaseStream.ReadAsync(buffer, 0, bufferSize);
                     }
 
                     image.BeginInit();
@@ -68,7 +68,10 @@ namespace MCManager.Views.ConfigurationWizard
                     image.StreamSource = memoryStream;
                     image.EndInit();
 
-                    myImage.Source = image;
+                    if (ReferenceEquals(startingChild.SelectedItem, seletedMotor))
+                    {
+                        myImage.Source = image;
+                    }
                 }
                 catch (Exception ex)
                 {
