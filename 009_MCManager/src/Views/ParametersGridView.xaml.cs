@@ -70,6 +70,13 @@ namespace MCManager.Views
                             count = _vm.getNumSubObjects(index);
                             current_count = 1;
                         }
+                        if (current_count >= count)
+                        {
+                            this.Cursor = Cursors.Arrow;
+                            bIsLoadingObject = false;
+                            count = 0;
+                            current_count = 0;
+                        }
                     }
                     else
                     {
