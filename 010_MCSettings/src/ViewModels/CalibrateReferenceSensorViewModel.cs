@@ -331,6 +331,7 @@ namespace MCSettings.ViewModels
                 // not affect it.
                 _calibrateReferenceSensorTest.TargetTorque = TorqueUsed;
                 _calibrateReferenceSensorTest.Run();
+                _bEnable = true;
                 updateStatusMessage(false, "Test finished successfully!");
 
                 // Apply test results to drive and application
@@ -378,7 +379,7 @@ namespace MCSettings.ViewModels
                 StartEnabled = true;
                 EnableButtons(true);
 
-                // ShowResults runs only while _bEnable is true; only this error path changes it.
+                // ShowResults runs only while _bEnable is true; it is set true on success and false on failure.
                 if (_bEnable)
                     ShowResults();
             }));
