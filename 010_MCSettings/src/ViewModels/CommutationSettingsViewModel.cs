@@ -1105,6 +1105,7 @@ namespace MCSettings.ViewModels
             OnPropertyChanged("CommutationSensorWarningImage");
             OnPropertyChanged("CommutationSensorResume");
             OnPropertyChanged("AlignmentMethodDetermination");
+            OnPropertyChanged("RicardoAlignmentSelected");
             OnPropertyChanged("AlignmentMethodDeterminationValues");
             OnPropertyChanged("ShakingTime");
             OnPropertyChanged("ShakingMaximumVoltage");
