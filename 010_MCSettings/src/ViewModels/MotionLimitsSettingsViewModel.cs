@@ -1300,6 +1300,7 @@ namespace MCSettings.ViewModels
                 // the shared converter and motion settings objects.
                 _myMC.UnitsConverter.PropertyChanged -= UnitsConverter_PropertyChanged;
                 _myMC.ConfigHelper.MotionSettings.PropertyChanged -= MotionSettings_PropertyChanged;
+                _myMC.ConfigHelper.MotorSettings.PropertyChanged -= _settings_PropertyChanged;
             }
 
             // The toolbar callbacks are cleared even when no drive was bound. This stops a later
