@@ -258,10 +258,9 @@ namespace MCSettings.ViewModels
                 _motor.MotorRatedCurrent = value;
 
                 // When the peak current is tied to the rated current, it follows it at twice the
-                // value. The setter does not clamp this to PeakCurrentRMS, unlike
-                // PeakCurrentEnabled.
+                // value, clamped to PeakCurrentRMS as in PeakCurrentEnabled.
                 if (PeakCurrentEnabled == true)
-                    PeakCurrent = value * 2;
+                    PeakCurrent = Math.Min(value * 2, PeakCurrentRMS);
 
                 CalculateAutomaticallyParameters();
                 // The command is executed directly because changing _motor may also raise
@@ -754,10 +753,10 @@ namespace MCSettings.ViewModels
                 // above, so bindings are raised again.
                 AfterReadWriteParameters();
 
-                // The peak current is tied to the rated current only when it sits at one of the
-                // two values that PeakCurrentEnabled itself produces: twice the rated current or
+                // The peak current is tied to the rated current only when it sits at the value
+                // that PeakCurrentEnabled itself produces: twice the rated current, clamped to
                 // the hardware peak.
-                PeakCurrentEnabled = PeakCurrent == 2 * MotorRatedCurrent || PeakCurrent == PeakCurrentRMS;
+                PeakCurrentEnabled = PeakCurrent == Math.Min(2 * MotorRatedCurrent, PeakCurrentRMS);
 
                 try
                 {
@@ -1200,11 +1199,11 @@ namespace MCSettings.ViewModels
                             uint tco = DataConverter.getNumericValueU32(_motor.TorqueConstant);
                             uint rto = _motor.MotorRatedTorque;
 
-                            // With tco 0, 1000.0 * rto / 0 is infinity or NaN, and the uint cast
-                            // does not throw here. The result is unspecified, so the IsNaN check
-                            // that follows cannot help. Example: torque 100 and constant 50 give
-                            // current round(100000 / 50) = 2000.
-                            _motor.MotorRatedCurrent = (uint)Math.Round((1000.0 * rto / tco), 0);
+                            // With tco 0, 1000.0 * rto / 0 would be infinity or NaN, and the uint
+                            // cast would not throw but give an unspecified value, so a zero
+                            // constant gives a current of 0. Example: torque 100 and constant 50
+                            // give current round(100000 / 50) = 2000.
+                            _motor.MotorRatedCurrent = tco == 0 ? 0 : (uint)Math.Round((1000.0 * rto / tco), 0);
                             if (double.IsNaN(_motor.MotorRatedCurrent))
                                 _motor.MotorRatedCurrent = 0;
 

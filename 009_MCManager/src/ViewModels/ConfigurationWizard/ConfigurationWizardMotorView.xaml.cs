@@ -416,10 +416,10 @@ namespace MCManager.ViewModels.ConfigurationWizard
 
 
 
-            // The automatic peak rule is switched on when the loaded peak equals one of the two
-            // values that rule can yield. The comparison is exact, so a value that differs only by
-            // rounding counts as manual.
-            if ((_motorPeakCurrent == 2 * _motorContCurrent) || (_motorPeakCurrent == _peakCurrentRMS))
+            // The automatic peak rule is switched on when the loaded peak equals the value that
+            // rule yields. The comparison is exact, so a value that differs only by rounding counts
+            // as manual.
+            if (_motorPeakCurrent == Math.Min(2 * _motorContCurrent, _peakCurrentRMS))
 
                 _bPeakCurrentEnabled = true;
 
