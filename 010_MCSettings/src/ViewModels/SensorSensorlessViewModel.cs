@@ -177,6 +177,7 @@ namespace MCSettings.ViewModels
             OnPropertyChanged("LockTime");
             OnPropertyChanged("OpenLoopFinalSpeed");
             OnPropertyChanged("OpenLoopCurrent");
+            OnPropertyChanged("OpenLoopTime");
             OnPropertyChanged("OpenCloseTransitionEnabled");
             OnPropertyChanged("SMOGain");
             OnPropertyChanged("SMOLinearZone");
@@ -186,6 +187,7 @@ namespace MCSettings.ViewModels
             OnPropertyChanged("LockTimeColor");
             OnPropertyChanged("OpenLoopFinalSpeedColor");
             OnPropertyChanged("OpenLoopCurrentColor");
+            OnPropertyChanged("OpenLoopTimeColor");
             OnPropertyChanged("OpenCloseTransitionEnabledColor");
             OnPropertyChanged("SMOGainColor");
             OnPropertyChanged("SMOLinearZoneColor");
