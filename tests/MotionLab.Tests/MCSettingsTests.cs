@@ -55,6 +55,22 @@ namespace MotionLab.Tests
         }
 
         [Fact]
+        public void TorquePageKeepsTheIntegralRegisterWhenOnlyTheProportionalGainIsTyped()
+        {
+            SettingsCurrentLoop loop = Made<SettingsCurrentLoop>();
+            loop.ProportionalGain = 16384;
+            loop.IntegralGain = 1000;
+            loop.ConstantScaling = 1;
+            TorqueControlViewModel page = Page<TorqueControlViewModel>(("_currentLoop", loop));
+
+            // The page shows both gains (the integral one rounded to six decimals), then Kp is typed.
+            Assert.Equal(1.0, page.RealProportionalGain);
+            Assert.Equal(0.061035, page.RealIntegralGain);
+            page.RealProportionalGain = 1.5;
+            Assert.Equal(new[] { 24576, 1000, 1 }, new[] { (int)loop.ProportionalGain, loop.IntegralGain, loop.ConstantScaling });
+        }
+
+        [Fact]
         public void VelocityPageTruncatesTheProportionalGainAndRoundsTheIntegralGain()
         {
             SettingsVelocityLoop loop = Made<SettingsVelocityLoop>();

@@ -656,6 +656,7 @@ namespace MCTools.ViewModels
                 // recomputes from the drive settings, so the displayed value is whatever the
                 // conversion actually wrote.
                 _kpValue = value;
+                _kiValue = (Math.Pow(2, _motionController.ConfigHelperSync.CurrentLoopSettings.ConstantScaling) * _motionController.ConfigHelperSync.CurrentLoopSettings.IntegralGain) / Math.Pow(2, 15);
                 convertRealTorquePIToMotionLab();
             }
         }
@@ -669,6 +670,7 @@ namespace MCTools.ViewModels
             set
             {
                 _kiValue = value;
+                _kpValue = (Math.Pow(2, _motionController.ConfigHelperSync.CurrentLoopSettings.ConstantScaling) * _motionController.ConfigHelperSync.CurrentLoopSettings.ProportionalGain) / Math.Pow(2, 15);
                 convertRealTorquePIToMotionLab();
             }
         }

@@ -146,6 +146,7 @@ namespace MCSettings.ViewModels
             set
             {
                 _kpValue = value;
+                _kiValue = Math.Pow(2, _currentLoop.ConstantScaling) * _currentLoop.IntegralGain / Math.Pow(2, 15);
                 // Writing a real gain recomputes both register gains and the shared scaling, so
                 // the other gain's register value may change too.
                 convertRealTorquePIToMotionLab();
@@ -208,6 +209,7 @@ namespace MCSettings.ViewModels
             set
             {
                 _kiValue = value;
+                _kpValue = Math.Pow(2, _currentLoop.ConstantScaling) * _currentLoop.ProportionalGain / Math.Pow(2, 15);
                 convertRealTorquePIToMotionLab();
             }
         }
