@@ -36,13 +36,15 @@ namespace MCSettings.Views
         #region Events methods
 
         /// <summary>
-        /// Unlike the other views, there is no Enter test here: any key that reaches this handler
-        /// commits the text and marks the key handled.
+        /// As in the other views, only the Enter key commits the text and marks the key handled.
         /// </summary>
         private void Numeric_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
             try
             {
+                if (e.Key != System.Windows.Input.Key.Enter)
+                    return;
+
                 // Empty text clears the value to null; a parse failure is ignored and the value is
                 // left as it was.
                 if (String.IsNullOrEmpty(((RadNumericUpDown)sender).ContentText))
