@@ -18,7 +18,7 @@ namespace MCTools.ViewModels
         private RadWindow _window;
         private MotionController _myMC;
         private MCManagerClass _mcManager;
-        private string _sWindowHeader; //@MGZ-621 #168818170
+        private string _sWindowHeader;
         /// <summary>
         /// Captured once in the constructor; OnWindowClosed writes these values back, so they must
         /// hold the state from before this window changed anything.
@@ -28,34 +28,34 @@ namespace MCTools.ViewModels
 
         public SensorlessWindowViewModel()
         {
-            // HERCULES @MGZ-313: Initial state
+            // Initial state
             _mcManager = MCManagerClass.Instance;
             _myMC = _mcManager.getOnlineMCByName(_mcManager.CurrentDriveInfo.Name);
             // Set before the lookup below is repeated; if getOnlineMCByName returns null, this
             // line already throws, so the null check further down never gets to guard it.
-            _myMC.SensorlessWindowOpen = true; //@MGDEV-2141
+            _myMC.SensorlessWindowOpen = true;
             string drive_name = MCManagerClass.Instance.CurrentDriveInfo.Name;
             _myMC = MCManagerClass.Instance.getOnlineMCByName(drive_name);
             // Falls back to the raw drive name when no online controller matches; the current name
             // argument is not used.
-            onDriveNameChanged("", _myMC!=null?_myMC.DisplayName:drive_name); //@MGZ-621 #168818170
+            onDriveNameChanged("", _myMC!=null?_myMC.DisplayName:drive_name);
             // Read before any other window is closed or any setting is changed here, so the
             // restore on close returns to the state the user had.
             _initCommandSources = _myMC.ConfigHelper.SourcesSettings.CommandSource;
             _initOperationMode = _myMC.ConfigHelper.MotionSettings.OperationMode;
-            //End of @MGZ-313: Initial state
+            //End of initial state
 
-            // HERCULES @MGZ-323: Close automatically Motion and Scope windows
+            // Close automatically Motion and Scope windows
             _myMC.closeMotionWindow();
             // Closing the other tool windows leaves this one as the only window working with the
             // drive.
             _myMC.closeScopeWindow();
-            _myMC.closeComposerWindow();    // HERCULES @MGDEV-280: Close automatically Composer
-            _myMC.closeGuidedTuningWindow();    // @MGDEV-2588: Closing Guided tuning window
+            _myMC.closeComposerWindow();    // Close automatically Composer
+            _myMC.closeGuidedTuningWindow();    // Closing Guided tuning window
 
             //close window command
             CloseCommand = new DelegateCommand<object>(OnClose);
-            //@MGZ-1008 Close button in Sensorless window not working in multi-window error #1000575720497
+            // Lets closeSensorlessWindow close this window, also with several windows open
             _myMC.SensorlessCloseCommand = CloseCommand;
         }
         
@@ -85,7 +85,7 @@ namespace MCTools.ViewModels
             }
         }
 
-        #region #TELERIK BUG 1105479 The appearance of the window title bar do not follow that of the application
+        #region Window title
         /// <summary>
         /// Gets or sets the title of the window on the title bar.
         /// </summary>
@@ -100,8 +100,8 @@ namespace MCTools.ViewModels
 
         public void OnWindowClosed()
         {
-            // HERCULES @MGZ-313: Restore
-            _myMC.SensorlessWindowOpen = false;  //@MGDEV-2141
+            // Restore
+            _myMC.SensorlessWindowOpen = false;
             // Each setting is written to the drive right after it is assigned, so a failure
             // partway leaves the earlier categories restored and the later ones not.
             try
@@ -117,10 +117,10 @@ namespace MCTools.ViewModels
                 CategoryHelper.WriteParametersOfCategory(Category.Sensorless, _myMC, false, false, true, CategoryHelper.GetFriendlyCategoryInfo(Category.Sensorless, _myMC, false));
             }
             catch (Exception e) { MCManagerClass.ShowError(e.Message); }
-            //End of @MGZ-313: Restore
+            //End of restore
         }
 
-        #region #TELERIK BUG 621 MCToolsApplication: Problem in SENSORLESS Window, Name of DRIVE changed problem
+        #region Drive name in the window title
         //Change Display Name on Drive Change
         private void onDriveNameChanged(string current_name, string future_name)
         {

@@ -440,7 +440,7 @@ namespace MCSettings.ViewModels
 
         public void OnNavigatedFrom(NavigationContext navigationContext)
         {
-            if (_myMC != null)//PF23588
+            if (_myMC != null)
             {
                 // The dictionary and tree image are updated only while connected; the handlers are
                 // removed either way.
