@@ -695,35 +695,35 @@ namespace MCManager.Models
                 switch (units_to)
                 {
                     case "c":
-                        return Math.Round((double)(value), 0);
+                        return Math.Round(value, 0);
                     case "rev":
                         // With _resPos 4000, 1000 counts give 0.25 rev; in degrees, 1000 / 4000 *
                         // 360 = 90.
-                        double revolutions = (1 / (double)_resPos);
+                        double revolutions = (1 / _resPos);
                         return Math.Round((value * revolutions), 2);
                     case "rad":
-                        double radians = 1 / (double)_resPos * (Math.PI * 2);
+                        double radians = 1 / _resPos * (Math.PI * 2);
                         return Math.Round((value * radians), 2);
                     case "º":
-                        double degrees = 1 / (double)_resPos * (360.0);
+                        double degrees = 1 / _resPos * (360.0);
                         return Math.Round((value * degrees), 2);
                     case "mm":
                         // _polePitch is the length of one _resPos period in metres, so mm
                         // multiplies by 1000. E.g. 1000 / 4000 * 0.032 * 1000 = 8 mm.
-                        double millimeters = 1 / (double)_resPos * (_polePitch) * 1000;
+                        double millimeters = 1 / _resPos * (_polePitch) * 1000;
                         return Math.Round((value * millimeters), 2);
                     case "um":
-                        double micrometers = 1 / (double)_resPos * (_polePitch) * 1000.0 * 1000.0;
+                        double micrometers = 1 / _resPos * (_polePitch) * 1000.0 * 1000.0;
                         return Math.Round((value * micrometers), 2);
                     default:
-                        return Math.Round((double)(value), 0);
+                        return Math.Round(value, 0);
                 }
             }
             else
             {
                 // Without active position feedback the value is only rounded to an integer,
                 // whatever unit is selected.
-                return Math.Round((double)(value));
+                return Math.Round(value);
             }
 
         }
@@ -740,7 +740,7 @@ namespace MCManager.Models
                 switch (units_to)
                 {
                     case "c/s":
-                        return Math.Round((double)(value), 0);
+                        return Math.Round(value, 0);
                     case "rpm":
                         // _resVel stays 0 until CalculateResolution sets it; without this check
                         // the factor would be infinite.
@@ -751,8 +751,8 @@ namespace MCManager.Models
                         else
                         {
                             // With _resVel 4000, 8000 c/s = 8000 / 4000 * 60 = 120 rpm.
-                            double rpm = (1 / (double)_resVel) * 60;
-                            return Math.Round((double)(value * rpm), 2);
+                            double rpm = (1 / _resVel) * 60;
+                            return Math.Round((value * rpm), 2);
                         }
                     case "rad/s":
                         if (_resVel == 0)
@@ -761,8 +761,8 @@ namespace MCManager.Models
                         }
                         else
                         {
-                            double radians = (1 / (double)_resVel) * (Math.PI * 2);
-                            return Math.Round((double)(value * radians), 2);
+                            double radians = (1 / _resVel) * (Math.PI * 2);
+                            return Math.Round((value * radians), 2);
                         }
                     case "º/s":
                         if (_resVel == 0)
@@ -771,8 +771,8 @@ namespace MCManager.Models
                         }
                         else
                         {
-                            double degrees = (1 / (double)_resVel) * 360.0;
-                            return Math.Round((double)(value * degrees), 2);
+                            double degrees = (1 / _resVel) * 360.0;
+                            return Math.Round((value * degrees), 2);
                         }
                     case "mm/s":
                         if (_resVel == 0)
@@ -781,8 +781,8 @@ namespace MCManager.Models
                         }
                         else
                         {
-                            double millimeters = (1 / (double)_resVel) * (_polePitch) * 1000;
-                            return Math.Round((double)(value * millimeters), 2);
+                            double millimeters = (1 / _resVel) * (_polePitch) * 1000;
+                            return Math.Round((value * millimeters), 2);
                         }
                     case "m/s":
                         if (_resVel == 0)
@@ -793,8 +793,8 @@ namespace MCManager.Models
                         {
                             // Rounded to 4 decimals because values in metres are small, e.g. 8000
                             // / 4000 * 0.032 = 0.064 m/s.
-                            double meters = (1 / (double)_resVel) * (_polePitch);
-                            return Math.Round((double)(value * meters), 4);
+                            double meters = (1 / _resVel) * (_polePitch);
+                            return Math.Round((value * meters), 4);
                         }
                     case "um/s":
                         if (_resVel == 0)
@@ -803,18 +803,18 @@ namespace MCManager.Models
                         }
                         else
                         {
-                            double micrometers = (1 / (double)_resVel) * (_polePitch) * 1000.0 * 1000.0;
-                            return Math.Round((double)(value * micrometers), 2);
+                            double micrometers = (1 / _resVel) * (_polePitch) * 1000.0 * 1000.0;
+                            return Math.Round((value * micrometers), 2);
                         }
                     default:
-                        return Math.Round((double)(value), 0);
+                        return Math.Round(value, 0);
                 }
             }
             else
             {
                 // Without active velocity feedback the value is returned rounded to 2 decimals in
                 // any unit.
-                return Math.Round((double)(value), 2);
+                return Math.Round(value, 2);
             }
         }
 
@@ -830,36 +830,36 @@ namespace MCManager.Models
                 switch (units_to)
                 {
                     case "c/s2":
-                        return Math.Round((double)(value), 0);
+                        return Math.Round(value, 0);
                     case "rev/s2":
-                        double revolutions = (1 / (double)(_resAcc));
-                        return Math.Round((double)(value * revolutions), 2);
+                        double revolutions = (1 / _resAcc);
+                        return Math.Round((value * revolutions), 2);
                     case "rad/s2":
-                        double radians = (1 / (double)(_resAcc)) * 2 * Math.PI;
-                        return Math.Round((double)(value * radians), 2);
+                        double radians = (1 / _resAcc) * 2 * Math.PI;
+                        return Math.Round((value * radians), 2);
                     case "º/s2":
-                        double degrees = (1 / (double)(_resAcc)) * 360;
-                        return Math.Round((double)(value * degrees), 2);
+                        double degrees = (1 / _resAcc) * 360;
+                        return Math.Round((value * degrees), 2);
                     case "mm/s2":
-                        double millimeters = (1 / (double)(_resAcc)) * (_polePitch) * 1000;
-                        return Math.Round((double)(value * millimeters), 2);
+                        double millimeters = (1 / _resAcc) * (_polePitch) * 1000;
+                        return Math.Round((value * millimeters), 2);
                     case "m/s2":
-                        double meters = (1 / (double)(_resAcc)) * (_polePitch);
-                        return Math.Round((double)(value * meters), 4);
+                        double meters = (1 / _resAcc) * (_polePitch);
+                        return Math.Round((value * meters), 4);
                     case "um/s2":
-                        double micrometers = (1 / (double)(_resAcc)) * (_polePitch) * 1000.0 * 1000.0;
-                        return Math.Round((double)(value * micrometers), 2);
+                        double micrometers = (1 / _resAcc) * (_polePitch) * 1000.0 * 1000.0;
+                        return Math.Round((value * micrometers), 2);
                     case "rpm/s":
                         // With _resAcc 4000, 4000 c/s² = 4000 / 4000 * 60 = 60 rpm/s.
-                        double rpms = (1 / (double)(_resAcc)) * 60;
-                        return Math.Round((double)(value * rpms), 2);
+                        double rpms = (1 / _resAcc) * 60;
+                        return Math.Round((value * rpms), 2);
                     default:
-                        return Math.Round((double)(value), 0);
+                        return Math.Round(value, 0);
                 }
             }
             else
             {
-                return Math.Round((double)(value), 2);
+                return Math.Round(value, 2);
             }
         }
 
@@ -882,19 +882,19 @@ namespace MCManager.Models
             switch (units_to)
             {
                 case "cont force":
-                    return Math.Round((double)(value), 0);
+                    return Math.Round(value, 0);
                 case "mNm":
                     // E.g. 1000 ‰ with MotorRatedTorque 500 gives 500 mNm, or 0.5 Nm in the next
                     // case.
-                    return Math.Round((double)((value) * _ownerMotionController.ConfigHelper.MotorSettings.MotorRatedTorque / 1000), 2);
+                    return Math.Round(((value) * _ownerMotionController.ConfigHelper.MotorSettings.MotorRatedTorque / 1000), 2);
                 case "Nm":
-                    return Math.Round((double)((value) * _ownerMotionController.ConfigHelper.MotorSettings.MotorRatedTorque / 1000 / 1000), 2);
+                    return Math.Round(((value) * _ownerMotionController.ConfigHelper.MotorSettings.MotorRatedTorque / 1000 / 1000), 2);
                 case "mN":
-                    return Math.Round((double)((value) * _ownerMotionController.ConfigHelper.MotorSettings.MotorRatedTorque / 1000), 2);
+                    return Math.Round(((value) * _ownerMotionController.ConfigHelper.MotorSettings.MotorRatedTorque / 1000), 2);
                 case "N":
-                    return Math.Round((double)((value) * _ownerMotionController.ConfigHelper.MotorSettings.MotorRatedTorque / 1000 / 1000), 2);
+                    return Math.Round(((value) * _ownerMotionController.ConfigHelper.MotorSettings.MotorRatedTorque / 1000 / 1000), 2);
                 default:
-                    return Math.Round((double)(value), 0);
+                    return Math.Round(value, 0);
             }
         }
 
@@ -969,31 +969,31 @@ namespace MCManager.Models
                 switch (units_from)
                 {
                     case "c":
-                        return Math.Round((double)(value), 0);
+                        return Math.Round(value, 0);
                     case "rev":
-                        double revolutions = (1 / (double)_resPos);
+                        double revolutions = (1 / _resPos);
                         // With _resPos 800 (the stepper example), 0.25 rev = 0.25 * 800 = 200
                         // counts.
                         return Math.Round((value / revolutions), 0);
                     case "rad":
-                        double radians = (1 / (double)_resPos) * (Math.PI * 2);
+                        double radians = (1 / _resPos) * (Math.PI * 2);
                         return Math.Round((value / radians), 0);
                     case "º":
-                        double degrees = (1 / (double)_resPos) * (360.0);
+                        double degrees = (1 / _resPos) * (360.0);
                         return Math.Round((value / degrees), 0);
                     case "mm":
-                        double millimeters = (1 / (double)_resPos) * (_polePitch) * 1000;
+                        double millimeters = (1 / _resPos) * (_polePitch) * 1000;
                         return Math.Round((value / millimeters), 0);
                     case "um":
-                        double micrometers = (1 / (double)_resPos) * (_polePitch) * 1000.0 * 1000.0;
+                        double micrometers = (1 / _resPos) * (_polePitch) * 1000.0 * 1000.0;
                         return Math.Round((value / micrometers), 0);
                     default:
-                        return Math.Round((double)(value), 0);
+                        return Math.Round(value, 0);
                 }
             }
             else
             {
-                return Math.Round((double)(value), 0);
+                return Math.Round(value, 0);
             }
 
         }
@@ -1006,33 +1006,33 @@ namespace MCManager.Models
                 switch (units_from)
                 {
                     case "c/s":
-                        return Math.Round((double)(value), 0);
+                        return Math.Round(value, 0);
                     case "rpm":
                         // With _resVel 4000, 120 rpm = 120 / (60 / 4000) = 8000 c/s.
-                        double rpm = (1 / (double)_resVel) * 60;
-                        return Math.Round((double)(value / rpm), 0);
+                        double rpm = (1 / _resVel) * 60;
+                        return Math.Round((value / rpm), 0);
                     case "rad/s":
-                        double radians = (1 / (double)_resVel) * (Math.PI * 2);
-                        return Math.Round((double)(value / radians), 0);
+                        double radians = (1 / _resVel) * (Math.PI * 2);
+                        return Math.Round((value / radians), 0);
                     case "º/s":
-                        double degrees = (1 / (double)_resVel) * 360.0;
-                        return Math.Round((double)(value / degrees), 0);
+                        double degrees = (1 / _resVel) * 360.0;
+                        return Math.Round((value / degrees), 0);
                     case "mm/s":
-                        double millimeters = (1 / (double)_resVel) * (_polePitch) * 1000;
-                        return Math.Round((double)(value / millimeters), 0);
+                        double millimeters = (1 / _resVel) * (_polePitch) * 1000;
+                        return Math.Round((value / millimeters), 0);
                     case "m/s":
-                        double meters = (1 / (double)_resVel) * (_polePitch);
-                        return Math.Round((double)(value / meters), 4);
+                        double meters = (1 / _resVel) * (_polePitch);
+                        return Math.Round((value / meters), 4);
                     case "um/s":
-                        double micrometers = (1 / (double)_resVel) * (_polePitch) * 1000.0 * 1000.0;
-                        return Math.Round((double)(value / micrometers), 0);
+                        double micrometers = (1 / _resVel) * (_polePitch) * 1000.0 * 1000.0;
+                        return Math.Round((value / micrometers), 0);
                     default:
-                        return Math.Round((double)(value), 0);
+                        return Math.Round(value, 0);
                 }
             }
             else
             {
-                return Math.Round((double)(value), 0);
+                return Math.Round(value, 0);
             }
         }
 
@@ -1048,35 +1048,35 @@ namespace MCManager.Models
                 switch (units_from)
                 {
                     case "c/s2":
-                        return Math.Round((double)(value), 0);
+                        return Math.Round(value, 0);
                     case "rev/s2":
-                        double revolutions = (1 / (double)(_resAcc));
-                        return Math.Round((double)(value / revolutions), 0);
+                        double revolutions = (1 / _resAcc);
+                        return Math.Round((value / revolutions), 0);
                     case "rad/s2":
-                        double radians = (1 / (double)(_resAcc)) * 2.0 * Math.PI;
-                        return Math.Round((double)(value / radians), 0);
+                        double radians = (1 / _resAcc) * 2.0 * Math.PI;
+                        return Math.Round((value / radians), 0);
                     case "º/s2":
-                        double degrees = (1 / (double)(_resAcc)) * 360.0;
-                        return Math.Round((double)(value / degrees), 0);
+                        double degrees = (1 / _resAcc) * 360.0;
+                        return Math.Round((value / degrees), 0);
                     case "mm/s2":
-                        double millimeters = (1 / (double)(_resAcc)) * (_polePitch) * 1000;
-                        return Math.Round((double)(value / millimeters), 0);
+                        double millimeters = (1 / _resAcc) * (_polePitch) * 1000;
+                        return Math.Round((value / millimeters), 0);
                     case "m/s2":
-                        double meters = (1 / (double)(_resAcc)) * (_polePitch);
-                        return Math.Round((double)(value / meters), 4);
+                        double meters = (1 / _resAcc) * (_polePitch);
+                        return Math.Round((value / meters), 4);
                     case "um/s2":
-                        double micrometers = (1 / (double)(_resAcc)) * (_polePitch) * 1000.0 * 1000.0;
-                        return Math.Round((double)(value / micrometers), 0);
+                        double micrometers = (1 / _resAcc) * (_polePitch) * 1000.0 * 1000.0;
+                        return Math.Round((value / micrometers), 0);
                     case "rpm/s":
-                        double rpms = (1 / (double)(_resAcc));
-                        return Math.Round((double)(value / rpms / 60), 0);
+                        double rpms = (1 / _resAcc);
+                        return Math.Round((value / rpms / 60), 0);
                     default:
-                        return Math.Round((double)(value), 0);
+                        return Math.Round(value, 0);
                 }
             }
             else
             {
-                return Math.Round((double)(value), 0);
+                return Math.Round(value, 0);
             }
         }
 
@@ -1099,7 +1099,7 @@ namespace MCManager.Models
             {
                 case "rated torque":
                 case "cont force":
-                    return Math.Round((double)(value), 0);
+                    return Math.Round(value, 0);
                 case "mN":
                 case "mNm":
                     // E.g. 500 mNm with MotorRatedTorque 500 = 500 * 1000 / 500 = 1000 ‰.
@@ -1108,7 +1108,7 @@ namespace MCManager.Models
                 case "Nm":
                     return Math.Round(((value * 1000 * 1000) / _ownerMotionController.ConfigHelper.MotorSettings.MotorRatedTorque), 0);
                 default:
-                    return Math.Round((double)(value), 0);
+                    return Math.Round(value, 0);
             }
         }
 
@@ -1117,7 +1117,7 @@ namespace MCManager.Models
         /// </summary>
         public double torqueValueToRated(double value)
         {
-            return ((double)(value) / _ownerMotionController.ConfigHelper.MotorSettings.MotorRatedTorque * 1000);
+            return (value / _ownerMotionController.ConfigHelper.MotorSettings.MotorRatedTorque * 1000);
         }
 
         /// <summary>
@@ -1277,7 +1277,7 @@ namespace MCManager.Models
                 {
                     _polePitch = (_ownerMotionController.ConfigHelperSync.MotorSettings.LinearPolePitch) / 1000.0;
                 }
-                _pairPoles = (byte)(DataConverter.getNumericValueU8(_ownerMotionController.ConfigHelperSync.MotorSettings.PairPoles));
+                _pairPoles = DataConverter.getNumericValueU8(_ownerMotionController.ConfigHelperSync.MotorSettings.PairPoles);
 
                 _posEncInc = _ownerMotionController.ConfigHelperSync.SensorsSettings.DigitalEncoderTotalResolution;
                 // Single-turn counts, e.g. 17 bits give 2^17 = 131072.
