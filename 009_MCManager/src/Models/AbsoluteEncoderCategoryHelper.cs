@@ -66,8 +66,8 @@ namespace MCManager.Models
                 // a write, onlyUpdateDriveModel is true so that only the drive copy moves. The
                 // application value that was the source of the write is left as it is.
                 if (!onlyUpdateDriveModel)
-                    motionController.ConfigHelper.SensorsSettings.SSIAbsoluteEncoderType = (byte) DataConverter.getNumericValueU8(ssiEncoderTypeObject.Value);
-                motionController.ConfigHelperSync.SensorsSettings.SSIAbsoluteEncoderType = (byte) DataConverter.getNumericValueU8(ssiEncoderTypeObject.SyncValue);
+                    motionController.ConfigHelper.SensorsSettings.SSIAbsoluteEncoderType = DataConverter.getNumericValueU8(ssiEncoderTypeObject.Value);
+                motionController.ConfigHelperSync.SensorsSettings.SSIAbsoluteEncoderType = DataConverter.getNumericValueU8(ssiEncoderTypeObject.SyncValue);
             }
 
             // The frame size is stored as the 16-bit result without a cast, unlike the other
@@ -82,8 +82,8 @@ namespace MCManager.Models
             if (ssiEncoderCodificationObject != null)
             {
                 if (!onlyUpdateDriveModel)
-                    motionController.ConfigHelper.SensorsSettings.SSIAbsoluteEncoderCodification = (byte) DataConverter.getNumericValueU8(ssiEncoderCodificationObject.Value);
-                motionController.ConfigHelperSync.SensorsSettings.SSIAbsoluteEncoderCodification = (byte) DataConverter.getNumericValueU8(ssiEncoderCodificationObject.SyncValue);
+                    motionController.ConfigHelper.SensorsSettings.SSIAbsoluteEncoderCodification = DataConverter.getNumericValueU8(ssiEncoderCodificationObject.Value);
+                motionController.ConfigHelperSync.SensorsSettings.SSIAbsoluteEncoderCodification = DataConverter.getNumericValueU8(ssiEncoderCodificationObject.SyncValue);
             }
 
             // The max clock rate is read as a 16-bit value and cast to ushort. All the other
@@ -91,50 +91,50 @@ namespace MCManager.Models
             if (ssiEncoderMaxClockRateObject != null)
             {
                 if (!onlyUpdateDriveModel)
-                    motionController.ConfigHelper.SensorsSettings.SSIAbsoluteEncoderMaxClockRate = (ushort) DataConverter.getNumericValueU16(ssiEncoderMaxClockRateObject.Value);
-                motionController.ConfigHelperSync.SensorsSettings.SSIAbsoluteEncoderMaxClockRate = (ushort) DataConverter.getNumericValueU16(ssiEncoderMaxClockRateObject.SyncValue);
+                    motionController.ConfigHelper.SensorsSettings.SSIAbsoluteEncoderMaxClockRate = DataConverter.getNumericValueU16(ssiEncoderMaxClockRateObject.Value);
+                motionController.ConfigHelperSync.SensorsSettings.SSIAbsoluteEncoderMaxClockRate = DataConverter.getNumericValueU16(ssiEncoderMaxClockRateObject.SyncValue);
             }
 
             if (ssiAbsoluteEncoderNumberOfSingleTurnBitsObject != null)
             {
                 if (!onlyUpdateDriveModel)
-                    motionController.ConfigHelper.SensorsSettings.SSIAbsoluteEncoderNumberOfSingleTurnBits = (byte)DataConverter.getNumericValueU8(ssiAbsoluteEncoderNumberOfSingleTurnBitsObject.Value);
-                motionController.ConfigHelperSync.SensorsSettings.SSIAbsoluteEncoderNumberOfSingleTurnBits = (byte)DataConverter.getNumericValueU8(ssiAbsoluteEncoderNumberOfSingleTurnBitsObject.SyncValue);
+                    motionController.ConfigHelper.SensorsSettings.SSIAbsoluteEncoderNumberOfSingleTurnBits = DataConverter.getNumericValueU8(ssiAbsoluteEncoderNumberOfSingleTurnBitsObject.Value);
+                motionController.ConfigHelperSync.SensorsSettings.SSIAbsoluteEncoderNumberOfSingleTurnBits = DataConverter.getNumericValueU8(ssiAbsoluteEncoderNumberOfSingleTurnBitsObject.SyncValue);
             }
 
             if (ssiAbsoluteEncoderSingleTurnStartBitObject != null)
             {
                 if (!onlyUpdateDriveModel)
-                    motionController.ConfigHelper.SensorsSettings.SSIAbsoluteEncoderSingleTurnStartBit = (byte)DataConverter.getNumericValueU8(ssiAbsoluteEncoderSingleTurnStartBitObject.Value);
-                motionController.ConfigHelperSync.SensorsSettings.SSIAbsoluteEncoderSingleTurnStartBit = (byte)DataConverter.getNumericValueU8(ssiAbsoluteEncoderSingleTurnStartBitObject.SyncValue);
+                    motionController.ConfigHelper.SensorsSettings.SSIAbsoluteEncoderSingleTurnStartBit = DataConverter.getNumericValueU8(ssiAbsoluteEncoderSingleTurnStartBitObject.Value);
+                motionController.ConfigHelperSync.SensorsSettings.SSIAbsoluteEncoderSingleTurnStartBit = DataConverter.getNumericValueU8(ssiAbsoluteEncoderSingleTurnStartBitObject.SyncValue);
             }
 
             if (ssiAbsoluteEncoderNumberOfMultiTurnBitsObject != null)
             {
                 if (!onlyUpdateDriveModel)
-                    motionController.ConfigHelper.SensorsSettings.SSIAbsoluteEncoderNumberOfMultiTurnBits = (byte)DataConverter.getNumericValueU8(ssiAbsoluteEncoderNumberOfMultiTurnBitsObject.Value);
-                motionController.ConfigHelperSync.SensorsSettings.SSIAbsoluteEncoderNumberOfMultiTurnBits = (byte)DataConverter.getNumericValueU8(ssiAbsoluteEncoderNumberOfMultiTurnBitsObject.SyncValue);
+                    motionController.ConfigHelper.SensorsSettings.SSIAbsoluteEncoderNumberOfMultiTurnBits = DataConverter.getNumericValueU8(ssiAbsoluteEncoderNumberOfMultiTurnBitsObject.Value);
+                motionController.ConfigHelperSync.SensorsSettings.SSIAbsoluteEncoderNumberOfMultiTurnBits = DataConverter.getNumericValueU8(ssiAbsoluteEncoderNumberOfMultiTurnBitsObject.SyncValue);
             }
 
             if (ssiAbsoluteEncoderMultiTurnStartBitObject != null)
             {
                 if (!onlyUpdateDriveModel)
-                    motionController.ConfigHelper.SensorsSettings.SSIAbsoluteEncoderMultiTurnStartBit = (byte)DataConverter.getNumericValueU8(ssiAbsoluteEncoderMultiTurnStartBitObject.Value);
-                motionController.ConfigHelperSync.SensorsSettings.SSIAbsoluteEncoderMultiTurnStartBit = (byte)DataConverter.getNumericValueU8(ssiAbsoluteEncoderMultiTurnStartBitObject.SyncValue);
+                    motionController.ConfigHelper.SensorsSettings.SSIAbsoluteEncoderMultiTurnStartBit = DataConverter.getNumericValueU8(ssiAbsoluteEncoderMultiTurnStartBitObject.Value);
+                motionController.ConfigHelperSync.SensorsSettings.SSIAbsoluteEncoderMultiTurnStartBit = DataConverter.getNumericValueU8(ssiAbsoluteEncoderMultiTurnStartBitObject.SyncValue);
             }
 
             if (ssiAbsoluteEncoderEndiannessObject != null)
             {
                 if (!onlyUpdateDriveModel)
-                    motionController.ConfigHelper.SensorsSettings.SSIAbsoluteEncoderEndianness = (byte)DataConverter.getNumericValueU8(ssiAbsoluteEncoderEndiannessObject.Value);
-                motionController.ConfigHelperSync.SensorsSettings.SSIAbsoluteEncoderEndianness = (byte)DataConverter.getNumericValueU8(ssiAbsoluteEncoderEndiannessObject.SyncValue);
+                    motionController.ConfigHelper.SensorsSettings.SSIAbsoluteEncoderEndianness = DataConverter.getNumericValueU8(ssiAbsoluteEncoderEndiannessObject.Value);
+                motionController.ConfigHelperSync.SensorsSettings.SSIAbsoluteEncoderEndianness = DataConverter.getNumericValueU8(ssiAbsoluteEncoderEndiannessObject.SyncValue);
             }
 
             if (ssiAbsoluteEncoderPolarityObject != null)
             {
                 if (!onlyUpdateDriveModel)
-                    motionController.ConfigHelper.SensorsSettings.SSIAbsoluteEncoderPolarity = (byte)DataConverter.getNumericValueU8(ssiAbsoluteEncoderPolarityObject.Value);
-                motionController.ConfigHelperSync.SensorsSettings.SSIAbsoluteEncoderPolarity = (byte)DataConverter.getNumericValueU8(ssiAbsoluteEncoderPolarityObject.SyncValue);
+                    motionController.ConfigHelper.SensorsSettings.SSIAbsoluteEncoderPolarity = DataConverter.getNumericValueU8(ssiAbsoluteEncoderPolarityObject.Value);
+                motionController.ConfigHelperSync.SensorsSettings.SSIAbsoluteEncoderPolarity = DataConverter.getNumericValueU8(ssiAbsoluteEncoderPolarityObject.SyncValue);
             }
         }
 
