@@ -730,7 +730,7 @@ namespace MCManager.ViewModels
         /// </summary>
         public bool IsNavigationTarget(NavigationContext navigationContext)
         {
-            string selectedMC = (string)navigationContext.Parameters["ID"];
+            string selectedMC = navigationContext.Parameters["ID"];
             return (_myMC.Name.Equals(selectedMC));
         }
 
@@ -747,7 +747,7 @@ namespace MCManager.ViewModels
                     throw new Exception("MCManagerOnlineMCViewModel. Error in controller type received.");
                 }
 
-                string selectedMC = (string)navigationContext.Parameters["ID"];
+                string selectedMC = navigationContext.Parameters["ID"];
                 if (_myMC != null)
                 {
                     // Detach from the previously shown drive first, so that drive's changes no

@@ -662,7 +662,7 @@ namespace MCSettings.ViewModels
             {
                 // The drive name is stored as the current drive before the controller is looked
                 // up.
-                String driveName = (string)navigationContext.Parameters["ID"];
+                String driveName = navigationContext.Parameters["ID"];
                 MCManagerClass.Instance.CurrentDriveInfo.Name = driveName;
 
                 // The "as" cast yields null if the drive found online is not a MotionController.

@@ -1236,7 +1236,7 @@ namespace MCSettings.ViewModels
             // would throw.
             if (navigationContext.Parameters["ID"] != null)
             {
-                string nameDrive = (string)navigationContext.Parameters["ID"];
+                string nameDrive = navigationContext.Parameters["ID"];
                 MCManagerClass.Instance.CurrentDriveInfo.Name = nameDrive;
 
                 // The drive is looked up among the online controllers by the name passed in "ID".

@@ -731,7 +731,7 @@ namespace MCSettings.ViewModels
         {
             if (navigationContext.Parameters["ID"] != null)
             {
-                string strDriveID = (string)navigationContext.Parameters["ID"];
+                string strDriveID = navigationContext.Parameters["ID"];
                 MCManagerClass.Instance.CurrentDriveInfo.Name = strDriveID;
                 // _myMC must be set before GetParameters and every getter that reads it. The
                 // getters throw if the ID parameter is absent, because _myMC stays null.
