@@ -674,7 +674,7 @@ namespace MCManager.Models
                             try
                             {
                                 uint uiReadedData = nodes[j].Read<uint>(0x1018, 0x03, iotimeout);
-                                info.RevisionNumber = (uint)uiReadedData;
+                                info.RevisionNumber = uiReadedData;
                             }
                             catch (Exception)
                             {
@@ -913,7 +913,7 @@ namespace MCManager.Models
                                 {
                                     info.IsHardwareVariantAvailable = true;
 
-                                    String variantString = (System.Text.Encoding.Default.GetString(BitConverter.GetBytes((uint)rawHardwareVariant))); // We cannot get the variant as a string because of the remanence to other chars ('\0' at insight) that remain in the same stack
+                                    String variantString = (System.Text.Encoding.Default.GetString(BitConverter.GetBytes(rawHardwareVariant))); // We cannot get the variant as a string because of the remanence to other chars ('\0' at insight) that remain in the same stack
 
                                     if (variantString == "0000")
                                     {

@@ -89,7 +89,7 @@ namespace MCSettings.Views
         {
             // While the buttons are disabled the window cannot be closed, so a running calibration
             // is not cut off.
-            if (!(bool)_vm.ButtonsEnabled)
+            if (!_vm.ButtonsEnabled)
             {
                 args.Cancel = true;
             }
