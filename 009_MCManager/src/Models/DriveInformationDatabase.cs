@@ -94,7 +94,7 @@ namespace MCManager.Models
                         {
                             Json = WC.DownloadString("https://db.drivedata.example/api/firmwares/" + onlineInfo.ProductId + "/CANopen");
                         }
-                        FirmwareInformationEntry fwInfo = JsonConvert.DeserializeObject<FirmwareInformationEntry>(Json.ToString());
+                        FirmwareInformationEntry fwInfo = JsonConvert.DeserializeObject<FirmwareInformationEntry>(Json);
 
                         // The flag is set through the application dispatcher, so it changes on the
                         // UI thread, and Invoke blocks this worker until that is done. If
@@ -157,8 +157,8 @@ namespace MCManager.Models
                     // The file is written before the response is parsed, so whatever the service
                     // returned becomes the fallback content. If the write throws, Drives is not
                     // set from the download and the existing file is read instead.
-                    File.WriteAllText(JsonPath, Json.ToString());
-                    Drives = JsonConvert.DeserializeObject<List<DriveInformationEntry>>(Json.ToString());
+                    File.WriteAllText(JsonPath, Json);
+                    Drives = JsonConvert.DeserializeObject<List<DriveInformationEntry>>(Json);
                 }
                 catch (Exception ex)
                 {
@@ -222,7 +222,7 @@ namespace MCManager.Models
                 try
                 {
                     String Json = WC.DownloadString("https://db.drivedata.example/api/firmwares/" + ProductId + "/CANopen");
-                    LastCANFirmware = JsonConvert.DeserializeObject<FirmwareInformationEntry>(Json.ToString());
+                    LastCANFirmware = JsonConvert.DeserializeObject<FirmwareInformationEntry>(Json);
                 }
                 catch (Exception ex)
                 {
@@ -240,7 +240,7 @@ namespace MCManager.Models
                 try
                 {
                     String Json = WC.DownloadString("https://db.drivedata.example/api/firmwares/" + ProductId + "/ECAT");
-                    LastECATFirmware = JsonConvert.DeserializeObject<FirmwareInformationEntry>(Json.ToString());
+                    LastECATFirmware = JsonConvert.DeserializeObject<FirmwareInformationEntry>(Json);
                 }
                 catch (Exception ex)
                 {
@@ -258,7 +258,7 @@ namespace MCManager.Models
                 try
                 {
                     String Json = WC.DownloadString("https://db.drivedata.example/api/xdds/" + filename);
-                    Xdd = JsonConvert.DeserializeObject<XddInformationEntry>(Json.ToString());
+                    Xdd = JsonConvert.DeserializeObject<XddInformationEntry>(Json);
                 }
                 catch (Exception ex)
                 {
@@ -278,7 +278,7 @@ namespace MCManager.Models
                 {
                     var url = ConfigParametersManager.Instance.GetValue("updates_url").ToString();
                     String Json = WC.DownloadString(url);
-                    return JsonConvert.DeserializeObject<SoftwareInformationEntry>(Json.ToString());
+                    return JsonConvert.DeserializeObject<SoftwareInformationEntry>(Json);
                 }
                 catch (Exception ex)
                 {

@@ -97,10 +97,10 @@ namespace MCManager.Models
                     string json = wc.DownloadString("https://db.vendor.example/api/errormessages");
 
                     // Write the file in local drive
-                    System.IO.File.WriteAllText(filename, json.ToString());
+                    System.IO.File.WriteAllText(filename, json);
                     // The cache file is written before parsing, so if this text fails to parse,
                     // the fallback below reads the same text back.
-                    this.ErrorMessages = JsonConvert.DeserializeObject<List<ErrorMessageEntry>>(json.ToString());
+                    this.ErrorMessages = JsonConvert.DeserializeObject<List<ErrorMessageEntry>>(json);
                     return;
                 }
                 catch (Exception)

@@ -58,9 +58,9 @@ namespace MCManager.Models
                 try
                 {
                     string json = client.DownloadString("https://tooltips.example/api/tooltips");
-                    File.WriteAllText(fileName, json.ToString());
+                    File.WriteAllText(fileName, json);
 
-                    Tooltips = JsonConvert.DeserializeObject<List<TooltipEntry>>(json.ToString());
+                    Tooltips = JsonConvert.DeserializeObject<List<TooltipEntry>>(json);
                 }
                 catch (Exception)
                 {
