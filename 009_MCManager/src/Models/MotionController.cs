@@ -5519,28 +5519,28 @@ namespace MCManager.Models
                 {
                     try
                     {
-                        UInt16 prgrammingDateToRead = DataConverter.getNumericValueU16(mcProgrammingDate.SyncValue);
-                        if (UInt16.MaxValue != prgrammingDateToRead)
+                        UInt16 programmingDateToRead = DataConverter.getNumericValueU16(mcProgrammingDate.SyncValue);
+                        if (UInt16.MaxValue != programmingDateToRead)
                         {
                             this._onlineInfo.IsProgrammingDateAvailable = true;
 
                             // A raw value of 12336 is shown as "Not defined" instead of being
                             // split into fields.
-                            if (prgrammingDateToRead == 12336)
+                            if (programmingDateToRead == 12336)
                             {
                                 this._onlineInfo.ProgrammingDate = "Not defined";
                             }
                             else
                             {                               
-                                        UInt16 degree1 = 65024;
-                UInt16 degree2 = 480;
-                                        UInt16 degree3 = 31;
+                                        UInt16 yearMask = 65024;
+                UInt16 monthMask = 480;
+                                        UInt16 dayMask = 31;
                                 // The 16-bit value is split into three bit fields: bits 0–4 (mask
                                 // 31), bits 5–8 (mask 480, shifted by 5) and bits 9–15 (mask
                                 // 65024, shifted by 9). Example: 0x1A21 = 6689 gives 6689 & 31 =
                                 // 1, (6689 & 480) >> 5 = 1 and (6689 & 65024) >> 9 = 13, shown as
                                 // "1/1/13".
-                                this._onlineInfo.ProgrammingDate =(prgrammingDateToRead & degree3) + "/" + ((prgrammingDateToRead & degree2) >> 5) + "/" + ((prgrammingDateToRead & degree1) >> 9);
+                                this._onlineInfo.ProgrammingDate =(programmingDateToRead & dayMask) + "/" + ((programmingDateToRead & monthMask) >> 5) + "/" + ((programmingDateToRead & yearMask) >> 9);
                             }
                         }
                     }
