@@ -497,10 +497,9 @@ namespace MCManager.Models
                 UpdateModelFromMCObjects(_motionController, true, null, null, null, null, null, null, null, null, null, null, result.Object);
                 mcObjectIOResults.Add(result);
             }
-            // This lookup is for the minimum angle variation row, whatever the local name says.
-            var demagnetizationVelocityValue = reviewValues.FirstOrDefault(value =>
+            var minimumAngleVariationValue = reviewValues.FirstOrDefault(value =>
                 value.Name == MINIMUM_ANGLE_VARIATION_FRIENDLY_TEXT);
-            if (demagnetizationVelocityValue != null && demagnetizationVelocityValue.IsActive == true)
+            if (minimumAngleVariationValue != null && minimumAngleVariationValue.IsActive == true)
             {
                 var result = _motionController.writeMCObjectToNetworkConfirmed(_minimumAngleVariationObject);
                 UpdateModelFromMCObjects(_motionController, true, null, null, null, null, null, null, null, null, null, null, null, result.Object);
