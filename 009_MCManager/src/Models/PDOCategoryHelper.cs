@@ -1948,12 +1948,12 @@ namespace MCManager.Models
               {
                 // Each entry is read back from the drive, and only the SyncValue of that read is
                 // decoded.
-                MCObjectIOResult resuleCOBID = _motionController.readMCObjectFromNetworkConfirmed(objMapped);
-                uint value1 = DataConverter.getNumericValueU32(resuleCOBID.Object.SyncValue);
+                MCObjectIOResult mappedEntryResult = _motionController.readMCObjectFromNetworkConfirmed(objMapped);
+                uint mappingEntry = DataConverter.getNumericValueU32(mappedEntryResult.Object.SyncValue);
                 // This is the reverse of the packing above: 0x20000110 gives index 0x2000 and
                 // subindex 0x01. The bit length in the low byte plays no part in the lookup.
-                UInt16 indexSync = (UInt16)((MAPPING_PARAMETER_INDEX_BIT_FLAG & value1) >> 16);
-                byte subindexSync = (byte)((MAPPING_PARAMETER_SUBINDEX_BIT_FLAG & value1) >> 8);
+                UInt16 indexSync = (UInt16)((MAPPING_PARAMETER_INDEX_BIT_FLAG & mappingEntry) >> 16);
+                byte subindexSync = (byte)((MAPPING_PARAMETER_SUBINDEX_BIT_FLAG & mappingEntry) >> 8);
                 // Index and subindex are passed as decimal text here, unlike the "0x" constants
                 // that GetMCObjects passes to getObjectByIndex.
                 MCObject objParameter = _motionController.getObjectByIndex( indexSync.ToString(), subindexSync.ToString() );
