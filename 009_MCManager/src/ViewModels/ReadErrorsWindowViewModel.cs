@@ -264,10 +264,10 @@ namespace MCManager.ViewModels
                                 // The saved value is the output number and becomes the mapping
                                 // subindex. For example, a saved 3 sets 0x2A11 subindex 3 to
                                 // function 5.
-                                byte analogInputValue = DataConverter.getNumericValueU8(mcobjectErrorInfoInternalGeneratorCmdSourceDigitalOutput.ValueReaded);
-                                if (analogInputValue != NOT_CONFIGURED_TO_ANY_GPO)
+                                byte analogInputSignalingOutput = DataConverter.getNumericValueU8(mcobjectErrorInfoInternalGeneratorCmdSourceDigitalOutput.ValueReaded);
+                                if (analogInputSignalingOutput != NOT_CONFIGURED_TO_ANY_GPO)
                                 {
-                                    MCObject mcObjectGPO = _motionController.getObjectByIndex(REGISTER_GPO_MAPPING_PARAMETER_INDEX, analogInputValue.ToString());
+                                    MCObject mcObjectGPO = _motionController.getObjectByIndex(REGISTER_GPO_MAPPING_PARAMETER_INDEX, analogInputSignalingOutput.ToString());
                                     _motionController.setObjectValue(mcObjectGPO, GPO_FUNCTION_ANALOG_INPUT_COMMAND_SOURCE.ToString());
                                 }
                             }
@@ -313,12 +313,12 @@ namespace MCManager.ViewModels
                     if (GetMCObjectErrorInfoFromIndexAndSubIndex(REGISTER_SWITCHES_CONFIGURATION_INDEX, REGISTER_SWITCHES_CONFIGURATION_SUBINDEX_HOME_SWITCH_INPUT) != null || GetMCObjectErrorInfoFromIndexAndSubIndex(REGISTER_SWITCHES_CONFIGURATION_INDEX, REGISTER_SWITCHES_CONFIGURATION_SUBINDEX_NEGATIVE_SWITCH_INPUT) != null || GetMCObjectErrorInfoFromIndexAndSubIndex(REGISTER_SWITCHES_CONFIGURATION_INDEX, REGISTER_SWITCHES_CONFIGURATION_SUBINDEX_POSITIVE_SWITCH_INPUT) != null || GetMCObjectErrorInfoFromIndexAndSubIndex(REGISTER_ENABLE_DISABLE_INPUT_INDEX, REGISTER_ENABLE_DISABLE_INPUT_SUBINDEX_AVAILABLE) != null)
                     {
                         // Clear GPI activation
-                        MCObject mcObjectGPOMapping = _motionController.getObjectByIndex(REGISTER_GPI_MAPPING_PARAMETER_INDEX, REGISTER_GPI_MAPPING_PARAMETER_SUBINDEX_VALUE);
-                        if (mcObjectGPOMapping != null)
+                        MCObject mcObjectGPIMapping = _motionController.getObjectByIndex(REGISTER_GPI_MAPPING_PARAMETER_INDEX, REGISTER_GPI_MAPPING_PARAMETER_SUBINDEX_VALUE);
+                        if (mcObjectGPIMapping != null)
                         {
                             // Subindex 0 of 0x2A10 holds the number of inputs, and inputs 1..N are
                             // reset to 0.
-                            byte numberOfGPI = DataConverter.getNumericValueU8(mcObjectGPOMapping.Value);
+                            byte numberOfGPI = DataConverter.getNumericValueU8(mcObjectGPIMapping.Value);
                             for (byte gpi = 1; gpi <= numberOfGPI; gpi++)
                             {
                                 _motionController.setObjectValue(REGISTER_GPI_MAPPING_PARAMETER_INDEX, gpi.ToString(), NOT_CONFIGURED_TO_ANY_GPI.ToString());
