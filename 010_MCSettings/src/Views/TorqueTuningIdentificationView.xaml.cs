@@ -13,13 +13,13 @@ namespace MCSettings.Views
     public partial class TorqueTuningIdentificationView : UserControl
     {
         /// <summary>
-        /// Saved Value bindings of Num1 to Num4, captured on Loaded so they can be restored later
+        /// Saved Value bindings of the four numeric boxes, captured on Loaded so they can be restored later
         /// if something clears them.
         /// </summary>
-        System.Windows.Data.BindingExpression valueBindingExpression1;
-        System.Windows.Data.BindingExpression valueBindingExpression2;
-        System.Windows.Data.BindingExpression valueBindingExpression3;
-        System.Windows.Data.BindingExpression valueBindingExpression4;
+        System.Windows.Data.BindingExpression resistanceBindingExpression;
+        System.Windows.Data.BindingExpression inductanceBindingExpression;
+        System.Windows.Data.BindingExpression bandwidthBindingExpression;
+        System.Windows.Data.BindingExpression amplitudeBindingExpression;
         public TorqueTuningIdentificationView()
         {
             this.InitializeComponent();
@@ -60,59 +60,59 @@ namespace MCSettings.Views
         /// Captures the binding when the control loads. If Loaded has not fired before the matching
         /// button click, the saved expression is null and restoring it throws.
         /// </summary>
-        private void Num1_Loaded(object sender, RoutedEventArgs e)
+        private void ResistanceNumeric_Loaded(object sender, RoutedEventArgs e)
         {
-            valueBindingExpression1 = Num1.GetBindingExpression(Telerik.Windows.Controls.RadRangeBase.ValueProperty);
+            resistanceBindingExpression = ResistanceNumeric.GetBindingExpression(Telerik.Windows.Controls.RadRangeBase.ValueProperty);
         }
-        private void Num2_Loaded(object sender, RoutedEventArgs e)
+        private void InductanceNumeric_Loaded(object sender, RoutedEventArgs e)
         {
-            valueBindingExpression2 = Num2.GetBindingExpression(Telerik.Windows.Controls.RadRangeBase.ValueProperty);
+            inductanceBindingExpression = InductanceNumeric.GetBindingExpression(Telerik.Windows.Controls.RadRangeBase.ValueProperty);
         }
-        private void Num3_Loaded(object sender, RoutedEventArgs e)
+        private void BandwidthNumeric_Loaded(object sender, RoutedEventArgs e)
         {
-            valueBindingExpression3 = Num3.GetBindingExpression(Telerik.Windows.Controls.RadRangeBase.ValueProperty);
+            bandwidthBindingExpression = BandwidthNumeric.GetBindingExpression(Telerik.Windows.Controls.RadRangeBase.ValueProperty);
         }
-        private void Num4_Loaded(object sender, RoutedEventArgs e)
+        private void AmplitudeNumeric_Loaded(object sender, RoutedEventArgs e)
         {
-            valueBindingExpression4 = Num4.GetBindingExpression(Telerik.Windows.Controls.RadRangeBase.ValueProperty);
+            amplitudeBindingExpression = AmplitudeNumeric.GetBindingExpression(Telerik.Windows.Controls.RadRangeBase.ValueProperty);
         }
 
         /// <summary>
-        /// Re-attaches Num1's original binding if it was removed, so the applied value flows back
+        /// Re-attaches ResistanceNumeric's original binding if it was removed, so the applied value flows back
         /// from the view model.
         /// </summary>
         private void ApplyR_Click(object sender, RoutedEventArgs e)
         {
-            if (this.Num1.GetBindingExpression(Telerik.Windows.Controls.RadRangeBase.ValueProperty) == null)
+            if (this.ResistanceNumeric.GetBindingExpression(Telerik.Windows.Controls.RadRangeBase.ValueProperty) == null)
             {
-                this.Num1.SetBinding(Telerik.Windows.Controls.RadRangeBase.ValueProperty, valueBindingExpression1.ParentBinding);
+                this.ResistanceNumeric.SetBinding(Telerik.Windows.Controls.RadRangeBase.ValueProperty, resistanceBindingExpression.ParentBinding);
             }
         }
 
         /// <summary>
-        /// Same restore step for Num2's Value binding.
+        /// Same restore step for InductanceNumeric's Value binding.
         /// </summary>
         private void ApplyL_Click(object sender, RoutedEventArgs e)
         {
-            if (this.Num2.GetBindingExpression(Telerik.Windows.Controls.RadRangeBase.ValueProperty) == null)
+            if (this.InductanceNumeric.GetBindingExpression(Telerik.Windows.Controls.RadRangeBase.ValueProperty) == null)
             {
-                this.Num2.SetBinding(Telerik.Windows.Controls.RadRangeBase.ValueProperty, valueBindingExpression2.ParentBinding);
+                this.InductanceNumeric.SetBinding(Telerik.Windows.Controls.RadRangeBase.ValueProperty, inductanceBindingExpression.ParentBinding);
             }
         }
 
         /// <summary>
-        /// Identification can update both Num3 and Num4, so both bindings are restored before it
+        /// Identification can update both BandwidthNumeric and AmplitudeNumeric, so both bindings are restored before it
         /// proceeds.
         /// </summary>
         private void Identify_Click(object sender, RoutedEventArgs e)
         {
-            if (this.Num3.GetBindingExpression(Telerik.Windows.Controls.RadRangeBase.ValueProperty) == null)
+            if (this.BandwidthNumeric.GetBindingExpression(Telerik.Windows.Controls.RadRangeBase.ValueProperty) == null)
             {
-                this.Num3.SetBinding(Telerik.Windows.Controls.RadRangeBase.ValueProperty, valueBindingExpression3.ParentBinding);
+                this.BandwidthNumeric.SetBinding(Telerik.Windows.Controls.RadRangeBase.ValueProperty, bandwidthBindingExpression.ParentBinding);
             }
-            if (this.Num4.GetBindingExpression(Telerik.Windows.Controls.RadRangeBase.ValueProperty) == null)
+            if (this.AmplitudeNumeric.GetBindingExpression(Telerik.Windows.Controls.RadRangeBase.ValueProperty) == null)
             {
-                this.Num4.SetBinding(Telerik.Windows.Controls.RadRangeBase.ValueProperty, valueBindingExpression4.ParentBinding);
+                this.AmplitudeNumeric.SetBinding(Telerik.Windows.Controls.RadRangeBase.ValueProperty, amplitudeBindingExpression.ParentBinding);
             }
         }
     }
