@@ -173,16 +173,16 @@ namespace MCManager.Models
                 ioResults.Add(ioResult);
             }
 
-            var fsValue = reviewValues.FirstOrDefault(value => value.Name == UART_BASE_FORMAT_FRIENDLY_TEXT);
-            if (fsValue != null && fsValue.IsActive == true)
+            var uartBaseFormatValue = reviewValues.FirstOrDefault(value => value.Name == UART_BASE_FORMAT_FRIENDLY_TEXT);
+            if (uartBaseFormatValue != null && uartBaseFormatValue.IsActive == true)
             {
                 var ioResult = _motionController.writeMCObjectToNetworkConfirmed(_uartBaseFormatObject); ;
                 UpdateModelFromMCObjects(_motionController, true, null, ioResult.Object);
                 ioResults.Add(ioResult);
             }
 
-            var ccValue = reviewValues.FirstOrDefault(value => value.Name == UART_AUTO_STATUSWORD_FRIENDLY_TEXT);
-            if (ccValue != null && ccValue.IsActive == true)
+            var uartAutoStatusWordValue = reviewValues.FirstOrDefault(value => value.Name == UART_AUTO_STATUSWORD_FRIENDLY_TEXT);
+            if (uartAutoStatusWordValue != null && uartAutoStatusWordValue.IsActive == true)
             {
                 var ioResult = _motionController.writeMCObjectToNetworkConfirmed(_uartAutoStatusWordObject);
                 UpdateModelFromMCObjects(_motionController, true, null, null, ioResult.Object);
