@@ -107,10 +107,10 @@ namespace MCSettings.ViewModels
                 // current changes how input is rounded.
                 double driveValue = value;
                 double userValue = 0;
-                double driveValue2 = 0;
-                driveValue2 = SettingsSystemProtections.GetCurrentDriveValue(_myMC.ConfigHelper.MotorSettings.MotorRatedCurrent, driveValue);
+                double roundedDriveValue = 0;
+                roundedDriveValue = SettingsSystemProtections.GetCurrentDriveValue(_myMC.ConfigHelper.MotorSettings.MotorRatedCurrent, driveValue);
 
-                userValue = SettingsSystemProtections.GetCurrentUserValue(_myMC.ConfigHelper.MotorSettings.MotorRatedCurrent, driveValue2);
+                userValue = SettingsSystemProtections.GetCurrentUserValue(_myMC.ConfigHelper.MotorSettings.MotorRatedCurrent, roundedDriveValue);
                 _systemProtections.MaxCurrent = userValue;
             }
         }
