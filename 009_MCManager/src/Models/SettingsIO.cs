@@ -1758,7 +1758,7 @@ namespace MCManager.Models
                 }
                 else if (analogInputName == ANALOG_INPUT_3_NAME)
                 {
-                    sRange = 0 + VOLTAGE_UNITS_TEXT + " — " + 5 + VOLTAGE_UNITS_TEXT;
+                    sRange = VOLTAGE_RANGE_0_5_V_SINGLE_MIN_VALUE + VOLTAGE_UNITS_TEXT + " — " + VOLTAGE_RANGE_0_5_V_SINGLE_MAX_VALUE + VOLTAGE_UNITS_TEXT;
                 }
                 else
                 {
@@ -1769,7 +1769,7 @@ namespace MCManager.Models
             {
                 if (analogInputName == ANALOG_INPUT_1_NAME)
                 {
-                    sRange = 0 + VOLTAGE_UNITS_TEXT + " — " + 5 + VOLTAGE_UNITS_TEXT;
+                    sRange = VOLTAGE_RANGE_0_5_V_SINGLE_MIN_VALUE + VOLTAGE_UNITS_TEXT + " — " + VOLTAGE_RANGE_0_5_V_SINGLE_MAX_VALUE + VOLTAGE_UNITS_TEXT;
                 }
                 else if (analogInputName == ANALOG_INPUT_2_NAME)
                 {
@@ -1875,7 +1875,7 @@ namespace MCManager.Models
                 }
                 else if (analogInputName == ANALOG_INPUT_3_NAME)
                 {
-                    minRange = 0;
+                    minRange = VOLTAGE_RANGE_0_5_V_SINGLE_MIN_VALUE;
                 }
                 else
                 {
@@ -1886,7 +1886,7 @@ namespace MCManager.Models
             {
                 if (analogInputName == ANALOG_INPUT_1_NAME)
                 {
-                    minRange = 0;
+                    minRange = VOLTAGE_RANGE_0_5_V_SINGLE_MIN_VALUE;
                 }
                 else if (analogInputName == ANALOG_INPUT_2_NAME)
                 {
@@ -1992,7 +1992,7 @@ namespace MCManager.Models
                 }
                 else if (analogInputName == ANALOG_INPUT_3_NAME)
                 {
-                    maxRange = 5;
+                    maxRange = VOLTAGE_RANGE_0_5_V_SINGLE_MAX_VALUE;
                 }
                 else
                 {
@@ -2003,7 +2003,7 @@ namespace MCManager.Models
             {
                 if (analogInputName == ANALOG_INPUT_1_NAME)
                 {
-                    maxRange = 5;
+                    maxRange = VOLTAGE_RANGE_0_5_V_SINGLE_MAX_VALUE;
                 }
                 else if (analogInputName == ANALOG_INPUT_2_NAME)
                 {
@@ -2399,7 +2399,7 @@ namespace MCManager.Models
                             {
                                 // Without the hardware-configuration word, the first output of
                                 // this product is 0 to 5000 mV and the others are ±10000 mV.
-                                auxOutput.ADCBits = 11;
+                                auxOutput.ADCBits = DEFAULT_ANALOG_OUTPUT_ADC_BITS;
 
                                 if (i.ToString() == ANALOG_OUTPUT_1_NAME)
                                 {
@@ -2627,7 +2627,7 @@ namespace MCManager.Models
             _digitalOutputNameValues.Add("-");
             // Fixed at eight outputs, matching MAX_DIGITAL_OUTPUTS. Example: mask 0x05 gives "-",
             // "1" and "3".
-            UInt32 u32TotalDigitalOutputs = 8;
+            UInt32 u32TotalDigitalOutputs = MAX_DIGITAL_OUTPUTS;
             UInt32 mask = 0x00000001;
             for (UInt32 i = 1; i <= u32TotalDigitalOutputs; i++)
             {
