@@ -220,8 +220,7 @@ namespace MCManager.Models
         {
             try
             {
-                ushort dutyCycleMaxValue = DUTY_CYCLE_MAX_VALUE;
-                return Math.Round((Math.Min(DataConverter.getNumericValueU16(dutyCycleValue.ToString()), dutyCycleMaxValue) * DEFAULT_DUTY_CYCLE_PERCENTAGE_VALUE) / dutyCycleMaxValue, 0);
+                return Math.Round((Math.Min(DataConverter.getNumericValueU16(dutyCycleValue.ToString()), DUTY_CYCLE_MAX_VALUE) * DEFAULT_DUTY_CYCLE_PERCENTAGE_VALUE) / DUTY_CYCLE_MAX_VALUE, 0);
             }
             catch (Exception)
             {
@@ -243,8 +242,7 @@ namespace MCManager.Models
         {
             try
             {
-                ushort dutyCycleMaxValue = DUTY_CYCLE_MAX_VALUE;
-                return (ushort)Math.Round((Math.Min(DataConverter.getNumericValueU16(dutyCyclePercentage.ToString()), DEFAULT_DUTY_CYCLE_PERCENTAGE_VALUE) * dutyCycleMaxValue) / DEFAULT_DUTY_CYCLE_PERCENTAGE_VALUE, 0);
+                return (ushort)Math.Round((Math.Min(DataConverter.getNumericValueU16(dutyCyclePercentage.ToString()), DEFAULT_DUTY_CYCLE_PERCENTAGE_VALUE) * DUTY_CYCLE_MAX_VALUE) / DEFAULT_DUTY_CYCLE_PERCENTAGE_VALUE, 0);
             }
             catch (Exception)
             {
