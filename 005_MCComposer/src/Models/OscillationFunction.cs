@@ -288,8 +288,7 @@ namespace MCComposer.Models
 
         private string GetDescription()
         {
-            var desc = "Type: " + this.OscillationType.ToString() + "; Amplitude: " + this.AmplitudeConstant.ToString() + "; Frequency: " + this.FrequencyConstant.ToString();
-            return desc;
+            return "Type: " + this.OscillationType.ToString() + "; Amplitude: " + this.AmplitudeConstant.ToString() + "; Frequency: " + this.FrequencyConstant.ToString();
         }
 
         private void SetFieldVisible(string sPropertyName, bool bVisible)

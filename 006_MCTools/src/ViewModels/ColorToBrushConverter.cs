@@ -12,8 +12,7 @@ namespace MCTools.ViewModels
             // Unboxing throws on null or a non-Color value, so the binding source must always
             // supply a Color.
             Color c = (Color)value;
-            SolidColorBrush b = new SolidColorBrush(c);
-            return b;
+            return new SolidColorBrush(c);
         }
 
         public object ConvertBack(object value, Type targetType,

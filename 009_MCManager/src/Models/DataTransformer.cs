@@ -147,8 +147,7 @@ namespace MCManager.Models
             try {
     	        // The current culture sets the decimal separator, so "1,5" is 1.5 under a comma
     	        // culture and fails or reads differently under an invariant one.
-    	        double data = Convert.ToDouble(value_str, System.Threading.Thread.CurrentThread.CurrentCulture);
-                return (data);
+    	        return Convert.ToDouble(value_str, System.Threading.Thread.CurrentThread.CurrentCulture);
             } catch(Exception )
 	        {
     		    throw new Exception("Error in double number conversion");

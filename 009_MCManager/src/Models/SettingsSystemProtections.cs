@@ -34,8 +34,7 @@ namespace MCManager.Models
         public static double GetVoltageUserValue(double voltage_mV)
         {
             // Millivolts to volts, rounded to one decimal. Example: 12345 becomes 12.3.
-            double voltageUser = Math.Round((voltage_mV / 1000.0), 1);
-            return voltageUser; //V
+            return Math.Round((voltage_mV / 1000.0), 1); //V
         }
 
         public static double GetVoltageDriveValue(double voltage_V)

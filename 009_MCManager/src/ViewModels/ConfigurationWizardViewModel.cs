@@ -516,9 +516,7 @@ namespace MCManager.ViewModels
         {
             get
             {
-                ObservableCollection<string> images = new ObservableCollection<string>();
-
-                return images;
+                return new ObservableCollection<string>();
             }
         }
         public Visibility DriveImagesVisibility
