@@ -132,7 +132,7 @@ namespace MCManager.Models
                 {
                     motionController.ConfigHelper.SourcesSettings.AnalogInputMotionRange = DataConverter.getNumericValue32(analogInputMotionRangeObject.Value);
                     // The reverse flag comes from the sign of the raw value. A raw -2000 stores a
-                    // range of -2000 with the flag set, and 2000 stores 2000 with it clear. Zero
+                    // range of 2000 with the flag set, and 2000 stores 2000 with it clear. Zero
                     // counts as not reversed.
                     motionController.ConfigHelper.SourcesSettings.IsAnalogInputMotionRangeReverse = DataConverter.getNumericValue32(analogInputMotionRangeObject.Value) < 0;
                 }
