@@ -7,13 +7,21 @@ namespace MCTools.ViewModels
     internal class ScopeChannelAxisStyleSelector : StyleSelector
     {
         /// <summary>
-        /// Every channel gets PrimaryChannelStyle; the other three styles are never returned, and
-        /// non-channel items get no style.
+        /// A channel gets the style of its chart (SelectedChart 1 to 4: primary, secondary, third,
+        /// fourth; any other number gets the primary one); non-channel items get no style.
         /// </summary>
         public override Style SelectStyle(object item, DependencyObject container)
         {
             if (item is IScopeChannel)
-                return PrimaryChannelStyle;
+            {
+                switch (((IScopeChannel)item).SelectedChart)
+                {
+                    case 2: return SecondaryChannelStyle;
+                    case 3: return ThirdChannelStyle;
+                    case 4: return FourthChannelStyle;
+                    default: return PrimaryChannelStyle;
+                }
+            }
             return null;     
         }
 
