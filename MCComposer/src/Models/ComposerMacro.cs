@@ -326,9 +326,9 @@ namespace MCComposer.Models
                 else if (ifFunction.ActionThen == EIfFunctionAction.Macro ||
                     ifFunction.ActionThen == EIfFunctionAction.MacroJump)
                 {
-                    // Int32.Parse throws on a non-numeric or empty macro number, so the check
-                    // itself can fail on bad input.
-                    if (Int32.Parse(ifFunction.MacroNumberThen) >= 0 && Int32.Parse(ifFunction.MacroNumberThen) <= 59)
+                    // A non-numeric or empty macro number is reported as an invalid macro number.
+                    int iMacroNumber;
+                    if (Int32.TryParse(ifFunction.MacroNumberThen, out iMacroNumber) && iMacroNumber >= 0 && iMacroNumber <= 59)
                     {
                         ifFunction.Error = InstructionFormatError.NoError;
                     }
@@ -383,7 +383,8 @@ namespace MCComposer.Models
                 else if ((ifFunction.ActionElse == EIfFunctionAction.Macro ||
                     ifFunction.ActionElse == EIfFunctionAction.MacroJump) && ifFunction.Error == InstructionFormatError.NoError)
                 {
-                    if (Int32.Parse(ifFunction.MacroNumberElse) >= 0 && Int32.Parse(ifFunction.MacroNumberElse) <= 59)
+                    int iMacroNumber;
+                    if (Int32.TryParse(ifFunction.MacroNumberElse, out iMacroNumber) && iMacroNumber >= 0 && iMacroNumber <= 59)
                     {
                         ifFunction.Error = InstructionFormatError.NoError;
                     }
