@@ -920,9 +920,11 @@ namespace MCTools.ViewModels.SensorlessViewModels.Torque
                     Thread.Sleep(ENOUGH_TIME_TO_RECEIVE_THE_NEXT_STATUSWORD_CHANGE_AFTER_INHIBIT_TIME);
                 }
 
-                // A shutdown is sent only when the drive has not already dropped to inhibited or
-                // switched on.
-                if ((Statusbar.Instance.DriveStatus != StateMachine.ReadyToSwitchOn)&& (Statusbar.Instance.DriveStatus != StateMachine.SwitchedOn))
+                // A shutdown is sent only when the drive has not already dropped to ready to switch
+                // on (0x21) or switched on (0x23). The status word the loop above watches is used,
+                // because the status bar is not polled during the run and can still show the state
+                // from before it.
+                if (((_u16StatusWord & (111)) != (33)) && ((_u16StatusWord & (111)) != (35)))
                 {
                     try
                     {
