@@ -1120,9 +1120,9 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
                 }
 
 
-                // Voltage is disabled only when the drive is in neither the quick stop nor the
-                // enabled state.
-                if (MCManager.Models.Statusbar.Instance.DriveStatus != StateMachine.QuickStopActive && MCManager.Models.Statusbar.Instance.DriveStatus != StateMachine.OperationEnabled)
+                // Voltage is disabled unless the drive is in quick stop or fault reaction, whose
+                // own reaction is left to finish.
+                if (MCManager.Models.Statusbar.Instance.DriveStatus != StateMachine.QuickStopActive && MCManager.Models.Statusbar.Instance.DriveStatus != StateMachine.FaultReactionActive)
                 {
                     try
                     {
