@@ -39,8 +39,8 @@ namespace MCTools.ViewModels.SensorlessViewModels
         }
 
         /// <summary>
-        /// Must run after MotionController is set, or every access throws and the empty catch
-        /// swallows it, so nothing is saved.
+        /// Must run after MotionController is set, or every access throws and the error is shown,
+        /// so nothing is saved.
         /// </summary>
         public void Load()
         {
@@ -65,9 +65,9 @@ namespace MCTools.ViewModels.SensorlessViewModels
 
                 _bCommandSource = _motionController.ConfigHelper.SourcesSettings.CommandSource;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                MCManagerClass.ShowError(ex.Message);
             }
         }
 
