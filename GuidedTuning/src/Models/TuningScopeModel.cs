@@ -512,16 +512,20 @@ namespace GuidedTuning.Models
                                 {
                                     this.MotionDemandChannel.ChartPoints.RemoveRange(itemsToBeRemoved);
                                 }));
-
+                        }
+                        catch (Exception)
+                        {
+                        }
+                        finally
+                        {
+                            // Runs after a failed read or conversion too, so the chart does not
+                            // stay frozen with notifications suspended.
                             Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal,
                                 new Action(() =>
                                 {
                                     this.MotionActualChannel.ChartPoints.ResumeNotifications();
                                     this.MotionDemandChannel.ChartPoints.ResumeNotifications();
                                 }));
-                        }
-                        catch (Exception)
-                        {
                         }
                     }
                     else

@@ -346,7 +346,7 @@ namespace MCTools.Models.Sensorless
                             // ChartPoints is bound to the Telerik chart, so it is changed only on
                             // the UI thread through the Dispatcher. Notifications are suspended so
                             // that the adds and removes of one pass redraw once, when they are
-                            // resumed at the end of the block.
+                            // resumed in the finally block.
                             Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                             {
                                 MotionActualChannel.ChartPoints.SuspendNotifications();
@@ -463,21 +463,20 @@ namespace MCTools.Models.Sensorless
                             {
                                 MotionDemandChannel.ChartPoints.RemoveRange(itemsToBeRemoved);
                             }));
-
-
-
-                            // This resume must run on every pass where suspend ran. If an
-                            // exception is thrown earlier in the block, the empty catch skips this
-                            // call and the collections stay suspended.
+                        }
+                        catch (Exception)
+                        {
+                        }
+                        finally
+                        {
+                            // This resume must run on every pass where suspend ran, so it also
+                            // runs when an exception is thrown earlier in the block.
                             Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                             {
                                 MotionActualChannel.ChartPoints.ResumeNotifications();
                                 MotionDemandChannel.ChartPoints.ResumeNotifications();
 
                             }));
-                        }
-                        catch (Exception)
-                        {
                         }
                     }
                     else

@@ -373,7 +373,7 @@ namespace MCTools.Models.Sensorless
                             {
                                 // Notifications are suspended so that the add, trim and remove
                                 // steps of one sample reach the chart as a single update. They are
-                                // resumed at the end of the try block.
+                                // resumed in the finally block.
                                 Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                                 {
                                     MotionActualChannel.ChartPoints.SuspendNotifications();
@@ -506,17 +506,20 @@ namespace MCTools.Models.Sensorless
                                 {
                                     MotionDemandChannel.ChartPoints.RemoveRange(itemsToBeRemoved);
                                 }));
-                                
-                                // This must run on every path through the try block. Otherwise the
-                                // chart stays frozen with notifications suspended.
+                            }
+                            catch (Exception)
+                            {
+                            }
+                            finally
+                            {
+                                // This runs on every path through the try block, a failed read or
+                                // conversion too. Otherwise the chart stays frozen with
+                                // notifications suspended.
                                 Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                                 {
                                     MotionActualChannel.ChartPoints.ResumeNotifications();
                                     MotionDemandChannel.ChartPoints.ResumeNotifications();
                                 }));
-                            }
-                            catch (Exception)
-                            {
                             }
                         }
                         else
