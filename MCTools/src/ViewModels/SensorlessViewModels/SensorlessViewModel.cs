@@ -73,7 +73,7 @@ namespace MCTools.ViewModels.SensorlessViewModels
 
         /// <summary>
         /// Runs the same disable step as Load and then writes back the saved values. Any failure
-        /// stops the remaining writes without notice.
+        /// stops the remaining writes and is shown.
         /// </summary>
         public void Unload()
         {
@@ -102,9 +102,9 @@ namespace MCTools.ViewModels.SensorlessViewModels
                 //Reset Modes Of Operation
                 _motionController.writeMCObjectToNetworkConfirmed("0x2C55", "0x01", "0x1");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                MCManagerClass.ShowError(ex.Message);
             }
         }
 
