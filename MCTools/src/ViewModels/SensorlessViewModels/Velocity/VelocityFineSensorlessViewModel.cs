@@ -429,9 +429,9 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
             {
                 _kdSliderValue = (value == 0) ? 0 : Math.Log(256.0 * value) / (19 * Math.Log(2));
 
-                // Large values overflow the uint cast; 1.0 already takes 65,536,000 of the
-                // 4,294,967,295 range.
-                _motionController.ConfigHelper.VelocityLoopSettings.DerivativeGain = (uint)Math.Round(value * 1000d * 65536d);
+                // 1.0 already takes 65,536,000 of the 4,294,967,295 range, so larger values are
+                // held at the top of the range instead of overflowing the uint cast.
+                _motionController.ConfigHelper.VelocityLoopSettings.DerivativeGain = (uint)Math.Min(Math.Round(value * 1000d * 65536d), uint.MaxValue);
 
                 CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
                 OnPropertyChanged("KdSliderValue");
@@ -450,7 +450,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
                 _kdSliderValue = value;
                 double kdVal = (value == 0) ? 0 : Math.Pow(2, value * 19 - 8);
 
-                _motionController.ConfigHelper.VelocityLoopSettings.DerivativeGain = (uint)Math.Round(65536 * kdVal * 1000d);
+                _motionController.ConfigHelper.VelocityLoopSettings.DerivativeGain = (uint)Math.Min(Math.Round(65536 * kdVal * 1000d), uint.MaxValue);
 
                 CategoryHelper.WriteParametersOfCategory(Category.VelocityLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.VelocityLoop, _motionController));
                 OnPropertyChanged("KdValue");
@@ -467,7 +467,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
             {
                 _kdSliderPositionValue = (value == 0) ? 0 : Math.Log(256.0 * value) / (19 * Math.Log(2));
 
-                _motionController.ConfigHelper.PositionLoopSettings.DerivativeGain = (uint)Math.Round(value * 1000d * 65536d);
+                _motionController.ConfigHelper.PositionLoopSettings.DerivativeGain = (uint)Math.Min(Math.Round(value * 1000d * 65536d), uint.MaxValue);
 
                 CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("KdSliderPositionValue");
@@ -486,7 +486,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
                 _kdSliderPositionValue = value;
                 double kdVal = (value == 0) ? 0 : Math.Pow(2, value * 19 - 8);
 
-                _motionController.ConfigHelper.PositionLoopSettings.DerivativeGain = (uint)Math.Round(65536 * kdVal * 1000d);
+                _motionController.ConfigHelper.PositionLoopSettings.DerivativeGain = (uint)Math.Min(Math.Round(65536 * kdVal * 1000d), uint.MaxValue);
 
                 CategoryHelper.WriteParametersOfCategory(Category.PositionLoop, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.PositionLoop, _motionController));
                 OnPropertyChanged("KdPositionValue");
