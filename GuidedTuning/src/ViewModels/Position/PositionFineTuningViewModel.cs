@@ -464,7 +464,7 @@ namespace GuidedTuning.ViewModels.Position
             set
             {
                 _kdSliderValue = value != 0 ? Math.Log(256 * value) / (19 * Math.Log(2)) : 0;
-                _motionController.ConfigHelper.PositionLoopSettings.DerivativeGain = (UInt32)Math.Round(value * (65536.0 * 1000.0));
+                _motionController.ConfigHelper.PositionLoopSettings.DerivativeGain = (UInt32)Math.Min(Math.Round(value * (65536.0 * 1000.0)), UInt32.MaxValue);
                 CategoryHelper.WriteParametersOfCategory(Category.PositionLoop,
                                                           _motionController,
                                                           false,
@@ -486,9 +486,9 @@ namespace GuidedTuning.ViewModels.Position
             {
                 _kdSliderValue = value;
 		double tmpVal = (value != 0) ? (Math.Pow(2, value * 19 - 8)) : 0;
-                // Example: s = 8/19 gives 1.0 and is stored as 65,536,000. With s = 1 the product
-                // 2048 × 65,536,000 exceeds the UInt32 range before the cast.
-                _motionController.ConfigHelper.PositionLoopSettings.DerivativeGain = (UInt32)Math.Round(65536.0 * 1000.0 * tmpVal);
+                // Example: s = 8/19 gives 1.0 and is stored as 65,536,000. Above about s = 0.74 the
+                // product exceeds the UInt32 range, so it is held at UInt32.MaxValue.
+                _motionController.ConfigHelper.PositionLoopSettings.DerivativeGain = (UInt32)Math.Min(Math.Round(65536.0 * 1000.0 * tmpVal), UInt32.MaxValue);
                 CategoryHelper.WriteParametersOfCategory(Category.PositionLoop,
                                                           _motionController,
                                                           false,
