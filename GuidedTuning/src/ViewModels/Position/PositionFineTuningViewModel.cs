@@ -1118,8 +1118,10 @@ namespace GuidedTuning.ViewModels.Position
                 try
                 {
                     // Failures here are swallowed. The polling loop below then decides from the
-                    // status word whether the stage is on.
+                    // status word whether the stage is on; it is read from the drive here, so the
+                    // loop starts from the state the enable reached.
                     _motionController.setStateMachine(EStateMachineStatusManaged.ValueEnabled, false);
+                    _u16StatusWord = DataConverter.getNumericValueU16(_motionController.readMCObjectFromNetwork("0x6041", "0x00").Value);
                 }
                 catch (Exception ex)
                 {
@@ -1129,10 +1131,8 @@ namespace GuidedTuning.ViewModels.Position
                 UInt16 command = 0x27;
 
                 // Polls every 150 ms while the status word, masked with 0x6F, still equals 0x27,
-                // and stops as soon as any other pattern arrives or cancel is requested. The value
-                // is only refreshed by StatusWordDelegate on the event thread. If the drive has
-                // not reported that pattern yet when this line is reached, the loop ends at once
-                // and the power stage is disabled straight away.
+                // and stops as soon as any other pattern arrives or cancel is requested. After the
+                // read above the value is refreshed by StatusWordDelegate on the event thread.
                 while (!worker.CancellationPending && (_u16StatusWord & 0x6F) == command)
                 {
                     Thread.Sleep(PROFILE_POSITION_POLLING_ms);
