@@ -1298,6 +1298,7 @@ namespace GuidedTuning.ViewModels.Position
                     Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal,
                      new Action(() =>
                      {
+                         MCManagerClass.ShowError(th.Message);
                      }));
                 }
             }
