@@ -34,6 +34,11 @@ namespace GuidedTuning.ViewModels
         private decimal _bInterpolationPeriodIndex;
 
         private CommandSources _bCommandSource;
+
+        /// <summary>
+        /// Set when Load has taken all the copies above.
+        /// </summary>
+        private bool _settingsLoaded;
         
         public GuidedTuningViewModel()
         {
@@ -52,9 +57,8 @@ namespace GuidedTuning.ViewModels
             }
         }
         /// <summary>
-        /// MotionController has to be set before this runs. Any exception is swallowed, so a
-        /// failure part way leaves some copies at their defaults and Unload will then write those
-        /// defaults.
+        /// MotionController has to be set before this runs. A failure is shown to the user, and
+        /// Unload then writes none of the copies back.
         /// </summary>
         public void Load()
         {
@@ -74,15 +78,17 @@ namespace GuidedTuning.ViewModels
                 _bInterpolationPeriodIndex = _motionController.ConfigHelper.MotionSettings.InterpolationPeriodIndex;
 
                 _bCommandSource = _motionController.ConfigHelper.SourcesSettings.CommandSource;
+                _settingsLoaded = true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MCManagerClass.ShowError(_motionController, ex.Message);
             }
 
         }
 
         /// <summary>
-        /// Restores the values captured by Load; meaningful only after a successful Load.
+        /// Restores the values captured by Load; after a failed Load it writes none of them.
         /// </summary>
         public void Unload()
         {
@@ -90,29 +96,35 @@ namespace GuidedTuning.ViewModels
             {
                 _motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchOnDisabled, true);
 
-                // The source fields are set first and then written as the Sources category in one
-                // call, so all four reach the drive together.
-                _motionController.ConfigHelper.SourcesSettings.ISignalAmplitude = _bSignalAmplitude;
-                _motionController.ConfigHelper.SourcesSettings.ISignalFrequencyReal = _bSignalFrequency;
-                _motionController.ConfigHelper.SourcesSettings.ISignalFunctionType = _bSignalFunctionType;
-                _motionController.ConfigHelper.SourcesSettings.CommandSource = _bCommandSource;
+                // Nothing is written back when Load failed, since some copies would still be at
+                // their defaults.
+                if (_settingsLoaded)
+                {
+                    // The source fields are set first and then written as the Sources category in
+                    // one call, so all four reach the drive together.
+                    _motionController.ConfigHelper.SourcesSettings.ISignalAmplitude = _bSignalAmplitude;
+                    _motionController.ConfigHelper.SourcesSettings.ISignalFrequencyReal = _bSignalFrequency;
+                    _motionController.ConfigHelper.SourcesSettings.ISignalFunctionType = _bSignalFunctionType;
+                    _motionController.ConfigHelper.SourcesSettings.CommandSource = _bCommandSource;
 
-                CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
+                    CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
 
-                // Same pattern for the Motion category: assign all three motion fields, then
-                // write the category once.
-                _motionController.ConfigHelper.MotionSettings.OperationMode = _bOperationMode;
-                _motionController.ConfigHelper.MotionSettings.InterpolationPeriod = _bInterpolationPeriod;
-                _motionController.ConfigHelper.MotionSettings.InterpolationPeriodIndex = _bInterpolationPeriodIndex;
+                    // Same pattern for the Motion category: assign all three motion fields, then
+                    // write the category once.
+                    _motionController.ConfigHelper.MotionSettings.OperationMode = _bOperationMode;
+                    _motionController.ConfigHelper.MotionSettings.InterpolationPeriod = _bInterpolationPeriod;
+                    _motionController.ConfigHelper.MotionSettings.InterpolationPeriodIndex = _bInterpolationPeriodIndex;
                 
-                CategoryHelper.WriteParametersOfCategory(Category.Motion, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
+                    CategoryHelper.WriteParametersOfCategory(Category.Motion, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
+                }
 
-                // Written with confirmation after both categories are restored; the object and
-                // value are kept exactly as given.
+                // Written with confirmation after both categories are restored, and also when Load
+                // failed; the object and value are kept exactly as given.
                 _motionController.writeMCObjectToNetworkConfirmed("0x2C55", "0x01", "0x1");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MCManagerClass.ShowError(_motionController, ex.Message);
             }
         }
 
