@@ -571,81 +571,86 @@ namespace MCManager.Models
                     // Set before any write so that calls arising from the writes and model updates
                     // return immediately.
                     _isRestoringUnitsRelatedValues = true;
-
-                    switch (_ownerMotionController.ConfigHelper.MotionSettings.OperationMode)
+                    try
                     {
-                        case MCManager.Models.Enums.OperationMode.ProfilePosition:
-                        case MCManager.Models.Enums.OperationMode.InterpolatedPosition:
-                        case MCManager.Models.Enums.OperationMode.CyclicSyncPosition:
-                            {
-                                // The same 0x2434/0x2435 objects are restored as positions here
-                                // and as velocities in the velocity modes, matching how they were
-                                // captured above.
-                                RestoreObject("0x2434", "0x02", ObjectMotionType.Position, oldPositionOffset, oldPositionOffsetSync, _ownerMotionController.ConfigHelper.SourcesSettings.AnalogInputMotionOffset, _ownerMotionController.ConfigHelperSync.SourcesSettings.AnalogInputMotionOffset);
-                                RestoreObject("0x2434", "0x04", ObjectMotionType.Position, oldPositionRange, oldPositionRangeSync, _ownerMotionController.ConfigHelper.SourcesSettings.AnalogInputMotionRange, _ownerMotionController.ConfigHelperSync.SourcesSettings.AnalogInputMotionRange);
+                        switch (_ownerMotionController.ConfigHelper.MotionSettings.OperationMode)
+                        {
+                            case MCManager.Models.Enums.OperationMode.ProfilePosition:
+                            case MCManager.Models.Enums.OperationMode.InterpolatedPosition:
+                            case MCManager.Models.Enums.OperationMode.CyclicSyncPosition:
+                                {
+                                    // The same 0x2434/0x2435 objects are restored as positions here
+                                    // and as velocities in the velocity modes, matching how they were
+                                    // captured above.
+                                    RestoreObject("0x2434", "0x02", ObjectMotionType.Position, oldPositionOffset, oldPositionOffsetSync, _ownerMotionController.ConfigHelper.SourcesSettings.AnalogInputMotionOffset, _ownerMotionController.ConfigHelperSync.SourcesSettings.AnalogInputMotionOffset);
+                                    RestoreObject("0x2434", "0x04", ObjectMotionType.Position, oldPositionRange, oldPositionRangeSync, _ownerMotionController.ConfigHelper.SourcesSettings.AnalogInputMotionRange, _ownerMotionController.ConfigHelperSync.SourcesSettings.AnalogInputMotionRange);
 
-                                RestoreObject("0x2435", "0x02", ObjectMotionType.Position, oldPositionOffset2, oldPositionOffsetSync2, _ownerMotionController.ConfigHelper.SourcesSettings.PWMMotionOffset, _ownerMotionController.ConfigHelperSync.SourcesSettings.PWMMotionOffset);
-                                RestoreObject("0x2435", "0x04", ObjectMotionType.Position, oldPositionRange2, oldPositionRangeSync2, _ownerMotionController.ConfigHelper.SourcesSettings.PWMMotionRange, _ownerMotionController.ConfigHelperSync.SourcesSettings.PWMMotionRange);
-                            }
-                            break;
-                        case MCManager.Models.Enums.OperationMode.ProfileVelocity:
-                        case MCManager.Models.Enums.OperationMode.CyclicSyncVelocity:
-                            {
-                                RestoreObject("0x2434", "0x02", ObjectMotionType.Velocity, oldPositionOffset, oldPositionOffsetSync, _ownerMotionController.ConfigHelper.SourcesSettings.AnalogInputMotionOffset, _ownerMotionController.ConfigHelperSync.SourcesSettings.AnalogInputMotionOffset);
-                                RestoreObject("0x2434", "0x04", ObjectMotionType.Velocity, oldPositionRange, oldPositionRangeSync, _ownerMotionController.ConfigHelper.SourcesSettings.AnalogInputMotionRange, _ownerMotionController.ConfigHelperSync.SourcesSettings.AnalogInputMotionRange);
+                                    RestoreObject("0x2435", "0x02", ObjectMotionType.Position, oldPositionOffset2, oldPositionOffsetSync2, _ownerMotionController.ConfigHelper.SourcesSettings.PWMMotionOffset, _ownerMotionController.ConfigHelperSync.SourcesSettings.PWMMotionOffset);
+                                    RestoreObject("0x2435", "0x04", ObjectMotionType.Position, oldPositionRange2, oldPositionRangeSync2, _ownerMotionController.ConfigHelper.SourcesSettings.PWMMotionRange, _ownerMotionController.ConfigHelperSync.SourcesSettings.PWMMotionRange);
+                                }
+                                break;
+                            case MCManager.Models.Enums.OperationMode.ProfileVelocity:
+                            case MCManager.Models.Enums.OperationMode.CyclicSyncVelocity:
+                                {
+                                    RestoreObject("0x2434", "0x02", ObjectMotionType.Velocity, oldPositionOffset, oldPositionOffsetSync, _ownerMotionController.ConfigHelper.SourcesSettings.AnalogInputMotionOffset, _ownerMotionController.ConfigHelperSync.SourcesSettings.AnalogInputMotionOffset);
+                                    RestoreObject("0x2434", "0x04", ObjectMotionType.Velocity, oldPositionRange, oldPositionRangeSync, _ownerMotionController.ConfigHelper.SourcesSettings.AnalogInputMotionRange, _ownerMotionController.ConfigHelperSync.SourcesSettings.AnalogInputMotionRange);
 
-                                RestoreObject("0x2435", "0x02", ObjectMotionType.Velocity, oldPositionOffset2, oldPositionOffsetSync2, _ownerMotionController.ConfigHelper.SourcesSettings.PWMMotionOffset, _ownerMotionController.ConfigHelperSync.SourcesSettings.PWMMotionOffset);
-                                RestoreObject("0x2435", "0x04", ObjectMotionType.Velocity, oldPositionRange2, oldPositionRangeSync2, _ownerMotionController.ConfigHelper.SourcesSettings.PWMMotionRange, _ownerMotionController.ConfigHelperSync.SourcesSettings.PWMMotionRange);
-                            }
-                            break;
-                        // These modes captured NaN above, so there is nothing to restore for the
-                        // offset and range objects.
-                        case MCManager.Models.Enums.OperationMode.OpenLoopVector:
-                            break;
-                        case MCManager.Models.Enums.OperationMode.OpenLoopScalar:
-                            break;
-                        case MCManager.Models.Enums.OperationMode.NoOperationMode:
-                            break;
-                        case MCManager.Models.Enums.OperationMode.CyclicSyncTorque:
-                            break;
-                        default:
-                            break;
+                                    RestoreObject("0x2435", "0x02", ObjectMotionType.Velocity, oldPositionOffset2, oldPositionOffsetSync2, _ownerMotionController.ConfigHelper.SourcesSettings.PWMMotionOffset, _ownerMotionController.ConfigHelperSync.SourcesSettings.PWMMotionOffset);
+                                    RestoreObject("0x2435", "0x04", ObjectMotionType.Velocity, oldPositionRange2, oldPositionRangeSync2, _ownerMotionController.ConfigHelper.SourcesSettings.PWMMotionRange, _ownerMotionController.ConfigHelperSync.SourcesSettings.PWMMotionRange);
+                                }
+                                break;
+                            // These modes captured NaN above, so there is nothing to restore for the
+                            // offset and range objects.
+                            case MCManager.Models.Enums.OperationMode.OpenLoopVector:
+                                break;
+                            case MCManager.Models.Enums.OperationMode.OpenLoopScalar:
+                                break;
+                            case MCManager.Models.Enums.OperationMode.NoOperationMode:
+                                break;
+                            case MCManager.Models.Enums.OperationMode.CyclicSyncTorque:
+                                break;
+                            default:
+                                break;
+                        }
+
+                        // These objects are restored in every operation mode. Each pair passes the
+                        // main and the Sync native value so both copies are compared.
+                        RestoreObject("0x2434", "0x03", ObjectMotionType.Velocity, oldVelocityDeadband, oldVelocityDeadbandSync, _ownerMotionController.ConfigHelper.SourcesSettings.VelocityDeadband, _ownerMotionController.ConfigHelperSync.SourcesSettings.VelocityDeadband);
+                        RestoreObject("0x2435", "0x03", ObjectMotionType.Velocity, oldVelocityDeadband2, oldVelocityDeadbandSync2, _ownerMotionController.ConfigHelper.SourcesSettings.PWMVelocityDeadband, _ownerMotionController.ConfigHelperSync.SourcesSettings.PWMVelocityDeadband);
+                        RestoreObject("0x2433", "0x01", ObjectMotionType.Position, oldStepValue, oldStepValueSync, _ownerMotionController.ConfigHelper.SourcesSettings.StepValue, _ownerMotionController.ConfigHelperSync.SourcesSettings.StepValue);
+                        RestoreObject("0x2436", "0x02", ObjectMotionType.Position, oldISignalAmplitude, oldISignalAmplitudeSync, _ownerMotionController.ConfigHelper.SourcesSettings.ISignalAmplitude, _ownerMotionController.ConfigHelperSync.SourcesSettings.ISignalAmplitude);
+                        RestoreObject("0x609A", "0x00", ObjectMotionType.Acceleration, oldHomingAcceleration, oldHomingAccelerationSync, _ownerMotionController.ConfigHelper.HomingSettings.HomingAcceleration, _ownerMotionController.ConfigHelperSync.HomingSettings.HomingAcceleration);
+                        RestoreObject("0x607C", "0x00", ObjectMotionType.Position, oldHomingOffset, oldHomingOffsetSync, _ownerMotionController.ConfigHelper.HomingSettings.HomingOffset, _ownerMotionController.ConfigHelperSync.HomingSettings.HomingOffset);
+                        RestoreObject("0x6099", "0x01", ObjectMotionType.Velocity, oldSpeedSwitchSearch, oldSpeedSwitchSearchSync, _ownerMotionController.ConfigHelper.HomingSettings.SpeedSwitchSearch, _ownerMotionController.ConfigHelperSync.HomingSettings.SpeedSwitchSearch);
+                        RestoreObject("0x6099", "0x02", ObjectMotionType.Velocity, oldSpeedIndexSearch, oldSpeedIndexSearchSync, _ownerMotionController.ConfigHelper.HomingSettings.SpeedIndexSearch, _ownerMotionController.ConfigHelperSync.HomingSettings.SpeedIndexSearch);
+                        RestoreObject("0x607D", "0x01", ObjectMotionType.Position, oldMinimumPosition, oldMinimumPositionSync, _ownerMotionController.ConfigHelper.MotionLimitsSettings.MinimumPosition, _ownerMotionController.ConfigHelperSync.MotionLimitsSettings.MinimumPosition);
+                        RestoreObject("0x607D", "0x02", ObjectMotionType.Position, oldMaximumPosition, oldMaximumPositionSync, _ownerMotionController.ConfigHelper.MotionLimitsSettings.MaximumPosition, _ownerMotionController.ConfigHelperSync.MotionLimitsSettings.MaximumPosition);
+                        RestoreObject("0x607F", "0x00", ObjectMotionType.Velocity, oldMaximumProfilerVelocity, oldMaximumProfilerVelocitySync, _ownerMotionController.ConfigHelper.MotionLimitsSettings.MaximumProfilerVelocity, _ownerMotionController.ConfigHelperSync.MotionLimitsSettings.MaximumProfilerVelocity);
+                        RestoreObject("0x60C5", "0x00", ObjectMotionType.Acceleration, ondMaximumProfilerAcceleration, ondMaximumProfilerAccelerationSync, _ownerMotionController.ConfigHelper.MotionLimitsSettings.MaximumProfilerAcceleration, _ownerMotionController.ConfigHelperSync.MotionLimitsSettings.MaximumProfilerAcceleration);
+                        RestoreObject("0x60C6", "0x00", ObjectMotionType.Acceleration, ondMaximumProfilerDeacceleration, ondMaximumProfilerDeaccelerationSync, _ownerMotionController.ConfigHelper.MotionLimitsSettings.MaximumProfilerDeceleration, _ownerMotionController.ConfigHelperSync.MotionLimitsSettings.MaximumProfilerDeceleration);
+                        RestoreObject("0x6065", "0x00", ObjectMotionType.Position, oldErrorWindow, oldErrorWindowSync, _ownerMotionController.ConfigHelper.ThresholdsSettings.ErrorWindow, _ownerMotionController.ConfigHelperSync.ThresholdsSettings.ErrorWindow);
+                        RestoreObject("0x6067", "0x00", ObjectMotionType.Position, oldPositionWindow, oldPositionWindowSync, _ownerMotionController.ConfigHelper.ThresholdsSettings.PositionWindow, _ownerMotionController.ConfigHelperSync.ThresholdsSettings.PositionWindow);
+                        RestoreObject("0x606D", "0x00", ObjectMotionType.Velocity, oldVelocityWindow, oldVelocityWindowSync, _ownerMotionController.ConfigHelper.ThresholdsSettings.VelocityWindow, _ownerMotionController.ConfigHelperSync.ThresholdsSettings.VelocityWindow);
+                        RestoreObject("0x606F", "0x00", ObjectMotionType.Velocity, oldVelocityThreshold, oldVelocityThresholdSync, _ownerMotionController.ConfigHelper.ThresholdsSettings.VelocityThreshold, _ownerMotionController.ConfigHelperSync.ThresholdsSettings.VelocityThreshold);
+                        RestoreObject("0x2508", "0x00", ObjectMotionType.Torque, oldTorqueWindow, oldTorqueWindowSync, _ownerMotionController.ConfigHelper.ThresholdsSettings.TorqueWindow, _ownerMotionController.ConfigHelperSync.ThresholdsSettings.TorqueWindow);
+                        RestoreObject("0x6080", "0x00", ObjectMotionType.Velocity, oldRatedMotorSpeed, oldRatedMotorSpeedSync, _ownerMotionController.ConfigHelper.MotorSettings.MaxMotorSpeed, _ownerMotionController.ConfigHelperSync.MotorSettings.MaxMotorSpeed);
+                        RestoreObject("0x6081", "0x00", ObjectMotionType.Velocity, oldProfileVelocity, oldProfileVelocitySync, _ownerMotionController.ConfigHelper.ProfilerSettings.ProfileVelocity, _ownerMotionController.ConfigHelperSync.ProfilerSettings.ProfileVelocity);
+                        RestoreObject("0x6083", "0x00", ObjectMotionType.Acceleration, oldProfileAcceleration, oldProfileAccelerationSync, _ownerMotionController.ConfigHelper.ProfilerSettings.ProfileAcceleration, _ownerMotionController.ConfigHelperSync.ProfilerSettings.ProfileAcceleration);
+                        RestoreObject("0x6084", "0x00", ObjectMotionType.Acceleration, oldProfileDeacceleration, oldProfileDeaccelerationSync, _ownerMotionController.ConfigHelper.ProfilerSettings.ProfileDeceleration, _ownerMotionController.ConfigHelperSync.ProfilerSettings.ProfileDeceleration);
+
+                        // Models of each touched category are refreshed once, after all writes,
+                        // instead of once per object.
+                        foreach (Category category in _categoriesToUpdate)
+                        {
+                            CategoryHelper.UpdateModelsFromDictionaryFromCategory(category, _ownerMotionController);
+                        }
                     }
-
-                    // These objects are restored in every operation mode. Each pair passes the
-                    // main and the Sync native value so both copies are compared.
-                    RestoreObject("0x2434", "0x03", ObjectMotionType.Velocity, oldVelocityDeadband, oldVelocityDeadbandSync, _ownerMotionController.ConfigHelper.SourcesSettings.VelocityDeadband, _ownerMotionController.ConfigHelperSync.SourcesSettings.VelocityDeadband);
-                    RestoreObject("0x2435", "0x03", ObjectMotionType.Velocity, oldVelocityDeadband2, oldVelocityDeadbandSync2, _ownerMotionController.ConfigHelper.SourcesSettings.PWMVelocityDeadband, _ownerMotionController.ConfigHelperSync.SourcesSettings.PWMVelocityDeadband);
-                    RestoreObject("0x2433", "0x01", ObjectMotionType.Position, oldStepValue, oldStepValueSync, _ownerMotionController.ConfigHelper.SourcesSettings.StepValue, _ownerMotionController.ConfigHelperSync.SourcesSettings.StepValue);
-                    RestoreObject("0x2436", "0x02", ObjectMotionType.Position, oldISignalAmplitude, oldISignalAmplitudeSync, _ownerMotionController.ConfigHelper.SourcesSettings.ISignalAmplitude, _ownerMotionController.ConfigHelperSync.SourcesSettings.ISignalAmplitude);
-                    RestoreObject("0x609A", "0x00", ObjectMotionType.Acceleration, oldHomingAcceleration, oldHomingAccelerationSync, _ownerMotionController.ConfigHelper.HomingSettings.HomingAcceleration, _ownerMotionController.ConfigHelperSync.HomingSettings.HomingAcceleration);
-                    RestoreObject("0x607C", "0x00", ObjectMotionType.Position, oldHomingOffset, oldHomingOffsetSync, _ownerMotionController.ConfigHelper.HomingSettings.HomingOffset, _ownerMotionController.ConfigHelperSync.HomingSettings.HomingOffset);
-                    RestoreObject("0x6099", "0x01", ObjectMotionType.Velocity, oldSpeedSwitchSearch, oldSpeedSwitchSearchSync, _ownerMotionController.ConfigHelper.HomingSettings.SpeedSwitchSearch, _ownerMotionController.ConfigHelperSync.HomingSettings.SpeedSwitchSearch);
-                    RestoreObject("0x6099", "0x02", ObjectMotionType.Velocity, oldSpeedIndexSearch, oldSpeedIndexSearchSync, _ownerMotionController.ConfigHelper.HomingSettings.SpeedIndexSearch, _ownerMotionController.ConfigHelperSync.HomingSettings.SpeedIndexSearch);
-                    RestoreObject("0x607D", "0x01", ObjectMotionType.Position, oldMinimumPosition, oldMinimumPositionSync, _ownerMotionController.ConfigHelper.MotionLimitsSettings.MinimumPosition, _ownerMotionController.ConfigHelperSync.MotionLimitsSettings.MinimumPosition);
-                    RestoreObject("0x607D", "0x02", ObjectMotionType.Position, oldMaximumPosition, oldMaximumPositionSync, _ownerMotionController.ConfigHelper.MotionLimitsSettings.MaximumPosition, _ownerMotionController.ConfigHelperSync.MotionLimitsSettings.MaximumPosition);
-                    RestoreObject("0x607F", "0x00", ObjectMotionType.Velocity, oldMaximumProfilerVelocity, oldMaximumProfilerVelocitySync, _ownerMotionController.ConfigHelper.MotionLimitsSettings.MaximumProfilerVelocity, _ownerMotionController.ConfigHelperSync.MotionLimitsSettings.MaximumProfilerVelocity);
-                    RestoreObject("0x60C5", "0x00", ObjectMotionType.Acceleration, ondMaximumProfilerAcceleration, ondMaximumProfilerAccelerationSync, _ownerMotionController.ConfigHelper.MotionLimitsSettings.MaximumProfilerAcceleration, _ownerMotionController.ConfigHelperSync.MotionLimitsSettings.MaximumProfilerAcceleration);
-                    RestoreObject("0x60C6", "0x00", ObjectMotionType.Acceleration, ondMaximumProfilerDeacceleration, ondMaximumProfilerDeaccelerationSync, _ownerMotionController.ConfigHelper.MotionLimitsSettings.MaximumProfilerDeceleration, _ownerMotionController.ConfigHelperSync.MotionLimitsSettings.MaximumProfilerDeceleration);
-                    RestoreObject("0x6065", "0x00", ObjectMotionType.Position, oldErrorWindow, oldErrorWindowSync, _ownerMotionController.ConfigHelper.ThresholdsSettings.ErrorWindow, _ownerMotionController.ConfigHelperSync.ThresholdsSettings.ErrorWindow);
-                    RestoreObject("0x6067", "0x00", ObjectMotionType.Position, oldPositionWindow, oldPositionWindowSync, _ownerMotionController.ConfigHelper.ThresholdsSettings.PositionWindow, _ownerMotionController.ConfigHelperSync.ThresholdsSettings.PositionWindow);
-                    RestoreObject("0x606D", "0x00", ObjectMotionType.Velocity, oldVelocityWindow, oldVelocityWindowSync, _ownerMotionController.ConfigHelper.ThresholdsSettings.VelocityWindow, _ownerMotionController.ConfigHelperSync.ThresholdsSettings.VelocityWindow);
-                    RestoreObject("0x606F", "0x00", ObjectMotionType.Velocity, oldVelocityThreshold, oldVelocityThresholdSync, _ownerMotionController.ConfigHelper.ThresholdsSettings.VelocityThreshold, _ownerMotionController.ConfigHelperSync.ThresholdsSettings.VelocityThreshold);
-                    RestoreObject("0x2508", "0x00", ObjectMotionType.Torque, oldTorqueWindow, oldTorqueWindowSync, _ownerMotionController.ConfigHelper.ThresholdsSettings.TorqueWindow, _ownerMotionController.ConfigHelperSync.ThresholdsSettings.TorqueWindow);
-                    RestoreObject("0x6080", "0x00", ObjectMotionType.Velocity, oldRatedMotorSpeed, oldRatedMotorSpeedSync, _ownerMotionController.ConfigHelper.MotorSettings.MaxMotorSpeed, _ownerMotionController.ConfigHelperSync.MotorSettings.MaxMotorSpeed);
-                    RestoreObject("0x6081", "0x00", ObjectMotionType.Velocity, oldProfileVelocity, oldProfileVelocitySync, _ownerMotionController.ConfigHelper.ProfilerSettings.ProfileVelocity, _ownerMotionController.ConfigHelperSync.ProfilerSettings.ProfileVelocity);
-                    RestoreObject("0x6083", "0x00", ObjectMotionType.Acceleration, oldProfileAcceleration, oldProfileAccelerationSync, _ownerMotionController.ConfigHelper.ProfilerSettings.ProfileAcceleration, _ownerMotionController.ConfigHelperSync.ProfilerSettings.ProfileAcceleration);
-                    RestoreObject("0x6084", "0x00", ObjectMotionType.Acceleration, oldProfileDeacceleration, oldProfileDeaccelerationSync, _ownerMotionController.ConfigHelper.ProfilerSettings.ProfileDeceleration, _ownerMotionController.ConfigHelperSync.ProfilerSettings.ProfileDeceleration);
-
-                    // Models of each touched category are refreshed once, after all writes,
-                    // instead of once per object.
-                    foreach (Category category in _categoriesToUpdate)
+                    finally
                     {
-                        CategoryHelper.UpdateModelsFromDictionaryFromCategory(category, _ownerMotionController);
+                        // Also run when a write or a category refresh throws, so later calls are not
+                        // skipped.
+                        _isRestoringUnitsRelatedValues = false;
                     }
-                    // Not reached if an exception is thrown above, in which case later calls keep
-                    // returning immediately.
-                    _isRestoringUnitsRelatedValues = false;
                 }
             }
         }
