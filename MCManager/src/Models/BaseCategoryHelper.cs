@@ -48,8 +48,8 @@ namespace MCManager.Models
 
         /// <summary>
         /// Objects are fetched again only when a different controller instance is passed. If
-        /// fetching throws, _motionController becomes null, so the next call with a controller
-        /// tries again.
+        /// fetching throws, the error is shown and the controller is kept, so the calls go on with
+        /// the objects the subclass left (null) instead of a null controller.
         /// </summary>
         private void UpdateMotionController(MotionController motionController)
         {
@@ -61,9 +61,9 @@ namespace MCManager.Models
                 {
                     GetMCObjects();
                 }
-                catch (Exception)
+                catch (Exception exc)
                 {
-                    _motionController = null;
+                    MCManagerClass.ShowError(motionController, exc.Message);
                 }
             }
         }
