@@ -68,8 +68,9 @@ namespace MCManager.ViewModels
         /// </summary>
         private void WorkerChangeNodeAndRestartCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Polling is turned off on both the success and the failure path.
-            Statusbar.Instance.CanPoolDriveInformation = false;
+            // Polling is switched off at the start of DoWork and switched back on here, whether
+            // the sequence succeeded or failed.
+            Statusbar.Instance.CanPoolDriveInformation = true;
 
             if (_bAllOk)
             {
@@ -89,9 +90,8 @@ namespace MCManager.ViewModels
 
         private void WorkerChangeNodeAndRestartDoWork(object sender, DoWorkEventArgs e)
         {
-            // Polling is on while the worker runs and is switched off again in the completed
-            // handler.
-            Statusbar.Instance.CanPoolDriveInformation = true;
+            // Drive information polling stays off while the rate is changed and the drive reboots.
+            Statusbar.Instance.CanPoolDriveInformation = false;
 
             try
             {
