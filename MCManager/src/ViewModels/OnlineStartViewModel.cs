@@ -454,6 +454,7 @@ namespace MCManager.ViewModels
                                 {
                                     selectXddWindow.UpdateUI();
                                     selectXddWindow.ShowDialog();
+                                    xddFile = (string)_regionManager.Regions["MainRegion"].Context;
                                 }
                             }
                             else
@@ -504,6 +505,7 @@ namespace MCManager.ViewModels
                                     {
                                         selectXddWindow.UpdateUI();
                                         selectXddWindow.ShowDialog();
+                                        xddFile = (string)_regionManager.Regions["MainRegion"].Context;
                                     }
                                 }
                                 else
