@@ -628,9 +628,13 @@ namespace MCManager.ViewModels
         /// <param name="e">The event argument</param>
         private void WorkerCreateCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            MotionController mc = (MotionController)e.Result;
+            MotionController mc = e.Error == null ? (MotionController)e.Result : null;
             vmCreate.IsBusy = false;
             vmCreate.OnClose(null);
+            if (e.Error != null)
+            {
+                MCManagerClass.ShowError(e.Error.Message);
+            }
             
             if (mc != null)
             {
