@@ -98,9 +98,9 @@ namespace MCManager.ViewModels
     {
       get
       {
-        // Returns the stored "AutoDetectXDD" setting unchanged. A null value reads as false, and a
+        // Returns the negated "AutoDetectXDD" setting. A null value reads as disabled, and a
         // string other than "True" or "False" throws.
-        return Convert.ToBoolean(ConfigurationManager.Instance.GetValue("AutoDetectXDD"));
+        return !Convert.ToBoolean(ConfigurationManager.Instance.GetValue("AutoDetectXDD"));
       }
     }
 
