@@ -521,7 +521,7 @@ namespace MCManager.ViewModels
                     {
                         // The chosen description file path reaches the worker through the
                         // MainRegion context. WorkerDoCreate reads it back, and
-                        // WorkerCreateCompleted clears it after a successful creation.
+                        // WorkerCreateCompleted clears it after the creation, successful or not.
                         _regionManager.Regions["MainRegion"].Context = xddFile;
                         
                         // The worker is started before the modal dialog is built.
@@ -677,6 +677,9 @@ namespace MCManager.ViewModels
             }
             else
             {
+                // The path of the failed creation is cleared, so a later cancelled selection
+                // dialog does not hand it to another drive.
+                _regionManager.Regions["MainRegion"].Context = null;
                 // A failed creation triggers a rescan only when automatic scanning is enabled.
                 if (Convert.ToBoolean(ConfigurationManager.Instance.GetValue("AutomaticallyScanDevices")))
                 {
