@@ -28,6 +28,11 @@ namespace MCTools.ViewModels.SensorlessViewModels
         private decimal _bInterpolationPeriodIndex;
 
         private CommandSources _bCommandSource;
+
+        /// <summary>
+        /// Set when Load has saved all the values above.
+        /// </summary>
+        private bool _settingsLoaded;
         public SensorlessViewModel()
         {
         }
@@ -40,7 +45,7 @@ namespace MCTools.ViewModels.SensorlessViewModels
 
         /// <summary>
         /// Must run after MotionController is set, or every access throws and the error is shown,
-        /// so nothing is saved.
+        /// so nothing is saved and Unload writes nothing back.
         /// </summary>
         public void Load()
         {
@@ -53,8 +58,7 @@ namespace MCTools.ViewModels.SensorlessViewModels
 
                 UpdateSupportedModes();
 
-                // These saved values are what Unload writes back. If Load never ran, Unload writes
-                // the field defaults instead.
+                // These saved values are what Unload writes back, once all of them are saved.
                 _bSignalAmplitude = _motionController.ConfigHelper.SourcesSettings.ISignalAmplitude;
                 _bSignalFrequency = _motionController.ConfigHelper.SourcesSettings.ISignalFrequencyReal;
                 _bSignalFunctionType = _motionController.ConfigHelper.SourcesSettings.ISignalFunctionType;
@@ -64,6 +68,7 @@ namespace MCTools.ViewModels.SensorlessViewModels
                 _bInterpolationPeriodIndex = _motionController.ConfigHelper.MotionSettings.InterpolationPeriodIndex;
 
                 _bCommandSource = _motionController.ConfigHelper.SourcesSettings.CommandSource;
+                _settingsLoaded = true;
             }
             catch (Exception ex)
             {
@@ -72,8 +77,8 @@ namespace MCTools.ViewModels.SensorlessViewModels
         }
 
         /// <summary>
-        /// Runs the same disable step as Load and then writes back the saved values. Any failure
-        /// stops the remaining writes and is shown.
+        /// Runs the same disable step as Load and then writes back the saved values, when Load saved
+        /// them all. Any failure stops the remaining writes and is shown.
         /// </summary>
         public void Unload()
         {
@@ -84,20 +89,25 @@ namespace MCTools.ViewModels.SensorlessViewModels
                 // running motor.
                 _motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchOnDisabled, true);
 
-                // The source values are all set before the CMD_SOURCES write, which sends the
-                // whole category in one go.
-                _motionController.ConfigHelper.SourcesSettings.ISignalAmplitude = _bSignalAmplitude;
-                _motionController.ConfigHelper.SourcesSettings.ISignalFrequencyReal = _bSignalFrequency;
-                _motionController.ConfigHelper.SourcesSettings.ISignalFunctionType = _bSignalFunctionType;
-                _motionController.ConfigHelper.SourcesSettings.CommandSource = _bCommandSource;
-                CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
+                // Nothing is written back when Load failed, since some saved values would still be
+                // at their defaults.
+                if (_settingsLoaded)
+                {
+                    // The source values are all set before the CMD_SOURCES write, which sends the
+                    // whole category in one go.
+                    _motionController.ConfigHelper.SourcesSettings.ISignalAmplitude = _bSignalAmplitude;
+                    _motionController.ConfigHelper.SourcesSettings.ISignalFrequencyReal = _bSignalFrequency;
+                    _motionController.ConfigHelper.SourcesSettings.ISignalFunctionType = _bSignalFunctionType;
+                    _motionController.ConfigHelper.SourcesSettings.CommandSource = _bCommandSource;
+                    CategoryHelper.WriteParametersOfCategory(Category.CommandSource, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.CommandSource, _motionController));
 
-                // The motion values are sent with the Motion category, so they must be set
-                // before that write.
-                _motionController.ConfigHelper.MotionSettings.OperationMode = _bOperationMode;
-                _motionController.ConfigHelper.MotionSettings.InterpolationPeriod = _bInterpolationPeriod;
-                _motionController.ConfigHelper.MotionSettings.InterpolationPeriodIndex = _bInterpolationPeriodIndex;
-                CategoryHelper.WriteParametersOfCategory(Category.Motion, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
+                    // The motion values are sent with the Motion category, so they must be set
+                    // before that write.
+                    _motionController.ConfigHelper.MotionSettings.OperationMode = _bOperationMode;
+                    _motionController.ConfigHelper.MotionSettings.InterpolationPeriod = _bInterpolationPeriod;
+                    _motionController.ConfigHelper.MotionSettings.InterpolationPeriodIndex = _bInterpolationPeriodIndex;
+                    CategoryHelper.WriteParametersOfCategory(Category.Motion, _motionController, false, false, true, CategoryHelper.GetMotionFriendlyCategoryInfo(Category.Motion, _motionController));
+                }
 
                 //Reset Modes Of Operation
                 _motionController.writeMCObjectToNetworkConfirmed("0x2C55", "0x01", "0x1");
