@@ -905,8 +905,10 @@ namespace MCTools.ViewModels.SensorlessViewModels.Torque
                 try
                 {
                     // A failed enable is ignored. The status word loop then ends when the drive is
-                    // not in the enabled state.
+                    // not in the enabled state. The status word is read from the drive here, so the
+                    // loop starts from the state the enable reached.
                     this._motionController.setStateMachine(EStateMachineStatusManaged.ValueEnabled, false);
+                    _u16StatusWord = DataConverter.getNumericValueU16(_motionController.readMCObjectFromNetwork("0x6041", "0x00").Value);
                     
                 }
                 catch (Exception)
