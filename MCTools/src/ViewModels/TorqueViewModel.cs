@@ -1108,6 +1108,8 @@ namespace MCTools.ViewModels
         private void WorkerProfileTorqueDoWork(object sender, DoWorkEventArgs e)
         {
             BackgroundWorker bWorker = sender as BackgroundWorker;
+            // Set once the drive is enabled, so that a failure after that point drops it back.
+            bool isDriveEnabled = false;
 
             try
             {
@@ -1126,6 +1128,7 @@ namespace MCTools.ViewModels
                 // leave polling off.
                 Statusbar.Instance.CanPoolDriveInformation = false;
                 _motionController.setStateMachine(MCLIB_NET.EStateMachineStatusManaged.ValueEnabled, false);
+                isDriveEnabled = true;
                 Statusbar.Instance.CanPoolDriveInformation = true;
 
                 // Invoke blocks until AfterMotionStart has run on the UI thread. This means
@@ -1190,6 +1193,13 @@ namespace MCTools.ViewModels
                         if (GetOwnerWindow != null)
                             MCManagerClass.ShowError(ex.Message, GetOwnerWindow());
                     }));
+
+                    // The completed handler marks the motor disabled, so a drive enabled before the
+                    // failure is dropped back to SWITCH_ON as on cancellation.
+                    if (isDriveEnabled && Statusbar.Instance.DriveStatus != MCManager.Models.Enums.StateMachine.ReadyToSwitchOn && Statusbar.Instance.DriveStatus != MCManager.Models.Enums.StateMachine.SwitchOnDisabled)
+                    {
+                        _motionController.setStateMachine(MCLIB_NET.EStateMachineStatusManaged.ValueSwitchedOn, false);
+                    }
                 }
             }
         }

@@ -1594,6 +1594,8 @@ namespace MCTools.ViewModels
         private void WorkerProfileVelocityDoWork(object sender, DoWorkEventArgs e)
         {
             BackgroundWorker bWorker = sender as BackgroundWorker;
+            // Set once the drive is enabled, so that a failure after that point drops it back.
+            bool isDriveEnabled = false;
 
             try
             {
@@ -1613,6 +1615,7 @@ namespace MCTools.ViewModels
                 // failed transition cannot leave it off.
                 Statusbar.Instance.CanPoolDriveInformation = false;
                 _motionController.setStateMachine(MCLIB_NET.EStateMachineStatusManaged.ValueEnabled, false);
+                isDriveEnabled = true;
                 Statusbar.Instance.CanPoolDriveInformation = true;
                 // Invoke, not BeginInvoke, so AfterMotionStart handlers on the UI thread finish
                 // before the first target velocity is written.
@@ -1682,6 +1685,13 @@ namespace MCTools.ViewModels
                                 MCManagerClass.ShowError(exception.Message, GetOwnerWindow());
                             }
                            }));
+
+                    // The completed handler marks the motor disabled, so a drive enabled before the
+                    // failure leaves operation enabled as on cancellation.
+                    if (isDriveEnabled && Statusbar.Instance.DriveStatus != MCManager.Models.Enums.StateMachine.Fault && Statusbar.Instance.DriveStatus != MCManager.Models.Enums.StateMachine.FaultReactionActive)
+                    {
+                        _motionController.setStateMachine(MCLIB_NET.EStateMachineStatusManaged.ValueSwitchOnDisabled, false);
+                    }
                 }
             }
         }
