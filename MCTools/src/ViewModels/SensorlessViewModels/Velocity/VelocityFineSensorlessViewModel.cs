@@ -1263,6 +1263,7 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
                     System.Windows.Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal,
                         new Action(() =>
                         {
+                            MCManagerClass.ShowError(ex.Message);
                         }));
                 }
             }
@@ -1278,7 +1279,16 @@ namespace MCTools.ViewModels.SensorlessViewModels.Velocity
                 new Action(() =>
                 {
                     IsStepEnabled = true;
-                    _motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchOnDisabled, true);
+                    // A lost connection makes this throw on the UI thread; the error is shown
+                    // instead.
+                    try
+                    {
+                        _motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchOnDisabled, true);
+                    }
+                    catch (Exception ex)
+                    {
+                        MCManagerClass.ShowError(_motionController, ex.Message);
+                    }
                 }));
         }
 
