@@ -1314,8 +1314,16 @@ namespace GuidedTuning.ViewModels.Position
                 IsStepEnabled = true;
 
                 // Runs on the UI thread after every step, including one that failed, so the power
-                // stage is always disabled and the Step button re-enabled.
-                _motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchedOn, true);
+                // stage is always disabled and the Step button re-enabled. A lost connection makes
+                // the disable throw; the error is shown instead.
+                try
+                {
+                    _motionController.setStateMachine(EStateMachineStatusManaged.ValueSwitchedOn, true);
+                }
+                catch (Exception ex)
+                {
+                    MCManagerClass.ShowError(_motionController, ex.Message);
+                }
                 
             }));
         }
