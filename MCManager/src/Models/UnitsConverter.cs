@@ -316,7 +316,8 @@ namespace MCManager.Models
 
         /// <summary>
         /// Takes the units from the cached object Values without a network read. It sets the fields
-        /// directly, so no PropertyChanged is raised for the three units.
+        /// directly, so no PropertyChanged is raised for the three units. As in the constructor, a
+        /// unit whose object the drive lacks is left as it is.
         /// </summary>
         public void UpdateUnits()
         {
@@ -324,11 +325,14 @@ namespace MCManager.Models
             MCObject velocityUnitsObject = _ownerMotionController.getObjectByIndex("0x60A9", "0x00");
             MCObject accelerationUnitsObject = _ownerMotionController.getObjectByIndex("0x60AA", "0x00");
             // Get position unit value
-            _positionUnit = GetUnitsFromValue(DataConverter.getNumericValueU32(positionUnitsObject.Value));
+            if (positionUnitsObject != null)
+                _positionUnit = GetUnitsFromValue(DataConverter.getNumericValueU32(positionUnitsObject.Value));
             // Get velocity unit value
-            _velocityUnit = GetUnitsFromValue(DataConverter.getNumericValueU32(velocityUnitsObject.Value));
+            if (velocityUnitsObject != null)
+                _velocityUnit = GetUnitsFromValue(DataConverter.getNumericValueU32(velocityUnitsObject.Value));
             // Get acceleration unit value
-            _accelerationUnit = GetUnitsFromValue(DataConverter.getNumericValueU32(accelerationUnitsObject.Value));
+            if (accelerationUnitsObject != null)
+                _accelerationUnit = GetUnitsFromValue(DataConverter.getNumericValueU32(accelerationUnitsObject.Value));
         }
 
 
