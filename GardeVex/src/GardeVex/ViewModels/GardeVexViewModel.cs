@@ -262,7 +262,7 @@ namespace GardeVex.ViewModels
                         for (int index = 0; index < channelsDevice.Count; index++)
                         {
                             // Channels are listed by their index as a string; the selected Channel
-                            // is not passed to the CAN interface open call.
+                            // is the channel passed to the CAN interface open call.
                             channels.Add(index.ToString());
                         }
                         _channelValues[devInfo.strFriendlyName] = channels;
@@ -525,7 +525,7 @@ namespace GardeVex.ViewModels
                     }));
                 }
 
-                cblNetLib.cblNetOpenCANInterface(ECANFormat.Can20A, eCanInterface, 0, 0, eECANBaudrae, ref iCANProtocolID);   
+                cblNetLib.cblNetOpenCANInterface(ECANFormat.Can20A, eCanInterface, Convert.ToInt32(Channel), 0, eECANBaudrae, ref iCANProtocolID);   
                 bIsOpenCANInterface = true;
 
                 // Reset failures are ignored; cblNetMCUConnect below then decides whether the node
