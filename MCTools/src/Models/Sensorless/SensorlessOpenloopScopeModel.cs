@@ -502,8 +502,12 @@ namespace MCTools.Models.Sensorless
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // A failure outside the per-sample handler, such as the rated current read, ends
+                // the sampling: the stopped state is set as on cancellation and the error is shown.
+                AnnotationsGroup = "g1";
+                MCManagerClass.ShowError(_motionController, ex.Message);
             }
         }
 

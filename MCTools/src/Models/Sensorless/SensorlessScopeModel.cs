@@ -321,7 +321,7 @@ namespace MCTools.Models.Sensorless
         private void WorkerScopePositionDoWork(object sender, DoWorkEventArgs e)
         {
             var wokerObj = sender as BackgroundWorker;
-            // Any exception that escapes the inner per-sample handler ends the loop silently.
+            // Any exception that escapes the inner per-sample handler ends the loop and is shown.
             // ScopeWorkerCancelled is then not raised.
             try
             {
@@ -556,8 +556,12 @@ namespace MCTools.Models.Sensorless
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // A failure outside the per-sample handler, such as the rated current read, ends
+                // the sampling: the stopped state is set as on cancellation and the error is shown.
+                AnnotationsGroup = "g1";
+                MCManagerClass.ShowError(_motionController, ex.Message);
             }
         }
 
