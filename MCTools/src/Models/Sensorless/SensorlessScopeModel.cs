@@ -90,10 +90,11 @@ namespace MCTools.Models.Sensorless
             IsResetActive = false;
             _bIsAnnotationsEnabled = true;
 
-            // The vertical range starts from the demand object's current value. That value must be
-            // a plain numeric string, since double.Parse throws on hex or empty text. Setting MaxY
-            // also sets MinY and MajorStepY.
-            MaxY = double.Parse(_motionDemandChannel.Object.Value);
+            // The vertical range starts from the demand object's current value, which may be hex
+            // text. Its magnitude is taken, since setting MaxY also sets MinY to its negative and
+            // MajorStepY.
+            string demandValue = _motionDemandChannel.Object.Value;
+            MaxY = Math.Abs(demandValue.StartsWith("0x") ? DataConverter.getNumericValue32(demandValue) : double.Parse(demandValue));
         }
 
         public BackgroundWorker Worker
