@@ -320,8 +320,8 @@ namespace GuidedTuning.Models
         }
 
         /// <summary>
-        /// Sampling loop for the background worker. It runs until cancellation is requested and
-        /// swallows any exception, which also ends the loop.
+        /// Sampling loop for the background worker. It runs until cancellation is requested. An
+        /// exception outside the per-sample handler ends the loop and is shown.
         /// </summary>
         private void WorkerScopePositionDoWork(object sender, DoWorkEventArgs e)
         {

@@ -296,7 +296,7 @@ namespace MCTools.Models.Sensorless
         /// <summary>
         /// This is the sampling loop on the worker thread. It runs until cancelled; a reset
         /// restarts the chart clock. Any exception outside the per-sample try ends the loop
-        /// silently.
+        /// and is shown.
         /// </summary>
         private void WorkerScopePositionDoWork(object sender, DoWorkEventArgs e)
         {
